@@ -1,0 +1,9 @@
+namespace GalraRo.Compra.Contratos
+{
+    public class AlcadaContract
+    {
+        public int Visto { get; set; }
+
+        public int Aprovacao { get; set; }
+    }
+}

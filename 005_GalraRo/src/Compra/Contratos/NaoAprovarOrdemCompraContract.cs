@@ -1,0 +1,9 @@
+namespace GalraRo.Compra.Contratos
+{
+    public class NaoAprovarOrdemCompraContract
+    {
+        public int Oid { get; set; }
+
+        public int UsuarioId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using GalraRo.Comum.Contratos;
+using GalraRo.Core;
+
+namespace GalraRo.Compra.Contratos
+{
+    public class ObterListaDeAnexosContract
+    {
+		public int OrdemCompraOid { get; set; }
+    }
+}

@@ -1,0 +1,64 @@
+using GalraRo.Core;
+using System;
+
+namespace GalraRo.Domain.Orcamento.Contracts.AgendamentoServico
+{
+    public partial class PesquisaFuturoContract : ContractBase
+    {
+        /// <summary>
+        /// Same fields as PesquisaContract keyed by Id, plus an optional link to the current
+        /// research.
+        /// </summary>
+        public virtual int Id { get; set; }
+
+        public virtual int OidFornecedor { get; set; }
+
+        public virtual int OidFormaDePagar { get; set; }
+
+        public virtual int OidUnidade { get; set; }
+
+        public virtual int PrazoEntrega { get; set; }
+
+        public virtual double QuantidadeMinima { get; set; }
+
+        public virtual double ValorCusto { get; set; }
+
+        public virtual double ValorFornecedor { get; set; }
+
+        public virtual double ValorCompra { get; set; }
+
+        public virtual double ValorVenda { get; set; }
+
+        public virtual double ValorMargemZero { get; set; }
+
+        public virtual string CodigoExterno { get; set; }
+
+        public virtual int PrecoListaComIpi { get; set; }
+
+        public virtual int TemSubstituicao { get; set; }
+
+        public virtual double ValorSubstTrib { get; set; }
+
+        public virtual double ValTribAntecipada { get; set; }
+
+        public virtual string Filial { get; set; }
+
+        public virtual int OidInsumo { get; set; }
+
+        public virtual string DescricaoInsumo { get; set; }
+
+        public virtual string CodigoInsumo { get; set; }
+
+        public virtual int Oficial { get; set; }
+
+        public virtual DateTime CriadoEm { get; set; }
+
+        public virtual DateTime Validade { get; set; }
+
+        /// <summary>
+        /// Null when no current research row is linked.
+        /// </summary>
+        public virtual Nullable<int> OidPesquisaAtual { get; set; }
+    }
+ 
+}

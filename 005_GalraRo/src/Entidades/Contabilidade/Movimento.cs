@@ -1,0 +1,114 @@
+using System;
+using GalraRo.Entidades.Comum;
+using GalraRo.Repositorios.Contabilidade;
+
+namespace GalraRo.Entidades.Contabilidade
+{
+    /// <summary>
+    /// Accounting movement; the constructor sets CID to 119.
+    /// </summary>
+    public class Movimento : ItemBaseEntity<Movimento, IMovimentoRepository>
+    {
+        #region [ Construtor ]
+        public Movimento()
+        {
+            CID = 119;
+        }
+        #endregion
+
+        #region [ Propriedades ]
+        public virtual Int32 OidAtoFinanceiro
+        {
+            get;
+            set;
+        }
+
+        public virtual Int32 OidPlanoDeContas
+        {
+            get;
+            set;
+        }
+
+        public virtual Int32 OidGrupo
+        {
+            get;
+            set;
+        }
+
+        public virtual String NomeExterno
+        {
+            get;
+            set;
+        }
+
+        public virtual Nullable<DateTime> Data
+        {
+            get;
+            set;
+        }
+
+        public virtual Nullable<Single> Contabilizado
+        {
+            get;
+            set;
+        }
+
+        public virtual String Arquivo
+        {
+            get;
+            set;
+        }
+
+        public virtual Int32 TwNumOrdNfe
+        {
+            get;
+            set;
+        }
+
+        public virtual Int32 TwNumOrdNfs
+        {
+            get;
+            set;
+        }
+        #endregion
+
+        /// <summary>
+        /// Fills defaults before saving and refuses to save without a chart of accounts.
+        /// </summary>
+        public override void SaveOrUpdate()
+        {
+            // These two checks run in order: an act below 7 sets the chart to 7, which triggers
+            // the exception further down.
+            if (this.OidAtoFinanceiro < 7)
+                this.OidPlanoDeContas = 7;
+
+            if (this.OidPlanoDeContas < 7)
+                this.OidAtoFinanceiro = 7;
+
+            // MinValue is stored as null.
+            if (this.Data == DateTime.MinValue)
+                this.Data = null;
+
+            if (this.NomeExterno == null)
+                this.NomeExterno = String.Empty;
+
+            if (this.Arquivo == null)
+                this.Arquivo = String.Empty;
+
+            if (this.OidGrupo <= 0)
+                this.OidGrupo = 7;
+
+            if (!this.Contabilizado.HasValue)
+                this.Contabilizado = 0F;
+
+            // Reached when the chart was missing or was set to 7 by the first check.
+            if (this.OidPlanoDeContas == 7)
+                throw new Core.Exceptions.DomainLayerException("Não é permitido gravar Movimento Contábil sem Plano de Contas.");
+
+            // Column handling runs before the base save, and the session is flushed straight away.
+            TratarColunasAntesDeSalvar();
+            base.SaveOrUpdate();
+            this.Flush();
+        }
+    }
+}

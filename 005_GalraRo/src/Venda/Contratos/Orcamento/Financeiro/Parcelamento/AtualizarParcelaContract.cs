@@ -1,0 +1,15 @@
+namespace GalraRo.Venda.Contratos.Orcamento.Financeiro.Parcelamento
+{
+    using System.Collections.Generic;
+
+    using GalraRo.Core;
+    using GalraRo.Financeiro.Contratos.Parcelamento;
+
+    /// <summary>
+    /// Installments to update for the payment method.
+    /// </summary>
+    public class AtualizarParcelaContract : ContractBase
+    {
+        public IList<ParcelaContract> ParcelasFormaPagamento { get; set; }
+    }
+}

@@ -1,0 +1,33 @@
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Wordprocessing;
+
+namespace GalraRo.OpenXml
+{
+  /// <summary>
+  /// Processes a container element by running its alias commands, then dispatching each child to
+  /// its own part type.
+  /// </summary>
+  public class BlockPart : ElementPart
+  {
+    public BlockPart(WordDocument wordDocument, OpenXmlElement element, object instance) : base(wordDocument, element, instance) { }
+
+    public override void Process()
+    {
+      ExecuteCommands();
+
+      // A hidden block skips all children, so nothing inside it is filled.
+      if (OpenXmlHelper.IsHidden(Element))
+        return;
+
+      foreach (var element in Element.Elements())
+      {
+        var elementPart = ElementPart.Create(WordDocument, element, Instance);
+
+        if (elementPart == null)
+          continue;
+
+        elementPart.Process();
+      }
+    }
+  }
+}

@@ -1,0 +1,44 @@
+using GalraRo.Core.Logging;
+using GalraRo.Core.Security.Credentials;
+using GalraRo.Entidades.Vendedor;
+using GalraRo.Integracao.Fenix;
+using GalraRo.Regras.Vendedor;
+using GalraRo.Vendedor.Contratos;
+
+namespace GalraRo.Vendedor.Regras
+{
+    public class VendedorRules : IVendedorRules
+    {
+        private const string VendedorClasse = "Vendedor";
+        private Entidades.Vendedor.Vendedor _vendedor;
+
+        public Entidades.Vendedor.Vendedor Autenticar(VendedorContract vendedor, UserCredential usuarioLogado)
+        {
+            var logMU = new LogMU("VendedorRules.Autenticar");
+            if (_vendedor == null || _vendedor.SenhaVendedor != vendedor.SenhaVendedor)
+            {
+                using (var fenixContext = new InvokeContext(FenixSession.GetCurrent(true), VendedorClasse))
+                {
+                    fenixContext.Call(o => o.LimparPropriedades());
+                    var resultadoLogin = fenixContext.Call(o => o.EfetuarLogin(vendedor.SenhaVendedor));
+                    if (resultadoLogin != null)
+                    {
+                        var vend = fenixContext.Execute<Entidades.Vendedor.Vendedor>((o, c) => o.ObterVendedor());
+                        vend.SenhaVendedor = vendedor.SenhaVendedor;
+                        vend.PossuiPermissaoFuncionalidade = true;
+
+                        if (!string.IsNullOrEmpty(vendedor.SiglaFuncionalidadeAValidar) && vend.OidUsuarioAssociado != null)
+                        {
+                            vend.PossuiPermissaoFuncionalidade = true;
+                        }
+
+                        _vendedor = vend;
+                        return vend;
+                    }
+                    return null;
+                }
+            }
+            return _vendedor;
+        }
+    }
+}

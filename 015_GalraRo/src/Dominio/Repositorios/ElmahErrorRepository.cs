@@ -1,0 +1,31 @@
+using System.Linq.Expressions;
+using NHibernate;
+using GalraRo.Data;
+using GalraRo.Domain.Orcamento.Entities.Loja;
+using GalraRo.Domain.Orcamento.Interfaces.Repositories.Loja;
+using GalraRo.Domain.Orcamento.Repositorios.Loja;
+using GalraRo.Entidades.Comum;
+using GalraRo.Entidades.DataLayer;
+using GalraRo.Entidades.Loja;
+using GalraRo.Repositorios.Comum;
+using GalraRo.Repositorios.Loja;
+using GalraRo.Spring.Data.NHibernate;
+using GalraRo.Data.Pagging;
+using GalraRo.Domain.Orcamento.Contracts.MeuMicro;
+using GalraRo.Domain.Orcamento.Entities.MeuMicro;
+using GalraRo.Domain.Orcamento.Contracts.Integracao;
+using System.Data.SqlClient;
+using GalraRo.Comum.Contratos;
+
+namespace GalraRo.Dominio.Repositorios
+{
+    /// <summary>
+    /// Repository for ELMAH error records. It adds no methods of its own beyond the base
+    /// repository.
+    /// </summary>
+    public class ElmahErrorRepository : RepositoryBase<ElmahError>, IElmahErrorRepository
+    {       
+        #region Métodos ...
+        #endregion
+    }
+}

@@ -1,0 +1,20 @@
+using NH = NHibernate;
+using NHibernate.Linq;
+using NHibernate.Criterion;
+
+using GalraRo.Entidades.Comum;
+using GalraRo.Repositorios.Comum;
+
+using GalraRo.Spring.Data.NHibernate;
+
+using Spring.Transaction.Interceptor;
+
+namespace GalraRo.Dominio.Repositorios
+{
+    /// <summary>
+    /// Repository for site error logs, with only inherited operations.
+    /// </summary>
+    public class MuLogErroSiteRepository : RepositoryBase<MuLogErroSite>, IMuLogErroSiteRepository
+    {
+    }
+}

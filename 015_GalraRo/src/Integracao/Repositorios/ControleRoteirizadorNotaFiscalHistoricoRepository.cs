@@ -1,0 +1,12 @@
+using GalraRo.Domain.Orcamento.Entities.Integracao;
+using GalraRo.Repositorios.Integracao;
+using GalraRo.Spring.Data.NHibernate;
+
+namespace GalraRo.Integracao.Repositorios {
+
+    /// <summary>
+    /// Repository with only base operations for invoice routing control history.
+    /// </summary>
+    public class ControleRoteirizadorNotaFiscalHistoricoRepository : RepositoryBase<ControleRoteirizadorNotaFiscalHistorico>, IControleRoteirizadorNotaFiscalHistoricoRepository {
+    }
+}
