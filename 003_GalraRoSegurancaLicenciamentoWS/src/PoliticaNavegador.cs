@@ -103,7 +103,7 @@ namespace GalraRo.Seguranca.Licenciamento.WS
         {
             var vindoDoMsi = !string.IsNullOrWhiteSpace(urlsDoInstalador)
                 ? urlsDoInstalador
-                : ConfigurationManager.AppSettings[ChaveAppConfig];
+                : ConfigurationManager.OpenExeConfiguration(typeof(PoliticaNavegador).Assembly.Location).AppSettings.Settings[ChaveAppConfig]?.Value;
 
             if (!string.IsNullOrWhiteSpace(vindoDoMsi))
                 return vindoDoMsi.Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries);

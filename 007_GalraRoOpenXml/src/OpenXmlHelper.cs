@@ -124,7 +124,7 @@ namespace GalraRo.OpenXml
         /// For "A#B" the value is read from property "B", the text after the first "#"; without "#"
         /// the whole name is used.
         /// </summary>
-        public static object GetInstanceValue(object instance, string propertyName)
+        public static object GetInstanceValue(this object instance, string propertyName)
         {
             // Resgata o nome e a classe da avaliação
             var values = propertyName.Split('#');

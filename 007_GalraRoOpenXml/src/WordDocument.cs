@@ -124,7 +124,7 @@ namespace GalraRo.OpenXml
                 }
             }
             
-            foreach (var element in Document.MainDocumentPart.Document.Body.Elements())
+            foreach (var element in Document.MainDocumentPart.Document.Body.Elements().ToList())
             {
                 var part = ElementPart.Create(this, element, Instance);
                 part?.Process();

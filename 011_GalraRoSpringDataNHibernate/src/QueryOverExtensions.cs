@@ -15,7 +15,7 @@ namespace GalraRo.Spring.Data.NHibernate
         {
             // The count runs on a clone with orders cleared, because ORDER BY in a count query is
             // useless and some databases reject it.
-            var queryRepo = query.Clone().ClearOrders();
+            var queryRepo = (IQueryOver<TEntity, TEntity>)query.Clone().ClearOrders();
 
             // A custom projection lets callers count distinct keys when joins would repeat root
             // rows; it must yield a single int.
@@ -49,7 +49,7 @@ namespace GalraRo.Spring.Data.NHibernate
         {
             // Same as the entity overload, but rows are read as T, so the query must project or
             // transform into T.
-            var queryRepo = query.Clone().ClearOrders();
+            var queryRepo = (IQueryOver<TEntity, TEntity>)query.Clone().ClearOrders();
 
             pageMessage.RowsCount = uniqueProjections != null
                                         ? queryRepo.SelectList(uniqueProjections).SingleOrDefault<int>()

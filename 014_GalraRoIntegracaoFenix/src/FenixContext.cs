@@ -43,7 +43,7 @@ namespace GalraRo.Integracao.Fenix
                 // In wrapper mode the COM objects live in the out-of-process wrapper keyed by
                 // session and suffix, so fenixWrapperId must not be null here or this line throws
                 // NullReferenceException.
-                using (var invokeContext = new InvokeContext2(idSessao, suffix:fenixWrapperId.Suffix, createIfNotExists:true))
+                using (var invokeContext = new InvokeContext2(idSessao, fenixWrapperIdSuffix:fenixWrapperId.Suffix, createIfNotExists:true))
                 {
                     // Each Resultado() call blocks for the result, so the configuration exists and
                     // has its return type set before SistemaFenix is created and connected.

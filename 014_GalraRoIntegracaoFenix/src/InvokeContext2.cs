@@ -25,11 +25,13 @@ namespace GalraRo.Integracao.Fenix
         public string ConnectionString { get; set; }
         public int Timeout { get; set; }
         LogMU LogChamadaDll { get; set; }
-        public InvokeContext2(int sessaoAplicativo, string connectionString = null, bool startSession = true, string fenixWrapperIdSuffix = null)
+        public InvokeContext2(int sessaoAplicativo, string connectionString = null, bool startSession = true, string fenixWrapperIdSuffix = null, bool createIfNotExists = false)
         {
             this.SessaoAplicativo = sessaoAplicativo;
             this.ConnectionString = connectionString ?? FenixConfig.ConnectionString;
             this.FenixWrapperId = new FenixWrapperId(sessaoAplicativo, fenixWrapperIdSuffix);
+            if (createIfNotExists && !FenixWrapperManager.ThereIsFenixWrapperRunning2(this.FenixWrapperId))
+                FenixWrapperManager.CreateFenixWrapperProcess(this.FenixWrapperId, debug: FenixConfig.Debug);
             this.Timeout = 6000;
             this.LogChamadaDll = new LogMU("CHAMADA_DLL_FENIX");
             if (startSession)
@@ -117,7 +119,7 @@ namespace GalraRo.Integracao.Fenix
 
                 var result = ProcessAndGetResult<Guid>(ret, nameof(CreateSessionInstance), null, className);
 
-                CallInstanceMethod(result.Resultado, "DefinirTipoRetornoDados", 
+                CallInstanceMethod(result.Resultado(), "DefinirTipoRetornoDados", 
                     new object[] { FenixConfig.TipoRetornoDados }, inicializar: true, computarTempoChamada: false);
 
                 if (FenixConfig.LogarChamadas)

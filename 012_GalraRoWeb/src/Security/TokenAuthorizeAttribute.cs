@@ -1,7 +1,6 @@
 using GalraRo.Core.Exceptions;
 using GalraRo.Core.Security;
 using GalraRo.Core.Security.Credentials;
-using GalraRo.Core.Security.JwtModel;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

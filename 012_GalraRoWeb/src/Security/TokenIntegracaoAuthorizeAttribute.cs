@@ -13,7 +13,7 @@ using Newtonsoft.Json;
 namespace GalraRo.Web.Security
 {
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
-    public class TokenIntegracaoAuthorizeAttribute : AuthorizeAttribute
+    public class TokenIntegracaoAuthorizeAttribute : System.Web.Http.AuthorizeAttribute
     {
         public override void OnAuthorization(HttpActionContext actionContext)
         {

@@ -1,5 +1,4 @@
 using GalraRo.Core.Enums;
-using GalraRo.Orcamento.Consts;
 using Newtonsoft.Json;
 using System;
 

@@ -1,9 +1,8 @@
-using Fenix.Comum.Entidade;
+using GalraRo.Core.Validators;
 using GalraRo.Cliente.Contratos;
 using GalraRo.Comum;
 using GalraRo.Comum.Contratos;
 using GalraRo.Core;
-using GalraRo.Core.Validators;
 using GalraRo.Entidades.Comum;
 using GalraRo.Regras.Cliente;
 using GalraRo.Repositorios.Cliente;
@@ -33,7 +32,7 @@ namespace GalraRo.Entidades.Cliente
 
         public Cliente() { }
 
-        public Cliente(dynamic dynamicInstance) : base(dynamicInstance) { }
+        public Cliente(dynamic dynamicInstance) : base((object)dynamicInstance) { }
 
         #endregion
 
@@ -253,7 +252,7 @@ namespace GalraRo.Entidades.Cliente
         /// Editing is blocked when BLOQ_END_COB_ORCAMENTO is "S". Otherwise an individual may
         /// always edit, and a company may edit unless ORCAMENTO_ALTERACAO_ENDERECO_CLIENTE is "S".
         /// </summary>
-        public virtual bool PermitirEditarEndereco => !Parametro.Igual("BLOQ_END_COB_ORCAMENTO", "S") && (TipoPessoa == TipoPessoa.PessoaFisica || !Parametro.Igual("ORCAMENTO_ALTERACAO_ENDERECO_CLIENTE", "S"));
+        public virtual bool PermitirEditarEndereco => !Parametro.Igual("BLOQ_END_COB_ORCAMENTO", "S") && (TipoPessoa == TipoPessoa.Fisica || !Parametro.Igual("ORCAMENTO_ALTERACAO_ENDERECO_CLIENTE", "S"));
 
         public virtual string RazaoSocial { get; set; }
 
@@ -306,7 +305,7 @@ namespace GalraRo.Entidades.Cliente
         /// Only CodigoTipoPessoa 46 counts as a company; every other value, including 0 on a new
         /// customer, is treated as an individual.
         /// </summary>
-        public virtual TipoPessoa TipoPessoa => CodigoTipoPessoa == 46 ? TipoPessoa.PessoaJuridica : TipoPessoa.PessoaFisica;
+        public virtual TipoPessoa TipoPessoa => CodigoTipoPessoa == 46 ? TipoPessoa.Juridica : TipoPessoa.Fisica;
 
         public virtual IList<Entidades.Vendedor.Vendedor> VendedoresRelacionados { get; set; }
 

@@ -1,7 +1,6 @@
 using GalraRo.Entidades.Comum;
 using GalraRo.Repositorios.Compra;
 using GalraRo.Spring.Data;
-using GalraRo.Spring.Util;
 using System;
 
 namespace GalraRo.Entidades.Compra

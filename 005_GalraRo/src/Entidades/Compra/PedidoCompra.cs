@@ -1,4 +1,3 @@
-using GalraRo.Core.Extension;
 using GalraRo.Domain.Orcamento.Entities.Compra;
 using GalraRo.Entidades.Empresa;
 using GalraRo.Repositorios.Compra;

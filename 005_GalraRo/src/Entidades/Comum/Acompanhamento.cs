@@ -81,10 +81,10 @@ namespace GalraRo.Entidades.Comum
 
             // An observation is required unless the type is one of the four configured types;
             // whitespace-only text counts as missing.
-            if (OidTipo != Parametro.IntValor("ORCAMENTO_OID_ACOMPANHAMENTO_APROVACAO_MOBILE") &&
-                OidTipo != Parametro.IntValor("ORCAMENTO_OID_ACOMPANHAMENTO_ORCAMENTO_MOBILE") &&
-                OidTipo != Parametro.IntValor("ORCAMENTO_OID_ACOMPANHAMENTO_PAGAMENTO") &&
-                OidTipo != Parametro.IntValor("ORCAMENTO_OID_ACOMPANHAMENTO_FATURADO") &&
+            if (OidTipo != Parametro.Obter<int>("ORCAMENTO_OID_ACOMPANHAMENTO_APROVACAO_MOBILE") &&
+                OidTipo != Parametro.Obter<int>("ORCAMENTO_OID_ACOMPANHAMENTO_ORCAMENTO_MOBILE") &&
+                OidTipo != Parametro.Obter<int>("ORCAMENTO_OID_ACOMPANHAMENTO_PAGAMENTO") &&
+                OidTipo != Parametro.Obter<int>("ORCAMENTO_OID_ACOMPANHAMENTO_FATURADO") &&
                 (string.IsNullOrEmpty(Observacao) || string.IsNullOrWhiteSpace(Observacao)))
                 throw new DomainLayerException("Acompanhamento - Não foi informado a observação");
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using GalraRo.Repositorios.Comum;
 using GalraRo.Spring.Data;
-using GalraRo.Infrastructure.CC.Spring.Data.NHibernate.Enumerators;
-using GalraRo.Infrastructure.CC.Spring.Data.NHibernate.Extensions.Query;
 using Spring.Util;
 
 namespace GalraRo.Entidades.Comum

@@ -1,8 +1,6 @@
 using GalraRo.Core;
 using GalraRo.Spring.Data;
 using Newtonsoft.Json;
-using GalraRo.Infrastructure.Data.Integracao.Fenix.Enumeradores;
-using GalraRo.CC.Rotinas;
 using GalraRo.Repositorios.Comum;
 using GalraRo.Entidades.Comum;
 using GalraRo.Regras.Comum;

@@ -1,5 +1,4 @@
 using GalraRo.Core;
-using GalraRo.CC.Rotinas;
 using GalraRo.Comum.Contratos;
 using GalraRo.Repositorios.Comum;
 using GalraRo.Spring.Data;

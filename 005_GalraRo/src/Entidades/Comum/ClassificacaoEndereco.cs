@@ -1,5 +1,4 @@
 using GalraRo.Core;
-using GalraRo.CC.Rotinas;
 using GalraRo.Spring.Data;
 using Newtonsoft.Json;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using GalraRo.Comum;
 using GalraRo.Comum.Contratos;
 using GalraRo.Entidades.Comum;
-using GalraRo.CC.Rotinas;
 using System.Linq;
 using System;
 using GalraRo.Repositorios.Comum;

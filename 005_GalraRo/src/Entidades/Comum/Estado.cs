@@ -1,4 +1,3 @@
-using GalraRo.CC.Rotinas;
 using GalraRo.Comum.Contratos;
 using GalraRo.Repositorios.Comum;
 using GalraRo.Spring.Data;

@@ -1,6 +1,5 @@
 using GalraRo.Entidades.Venda;
 using GalraRo.Repositorios.Comum;
-using GalraRo.Repositorios.Venda.ECommerce;
 using GalraRo.Spring.Data;
 using Spring.Data;
 using System;

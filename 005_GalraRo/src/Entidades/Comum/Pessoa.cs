@@ -9,7 +9,6 @@ using GalraRo.Entidades.Cliente;
 using GalraRo.Entidades.Financeiro;
 using GalraRo.Spring.Data;
 using GalraRo.Repositorios.Comum;
-using GalraRo.Domain.Financeiro.Entities.Comum;
 using GalraRo.Domain.Orcamento.Entities.Venda;
 using GalraRo.Entidades.Venda;
 using GalraRo.Core;

@@ -1,9 +1,7 @@
 using GalraRo.Core;
 using GalraRo.Entidades.Produto;
 using GalraRo.Core.Exceptions;
-using GalraRo.Integracao.PortalFenix.Repositorios.Comum;
 using GalraRo.Spring.Data;
-using GalraRo.Entidades.Integracoes.Fenix.Comum;
 
 namespace GalraRo.Entidades.Comum
 {

@@ -58,7 +58,7 @@ namespace GalraRo.Entidades.Comum
         {
             if (this.Item == null)
             {
-                Item = Item.Criar(Nome);
+                Item = Item.Criar(Nome, 0, (int)EnumEscopoItem.EnderecoEntrega);
                 Codigo = Item.Codigo;
             }
             else

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using GalraRo.Spring.Core;
 using GalraRo.Spring.Data;
 using GalraRo.Entidades.Comum;
 using GalraRo.Repositorios.Empresa;

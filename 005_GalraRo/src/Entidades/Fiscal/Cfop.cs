@@ -1,5 +1,4 @@
 using GalraRo.Repositorios.Fiscal;
-using GalraRo.Regras.Fiscal;
 using Newtonsoft.Json;
 using GalraRo.Seguranca;
 using GalraRo.Spring.Data;

@@ -49,7 +49,7 @@ namespace GalraRo.Entidades.Fiscal
         /// </summary>
         public virtual void Salvar()
         {
-            this.Repository.SaveOrUpdate(this);
+            Repository.SaveOrUpdate(this);
         }
     }
 }

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using GalraRo.Repositorios.Fornecedor;
-using GalraRo.Regras.Fornecedor;
 using Newtonsoft.Json;
 using GalraRo.Entidades.Produto.Estoque;
 using GalraRo.Entidades.Comum;
 using GalraRo.Entidades.Empresa;
 using GalraRo.Spring.Data;
-using GalraRo.Entidades.Financeiro.Titulo;
 using GalraRo.Entidades.Financeiro;
 using System.Collections.Immutable;
 

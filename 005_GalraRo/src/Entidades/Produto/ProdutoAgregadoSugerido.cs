@@ -1,8 +1,6 @@
 using GalraRo.Repositorios.Produto;
 using GalraRo.Spring.Data;
-using GalraRo.Calculos;
 using System.Collections.Generic;
-using GalraRo.Math;
 
 namespace GalraRo.Entidades.Produto
 {

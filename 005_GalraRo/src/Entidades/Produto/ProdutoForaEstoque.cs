@@ -2,7 +2,6 @@ using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json;
 using GalraRo.Spring.Data;
 using GalraRo.Core;
-using GalraRo.Calculos;
 
 using GalraRo.Repositorios.Produto;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -4,7 +4,6 @@ using GalraRo.Regras.Produto;
 using GalraRo.Spring.Data;
 using GalraRo.Core;
 using GalraRo.Comum;
-using GalraRo.Calculos;
 using System;
 
 namespace GalraRo.Entidades.Produto

@@ -1,4 +1,3 @@
-using GalraRo.Math;
 using System;
 
 namespace GalraRo.Entidades.Produto

@@ -1,5 +1,4 @@
 using GalraRo.Spring.Data;
-using GalraRo.Calculos;
 using System;
 using GalraRo.Repositorios.Produto;
 

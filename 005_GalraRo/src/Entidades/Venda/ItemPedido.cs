@@ -14,7 +14,6 @@ using GalraRo.Entidades.Produto.Estoque;
 using GalraRo.Entidades.Produto.Lote;
 using GalraRo.Entidades.Produto.Preco;
 using GalraRo.Entidades.Venda.Faturamento;
-using GalraRo.Entidades.Utils;
 using GalraRo.Entidades.Vendedor;
 using GalraRo.Repositorios.Produto.Estoque;
 using GalraRo.Repositorios.Produto.Lote;
@@ -692,11 +691,11 @@ namespace GalraRo.Entidades.Venda
                     Pedido.Situacao));
             if (Pedido.SituacaoConferencia != (short) SituacaoConferencia.AguardandoConferencia &&
                 Pedido.SituacaoConferencia != (short) SituacaoConferencia.ParcialmenteConferido &&
-                Pedido.SituacaoConferencia != (short) SituacaoConferencia.PedidoConferidoWMS)
+                Pedido.SituacaoConferencia != (short) SituacaoConferencia.ConferidoEConfirmado)
                 throw new ApplicationException(string.Format(
                     "Pedido [{0}] com a situação da conferência inválida[2]. - Situação atual [{1}]", Pedido.Numero,
                     Pedido.SituacaoConferencia));
-            if (SituacaoFaturamento != SituacaoDeFaturamentoItemPedido.AguardandoFaturamento)
+            if (SituacaoFaturamento != SituacaoDeFaturamentoItemPedido.NaoFaturado)
                 throw new ApplicationException(string.Format(
                     "Item pedido [{0}] do produto [{1}] com a situação do faturamento inválida. - Situação atual [{2}]",
                     Codigo, Produto.Codigo, SituacaoFaturamento));

@@ -24,7 +24,6 @@ using GalraRo.Financeiro;
 using GalraRo.Financeiro.Contratos;
 using GalraRo.Financeiro.Contratos.Parcelamento;
 using GalraRo.Infrastructure.CC.Core;
-using GalraRo.Infrastructure.CC.Spring.Data;
 using GalraRo.Repositorios.Comum;
 using GalraRo.Spring.Data;
 using GalraRo.Venda;
@@ -699,9 +698,9 @@ namespace GalraRo.Entidades.Venda
             orc.DataMarcadaEntrega = pedido.DataMarcada;
             orc.DataPrevisaoEntrega = pedido.PrevisaoEntrega;
             orc.DataValidade = pedido.DataValidade;
-            // Only conference states other than Mobile and NaoConferido get the read-only suffix.
+            // Only conference states other than NaoNecessitaDeConferencia and AguardandoConferencia get the read-only suffix.
             // In those two states the description keeps whatever Transform produced.
-            if (pedido.SituacaoConferencia != (int) GalraRo.Comum.SituacaoConferencia.Mobile && pedido.SituacaoConferencia != (int) GalraRo.Comum.SituacaoConferencia.NaoConferido)
+            if (pedido.SituacaoConferencia != (int) GalraRo.Comum.SituacaoConferencia.NaoNecessitaDeConferencia && pedido.SituacaoConferencia != (int) GalraRo.Comum.SituacaoConferencia.AguardandoConferencia)
             {
                 var descricaoSituacao = string.Empty;
 

@@ -25,6 +25,8 @@ using GalraRo.Spring.Data;
 using GalraRo.Venda.Contratos.Orcamento;
 using GalraRo.Venda.Contratos.Orcamento.Cancelamento;
 using GalraRo.Venda.Excecoes.Orcamento;
+using SituacaoVenda = GalraRo.Comum.SituacaoVenda;
+using TipoEntrega = GalraRo.Comum.TipoEntrega;
 using Spring.Transaction.Interceptor;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using GalraRo.Data;
+using GalraRo.Entidades.Fiscal.NotaFiscal.Saida;
 using GalraRo.Fiscal.Contratos.NotaFiscal;
 using GalraRo.Core;
 

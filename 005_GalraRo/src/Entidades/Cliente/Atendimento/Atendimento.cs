@@ -1,5 +1,4 @@
 using GalraRo.Regras.Cliente;
-using GalraRo.Regras.Cliente.Atendimento;
 using GalraRo.Regras.Vendedor;
 using GalraRo.Regras.Venda;
 using GalraRo.Repositorios.Cliente;

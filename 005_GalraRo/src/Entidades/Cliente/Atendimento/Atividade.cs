@@ -1,5 +1,4 @@
 using GalraRo.Data;
-using GalraRo.Regras.Cliente.Atendimento;
 using GalraRo.Repositorios.Cliente.Atendimento;
 using GalraRo.Repositorios.Comum;
 using GalraRo.Spring.Data;

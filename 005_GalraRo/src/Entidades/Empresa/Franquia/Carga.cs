@@ -4,7 +4,6 @@ using GalraRo.Entidades.Comum;
 using GalraRo.Repositorios.Comum;
 using GalraRo.Repositorios.Empresa.Franquia;
 using GalraRo.Spring.Data;
-using GalraRo.Spring.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;

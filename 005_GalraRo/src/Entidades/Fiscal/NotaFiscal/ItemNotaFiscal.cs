@@ -43,7 +43,7 @@ namespace GalraRo.Entidades.Fiscal.NotaFiscal
 
         public virtual double PrecoTotal { get; set; }
 
-        public virtual Produto.Produto Produto { get; set; }
+        public virtual Produto Produto { get; set; }
 
         public virtual decimal Quantidade { get; set; }
 

@@ -1,9 +1,7 @@
-using GalraRo.Core.Entity;
 using GalraRo.Entidades.Empresa;
 using GalraRo.Entidades.Produto;
 using GalraRo.Repositorios.Produto.Estoque;
 using GalraRo.Spring.Data;
-using GalraRo.Spring.Data.Attributes;
 
 namespace GalraRo.Entidades.Produto.Estoque
 {

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Diagnostics;
 using GalraRo.Core;
-using GalraRo.Core.Entity;
 using GalraRo.Core.Exceptions;
 using GalraRo.Core.Logging;
 using GalraRo.Entidades.Comum;
@@ -10,7 +9,6 @@ using GalraRo.Entidades.Empresa;
 using GalraRo.Entidades.Produto;
 using GalraRo.Repositorios.Produto.Estoque;
 using GalraRo.Spring.Data;
-using GalraRo.Spring.Data.Attributes;
 using Spring.Transaction.Interceptor;
 
 namespace GalraRo.Entidades.Produto.Estoque

@@ -1,6 +1,5 @@
 using System;
 using GalraRo.Core;
-using GalraRo.Core.Entity;
 using GalraRo.Entidades.Comum;
 using GalraRo.Entidades.Empresa;
 using GalraRo.Entidades.Produto.Lote;
@@ -9,7 +8,6 @@ using GalraRo.Regras.Seguranca;
 using GalraRo.Repositorios.Produto.Estoque;
 using GalraRo.Security;
 using GalraRo.Spring.Data;
-using GalraRo.Spring.Data.Attributes;
 
 namespace GalraRo.Entidades.Produto.Estoque
 {

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using GalraRo.Comum;
 using GalraRo.Core;
-using GalraRo.Math;
 using GalraRo.Entidades.Comum;
 
 namespace GalraRo.Entidades.Produto.Lote

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using GalraRo.Spring.Data;
 using GalraRo.Comum;
 using GalraRo.Core;
-using GalraRo.Math;
 
 namespace GalraRo.Entidades.Produto.Lote
 {

@@ -1,5 +1,3 @@
-using GalraRo.Infrastructure.CC.Core.TypeExtension;
-using GalraRo.Math;
 using GalraRo.Repositorios.Produto.Preco;
 using GalraRo.Spring.Data;
 using System;

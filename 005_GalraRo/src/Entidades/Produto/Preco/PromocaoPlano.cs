@@ -1,10 +1,8 @@
 using Common.Logging;
 using GalraRo.Core.Exceptions;
 using GalraRo.Entidades.Comum;
-using GalraRo.Math;
 using GalraRo.Repositorios.Comum;
 using GalraRo.Repositorios.Financeiro;
-using GalraRo.Infrastructure.Data.Contratos.Vendas;
 using GalraRo.Spring.Data;
 
 namespace GalraRo.Entidades.Produto.Preco

@@ -1,8 +1,5 @@
 using GalraRo.Comum;
 using GalraRo.Core.Enums;
-using GalraRo.Entidades.Catalogo;
-using GalraRo.Estoque;
-using GalraRo.Repositorios.Catalogo;
 using GalraRo.Repositorios.Vendedor;
 using GalraRo.Spring;
 using GalraRo.Spring.Data;

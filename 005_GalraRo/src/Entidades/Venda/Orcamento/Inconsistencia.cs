@@ -3,7 +3,6 @@ using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Spring.Data;
 using Newtonsoft.Json;
 using GalraRo.Comum;
-using GalraRo.Entidades.Catalogo;
 using GalraRo.Venda;
 
 namespace GalraRo.Entidades.Venda.Orcamento

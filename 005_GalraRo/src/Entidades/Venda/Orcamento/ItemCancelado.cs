@@ -1,6 +1,4 @@
-using GalraRo.Entidades.Catalogo;
 using GalraRo.Entidades.Produto;
-using GalraRo.Estoque;
 using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Spring.Data;
 

@@ -6,8 +6,6 @@ using GalraRo.Entidades.Cliente;
 using GalraRo.Entidades.Comum;
 using GalraRo.Entidades.Empresa;
 using GalraRo.Entidades.Produto;
-using GalraRo.Entidades.RegraNegocio.Pesquisa;
-using GalraRo.Entidades.Util;
 using GalraRo.Regras.Comum;
 using GalraRo.Regras.Produto;
 using GalraRo.Regras.Venda.Orcamento;
@@ -23,14 +21,10 @@ using GalraRo.Produto.Contratos;
 using GalraRo.Produto.Contratos.Estoque;
 using GalraRo.Venda.Contratos.Orcamento.Produto;
 using GalraRo.Venda.Contratos.Orcamento;
-using GalraRo.Venda.Contratos.Orcamento.Produto.Pesquisa;
-using GalraRo.Venda.Contratos.Estoque;
 using GalraRo.Entidades;
 using GalraRo.Domain.Orcamento.Entities.Cliente;
 using GalraRo.Repositorios.Cliente;
 using GalraRo.Domain.Orcamento.Entities.Produto;
-using GalraRo.Infrastructure.Integracao;
-using GalraRo.Integracao.OBras;
 
 namespace GalraRo.Entidades.Venda.Orcamento
 {

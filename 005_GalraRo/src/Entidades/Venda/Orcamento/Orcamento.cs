@@ -447,10 +447,10 @@ namespace GalraRo.Entidades.Venda.Orcamento
             get
             {
                 return (!Parametro.Igual("BLOQUEAR_IMPRESSAO_ORCAMENTO_AGUARDANDO_LIBERACAO", "S")
-                            || Situacao != SituacaoVenda.AguardandoLiberacao)
+                            || Situacao != GalraRo.Comum.SituacaoVenda.AguardandoLiberacao)
 
                         && (!Parametro.Igual("BLOQUEAR_IMPRESSAO_ORCAMENTO_PENDENTE", "S")
-                            || Situacao != SituacaoVenda.Pendente);
+                            || Situacao != GalraRo.Comum.SituacaoVenda.Pendente);
             }
         }
 
@@ -522,7 +522,7 @@ namespace GalraRo.Entidades.Venda.Orcamento
             }
         }
         public bool RequisitarFinalidadeVenda { get; set; }
-        public SituacaoVenda? Situacao { get; set; }
+        public GalraRo.Comum.SituacaoVenda? Situacao { get; set; }
         public double SequencialAlteracao { get; set; }
         public bool SomenteLeitura { get; set; }
 
@@ -682,7 +682,7 @@ namespace GalraRo.Entidades.Venda.Orcamento
         public string? FormaDePagarPrazoMedioLiberado { get; set; }
         public double PrazoMedioLiberado { get; set; }
         public double FreteLiberado { get; set; }
-        public SituacaoVenda? SituacaoLiberado { get; set; }
+        public GalraRo.Comum.SituacaoVenda? SituacaoLiberado { get; set; }
         public bool PreencheuPrazoMedioLiberado { get; set; }
         public bool PreencheuFreteLiberado { get; set; }
         /// <summary>

@@ -122,7 +122,7 @@ namespace GalraRo.Entidades.Venda.Orcamento
         /// Situacao da venda
         /// </summary>
         [JsonProperty("sitven")]
-        public SituacaoVenda? SituacaoVenda { get; set; }
+        public GalraRo.Comum.SituacaoVenda? SituacaoVenda { get; set; }
 
         /// <summary>
         /// código da situação da venda

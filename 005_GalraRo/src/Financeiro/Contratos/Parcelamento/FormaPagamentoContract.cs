@@ -1,7 +1,5 @@
 using GalraRo.Core;
 using GalraRo.Core.Reflection;
-using GalraRo.Core.Formats;
-using GalraRo.Core.Extensions.Format;
 
 namespace GalraRo.Financeiro.Contratos.Parcelamento
 {

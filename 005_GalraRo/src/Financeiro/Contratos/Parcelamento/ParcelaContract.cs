@@ -2,8 +2,6 @@ using System;
 using GalraRo.Core;
 using GalraRo.Core.Reflection;
 using GalraRo.Core.Serialization;
-using GalraRo.Core.Formats;
-using GalraRo.Core.Extensions.Format;
 
 namespace GalraRo.Financeiro.Contratos.Parcelamento
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using GalraRo.Core;
 using GalraRo.Core.Reflection;
-using GalraRo.Core.Formats;
-using GalraRo.Core.Extensions.Format;
 
 namespace GalraRo.Financeiro.Contratos.Parcelamento
 {

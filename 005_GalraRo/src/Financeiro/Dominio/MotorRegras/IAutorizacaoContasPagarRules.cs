@@ -2,7 +2,6 @@ using GalraRo.Core;
 using GalraRo.Data.Pagging;
 using GalraRo.Financeiro.Dominio.Entidades;
 using GalraRo.Financeiro.Dominio.Entidades.AutorizacaoContasPagar;
-using GalraRo.Financeiro.Dominio.Entidades.ContasPagar;
 
 namespace GalraRo.Financeiro.Dominio.MotorRegras
 {

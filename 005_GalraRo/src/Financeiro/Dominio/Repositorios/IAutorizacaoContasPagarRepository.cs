@@ -20,7 +20,7 @@ namespace GalraRo.Financeiro.Dominio.Repositorios
         /// <summary>
         /// Lista os fornecedores do fixo de fornecedor.
         /// </summary>
-        PageMessage<Fornecedor> ConsultarFornecedoresNota();
+        PageMessage<Entidades.Fornecedor> ConsultarFornecedoresNota();
 
         /// <summary>
         /// Lista a duplicata da nota

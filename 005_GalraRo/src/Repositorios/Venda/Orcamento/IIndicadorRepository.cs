@@ -1,7 +1,6 @@
 using GalraRo.Core;
 using GalraRo.Data.Pagging;
 using GalraRo.Entidades.Cliente;
-using GalraRo.Integracao.FENIX.Extensions;
 using GalraRo.Venda.Contratos.Orcamento.Cliente;
 
 namespace GalraRo.Repositorios.Venda.Orcamento

@@ -9,7 +9,6 @@ using GalraRo.Domain.Orcamento.Entities.Integracao;
 using GalraRo.Entidades.Financeiro;
 using GalraRo.Fiscal.Contratos;
 using GalraRo.Integracao.Contratos;
-using GalraRo.Integracao.FENIX.Extensions;
 using GalraRo.Venda.Contratos.Orcamento;
 using System.Collections.Generic;
 using Pedido = GalraRo.Entidades.Venda.Pedido;

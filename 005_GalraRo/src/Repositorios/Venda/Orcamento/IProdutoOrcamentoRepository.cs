@@ -4,7 +4,6 @@ using GalraRo.Data.Pagging;
 using GalraRo.Entidades.Produto;
 using GalraRo.Entidades.Produto.Lote;
 using GalraRo.Entidades.Venda.Orcamento;
-using GalraRo.Integracao.FENIX.Extensions;
 using GalraRo.Produto.Contratos;
 
 namespace GalraRo.Repositorios.Venda.Orcamento

@@ -1,6 +1,5 @@
 using GalraRo.Core;
 using GalraRo.Entidades.Venda.Orcamento;
-using GalraRo.Integracao.FENIX.Extensions;
 using System.Collections.Generic;
 
 namespace GalraRo.Repositorios.Venda.Orcamento

@@ -1,7 +1,6 @@
 using GalraRo.Core;
 using GalraRo.Entidades.Transporte;
 using GalraRo.Entidades.Venda.Orcamento;
-using GalraRo.Integracao.FENIX.Extensions;
 using System.Collections.Generic;
 
 namespace GalraRo.Repositorios.Venda.Orcamento

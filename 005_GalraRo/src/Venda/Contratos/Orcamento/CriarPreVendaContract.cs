@@ -1,4 +1,3 @@
-using GalraRo.Cliente.Contratos.Documentos;
 using GalraRo.Core;
 using System;
 using System.Collections.Generic;

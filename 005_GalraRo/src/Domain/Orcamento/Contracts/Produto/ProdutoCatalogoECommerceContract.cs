@@ -4,7 +4,6 @@ namespace GalraRo.Domain.Orcamento.Contracts.Produto
 
 
     using GalraRo.Core;
-    using GalraRo.Domain.Orcamento.Entities.Enum;
     using Newtonsoft.Json;
 
     #endregion usings

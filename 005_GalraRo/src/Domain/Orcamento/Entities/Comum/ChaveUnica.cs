@@ -1,5 +1,4 @@
 using GalraRo.Core;
-using GalraRo.Core.Extensions;
 using GalraRo.Domain.Orcamento.Interfaces.Repositories.Comum;
 using GalraRo.Entidades.Comum;
 using GalraRo.Spring.Data;

@@ -15,10 +15,8 @@ using GalraRo.Repositorios.Fiscal.NotaFiscal.Saida;
 using GalraRo.Repositorios.Financeiro;
 using GalraRo.Core.Reflection;
 using GalraRo.Entidades.Financeiro;
-using GalraRo.Entidades.Preco;
 using GalraRo.Entidades.Venda;
 using GalraRo.Spring;
-using GalraRo.Repositorios.Ecommerce;
 
 namespace GalraRo.Entidades.Fiscal.NotaFiscal.Entrada
 {

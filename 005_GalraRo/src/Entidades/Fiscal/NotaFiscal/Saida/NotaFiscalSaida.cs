@@ -13,6 +13,7 @@ using System.Linq;
 using Spring.Transaction.Interceptor;
 using System.Data;
 using GalraRo.Entidades.Cliente;
+using GalraRo.Entidades.Empresa;
 using GalraRo.Entidades.Fornecedor;
 
 namespace GalraRo.Entidades.Fiscal.NotaFiscal.Saida

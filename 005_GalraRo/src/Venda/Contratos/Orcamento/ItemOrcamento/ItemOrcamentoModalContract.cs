@@ -3,7 +3,6 @@ namespace GalraRo.Venda.Contratos.Orcamento.ItemOrcamento
     using System;
 
     using GalraRo.Produto.Contratos;
-    using GalraRo.Cliente.Contratos.CentroCusto;
     using GalraRo.Core;
     using GalraRo.Core.Reflection;
 

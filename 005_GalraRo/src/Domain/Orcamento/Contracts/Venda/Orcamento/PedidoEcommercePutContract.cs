@@ -1,5 +1,4 @@
 using GalraRo.Venda.Contratos;
-using GalraRo.Venda.Enums;
 using System;
 
 namespace GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento

@@ -24,7 +24,7 @@ namespace GalraRo.Domain.Orcamento.Entities.Compra.Conferencia
         public virtual IList<ConferePedidoItem> Itens { get; set; }
         public virtual IList<ConferePedidoItemLote> Lotes { get; set; }
 
-        public virtual Produto Produto { get; set; }
+        public virtual GalraRo.Entidades.Produto.Produto Produto { get; set; }
         public virtual PedidoCompra PedidoCompra { get; set; }
         public virtual NotaFiscalEntrada NotaFiscalEntrada { get; set; }
 

@@ -3,10 +3,8 @@ using GalraRo.Comum;
 using GalraRo.Core;
 using GalraRo.Data;
 using GalraRo.Data.Pagging;
-using GalraRo.Domain.Orcamento.Contracts.Venda.Pedido;
 using GalraRo.Domain.Orcamento.Entities.Fiscal.NotaFiscal;
 using GalraRo.Domain.Orcamento.Entities.Seguranca;
-using GalraRo.Seguranca.Enums;
 
 namespace GalraRo.Domain.Orcamento.Interfaces.Repositories.Fiscal.NotaFiscal
 {

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+
+namespace GalraRo.Data.Pagging
+{
+    /// <summary>
+    /// One page of a query: its first row (StartIndex), its size, the number (1-based) of the
+    /// page and the total of rows the query has.
+    /// </summary>
+    public class PageMessage
+    {
+        public int StartIndex { get; set; }
+        public int PageSize { get; set; }
+        public int RowsCount { get; set; }
+        public int ActualPage { get; set; }
+    }
+
+    /// <summary>
+    /// A page and the rows on it.
+    /// </summary>
+    public class PageMessage<T> : PageMessage
+    {
+        public PageMessage()
+        {
+        }
+
+        public PageMessage(int startIndex, int pageSize, int rowsCount, IList<T> entities, int actualPage)
+        {
+            StartIndex = startIndex;
+            PageSize = pageSize;
+            RowsCount = rowsCount;
+            Entities = entities;
+            ActualPage = actualPage;
+        }
+
+        public IList<T> Entities { get; set; }
+
+        public bool HasEntities => Entities != null && Entities.Count > 0;
+    }
+}

@@ -1,0 +1,11 @@
+namespace GalraRo.Comum
+{
+    /// <summary>
+    /// Classification category of a person (the code of the category record).
+    /// </summary>
+    public enum CategoriaPessoa
+    {
+        Fornecedor = 2401,
+        Financeira = 17752
+    }
+}

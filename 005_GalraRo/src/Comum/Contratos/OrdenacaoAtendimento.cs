@@ -1,0 +1,6 @@
+namespace GalraRo.Comum.Contratos
+{
+    public enum OrdenacaoAtendimento
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using GalraRo.Core;
+
+namespace GalraRo.Comum.Contratos
+{
+    public class PesquisaPadraoIntegracaoContract : PesquisaPadraoContract
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using GalraRo.Core;
+using GalraRo.Data;
+using GalraRo.Domain.Orcamento.Entities.AgendamentoServico;
+
+namespace GalraRo.Domain.Orcamento.Interfaces.Repositories.AgendamentoServico
+{
+    [ObjectMap("HistoricoProdutoRepository")]
+    public interface IHistoricoProdutoRepository : IRepositoryBase<HistoricoProduto>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using GalraRo.Core;
+using GalraRo.Data;
+using GalraRo.Entidades.Venda.SimulacaoPreco;
+
+namespace GalraRo.Domain.Orcamento.Interfaces.Repositories.Venda.SimulacaoPreco
+{
+    [ObjectMap("DespesaVendasRepository")]
+    public interface IDespesaVendasRepository : IRepositoryBase<DespesaVendas>
+    {
+    }
+}

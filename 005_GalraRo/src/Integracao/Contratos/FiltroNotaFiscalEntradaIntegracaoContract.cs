@@ -1,0 +1,9 @@
+using GalraRo.Comum.Contratos;
+using GalraRo.Core;
+
+namespace GalraRo.Integracao.Contratos
+{
+    public class FiltroNotaFiscalEntradaIntegracaoContract : PesquisaPadraoContract
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using GalraRo.Core;
+
+namespace GalraRo.Integracao.Contratos
+{
+    public class VerificarDisponibilidadeContract : ContractBase
+    {
+    }
+}

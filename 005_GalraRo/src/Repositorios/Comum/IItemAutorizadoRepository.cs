@@ -1,0 +1,11 @@
+using GalraRo.Core;
+using GalraRo.Data;
+using GalraRo.Entidades.Comum;
+
+namespace GalraRo.Repositorios.Comum
+{
+    [ObjectMap("ItemAutorizadoRepository")]
+    public interface IItemAutorizadoRepository : IRepositoryBase<ItemAutorizado>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using GalraRo.Core;
+using GalraRo.Data;
+using GalraRo.Entidades.Empresa.Franquia;
+
+namespace GalraRo.Repositorios.Empresa.Franquia
+{
+    [ObjectMap("LogCargaRepository")]
+    public interface ILogCargaRepository : IRepositoryBase<LogCarga>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using GalraRo.Core;
+using GalraRo.Data;
+using GalraRo.Entidades.Financeiro;
+
+namespace GalraRo.Repositorios.Financeiro
+{
+    [ObjectMap("PagamentoRepository")]
+    public interface IPagamentoRepository : IRepositoryBase<Pagamento>
+    {
+    }
+}

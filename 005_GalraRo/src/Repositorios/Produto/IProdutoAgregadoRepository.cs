@@ -1,0 +1,11 @@
+using GalraRo.Core;
+using GalraRo.Data;
+using GalraRo.Domain.Orcamento.Entidades.NH.Produto;
+
+namespace GalraRo.Repositorios.Produto
+{
+    [ObjectMap("ProdutoAgregadoRepository")]
+    public interface IProdutoAgregadoRepository : IRepositoryBase<ProdutoAgregado>
+    {
+    }
+}

@@ -1,0 +1,1 @@
+<%@ Application Inherits="GalraRo.Web.Example.MvcApplication" Language="C#" %>
