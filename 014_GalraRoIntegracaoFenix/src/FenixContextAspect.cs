@@ -5,7 +5,7 @@ using GalraRo.Spring;
 
 namespace GalraRo.Integracao.Fenix
 {
-    public class FenixContextAspect : ObjectBase, IMethodInterceptor
+    public class FenixContextAspect : Spring.ObjectBase, IMethodInterceptor
     {
         #region IMethodInterceptor Members
 

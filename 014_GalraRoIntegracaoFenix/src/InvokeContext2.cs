@@ -6,6 +6,7 @@ using GalraRo.Security;
 using GalraRo.Data.Pagging;
 using GalraRo.Infrastructure.CC.Core;
 using GalraRo.Infrastructure.CC.Core.FunctionalUtils;
+using LocalizacaoEmChamada = GalraRo.Infrastructure.CC.Core.LocalizacaoEmChamada;
 using GalraRo.Infrastructure.Data.Integracao.Fenix.Exceptions;
 using Newtonsoft.Json;
 using System;

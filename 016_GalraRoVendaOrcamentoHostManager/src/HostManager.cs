@@ -59,7 +59,7 @@ namespace GalraRo.Venda.Orcamento.Host.Manager
                 }
 
                 if (!Hosts.TryGetValue(sessionId, out var host) || !IsListening(host.WcfPort))
-                    Hosts[sessionId] = host = Start(sessionId);
+                    Hosts[sessionId] = host = FindOrStart(sessionId);
 
                 host.LastAccess = DateTime.Now;
                 return host.GetWcfFullAddress() + serviceName;
@@ -68,10 +68,10 @@ namespace GalraRo.Venda.Orcamento.Host.Manager
 
         /// <summary>
         /// Takes the first pair of ports, from the settings "wcfPort"/"wcfMexPort" on in steps of
-        /// two, that no known host holds and nothing listens on, and starts the host program there
-        /// with the arguments "sessionId wcfPort wcfMexPort"; waits until it listens.
+        /// two, that no known host holds: a host already listening there is used; on a free pair
+        /// the host program starts with the arguments "sessionId wcfPort wcfMexPort" and is waited for.
         /// </summary>
-        private static Host Start(int sessionId)
+        private static Host FindOrStart(int sessionId)
         {
             var host = Enumerable.Range(0, 1000)
                 .Select(i => new Host
@@ -82,8 +82,10 @@ namespace GalraRo.Venda.Orcamento.Host.Manager
                     MinutesToTimeOut = Setting("minutesToTimeOut", 20)
                 })
                 .First(h => Hosts.Values.All(k => k.WcfPort != h.WcfPort && k.WcfMexPort != h.WcfMexPort)
-                            && !IsListening(h.WcfPort) && !IsListening(h.WcfMexPort))
+                            && (IsListening(h.WcfPort) || !IsListening(h.WcfMexPort)))
                 .ValidatePorts();
+            if (IsListening(host.WcfPort))
+                return host.UpdateAddresses();
 
             var processo = Process.Start(new ProcessStartInfo(Config["executable"], $"{sessionId} {host.WcfPort} {host.WcfMexPort}")
             {
@@ -105,9 +107,10 @@ namespace GalraRo.Venda.Orcamento.Host.Manager
         {
             try
             {
-                Process.GetProcessById(host.ProcessId).Kill();
+                if (host.ProcessId > 0)
+                    Process.GetProcessById(host.ProcessId).Kill();
             }
-            catch (ArgumentException)
+            catch (Exception e) when (e is ArgumentException || e is InvalidOperationException)
             {
                 // already ended
             }

@@ -13,17 +13,11 @@ namespace DotNetOpenAuth.OAuth2
     public interface IAuthorizationState
     {
         string AccessToken { get; set; }
-        string RefreshToken { get; set; }
-        DateTime? AccessTokenExpirationUtc { get; set; }
-        Uri Callback { get; set; }
     }
 
     public class AuthorizationState : IAuthorizationState
     {
         public string AccessToken { get; set; }
-        public string RefreshToken { get; set; }
-        public DateTime? AccessTokenExpirationUtc { get; set; }
-        public Uri Callback { get; set; }
     }
 
     public class AuthorizationServerDescription
@@ -93,15 +87,7 @@ namespace DotNetOpenAuth.OAuth2
                 if (!response.IsSuccessStatusCode)
                     throw new ProtocolException($"Token endpoint answered {(int)response.StatusCode}: {body}");
 
-                var token = JObject.Parse(body);
-                var expiresIn = (int?)token["expires_in"];
-                return new AuthorizationState
-                {
-                    AccessToken = (string)token["access_token"],
-                    RefreshToken = (string)token["refresh_token"],
-                    AccessTokenExpirationUtc = expiresIn.HasValue ? DateTime.UtcNow.AddSeconds(expiresIn.Value) : (DateTime?)null,
-                    Callback = callback,
-                };
+                return new AuthorizationState { AccessToken = (string)JObject.Parse(body)["access_token"] };
             }
         }
     }

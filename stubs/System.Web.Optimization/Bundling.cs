@@ -16,15 +16,12 @@ namespace System.Web.Optimization
     /// <summary>The request a bundle is built for.</summary>
     public class BundleContext
     {
-        public BundleContext(HttpContextBase context, string bundleVirtualPath)
+        public BundleContext(HttpContextBase context)
         {
             HttpContext = context;
-            BundleVirtualPath = bundleVirtualPath;
         }
 
         public HttpContextBase HttpContext { get; private set; }
-
-        public string BundleVirtualPath { get; private set; }
     }
 
     /// <summary>The bundle's content and the files it came from, as the transforms leave them.</summary>

@@ -10,5 +10,7 @@ namespace GalraRo.Core
         public static T _<T>(string json) => string.IsNullOrEmpty(json) ? default(T) : JsonConvert.DeserializeObject<T>(json);
 
         public static T Deserialize<T>(string json) => _<T>(json);
+        public static T From<T>(string json) => _<T>(json);
+        public static T To<T>(string json) => _<T>(json);
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Runtime.ExceptionServices;
+using GalraRo.Core.Contexts;
+using GalraRo.Core.Exceptions;
 
 namespace GalraRo.Core
 {
@@ -59,5 +61,49 @@ namespace GalraRo.Core
         public T ResultadoSeguro(bool isDeserializar = false, bool usarOperacaoAtual = false) => Falhou ? default(T) : Valor;
 
         public T _(bool isDeserializar, bool usarOperacaoAtual) => ResultadoSeguro(isDeserializar, usarOperacaoAtual);
+
+        public T Match() => Resultado();
+
+        public R Match<R>(Func<T, R> sucesso, Func<Exception, R> falha) => Falhou ? falha(Erro?.Excecao) : sucesso(Valor);
+
+        public T Is() => Resultado();
+
+        /// <summary>
+        /// The value; a value the component rejected with a message to the user (on a failure or
+        /// a success with warnings) raises that message as a domain exception.
+        /// </summary>
+        public T IsMayBeInvalid()
+        {
+            if (!string.IsNullOrEmpty(Erro?.MensagemUsuario)) throw new DomainLayerException(Erro.MensagemUsuario, Erro.Excecao);
+            return Resultado();
+        }
+
+        /// <summary>
+        /// The value; a failure is raised as a domain exception with the user's message (or the
+        /// technical one), and with lancarAvisos the warnings of a success too.
+        /// </summary>
+        public T OkayOrThrowDomain(bool lancarAvisos = true)
+        {
+            if (Falhou) throw new DomainLayerException(Erro?.MensagemUsuario ?? Erro?.Excecao?.Message ?? Erro?.MensagemTecnica, Erro?.Excecao);
+            if (lancarAvisos && !string.IsNullOrEmpty(Erro?.MensagemUsuario)) throw new DomainLayerException(Erro.MensagemUsuario) { Level = ErrorLevel.Alerta };
+            return Valor;
+        }
+
+        /// <summary>
+        /// The value; the message the component left for the user is shown when exibirMensagens
+        /// is true: raised now (lancarExcecao) or kept as a warning of the thread's context, which
+        /// raises it when the service call ends.
+        /// </summary>
+        public T ManageUserMessages(bool exibirMensagens = true, bool lancarExcecao = true)
+        {
+            var valor = Resultado();
+            var mensagem = string.IsNullOrEmpty(Erro?.MensagemUsuario) ? LogUsuario : Erro.MensagemUsuario;
+            if (exibirMensagens && !string.IsNullOrEmpty(mensagem))
+            {
+                if (lancarExcecao) throw new DomainLayerException(mensagem) { Level = ErrorLevel.Info };
+                ThreadContext.Current.WarnMessages.Add(mensagem);
+            }
+            return valor;
+        }
     }
 }

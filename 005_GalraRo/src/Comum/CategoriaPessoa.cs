@@ -5,7 +5,7 @@ namespace GalraRo.Comum
     /// </summary>
     public enum CategoriaPessoa
     {
-        Fornecedor = 2401,
+        Fornecedor = 2125,
         Financeira = 17752
     }
 }

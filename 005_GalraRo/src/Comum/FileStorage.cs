@@ -1,10 +1,10 @@
-using GalraRo.Web;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Configuration;
 using System.IO;
 using System.Web;
 using System.Net;
+using GalraRo.Web;
 using System;
 
 namespace GalraRo.Comum

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using GalraRo.Core;
 using GalraRo.Core.Reflection;
 using GalraRo.Data.Pagging;
-using GalraRo.Vendedor.Contratos;
 using Xunit;
 
 namespace GalraRo.Tests.Core
@@ -44,6 +43,23 @@ namespace GalraRo.Tests.Core
         {
             public virtual Pessoa Cliente { get; set; }
             public virtual decimal Total { get; set; }
+        }
+
+        public class VendedorBaseContract : ContractBase
+        {
+            public string CodigoVendedor { get; set; }
+            public string Nome { get; set; }
+            [Map("Filial.Codigo")] public string CodigoFilial { get; set; }
+            [Map("Pessoa.Codigo")] public int Oid { get; set; }
+            [Map("UltimoNumeroPedido")] public int? UltimoPedido { get; set; }
+        }
+
+        public class VendedorContract : VendedorBaseContract
+        {
+            [Map("Filial.Descricao")] public string Filial { get; set; }
+            [Map("Filial.Oid")] public int OidFilial { get; set; }
+            [Map("Pessoa.Nome")] public string NomePessoa { get; set; }
+            [Map("UltimoNumeroPedido")] public new int? UltimoPedido { get; set; }
         }
 
         public class FilialResumoContract : ContractBase

@@ -1,6 +1,9 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
 using GalraRo.Core.Exceptions;
 using GalraRo.Spring.Services;
+using GalraRo.Tests.Spring;
 using GalraRo.Venda.Orcamento.Host.Manager;
 using GalraRo.Venda.Orcamento.Host.Manager.Wcf;
 using Xunit;
@@ -10,13 +13,21 @@ namespace GalraRo.Tests.Data
     public class HostTests
     {
         [Fact]
-        public void HostManagerBuildsTheServiceAddressOfTheContextsContract()
-        {
-            var servico = HostManager.GetServiceNameFromFullNameRuntimeType(typeof(ServiceContext<IComumService>).FullName);
-            var host = new Host { Address = "net.tcp://localhost/", WcfPort = 8600, WcfMexPort = 8601 }.ValidatePorts();
-            Assert.Equal("net.tcp://localhost:8600/ComumService", host.GetWcfFullAddress() + servico);
-            Assert.Equal("net.tcp://localhost:8601/", host.GetWcMexfFullAddress());
-        }
+        public void HostManagerFindsTheHostRunningOnItsPortAndGivesTheServiceAddress() =>
+            Assert.Equal("net.tcp://localhost:18523/ComumService", SpringDomain.Run(() =>
+            {
+                var host = new TcpListener(IPAddress.Loopback, 18523);
+                host.Start();
+                try
+                {
+                    var servico = HostManager.GetServiceNameFromFullNameRuntimeType(typeof(ServiceContext<IComumService>).FullName);
+                    return HostManager.GetOrCreateHostForMultipleClients(7, servico);
+                }
+                finally
+                {
+                    host.Stop();
+                }
+            }, "Data/data-test.config"));
 
         [Theory]
         [InlineData(8600, 8600)]

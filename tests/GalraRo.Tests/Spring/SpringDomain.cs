@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.ServiceModel;
 using GalraRo.Core;
@@ -8,31 +9,40 @@ using GalraRo.Core.Services.Exceptions;
 namespace GalraRo.Tests.Spring
 {
     /// <summary>
-    /// Runs calls in an AppDomain configured by spring-test.config (its spring section reads objects.xml), so that
-    /// ObjectFactory's one context is built from this folder's objects, apart from the other tests' context.
+    /// Runs calls in an AppDomain configured by a test config file (spring-test.config: its spring section reads
+    /// objects.xml), one domain per config, so that ObjectFactory's one context is built from that folder's objects,
+    /// apart from the other tests' contexts.
     /// </summary>
     internal static class SpringDomain
     {
-        private static readonly Lazy<AppDomain> Domain = new Lazy<AppDomain>(() => AppDomain.CreateDomain("spring-tests", null, new AppDomainSetup
-        {
-            ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
-            ConfigurationFile = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../Spring/spring-test.config"))
-        }));
+        private static readonly ConcurrentDictionary<string, Lazy<AppDomain>> Domains = new ConcurrentDictionary<string, Lazy<AppDomain>>();
 
-        /// <summary>The call's result, or the name of the exception it threw.</summary>
-        public static string Run(Func<string> call)
+        /// <summary>The call's result, or the name of the exception it threw; config is relative to the test project folder.</summary>
+        public static string Run(Func<string> call, string config = "Spring/spring-test.config")
         {
-            Domain.Value.SetData("call", call);
-            Domain.Value.DoCallBack(Execute);
-            return (string)Domain.Value.GetData("result");
+            var domain = Domains.GetOrAdd(config, c => new Lazy<AppDomain>(() => AppDomain.CreateDomain(c, null, new AppDomainSetup
+            {
+                ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
+                ConfigurationFile = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../..", c))
+            }))).Value;
+            var run = new Call { Function = call };
+            domain.DoCallBack(run.Execute);
+            return (string)domain.GetData(run.Key);
         }
 
-        private static void Execute()
+        [Serializable]
+        private class Call
         {
-            string result;
-            try { result = ((Func<string>)AppDomain.CurrentDomain.GetData("call"))(); }
-            catch (Exception e) { result = e.GetType().Name; }
-            AppDomain.CurrentDomain.SetData("result", result);
+            public Func<string> Function;
+            public readonly string Key = Guid.NewGuid().ToString();
+
+            public void Execute()
+            {
+                string result;
+                try { result = Function(); }
+                catch (Exception e) { result = e.GetType().Name; }
+                AppDomain.CurrentDomain.SetData(Key, result);
+            }
         }
     }
 

@@ -37,6 +37,12 @@ namespace GalraRo.Core.Exceptions
         {
         }
 
+        /// <summary>
+        /// Throws with the domain object turned into the contract T the screen expects.
+        /// </summary>
+        public static void Throw<T>(string message, object domainData) =>
+            throw new DomainLayerException(message, domainData.Transform<T>());
+
         public ErrorLevel Level { get; set; }
         public object DomainData { get; set; }
         public string ErrorMessage { get; set; }

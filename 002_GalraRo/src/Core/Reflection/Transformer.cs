@@ -22,6 +22,8 @@ namespace GalraRo.Core.Reflection
         private static readonly ConcurrentDictionary<Type, PropertyInfo[]> _writable = new ConcurrentDictionary<Type, PropertyInfo[]>();
         private static readonly ConcurrentDictionary<Tuple<Type, string>, PropertyInfo> _readable = new ConcurrentDictionary<Tuple<Type, string>, PropertyInfo>();
 
+        private static readonly ConcurrentDictionary<PropertyInfo, MapAttribute[]> _maps = new ConcurrentDictionary<PropertyInfo, MapAttribute[]>();
+
         private static readonly object NoValue = new object();
 
         public static object Transform(object source, Type targetType) =>
@@ -69,7 +71,7 @@ namespace GalraRo.Core.Reflection
 
         private static object SourceValue(object source, PropertyInfo property)
         {
-            var maps = property.GetCustomAttributes<MapAttribute>(true).ToList();
+            var maps = Maps(property);
             var map = maps.FirstOrDefault(m => m.OriginTypeName != null && IsOfTypeName(source.GetType(), m.OriginTypeName))
                       ?? maps.FirstOrDefault(m => m.OriginTypeName == null);
 
@@ -78,7 +80,7 @@ namespace GalraRo.Core.Reflection
             {
                 // Contract to domain object: the source property that maps from this name.
                 var reverse = WritableProperties(source.GetType())
-                    .FirstOrDefault(p => p.GetCustomAttributes<MapAttribute>(true)
+                    .FirstOrDefault(p => Maps(p)
                         .Any(m => m.Path == property.Name && (m.OriginTypeName == null || IsOfTypeName(property.DeclaringType, m.OriginTypeName))));
                 if (reverse != null && reverse.CanRead) value = reverse.GetValue(source);
             }
@@ -119,7 +121,8 @@ namespace GalraRo.Core.Reflection
                     return Enum.ToObject(underlying, System.Convert.ChangeType(value, Enum.GetUnderlyingType(underlying), CultureInfo.InvariantCulture));
                 }
 
-                if (underlying == typeof(string)) return value.ToString();
+                if (underlying == typeof(string))
+                    return value is IConvertible || value is IFormattable ? value.ToString() : NoValue;
 
                 if (value is IConvertible && (underlying.IsPrimitive || underlying == typeof(decimal) || underlying == typeof(DateTime)))
                     return System.Convert.ChangeType(value, underlying, CultureInfo.InvariantCulture);
@@ -194,6 +197,9 @@ namespace GalraRo.Core.Reflection
                                 && !properties.Any(d => d.Name == p.Name && IsOverrideOf(d, p))));
             return properties.ToArray();
         });
+
+        private static MapAttribute[] Maps(PropertyInfo property) =>
+            _maps.GetOrAdd(property, p => p.GetCustomAttributes<MapAttribute>(true).ToArray());
 
         private static bool IsOverrideOf(PropertyInfo derived, PropertyInfo declared) =>
             derived.GetSetMethod()?.GetBaseDefinition().MethodHandle.Value == declared.GetSetMethod().GetBaseDefinition().MethodHandle.Value;

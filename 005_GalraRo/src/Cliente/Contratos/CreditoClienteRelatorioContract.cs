@@ -1,11 +1,11 @@
 namespace GalraRo.Cliente.Contratos
 {
-    using Core.Globalization;
     using Comum.Contratos;
     using Core;
     using Empresa.Contratos;
     using Core.Reflection;
     using System;
+    using Core.Globalization;
 
     /// <summary>
     /// Credit note as printed; source values arrive negative and are flipped on set.

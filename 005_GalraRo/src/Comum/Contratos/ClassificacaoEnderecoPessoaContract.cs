@@ -4,5 +4,6 @@ namespace GalraRo.Comum.Contratos
 {
     public class ClassificacaoEnderecoPessoaContract : ContractBase
     {
+        public int CodigoCategoria { get; set; }
     }
 }

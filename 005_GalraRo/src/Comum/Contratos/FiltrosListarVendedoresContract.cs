@@ -4,5 +4,7 @@ namespace GalraRo.Comum.Contratos
 {
     public class FiltrosListarVendedoresContract : PesquisaPadraoContract
     {
+        public string Codigo { get; set; }
+        public string Nome { get; set; }
     }
 }

@@ -1,8 +1,15 @@
-using GalraRo.Core;
+using System;
 
 namespace GalraRo.Comum.Contratos
 {
-    public class ListarPedidosEmAbertoContract : ContractBase
+    /// <summary>
+    /// Filters of the client's open orders.
+    /// </summary>
+    public class ListarPedidosEmAbertoContract : PesquisaPadraoContract
     {
+        public int CodigoCliente { get; set; }
+        public string CodigoFilial { get; set; }
+        public DateTime? DataInicial { get; set; }
+        public DateTime? DataFinal { get; set; }
     }
 }

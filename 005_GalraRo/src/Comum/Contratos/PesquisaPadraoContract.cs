@@ -2,7 +2,12 @@ using GalraRo.Core;
 
 namespace GalraRo.Comum.Contratos
 {
+    /// <summary>
+    /// Paging of a search: the page wanted and the page size; every search contract extends it.
+    /// </summary>
     public class PesquisaPadraoContract : ContractBase
     {
+        public int NumeroPagina { get; set; }
+        public int TamanhoPagina { get; set; }
     }
 }

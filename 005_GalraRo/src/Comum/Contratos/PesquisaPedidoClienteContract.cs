@@ -4,5 +4,7 @@ namespace GalraRo.Comum.Contratos
 {
     public class PesquisaPedidoClienteContract : PesquisaPadraoContract
     {
+        public string CodigoProduto { get; set; }
+        public string CodigoFilial { get; set; }
     }
 }

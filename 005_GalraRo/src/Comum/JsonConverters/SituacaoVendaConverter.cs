@@ -5,31 +5,17 @@ using System;
 namespace GalraRo.Comum.JsonConverters
 {
     /// <summary>
-    /// Read-only converter; serialization falls back to the default because CanWrite is false.
+    /// Read-only like SituacaoConferenciaConverter: a null or empty token gives null, any other is
+    /// looked up by its stored code in SituacaoVenda.
     /// </summary>
-    public class SituacaoVendaConverter : JsonConverter
+    public class SituacaoVendaConverter : SituacaoConferenciaConverter
     {
-        public override bool CanWrite
-        {
-            get { return false; }
-        }
-
-        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
-        {
-            throw new NotSupportedException();
-        }
-
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             var situacao = reader.Value?.ToString();
-            // Null or empty tokens produce null; any other token is looked up by its string value
-            // in SituacaoVenda.
             return !string.IsNullOrEmpty(situacao) ? EnumHelper.GetItemByValue(typeof(SituacaoVenda), situacao) : null;
         }
 
-        public override bool CanConvert(Type objectType)
-        {
-            return typeof(SituacaoVenda).IsAssignableFrom(objectType);
-        }
+        public override bool CanConvert(Type objectType) => typeof(SituacaoVenda).IsAssignableFrom(objectType);
     }
 }

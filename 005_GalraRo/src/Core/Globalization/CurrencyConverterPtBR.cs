@@ -5,7 +5,7 @@ namespace GalraRo.Core.Globalization
 {
     /// <summary>
     /// Writes an amount of money in Brazilian Portuguese words, e.g. 1250.5 as
-    /// "mil, duzentos e cinquenta reais e cinquenta centavos".
+    /// "mil duzentos e cinquenta reais e cinquenta centavos".
     /// </summary>
     public class CurrencyConverterPtBR
     {
@@ -33,17 +33,21 @@ namespace GalraRo.Core.Globalization
             if (numero == 0)
                 return Unidades[0];
 
-            var grupos = new List<string>();
-            for (var escala = 0; numero > 0; escala++, numero /= 1000)
+            // Groups of three digits from the highest; a lower group joins with "e" when it is
+            // below a hundred or a round hundred ("mil e cem", "mil duzentos e dez").
+            var texto = string.Empty;
+            var divisor = 1000000000L;
+            for (var escala = 3; escala >= 0; escala--, divisor /= 1000)
             {
-                var grupo = (int)(numero % 1000);
+                var grupo = (int)(numero / divisor % 1000);
                 if (grupo == 0)
                     continue;
-                var texto = escala == 1 && grupo == 1 ? "" : Centena(grupo);
-                var nome = Escalas[escala, grupo == 1 ? 0 : 1];
-                grupos.Insert(0, (texto + " " + nome).Trim());
+                var parte = (escala == 1 && grupo == 1 ? string.Empty : Centena(grupo) + " ") + Escalas[escala, grupo == 1 ? 0 : 1];
+                if (texto.Length > 0)
+                    texto += grupo < 100 || grupo % 100 == 0 ? " e " : " ";
+                texto += parte.Trim();
             }
-            return string.Join(", ", grupos);
+            return texto;
         }
 
         private static string Centena(int numero)

@@ -19,6 +19,6 @@ namespace GalraRo.Core.Validators
         /// <summary>
         /// 14 digits as 00.000.000/0000-00.
         /// </summary>
-        public static string FormatarCnpj(string cnpj) => long.Parse(DocumentoValidator.Digitos(cnpj)).ToString(@"00\.000\.000\/0000\-00");
+        public static string FormatarCnpj(string cnpj) => Comum.Extensions.FormatCNPJ(cnpj);
     }
 }

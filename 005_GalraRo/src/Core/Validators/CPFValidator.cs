@@ -19,6 +19,6 @@ namespace GalraRo.Core.Validators
         /// <summary>
         /// 11 digits as 000.000.000-00.
         /// </summary>
-        public static string FormatarCpf(string cpf) => long.Parse(DocumentoValidator.Digitos(cpf)).ToString(@"000\.000\.000\-00");
+        public static string FormatarCpf(string cpf) => Comum.Extensions.FormatCPF(cpf);
     }
 }

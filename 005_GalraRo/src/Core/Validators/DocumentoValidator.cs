@@ -1,4 +1,5 @@
 using System.Linq;
+using GalraRo.Comum;
 
 namespace GalraRo.Core.Validators
 {
@@ -7,7 +8,7 @@ namespace GalraRo.Core.Validators
     /// </summary>
     internal static class DocumentoValidator
     {
-        internal static string Digitos(string texto) => new string((texto ?? string.Empty).Where(char.IsDigit).ToArray());
+        internal static string Digitos(string texto) => texto.GetOnlyNumbers() ?? string.Empty;
 
         internal static char DigitoVerificador(string digitos, int quantidade, int[] pesos)
         {

@@ -1,8 +1,8 @@
-using GalraRo.Core.Validators;
 using GalraRo.Cliente.Contratos;
 using GalraRo.Comum;
 using GalraRo.Comum.Contratos;
 using GalraRo.Core;
+using GalraRo.Core.Validators;
 using GalraRo.Entidades.Comum;
 using GalraRo.Regras.Cliente;
 using GalraRo.Repositorios.Cliente;

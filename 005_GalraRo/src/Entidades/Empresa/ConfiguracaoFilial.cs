@@ -1,5 +1,5 @@
-using GalraRo.Core.Gateways;
 using GalraRo.Core.Exceptions;
+using GalraRo.Core.Gateways;
 using GalraRo.Repositorios.Empresa;
 using GalraRo.Spring.Data;
 using System;

@@ -1,5 +1,5 @@
-using GalraRo.Core.Security.Cryptography;
 using GalraRo.Core.Exceptions;
+using GalraRo.Core.Security.Cryptography;
 using GalraRo.Repositorios.Seguranca;
 using GalraRo.Spring.Data;
 using System;

@@ -791,7 +791,6 @@ namespace GalraRo.Entidades.Venda
                     QuantidadeParcelasCartao = (int)pedido.Parcelas[i].NumeroParcelas,
                     ValorParcelasCartao = pedido.Parcelas[i].ValorParcela,
                     TipoDocumentoPadrao = true,
-                    UserMessage = null
                 });
             }
 

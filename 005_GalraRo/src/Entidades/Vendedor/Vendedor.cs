@@ -1,9 +1,9 @@
-using GalraRo.Core.Security.Cryptography;
 using System.Collections.Generic;
 using System;
 using GalraRo.Comum;
 using GalraRo.Core;
 using GalraRo.Core.Exceptions;
+using GalraRo.Core.Security.Cryptography;
 using GalraRo.Entidades.Cliente;
 using GalraRo.Entidades.Comum;
 using GalraRo.Entidades.Empresa;

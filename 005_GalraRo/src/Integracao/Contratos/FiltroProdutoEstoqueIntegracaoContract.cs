@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using GalraRo.Comum.Contratos;
 using GalraRo.Core;
 
@@ -5,5 +7,8 @@ namespace GalraRo.Integracao.Contratos
 {
     public class FiltroProdutoEstoqueIntegracaoContract : PesquisaPadraoContract
     {
+        public int OidFilial { get; set; }
+        public DateTime? AtualizadoAPartirDe { get; set; }
+        public IList<int> Disponibilidades { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using GalraRo.Comum.Contratos;
 using GalraRo.Core;
 
@@ -5,5 +6,8 @@ namespace GalraRo.Integracao.Contratos
 {
     public class FiltrosDocumentoSaidaContract : PesquisaPadraoContract
     {
+        public int? OidIntegracao { get; set; }
+        public DateTime? DataInicial { get; set; }
+        public DateTime? DataFinal { get; set; }
     }
 }

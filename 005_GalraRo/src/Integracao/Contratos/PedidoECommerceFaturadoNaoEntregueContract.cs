@@ -4,5 +4,9 @@ namespace GalraRo.Integracao.Contratos
 {
     public class PedidoECommerceFaturadoNaoEntregueContract : ContractBase
     {
+        public int NumeroPedidoErp { get; set; }
+        public string NumeroPedidoIntegrador { get; set; }
+        public string StatusECommerce { get; set; }
+        public int OidFilial { get; set; }
     }
 }

@@ -5,5 +5,7 @@ namespace GalraRo.Comum.Contratos.Relatorio
 {
     public class FiltrosListarTemplateRelatorioContract : PesquisaPadraoContract
     {
+        public int? Codigo { get; set; }
+        public string Descricao { get; set; }
     }
 }

@@ -1,7 +1,7 @@
-using GalraRo.Infrastructure.Data.Contratos.Vendas;
 using GalraRo.Core.Exceptions;
 using GalraRo.Entidades.Comum;
 using GalraRo.Repositorios.Comum;
+using GalraRo.Infrastructure.Data.Contratos.Vendas;
 using GalraRo.Repositorios.Produto.Preco;
 using GalraRo.Spring.Data;
 using System;

@@ -3,6 +3,7 @@ using GalraRo.Core.Exceptions;
 using GalraRo.Entidades.Comum;
 using GalraRo.Repositorios.Comum;
 using GalraRo.Repositorios.Financeiro;
+using GalraRo.Infrastructure.Data.Contratos.Vendas;
 using GalraRo.Spring.Data;
 
 namespace GalraRo.Entidades.Produto.Preco

@@ -1,4 +1,3 @@
-using GalraRo.Core.IO;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using GalraRo.Comum;
 using GalraRo.Core;
+using GalraRo.Core.IO;
 using GalraRo.Core.Reflection;
 using GalraRo.Entidades.Cliente;
 using GalraRo.Entidades.Comum;

@@ -1,5 +1,5 @@
-using GalraRo.Infrastructure.CC.Core.Validators;
 using GalraRo.Integracao.Repositorios;
+using GalraRo.Infrastructure.CC.Core.Validators;
 using GalraRo.Spring.Data;
 using System;
 

@@ -5,5 +5,7 @@ namespace GalraRo.Venda.Contratos.Orcamento.Autorizado
 {
     public class FiltrosListarAutorizadosContract : PesquisaPadraoContract
     {
+        public string IdentificadorOrcamento { get; set; }
+        public string Nome { get; set; }
     }
 }

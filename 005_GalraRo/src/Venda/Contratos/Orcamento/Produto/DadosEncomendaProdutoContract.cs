@@ -4,5 +4,7 @@ namespace GalraRo.Venda.Contratos.Orcamento.Produto
 {
     public class DadosEncomendaProdutoContract : ContractBase
     {
+        public string Produto { get; set; }
+        public TipoVendaSobEncomenda? TipoVendaSobEncomenda { get; set; }
     }
 }

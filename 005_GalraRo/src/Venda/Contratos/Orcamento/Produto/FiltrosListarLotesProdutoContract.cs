@@ -5,5 +5,7 @@ namespace GalraRo.Venda.Contratos.Orcamento.Produto
 {
     public class FiltrosListarLotesProdutoContract : PesquisaPadraoContract
     {
+        public string IdentificadorOrcamento { get; set; }
+        public int CodigoObjetoItemOrcamento { get; set; }
     }
 }

@@ -6,8 +6,27 @@ using GalraRo.Core.Enums;
 
 namespace GalraRo.Core
 {
+    /// <summary>
+    /// Conversions of loose values (config text, boxed numbers, cells): null and blank text give
+    /// zero or false; other values go through System.Convert with the current culture. And small
+    /// text helpers.
+    /// </summary>
     public static class StringExtensions
     {
+        public static int ToInt32(this object value) => Vazio(value) ? 0 : Convert.ToInt32(value);
+        public static short ToShort(this object value) => Vazio(value) ? (short)0 : Convert.ToInt16(value);
+        public static double ToDouble(this object value) => Vazio(value) ? 0 : Convert.ToDouble(value);
+        public static decimal ToDecimal(this object value) => Vazio(value) ? 0 : Convert.ToDecimal(value);
+        public static bool ToBoolean(this object value) => !Vazio(value) && Convert.ToBoolean(value);
+
+        private static bool Vazio(object value) => value == null || value is DBNull || (value is string text && string.IsNullOrWhiteSpace(text));
+
+        /// <summary>
+        /// The items joined by the separator; with ignorarVazios, null and blank items are left out.
+        /// </summary>
+        public static string Join(this IEnumerable<string> items, string separador, bool ignorarVazios = false) =>
+            string.Join(separador, ignorarVazios ? items.Where(i => !string.IsNullOrWhiteSpace(i)) : items);
+
         /// <summary>
         /// The first tamanho characters, or the whole text when it is shorter; null stays null.
         /// </summary>
@@ -15,10 +34,10 @@ namespace GalraRo.Core
             texto == null || texto.Length <= tamanho ? texto : texto.Substring(0, tamanho);
 
         /// <summary>
-        /// CPF/CNPJ with its mask (dots, slash, dash, spaces) taken away.
+        /// CPF/CNPJ without its mask: the digits only; null stays null.
         /// </summary>
         public static string RemoveFormatacaoCpfCNpj(this string cpfCnpj) =>
-            new string(cpfCnpj.Where(c => !".-/ ".Contains(c)).ToArray());
+            cpfCnpj == null ? null : new string(cpfCnpj.Where(char.IsDigit).ToArray());
 
         /// <summary>
         /// True when the text has only digits.

@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using GalraRo.Core;
+using GalraRo.Core.Contexts;
+using GalraRo.Core.Security.Credentials;
+using GalraRo.Integracao.Fenix;
+using Spring.Aop.Framework;
+using Xunit;
+
+namespace GalraRo.Tests.Fenix
+{
+    public interface IServicoComFenix
+    {
+        FenixContext ObterContexto();
+    }
+
+    public class ServicoComFenix : IServicoComFenix
+    {
+        public FenixContext ObterContexto() => FenixSession.GetCurrent();
+    }
+
+    /// <summary>Runs against the FenixWrapper stand-in (stubs/FenixWrapper), started as its own process under Mono.</summary>
+    public class FenixWrapperTests
+    {
+        public FenixWrapperTests()
+        {
+            FenixConfig.UsarFenixWrapper = true;
+            FenixConfig.FenixWrapperExePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FenixWrapper.exe");
+        }
+
+        [Fact]
+        public void WrapperProcessOfASessionAnswersRequestsUntilStopped()
+        {
+            var id = new FenixWrapperId(9101);
+            Assert.True(FenixWrapperManager.CreateFenixWrapperProcess(id));
+            try
+            {
+                using (var contexto = new InvokeContext2(id.SessaoAplicativo))
+                {
+                    contexto.CreateStatefulInstance("SistemaFenix").Resultado();
+                    Assert.Equal(typeof(fenix.SistemaFenix).Assembly.GetName().Version.ToString(), contexto.CallInstanceMethod<string>("SistemaFenix", "ObterVersaoDLL").Resultado());
+                }
+            }
+            finally
+            {
+                FenixWrapperManager.StopFenixWrapperProcess(id);
+            }
+            Assert.False(FenixWrapperManager._NamedPipeIsAlive(id, 500));
+        }
+
+        [Fact]
+        public void CallThroughFenixContextAspectGetsItsSessionContextClearedAfterwards()
+        {
+            var id = new FenixWrapperId(9102);
+            ThreadContext.AddUserCredential(new UserCredential { SessionId = id.SessaoAplicativo });
+            try
+            {
+                var factory = new ProxyFactory(new ServicoComFenix());
+                factory.AddAdvice(new FenixContextAspect());
+
+                var contexto = ((IServicoComFenix)factory.GetProxy()).ObterContexto();
+
+                Assert.Equal(id, contexto.FenixWrapperId);
+                Assert.Null(FenixSession.Get2(id));
+            }
+            finally
+            {
+                FenixWrapperManager.StopFenixWrapperProcess(id);
+                ThreadContext.RemoveCurrent();
+            }
+        }
+    }
+}
