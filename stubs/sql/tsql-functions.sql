@@ -1,5 +1,10 @@
 -- Stand-in for SQL Server built-in functions that the program's given SQL calls, created on the
 -- PostgreSQL stand-in server (loaded by setup-db.sh). Idempotent.
+
+SET client_min_messages = warning;
+
+-- The SQL Server schema that given SQL and some mappings name (web.TokenUsuario ...).
+CREATE SCHEMA IF NOT EXISTS web;
 CREATE OR REPLACE FUNCTION isnull(anycompatible, anycompatible) RETURNS anycompatible
     LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, $2) $$;
 

@@ -60,9 +60,23 @@ namespace GalraRo.Core
         /// </summary>
         public T ResultadoSeguro(bool isDeserializar = false, bool usarOperacaoAtual = false) => Falhou ? default(T) : Valor;
 
-        public T _(bool isDeserializar, bool usarOperacaoAtual) => ResultadoSeguro(isDeserializar, usarOperacaoAtual);
+        /// <summary>
+        /// The value; with useDefaultFor a failed operation gives default(T), else it raises.
+        /// </summary>
+        public T _(bool useDefaultFor = true, bool usarOperacaoAtual = false) => useDefaultFor ? ResultadoSeguro() : Resultado();
 
         public T Match() => Resultado();
+
+        public T ObterValor() => Resultado();
+
+        /// <summary>
+        /// Taken as its value: the value, or the failure raised.
+        /// </summary>
+        public static implicit operator T(ResultadoOperacao<T> resultado) => resultado.Resultado();
+
+        public T ThrowIfError(bool lancarAvisos = true) => OkayOrThrowDomain(lancarAvisos);
+
+        public T ValidatePropertyMessages() => ManageUserMessages();
 
         public R Match<R>(Func<T, R> sucesso, Func<Exception, R> falha) => Falhou ? falha(Erro?.Excecao) : sucesso(Valor);
 

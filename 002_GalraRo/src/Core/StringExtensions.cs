@@ -14,6 +14,7 @@ namespace GalraRo.Core
     public static class StringExtensions
     {
         public static int ToInt32(this object value) => Vazio(value) ? 0 : Convert.ToInt32(value);
+        public static long ToInt64(this object value) => Vazio(value) ? 0 : Convert.ToInt64(value);
         public static short ToShort(this object value) => Vazio(value) ? (short)0 : Convert.ToInt16(value);
         public static double ToDouble(this object value) => Vazio(value) ? 0 : Convert.ToDouble(value);
         public static decimal ToDecimal(this object value) => Vazio(value) ? 0 : Convert.ToDecimal(value);

@@ -89,7 +89,7 @@ namespace GalraRo.Comum
         /// Removes dots, dashes and slashes, then picks the mask by length: 14 or more digits
         /// format as CNPJ, otherwise as CPF.
         /// </summary>
-        public static string FormatCpfCnpj(string cnpjCpf)
+        public static string FormatCpfCnpj(this string cnpjCpf)
         {
             if (string.IsNullOrEmpty(cnpjCpf)) return cnpjCpf;
 

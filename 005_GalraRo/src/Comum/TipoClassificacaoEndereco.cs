@@ -26,6 +26,8 @@ namespace GalraRo.Comum
         Correspondencia = 1066,
 
         [StringValue(Description = "Emissão de Relatórios")]
-        EmissaoRelatorios = 11847
+        EmissaoRelatorios = 11847,
+
+        Outros = 0
     }
 }

@@ -8,7 +8,7 @@ namespace GalraRo.Comum
     public enum TurnosEntrega
     {
         [StringValue(Value = "0", Description = "Manhã")]
-        Manhã = 0,
+        Manha = 0,
 
         [StringValue(Value = "1", Description = "Tarde")]
         Tarde = 1

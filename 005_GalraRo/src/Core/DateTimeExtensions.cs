@@ -10,6 +10,11 @@ namespace GalraRo.Core
         public static DateTime GetWithoutTime(this DateTime data) => data.Date;
 
         /// <summary>
+        /// The last second of the day (23:59:59), the inclusive end of a date filter.
+        /// </summary>
+        public static DateTime ToLastDayTime(this DateTime data) => data.Date.AddDays(1).AddSeconds(-1);
+
+        /// <summary>
         /// A date, a nullable date or a date text as DateTime; null or empty gives DateTime.MinValue.
         /// </summary>
         public static DateTime ToDateTime(this object valor) =>

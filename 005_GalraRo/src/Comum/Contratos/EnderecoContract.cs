@@ -27,5 +27,16 @@ namespace GalraRo.Comum.Contratos
         [Map("Cidade.Estado.Sigla")]
         public string SiglaUf { get; set; }
         public IList<TipoClassificacaoEndereco> Classificacoes { get; set; }
+
+        /// <summary>
+        /// Whether the address holds the delivery, billing or invoicing role, and whether the
+        /// screen picked it for that role.
+        /// </summary>
+        public bool Entrega { get; set; }
+        public bool EntregaSelecionado { get; set; }
+        public bool Cobranca { get; set; }
+        public bool CobrancaSelecionado { get; set; }
+        public bool Faturamento { get; set; }
+        public bool FaturamentoSelecionado { get; set; }
     }
 }

@@ -1,5 +1,4 @@
 using GalraRo.Comum.Contratos;
-using GalraRo.Comum.Integracoes;
 using GalraRo.Core.Exceptions;
 
 using System;
@@ -363,7 +362,7 @@ namespace GalraRo.Cliente.Regras
 
                     // Keeps the old address's list non-empty. Otherwise, if it is sent, all its
                     // stored classifications would be removed and its fields skipped.
-                    if (enderecoOriginal?.Classificacoes?.Count == 0) enderecoOriginal.Classificacoes.Add(TipoClassificacaoEndereco.Desconhecido);
+                    if (enderecoOriginal?.Classificacoes?.Count == 0) enderecoOriginal.Classificacoes.Add(TipoClassificacaoEndereco.Outros);
                 }
                 else
                 {

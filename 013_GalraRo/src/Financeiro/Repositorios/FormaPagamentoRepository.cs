@@ -24,9 +24,9 @@ namespace GalraRo.Financeiro.Repositorios
             using (InvokeContext2 session = InvokeContext2.GetForCurrentUser())
             {
                 // Cria uma instância do Wrapper da classe.
-                Guid formaPagamentoWrapper = session.CreateSessionInstance("FormaDePagamento").Get();
+                Guid formaPagamentoWrapper = session.CreateSessionInstance("FormaDePagamento")._();
                 var retornoChamada = session.CallInstanceMethodGetPageMessage<FormaPagamento>(formaPagamentoWrapper, "BuscarLista")
-                                            .Get();
+                                            ._();
                 // A null result or null Entities gives null rather than an empty list, so callers
                 // must check for null.
                 return retornoChamada?.Entities?.ToList();

@@ -34,7 +34,7 @@ namespace GalraRo.Financeiro.Repositorios {
                 // The filter is cleared first so only the instalment code below restricts the
                 // list.
                 context.CallInstanceMethod(session, "LimparFiltro")._();
-                var entidadeEnum = context.CallInstanceMethod<string>(session, "ENum_ParcelaPlano", property: "oEnum")._();
+                var entidadeEnum = context.CallInstanceMethod<string>(session, "ENum_ParcelaPlano", chainExpression: "oEnum")._();
                 context.CallInstanceMethod(session, "AdicionarFiltro", new object[] { entidadeEnum, codigoParcela })._();
                 var page = context.CallInstanceMethodGetPageMessage<CarenciaParcelaPlanoPagamento>(session, "BuscarLista")._();
                 return page?.Entities?.ToList();
@@ -45,7 +45,7 @@ namespace GalraRo.Financeiro.Repositorios {
             using (var context = InvokeContext2.GetForCurrentUser()) {
                 var session = context.CreateSessionInstance(ParcelaPlanoPagamentoClasse)._();
                 context.CallInstanceMethod(session, "LimparFiltro")._();
-                var entidadeEnum = context.CallInstanceMethod<string>(session, "ENum_PlanoDePagamento", property: "oEnum")._();
+                var entidadeEnum = context.CallInstanceMethod<string>(session, "ENum_PlanoDePagamento", chainExpression: "oEnum")._();
                 context.CallInstanceMethod(session, "AdicionarFiltro", new object[] { entidadeEnum, codigoPlanoPagamento })._();
                 var page = context.CallInstanceMethodGetPageMessage<ParcelaPlanoPagamento>(session, "BuscarLista")._();
                 return page?.Entities?.ToList();
@@ -57,14 +57,14 @@ namespace GalraRo.Financeiro.Repositorios {
                 var session = context.CreateSessionInstance(ControlePlanoDePagamentoClasse)._();
                 // Plan, instalment and grace period are set in this order on the control session
                 // before any amounts, since the amounts are evaluated against them.
-                context.CallInstanceMethod(session, "DefinirValor", new object[] { simularFinanciamento.CodigoPlanoPagamento }, property: "oPlanoDePagamento")._();
-                context.CallInstanceMethod(session, "DefinirValor", new object[] { simularFinanciamento.CodigoParcela }, property: "oParcelaPlano")._();
-                context.CallInstanceMethod(session, "DefinirValor", new object[] { simularFinanciamento.CodigoCarencia }, property: "oCarenciaParcela")._();
+                context.CallInstanceMethod(session, "DefinirValor", new object[] { simularFinanciamento.CodigoPlanoPagamento }, chainExpression: "oPlanoDePagamento")._();
+                context.CallInstanceMethod(session, "DefinirValor", new object[] { simularFinanciamento.CodigoParcela }, chainExpression: "oParcelaPlano")._();
+                context.CallInstanceMethod(session, "DefinirValor", new object[] { simularFinanciamento.CodigoCarencia }, chainExpression: "oCarenciaParcela")._();
 
                 // The entry document type must be unlocked before its value can be set on the next
                 // line.
-                context.SetProperty(session, "lPodeAlterar", true, property: "oTipoDeDocumentoEntrada")._();
-                context.CallInstanceMethod(session, "DefinirValor", new object[] { 11056 }, property: "oTipoDeDocumentoEntrada")._();
+                context.SetProperty(session, "lPodeAlterar", true, chainExpression: "oTipoDeDocumentoEntrada")._();
+                context.CallInstanceMethod(session, "DefinirValor", new object[] { 11056 }, chainExpression: "oTipoDeDocumentoEntrada")._();
 
                 // An entry counts only when strictly positive; a zero or negative down payment
                 // turns the flag off but its value is still sent on the next line.

@@ -19,8 +19,8 @@ namespace GalraRo.Financeiro.Repositorios
         {
             using (var fContext = InvokeContext2.GetForCurrentUser())
             {
-                var instance = fContext.CreateSessionInstance(TipoDocumentoClasse);
-                var pageMessage = fContext.CallInstanceMethodGetPageMessage<TipoDocumento>(instance, "BuscarLista");
+                var instance = fContext.CreateSessionInstance(TipoDocumentoClasse)._();
+                var pageMessage = fContext.CallInstanceMethodGetPageMessage<TipoDocumento>(instance, "BuscarLista")._();
                 // Returns null rather than an empty list when no page or no entities come back.
                 return pageMessage?.Entities?.ToList();
             }
@@ -30,10 +30,10 @@ namespace GalraRo.Financeiro.Repositorios
         {
             using (var fContext = InvokeContext2.GetForCurrentUser())
             {
-                var instance = fContext.CreateSessionInstance(TipoDocumentoClasse);
+                var instance = fContext.CreateSessionInstance(TipoDocumentoClasse)._();
                 // The filter key is the property name reported by the remote class, so it is read
                 // from the instance rather than hard-coded.
-                var tipoProp = fContext.CallInstanceMethod<string>(instance, "Enum_VistaPrazo", null, "oENum");
+                var tipoProp = fContext.CallInstanceMethod<string>(instance, "Enum_VistaPrazo", null, "oENum")._();
                 
                 // Clears any filter on the instance so that only the payment-type filter added
                 // below applies.
@@ -45,10 +45,10 @@ namespace GalraRo.Financeiro.Repositorios
                     // document types are returned, the same as null.
                     switch (tipoParcela)
                     {
-                        case TipoParcela.AVista:
+                        case TipoParcela.Vista:
                             fContext.CallInstanceMethod(instance, "AdicionarFiltro", new object[] { tipoProp, "VISTA" });
                             break;
-                        case TipoParcela.APrazo:
+                        case TipoParcela.Prazo:
                             fContext.CallInstanceMethod(instance, "AdicionarFiltro", new object[] { tipoProp, "PRAZO" });
                             break;
                     }
@@ -56,7 +56,7 @@ namespace GalraRo.Financeiro.Repositorios
 
                 // Only this call passes true to BuscarLista; the other listing methods call it
                 // without arguments.
-                var pageMessage = fContext.CallInstanceMethodGetPageMessage<TipoDocumento>(instance, "BuscarLista", new object[] { true });
+                var pageMessage = fContext.CallInstanceMethodGetPageMessage<TipoDocumento>(instance, "BuscarLista", new object[] { true })._();
 
                 return pageMessage?.Entities?.ToList();
             }
@@ -66,15 +66,15 @@ namespace GalraRo.Financeiro.Repositorios
         {
             // Reads through Repository, not through a remote session instance like the other
             // methods.
-            return Repository.Get(codigoTipoDocumento);
+            return DomainBaseRepository<Item, IItemRepository>.Repository.Get(codigoTipoDocumento);
         }
 
         public IList<TipoDocumento> ListarPorFormaPagamento(int oidFormaDePagamento, bool somenteTransacaoCieloLio)
         {
             using (var fContext = InvokeContext2.GetForCurrentUser())
             {
-                var instance = fContext.CreateSessionInstance(TipoDocumentoClasse);
-                var pageMessage = fContext.CallInstanceMethodGetPageMessage<TipoDocumento>(instance, "BuscarListaPorFormaPagamento", new object[] { oidFormaDePagamento, somenteTransacaoCieloLio });
+                var instance = fContext.CreateSessionInstance(TipoDocumentoClasse)._();
+                var pageMessage = fContext.CallInstanceMethodGetPageMessage<TipoDocumento>(instance, "BuscarListaPorFormaPagamento", new object[] { oidFormaDePagamento, somenteTransacaoCieloLio })._();
                 return pageMessage?.Entities?.ToList();
             }
         }
@@ -83,10 +83,10 @@ namespace GalraRo.Financeiro.Repositorios
         {
             using (var fContext = InvokeContext2.GetForCurrentUser())
             {
-                var instance = fContext.CreateSessionInstance(TipoDocumentoClasse);
+                var instance = fContext.CreateSessionInstance(TipoDocumentoClasse)._();
                 // The whole list goes as one argument to the same remote method used for a single
                 // payment method.
-                var pageMessage = fContext.CallInstanceMethodGetPageMessage<TipoDocumento>(instance, "BuscarListaPorFormaPagamento", new object[] { oidFormaDePagamento, somenteTransacaoCieloLio });
+                var pageMessage = fContext.CallInstanceMethodGetPageMessage<TipoDocumento>(instance, "BuscarListaPorFormaPagamento", new object[] { oidFormaDePagamento, somenteTransacaoCieloLio })._();
                 return pageMessage?.Entities?.ToList();
             }
         }

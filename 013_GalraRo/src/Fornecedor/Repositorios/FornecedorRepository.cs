@@ -1,6 +1,5 @@
 using GalraRo.Comum;
 using GalraRo.Comum.Contratos;
-using GalraRo.Comum.Enumerados;
 using GalraRo.Core;
 using GalraRo.Data.Pagging;
 using GalraRo.Entidades.Comum;
@@ -72,8 +71,8 @@ namespace GalraRo.Fornecedor.Repositorios
             // If the role matches neither value, tipoAcompanhamento stays 0 and the per-user
             // NOT-already-acted filter in the SQL matches records of type 0.
             var tipoAcompanhamento = 0;
-            if (papelAprovacao == (long)EnumPapelAprovador.Aprovador) tipoAcompanhamento = 38441; // Aprovado
-            else if (papelAprovacao == (long)EnumPapelAprovador.Liberador) tipoAcompanhamento = 38442; // Liberado
+            if (papelAprovacao == (long)PapelNaAprovacaoDaOrdemDeCompra.Visto) tipoAcompanhamento = 38441; // Aprovado
+            else if (papelAprovacao == (long)PapelNaAprovacaoDaOrdemDeCompra.Aprovacao) tipoAcompanhamento = 38442; // Liberado
             var valorMinimo = Parametro.Obter("VALOR_MINIMO_PARA_APROVACAO_DE_OC").ToDouble();
             var valorMaximo = Parametro.Obter("VALOR_MAXIMO_PARA_APROVACAO_DE_OC").ToDouble();
 
@@ -113,8 +112,8 @@ namespace GalraRo.Fornecedor.Repositorios
             // Serve para pesquisar se ele existe na Conta a Pagar
             var registroIntegradoComSucesso = QueryOver.Of<Entidades.Financeiro.ContaPagar>()
                 .Where(cp => cp.CodigoFornecedor == fornecedorAlias.Codigo &&
-                             cp.CodigoSituacao == (int)Domain.Enumerados.Financeiro.EnumSituacaoContaPagar.Aberto &&
-                             cp.SituacaoPrevisao == Domain.Enumerados.Financeiro.EnumSituacaoPrevisao.Integrado &&
+                             cp.CodigoSituacao == (int)CodigosSituacaoDocumentoFinanceiro.EmAberto &&
+                             cp.SituacaoPrevisao == SituacaoPrevisao.Confirmado &&
                              cp.OidGrupoDeBorderoAPagar <= 7)
                 .Select(cp => 1);
 
@@ -245,7 +244,7 @@ namespace GalraRo.Fornecedor.Repositorios
             // neither Aprovador nor Liberador, no VISTO condition is appended and every band match
             // passes.
             var papelAprovacao = Parametro.Obter("PAPEL_NA_APROVACAO_DA_ORDEM_DE_COMPRA").ToInt64();
-            if (papelAprovacao == (long)EnumPapelAprovador.Aprovador)
+            if (papelAprovacao == (long)PapelNaAprovacaoDaOrdemDeCompra.Visto)
             {
                 // Approvers only see orders that still have fewer 38441 records than the VISTO
                 // count required by their band.
@@ -256,7 +255,7 @@ namespace GalraRo.Fornecedor.Repositorios
                                     RITEM = OC.OID
                                     AND RTIPO = 38441) < alcada.VISTO)";
             }
-            else if (papelAprovacao == (long)EnumPapelAprovador.Liberador)
+            else if (papelAprovacao == (long)PapelNaAprovacaoDaOrdemDeCompra.Aprovacao)
             {
                 // Releasers only see orders that already reached the VISTO count of 38441 records,
                 // so release follows full approval.

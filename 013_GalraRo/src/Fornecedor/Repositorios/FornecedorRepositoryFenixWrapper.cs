@@ -43,7 +43,7 @@ namespace GalraRo.Fornecedor.Repositorios
         {
             using (var session = InvokeContext2.GetForCurrentUser())
             {
-                var pedidoFornegidorWrapper = session.CreateSessionInstance(ConsultarPedidoFornecedorClasse).Get();
+                var pedidoFornegidorWrapper = session.CreateSessionInstance(ConsultarPedidoFornecedorClasse)._();
 
                 // Null search fields are sent as empty strings rather than null, so the remote
                 // ConsultaPedidoFornecedor always receives four positional values in this order.
@@ -61,8 +61,8 @@ namespace GalraRo.Fornecedor.Repositorios
                             codigoInterno
                         },
                         pageSize: pesquisa.TamanhoPagina,
-                        actualPage: pesquisa.NumeroPagina)
-                    .Get();
+                        pageNumber: pesquisa.NumeroPagina)
+                    ._();
             }
         }
 
@@ -129,8 +129,8 @@ namespace GalraRo.Fornecedor.Repositorios
             QueryOver<ContaPagar, ContaPagar> contasPagarQuery =
                 QueryOver.Of<ContaPagar>()
                     .Where(cp => cp.CodigoFornecedor == fornecedorAlias.Codigo)
-                    .And(cp => cp.CodigoSituacao == (int) Situacao.Aberto)
-                    .And(cp => cp.SituacaoPrevisao == SituacaoPrevisao.Normal)
+                    .And(cp => cp.CodigoSituacao == (int) CodigosSituacaoDocumentoFinanceiro.EmAberto)
+                    .And(cp => cp.SituacaoPrevisao == SituacaoPrevisao.Confirmado)
                     .And(cp => cp.OidGrupoDeBorderoAPagar <= 7)
                     .Select(cp => 1);
 
@@ -222,7 +222,7 @@ namespace GalraRo.Fornecedor.Repositorios
             using (var session = InvokeContext2.GetForCurrentUser())
             {
                 // Cria uma instância do Wrapper da classe.
-                var consultarFornecedorWrapper = session.CreateSessionInstance(ConsultarFornecedorClasse).Get();
+                var consultarFornecedorWrapper = session.CreateSessionInstance(ConsultarFornecedorClasse)._();
                 return session
                     .CallInstanceMethodGetPageMessage<GalraRo.Entidades.Fornecedor.Fornecedor>(consultarFornecedorWrapper,
                     "ConsultaFornecedor", parameters: new object[] { pesquisa.Codigo, pesquisa.Nome,
@@ -230,8 +230,8 @@ namespace GalraRo.Fornecedor.Repositorios
                                                                      pesquisa.RazaoSocial, pesquisa.PrestadorDeServicos,
                                                                      pesquisa.CategoriaPrestadorDeServicos},
                     pageSize: pesquisa.TamanhoPagina,
-                    actualPage: pesquisa.NumeroPagina)
-                    .Get();
+                    pageNumber: pesquisa.NumeroPagina)
+                    ._();
             }
         }
 

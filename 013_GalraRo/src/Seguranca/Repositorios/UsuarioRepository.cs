@@ -133,7 +133,7 @@ namespace GalraRo.Seguranca.Repositorios
             {
                 // Company and branches are filled only for a user that exists; an unknown code
                 // returns null with nothing else queried.
-                usuario.Empresa = DomainBaseNoRules<Empresa, IEmpresaRepository>.Repository.ObterEmpresaUsuario(codigo);
+                usuario.Empresa = DomainBaseNoRules<GalraRo.Entidades.Empresa.Empresa, IEmpresaRepository>.Repository.ObterEmpresaUsuario(codigo);
                 var oidFilialDefault = DomainBaseRepository<Utilizacao, IUtilizacaoRepository>.Repository.ObterFilialDefaultUsuario(codigo);
                 usuario.Filial = DomainBaseNoRules<FilialOrcamento, IFilialOrcamentoRepository>.Repository.ObterFilial(oidFilialDefault);
                 // This reads usuario.Filial.OidEmpresa, so ObterFilial must return a branch here
@@ -345,7 +345,7 @@ namespace GalraRo.Seguranca.Repositorios
                     Codigo = context.Read(i => i.OIDUsuario),
                     Nome = context.Read(i => i.cNome),
                     FiliaisAutorizadas = context.Read(i => i.cOidFiliaisAutorizadas),
-                    Empresa = new Empresa
+                    Empresa = new GalraRo.Entidades.Empresa.Empresa
                     {                        
                         Codigo = context.Read(i => i.cCodigoEmpresa),
                         Oid = context.Read(i => i.OIDEmpresa),
@@ -380,7 +380,7 @@ namespace GalraRo.Seguranca.Repositorios
                 Codigo = context.Read(i => i.OIDUsuario),
                 Nome = context.Read(i => i.cNome),
                 OidGrupoPrincipal = context.Read(i => i.ObterGrupoPrincipal()),
-                Empresa = new Empresa
+                Empresa = new GalraRo.Entidades.Empresa.Empresa
                 {
                     Codigo = context.Read(i => i.cCodigoEmpresa),
                     Oid = context.Read(i => i.OIDEmpresa),

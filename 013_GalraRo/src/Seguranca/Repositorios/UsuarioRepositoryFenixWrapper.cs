@@ -46,7 +46,7 @@ namespace GalraRo.Seguranca.Repositorios
                 // The stateful instance must exist before Definir is called. Definir positions it
                 // on codigo, and every property and method read below comes from that positioned
                 // instance.
-                ctx.CreateStatefulInstance(UsuarioClasse, tryGetCachedInstanceFirst: true, threadSafe: true)._();
+                ctx.CreateStatefulInstance(UsuarioClasse)._();
                 ((ResultadoOperacao<object>)ctx.CallInstanceMethod(UsuarioClasse, "Definir", new object[] { codigo }))
                     ._();
 
@@ -58,7 +58,7 @@ namespace GalraRo.Seguranca.Repositorios
                         ._(),
                     OidGrupoPrincipal = ctx.CallInstanceMethod<int?>(UsuarioClasse, "ObterGrupoPrincipal", null)
                         ._(),
-                    Empresa = new Empresa
+                    Empresa = new GalraRo.Entidades.Empresa.Empresa
                     {
                         Codigo = ctx.GetProperty<string>(UsuarioClasse, "cCodigoEmpresa")
                         ._(),
@@ -89,7 +89,7 @@ namespace GalraRo.Seguranca.Repositorios
         {
             using (InvokeContext2 ctx = InvokeContext2.GetForCurrentUser())
             {
-                Guid sessionId = ctx.CreateSessionInstance(ConsultarUsuarioClasse, tryGetCachedInstanceFirst: true, threadSafe: true)._();
+                Guid sessionId = ctx.CreateSessionInstance(ConsultarUsuarioClasse)._();
 
                 // With a null or empty name no filter is set, so Consultar returns all users,
                 // paged.
@@ -107,7 +107,7 @@ namespace GalraRo.Seguranca.Repositorios
         {
             using (InvokeContext2 ctx = InvokeContext2.GetForCurrentUser())
             {
-                Guid sessionId = ctx.CreateSessionInstance(ConsultarUsuarioClasse, tryGetCachedInstanceFirst: true, threadSafe: true)._();
+                Guid sessionId = ctx.CreateSessionInstance(ConsultarUsuarioClasse)._();
 
                 // The user's Codigo is used as the group filter.
                 ctx.SetProperty(sessionId, "nFiltroOIDGrupo", usuario.Codigo);
@@ -125,7 +125,7 @@ namespace GalraRo.Seguranca.Repositorios
         {
             using (InvokeContext2 ctx = InvokeContext2.GetForCurrentUser())
             {
-                Guid sessionId = ctx.CreateSessionInstance(ConsultarUsuarioClasse, tryGetCachedInstanceFirst: true, threadSafe: true)._();
+                Guid sessionId = ctx.CreateSessionInstance(ConsultarUsuarioClasse)._();
 
                 ctx.SetProperty(sessionId, "nFiltroOIDUsuario", 1);
 
@@ -140,7 +140,7 @@ namespace GalraRo.Seguranca.Repositorios
         {
             using (InvokeContext2 ctx = InvokeContext2.GetForCurrentUser())
             {
-                Guid sessionId = ctx.CreateSessionInstance(UsuarioClasse, tryGetCachedInstanceFirst: true, threadSafe: true)._();
+                Guid sessionId = ctx.CreateSessionInstance(UsuarioClasse)._();
 
                 return ObterUsuario(UsuarioClasse);
             }
@@ -364,7 +364,7 @@ namespace GalraRo.Seguranca.Repositorios
                     Codigo = ctx.GetProperty<int>(dynamicInstance, "OIDUsuario")._(),
                     Nome = ctx.GetProperty<string>(dynamicInstance, "cNome")._(),
                     FiliaisAutorizadas = ctx.GetProperty<string>(dynamicInstance, "cOidFiliaisAutorizadas")._(),
-                    Empresa = new Empresa
+                    Empresa = new GalraRo.Entidades.Empresa.Empresa
                     {
                         Codigo = ctx.GetProperty<string>(dynamicInstance, "cCodigoEmpresa")
                         ._(),

@@ -20,8 +20,6 @@ namespace GalraRo.Cliente.Repositorios
         /// <summary>
         /// These strings name back-office classes and must match them exactly.
         /// </summary>
-        private const string ConsultarFichaCreditoClasse = "ctrClassConsultarFichaCredito";
-        private const string ConsultarCreditosClasse = "ctrClassConsultarCreditosCliente";
 
         #region IClienteRepository
 
@@ -140,10 +138,10 @@ namespace GalraRo.Cliente.Repositorios
             Comunicacao comunicacaoAlias = null;
 
             var tipoEmail = new List<TipoComunicacao> {
-                TipoComunicacao.EMail1, TipoComunicacao.EMail2
+                TipoComunicacao.EmailComunicacao, TipoComunicacao.EmailComunicacaoNFe
             };
 
-            // Sorting by Tipo then Codigo lists EMail1 entries before EMail2, in insertion order
+            // Sorting by Tipo then Codigo lists EmailComunicacao entries before EmailComunicacaoNFe, in insertion order
             // within each type. A customer without e-mails gets an empty list, not null.
             var session = base.Session.QueryOver(() => comunicacaoAlias)
                                     .Where(()=> comunicacaoAlias.Item.Codigo == codigoCliente)
@@ -170,9 +168,9 @@ namespace GalraRo.Cliente.Repositorios
             Categoria categoriaDadoAdicionalAlias = null;
 
 
-            // Only PessoaFisica maps to 45; every other TipoPessoa value, not just legal persons,
+            // Only Fisica maps to 45; every other TipoPessoa value, not just legal persons,
             // falls through to 46.
-            var restricao = tipoPessoa == TipoPessoa.PessoaFisica ? 45 : 46;
+            var restricao = tipoPessoa == TipoPessoa.Fisica ? 45 : 46;
 
 
             // The result keeps additional data with Codigo above 100000 whose category is outside

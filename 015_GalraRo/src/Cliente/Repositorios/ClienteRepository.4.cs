@@ -19,7 +19,7 @@ using NHibernate;
 
 namespace GalraRo.Cliente.Repositorios
 {
-	public class ClienteRepository : RepositoryBase<GalraRo.Entidades.Cliente.Cliente>, IClienteRepository
+	public partial class ClienteRepository : RepositoryBase<GalraRo.Entidades.Cliente.Cliente>, IClienteRepository
 	{
 		#region Métodos Públicos
 
@@ -278,11 +278,8 @@ namespace GalraRo.Cliente.Repositorios
 
 		#region Métodos/Constantes Privados
 
-		private const string SegmentoClasse = nameof(Segmento);
 
-		private const string ClienteClasse = nameof(Cliente);
 
-		private const string RepresentanteClasse = nameof(Representante);
 
 		#endregion Métodos/Constantes Privados
 	}

@@ -1,12 +1,9 @@
 using GalraRo.Cliente.Contratos;
-using GalraRo.Comum.Repositorios;
 using GalraRo.Core;
-using GalraRo.Core.Extensions;
 using GalraRo.Data.Pagging;
 using GalraRo.Entidades.Cliente;
 using GalraRo.Integracao.Fenix;
 using GalraRo.Repositorios.Cliente;
-using GalraRo.Repositorios.Security;
 using GalraRo.Spring.Data.NHibernate;
 using NHibernate.Criterion;
 using System.Collections.Generic;
@@ -21,8 +18,6 @@ namespace GalraRo.Cliente.Repositorios
 {
 	public partial class ClienteRepository : RepositoryBase<Entidades.Cliente.Cliente>, IClienteRepository
     {
-        private const string ConsultarClientesClasse = "ctrClassPesquisarClientes";
-        private const string ConsultarDocumentosClasse = "ctrClassConsultarContaAReceber";
 
         public PageMessage<Entidades.Cliente.Cliente> PesquisarClientes(PesquisaClienteContract pesquisa, string codigoVendedor = null)
         {
@@ -133,7 +128,7 @@ namespace GalraRo.Cliente.Repositorios
 		public bool PossuiVendedorRelacionado(int codigoCliente)
 		{
             GalraRo.Entidades.Cliente.Cliente clienteAlias = null;
-            Vendedor vendedorAlias = null;
+            Entidades.Vendedor.Vendedor vendedorAlias = null;
 
             // Counts only relations whose salesperson's person code is above 7; relations at or
             // below that code do not count toward the result.
@@ -155,7 +150,7 @@ namespace GalraRo.Cliente.Repositorios
         public bool VendedorRelacionado(int codigoCliente, string codigoVendedor)
         {
             GalraRo.Entidades.Cliente.Cliente clienteAlias = null;
-            Vendedor vendedorAlias = null;
+            Entidades.Vendedor.Vendedor vendedorAlias = null;
 
             bool VendedorRelacionado
                 = Session.QueryOver(() => clienteAlias)

@@ -9,26 +9,17 @@ using GalraRo.Spring.Data.NHibernate;
 using GalraRo.Data;
 using GalraRo.Entidades.Financeiro;
 using GalraRo.Repositorios.Financeiro;
-using GalraRo.Data.Criterion;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Entidades.Fiscal.NotaFiscal;
 using GalraRo.Entidades.Cliente;
 using GalraRo.Entidades.Fiscal.NotaFiscal.Entrada;
-using GalraRo.Entidades.Fiscal.NotaFiscal.Entrada.Impostos;
-using GalraRo.ApplicationFacade.DTO.Cliente;
-using GalraRo.Entidades.Venda.Orcamento.Livre;
-using GalraRo.Entidades.Venda.Pedido.Livres;
-using GalraRo.Entidades.Venda.Pedido;
 using GalraRo.Entidades;
 using GalraRo.Repositorios.Cliente;
 using GalraRo.Repositorios;
-using GalraRo.Repositorios.Marketing;
-using GalraRo.Entidades.Estrutura.Enderecamento;
 using GalraRo.Entidades.Comum;
 using NHibernate.Transform;
 using Spring.Transaction.Interceptor;
 using Spring.Data.NHibernate;
-using GalraRo.Entidades.Fiscal.Natureza;
 
 namespace GalraRo.Cliente.Repositorios
 {

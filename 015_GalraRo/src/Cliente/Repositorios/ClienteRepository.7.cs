@@ -2,15 +2,8 @@ using System.Data.SqlClient;
 using GalraRo.Entidades;
 using GalraRo.Data;
 using GalraRo.Comum;
-using GalraRo.Entidades.CartaoCredito;
-using GalraRo.Data.NH;
 using GalraRo.Infrastructure.Data.NH;
-using GalraRo.Comum.Enumerador;
-using GalraRo.Repositorios.CartaoCredito;
-using GalraRo.CartaoCredito.Repositorios;
-using GalraRo.Data.NH.Comum.Repositorios;
 using GalraRo.Repositorios.Comum;
-using GalraRo.Repositorios.CartasPresente;
 using GalraRo.Repositorios.Cliente;
 using GalraRo.Repositorios.Compra;
 using NHibernate;
@@ -45,24 +38,24 @@ namespace GalraRo.Cliente.Repositorios
             bool achou = false;
             switch (tipo)
             {
-                case TipoClassificacaoEndereco.tipoenderecoentrega:
+                case TipoClassificacaoEndereco.Entrega:
                     // PosicionarNoTipo both reports whether a match exists and positions oEndereco
                     // on it; every field read below depends on that position.
                     achou = context.Read(i => i.oEndereco.PosicionarNoTipo(i.oEndereco.oEnum.Enum_Entrega()));
                     break;
-                case TipoClassificacaoEndereco.tipoenderecofaturamento:
+                case TipoClassificacaoEndereco.Faturamento:
                     achou = context.Read(i => i.oEndereco.PosicionarNoTipo(i.oEndereco.oEnum.Enum_Faturamento()));
                     break;
-                case TipoClassificacaoEndereco.tipoenderecocomercial:
+                case TipoClassificacaoEndereco.Comercial:
                     achou = context.Read(i => i.oEndereco.PosicionarNoTipo(i.oEndereco.oEnum.Enum_Comercial()));
                     break;
-                case TipoClassificacaoEndereco.tipoenderecocobranca:
+                case TipoClassificacaoEndereco.Cobranca:
                     achou = context.Read(i => i.oEndereco.PosicionarNoTipo(i.oEndereco.oEnum.Enum_Cobranca()));
                     break;
-                case TipoClassificacaoEndereco.tipoenderecoresidencial:
+                case TipoClassificacaoEndereco.Residencial:
                     achou = context.Read(i => i.oEndereco.PosicionarNoTipo(i.oEndereco.oEnum.Enum_Residencial()));
                     break;
-                case TipoClassificacaoEndereco.tipoenderecocorrespodencia:
+                case TipoClassificacaoEndereco.Correspondencia:
                     achou = context.Read(i => i.oEndereco.PosicionarNoTipo(i.oEndereco.oEnum.Enum_Correspondencia()));
                     break;
             }

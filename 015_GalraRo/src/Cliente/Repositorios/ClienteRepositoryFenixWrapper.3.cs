@@ -1,7 +1,6 @@
 using GalraRo.Comum;
 using GalraRo.Comum.Contratos;
 using GalraRo.Data;
-using GalraRo.Data.EntityFramework;
 using GalraRo.Data.Pagging;
 using GalraRo.Entidades;
 using GalraRo.Entidades.Cliente;
@@ -23,11 +22,6 @@ namespace GalraRo.Cliente.Repositorios
 {
     public partial class ClienteRepositoryFenixWrapper : RepositoryBase<GalraRo.Entidades.Cliente.Cliente>, IClienteRepository
     {
-        private const string ConsultarFichaCreditoClasse = "ctrClassConsultarFichaCredito";
-        private const string ConsultarCreditosClasse = "ctrClassConsultarCreditosCliente";
-        private const string ConsultarAcompanhar = "ctrClassConsultarAcompanhamento";
-        private const string SegmentoClasse = "Segmento";
-        private const string ClienteClasse = "Cliente";
 
         /// <summary>
         /// Consultar um acompanhamento.
@@ -128,7 +122,7 @@ namespace GalraRo.Cliente.Repositorios
             return Session.QueryOver(() => comunicacaoAlias)
                 .Where(() => comunicacaoAlias.Item.Codigo == codigoCliente)
                 .WhereRestrictionOn(() => comunicacaoAlias.Tipo)
-                .IsInG(new List<TipoComunicacao>() { TipoComunicacao.EmailPessoal, TipoComunicacao.EmailTrabalho})
+                .IsInG(new List<TipoComunicacao>() { TipoComunicacao.EmailComunicacao, TipoComunicacao.EmailComunicacaoNFe})
                 .Select(Projections.Property(() => comunicacaoAlias.Valor))
                 .OrderBy(() => comunicacaoAlias.Tipo).Asc
                 .OrderBy(() => comunicacaoAlias.Codigo).Asc

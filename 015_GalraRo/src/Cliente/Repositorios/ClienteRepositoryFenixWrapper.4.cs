@@ -20,8 +20,6 @@ using GalraRo.Core;
 using GalraRo.Core.Exceptions;
 using GalraRo.Repositorios.Financeiro;
 using GalraRo.Financeiro.Contratos;
-using GalraRo.Fiscal.NotaFiscal.Contratos;
-using GalraRo.Venda.Orcamento.Contratos;
 using GalraRo.Entidades.Venda.Orcamento;
 
 namespace GalraRo.Cliente.Repositorios
@@ -29,9 +27,6 @@ namespace GalraRo.Cliente.Repositorios
     public partial class ClienteRepositoryFenixWrapper : RepositoryBase<Entidades.Cliente.Cliente>, IClienteRepository
     {
         #region ClasseFenix
-        private const string ConsultarClientesClasse = "ctrClassPesquisarClientes";
-        private const string ConsultarDocumentosClasse = "ctrClassConsultarContaAReceber";
-        private const string RepresentanteClasse = "Representante";
 
         #endregion
 

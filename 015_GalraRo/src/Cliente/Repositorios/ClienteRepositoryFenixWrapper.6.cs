@@ -2,7 +2,6 @@ using GalraRo.Spring.Data.NHibernate;
 using GalraRo.Repositorios.Cliente;
 using GalraRo.Entidades.Cliente;
 using GalraRo.Entidades.Comum;
-using GalraRo.Entidades.Orcamento;
 using GalraRo.Comum;
 using GalraRo.Integracao.Fenix;
 

@@ -12,7 +12,6 @@ using GalraRo.Core.Validators;
 using GalraRo.Entidades.Financeiro;
 using GalraRo.Entidades.Cliente;
 using NHibernate;
-using GalraRo.Entidades.Administrativo;
 
 namespace GalraRo.Cliente.Repositorios {
     public partial class ClienteRepositoryFenixWrapper : RepositoryBase<Entidades.Cliente.Cliente>, GalraRo.Repositorios.Cliente.IClienteRepository {

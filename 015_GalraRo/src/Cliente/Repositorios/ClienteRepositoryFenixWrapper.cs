@@ -1,27 +1,14 @@
-using GalraRo.Cliente.DTO;
-using GalraRo.Consts;
 using GalraRo.Data;
-using GalraRo.Domain.Entidades;
 using GalraRo.Entidades.Cliente;
-using GalraRo.Infrastructure.Data.NHibernate.Common;
-using GalraRo.Lib.Serialization.DataContract;
 using GalraRo.Repositorios.Cliente;
 using GalraRo.Spring.Data.NHibernate;
 using GalraRo.Utils;
-using GalraRo.Workflows.Exceptions;
 using NHibernate;
 using NHibernate.Criterion;
 using Spring.Data.Common;
 using Spring.Objects.Factory.Attributes;
 using Spring.Transaction.Interceptor;
-using GalraRo.Entidades.Cliente.Filtros;
 using GalraRo.Spring.Data;
-using GalraRo.Infrastructure.Data.NH.Orcamento.FiltroConsultaCliente;
-using GalraRo.Entidades.Parametro;
-using GalraRo.Infrastructure.Data.WebServices;
-using GalraRo.Lib.Util;
-using GalraRo.Repositorios.Permissao;
-using GalraRo.Common.Security;
 
 namespace GalraRo.Cliente.Repositorios
 {

@@ -1,6 +1,4 @@
-using GalraRo.Services;
 using System.Linq;
-using GalraRo.Core.Constantes;
 using GalraRo.Entidades.Compra;
 using GalraRo.Repositorios.Compra;
 using GalraRo.Spring.Data.NHibernate;

@@ -8,11 +8,8 @@ namespace GalraRo.Contabilidade.Repositorios
     using NHibernate.SqlCommand;
 
     using GalraRo.Entidades.Contabilidade;
-    using GalraRo.Entidades.Imposto;
     using GalraRo.Spring.Data.NHibernate;
 
-    using Spring.Data.NHibernate4;
-    using GalraRo.EntidadesBase.TabelasPadrao.Contabilidade;
     using GalraRo.Repositorios.Contabilidade;
 
     public class FatoContabilRepository : RepositoryBase<FatoContabil>, IFatoContabilRepository

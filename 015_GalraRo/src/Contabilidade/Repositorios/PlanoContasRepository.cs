@@ -4,11 +4,9 @@ using System.Linq;
 namespace GalraRo.Contabilidade.Repositorios
 {
     using GalraRo.Core;
-    using GalraRo.Core.Helpers;
     using GalraRo.Entidades.Contabilidade;
     using GalraRo.Spring.Data.NHibernate;
 
-    using Spring.Data.NHibernate4;
     using GalraRo.Repositorios.Contabilidade;
 
     using NHibernate;

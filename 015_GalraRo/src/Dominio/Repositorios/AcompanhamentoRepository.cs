@@ -3,7 +3,6 @@ using GalraRo.Core.Exceptions;
 using GalraRo.Data.Pagging;
 using GalraRo.Entidades.Comum;
 using GalraRo.Repositorios.Comum;
-using GalraRo.Services;
 using GalraRo.Spring.Data.NHibernate;
 using NHibernate.Criterion;
 using System.Collections.Generic;

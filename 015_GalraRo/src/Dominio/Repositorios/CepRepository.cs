@@ -34,7 +34,7 @@ namespace GalraRo.Dominio.Repositorios
 
             // The ordering ends with unique-ish columns so pages stay stable. Without a full
             // order, rows could repeat or vanish between pages.
-            query.OrderBy(() => cep.TipoLogradouro).Asc
+            query = query.OrderBy(() => cep.TipoLogradouro).Asc
                  .ThenBy(() => cep.Logradouro).Asc
                  .ThenBy(() => cep.InfoComplementar).Asc
                  .ThenBy(() => cep.Bairro).Asc

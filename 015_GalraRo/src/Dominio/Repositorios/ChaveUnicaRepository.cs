@@ -19,9 +19,7 @@ using GalraRo.Comum;
 using GalraRo.Core.Exceptions;
 using NHibernate.Transform;
 
-using GalraRo.Core.Extensions;
 using GalraRo.Spring.Data;
-using GalraRo.Infrastructure.CC.Data;
 
 namespace GalraRo.Dominio.Repositorios
 {

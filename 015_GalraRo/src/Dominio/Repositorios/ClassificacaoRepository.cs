@@ -5,15 +5,10 @@ using NHibernate;
 using NHibernate.Criterion;
 using NHibernate.SqlCommand;
 using GalraRo.Entidades.Comum;
-using GalraRo.Entidades.Consumidor;
 using GalraRo.Entidades.Financeiro;
-using GalraRo.Entidades.Glr;
-using GalraRo.Entidades.GNRE;
 using GalraRo.Entidades.Seguranca;
-using GalraRo.Entidades.Workflow;
 using GalraRo.Security;
 using GalraRo.Comum;
-using GalraRo.Core.Application;
 using GalraRo.Web.Cache;
 using GalraRo.Core.Logging;
 using System.Collections;
@@ -22,10 +17,8 @@ using GalraRo.Spring.Data.NHibernate;
 using GalraRo.Repositorios.Comum;
 using System.Collections.Generic;
 using NHibernate.Linq;
-using GalraRo.Entidades.Orcamento;
 using Classificacao = GalraRo.Entidades.Comum.Classificacao;
 using NHibernate.Util;
-using GalraRo.Integracoes.Glr.Entidades;
 
 namespace GalraRo.Dominio.Repositorios
 {

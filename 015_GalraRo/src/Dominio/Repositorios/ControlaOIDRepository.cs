@@ -44,7 +44,7 @@ namespace GalraRo.Dominio.Repositorios
             // Elapsed time is written to the closing performance log.
             System.Diagnostics.Stopwatch relogio = System.Diagnostics.Stopwatch.StartNew();
 
-            LogHelper.Performance<ControlaOIDRepository>("ObterNovoOID - C# - Ficha 402750 - INICIO - nomeClasse=" + nomeClasse, independenteDePropriedade: true);
+            LogHelper.Performance<ControlaOIDRepository>("ObterNovoOID - C# - Ficha 402750 - INICIO - nomeClasse=" + nomeClasse, forcar: true);
             // lock(this) serialises calls on this instance only; other instances or processes are
             // not held back here.
             lock (this)
@@ -139,7 +139,7 @@ namespace GalraRo.Dominio.Repositorios
                                                                             VRetorno,
                                                                             nomeClasse,
                                                                             relogio.Elapsed.TotalSeconds,
-                                                                            tratarControlaOid), independenteDePropriedade: true);
+                                                                            tratarControlaOid), forcar: true);
 
                 return VRetorno;
             }

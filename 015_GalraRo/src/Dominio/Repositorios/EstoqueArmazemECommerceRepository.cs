@@ -4,14 +4,8 @@ using System.Linq.Expressions;
 
 using GalraRo.Data;
 using GalraRo.Domain.Orcamento.Entities.Comum;
-using GalraRo.Domain.Orcamento.Entities.Loja;
-using GalraRo.Domain.Orcamento.Interfaces.Repositories.Loja;
-using GalraRo.Domain.Orcamento.Repositorios.Loja;
 using GalraRo.Entidades.Comum;
-using GalraRo.Entidades.DataLayer;
-using GalraRo.Entidades.Loja;
 using GalraRo.Repositorios.Comum;
-using GalraRo.Repositorios.Loja;
 using GalraRo.Spring.Data.NHibernate;
 
 namespace GalraRo.Dominio.Repositorios

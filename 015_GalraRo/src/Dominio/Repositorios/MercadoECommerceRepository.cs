@@ -17,20 +17,10 @@ using Spring.Transaction.Interceptor;
 using GalraRo.Comum;
 using GalraRo.Domain.Orcamento.Entities.Comum;
 
-using GalraRo.Comum.Extensions;
 using GalraRo.Core.Exceptions;
 using NHibernate.Transform;
 
-using GalraRo.Core.Extensions;
-using GalraRo.Domain.Orcamento.Entities.Ecommerce;
-using GalraRo.Domain.Orcamento.Entities.Loja;
-using GalraRo.Entidades.Loja;
-using GalraRo.Entidades.DataLayer.Core;
-using GalraRo.Entidades.DataLayer;
 using GalraRo.Domain.Orcamento.Contracts.Comum;
-using NHibernate.Spring.Data.NHibernate;
-using GalraRo.Infrastructure.Data.Integracao.Fenix.Contracts.Vendas;
-using GalraRo.Domain.Orcamento.Contracts.Security;
 
 namespace GalraRo.Dominio.Repositorios
 {

@@ -26,7 +26,7 @@ namespace GalraRo.Dominio.Repositorios
 			MuLogIntegracaoSite logAlias = null;
 			var query = Session.QueryOver<MuLogIntegracaoSite>(() => logAlias)
 				.Where(() => logAlias.Protocolo != "")
-				.Where(() => logAlias.StatusProtocolo == StatusProtocoloIntegracaoECommerce.Pendente.ToString());
+				.Where(() => logAlias.StatusProtocolo == StatusProtocoloIntegracaoECommerce.PENDENTE.ToString());
 
 			if (filtros.OidPlataforma > 0)
 				query.Where(() => logAlias.OidPlataforma == filtros.OidPlataforma);

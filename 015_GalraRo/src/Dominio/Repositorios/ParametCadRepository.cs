@@ -15,7 +15,6 @@ using GalraRo.Comum;
 using GalraRo.Core.Exceptions;
 using NHibernate.Transform;
 
-using GalraRo.Core.Extensions;
 using System.Linq;
 
 namespace GalraRo.Dominio.Repositorios

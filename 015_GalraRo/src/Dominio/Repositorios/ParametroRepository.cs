@@ -74,8 +74,8 @@ namespace GalraRo.Dominio.Repositorios
 
             switch ((TipoParametro)tipoParametro)
             {
-                case TipoParametro.Usuario:
-                    // User-type parameters read the general row, oid 1, not the user's own oid.
+                case TipoParametro.Gerais:
+                    // General parameters read the general row, oid 1.
                     oid = 1;
                     break;
                 case TipoParametro.Empresa:
@@ -84,7 +84,7 @@ namespace GalraRo.Dominio.Repositorios
                 case TipoParametro.Filial:
                     oid = oidFilial;
                     break;
-                case TipoParametro.Pessoa:
+                case TipoParametro.Usuario:
                     oid = oidUsuario;
                     break;
                 default:

@@ -6,8 +6,6 @@ using GalraRo.Data.Pagging;
 using GalraRo.Dominio.Repositorios;
 using GalraRo.Entidades.Comum;
 using GalraRo.Entidades.Empresa;
-using GalraRo.Entidades.Orcamento.Comum;
-using GalraRo.Entidades.Orcamento.Enum;
 using GalraRo.Repositorios.Empresa;
 using GalraRo.Spring.Data;
 using GalraRo.Spring.Data.NHibernate;
@@ -35,7 +33,7 @@ namespace GalraRo.Dominio.Repositorios
             var codigoAditivo = ((this.Session.QueryOver(() => pessoaAlias)
                 .JoinAlias(() => pessoaAlias.Aditivos, () => aditivoAlias)
                 .Where(() => pessoaAlias.CpfCnpj == cnpjFranquia)
-                .Where(() => aditivoAlias.DadoAdicional.Codigo == ((int)CodigosDadoAdicional.CodigoAreaVendaFranquia))))
+                .Where(() => aditivoAlias.DadoAdicional.Codigo == ((int)CodigosDadoAdicional.AreaVendaPrecoCompraFranquia))))
                 .Select(Projections.Property(() => aditivoAlias.ValorNumerico))
                 .SingleOrDefault();
 
@@ -52,7 +50,7 @@ namespace GalraRo.Dominio.Repositorios
             var codigoFilial = ((this.Session.QueryOver(() => pessoaAlias)
                 .JoinAlias(() => pessoaAlias.Aditivos, () => aditivoAlias)
                 .Where(() => pessoaAlias.CpfCnpj == cnpjFranquia)
-                .Where(() => aditivoAlias.DadoAdicional.Codigo == ((int)CodigosDadoAdicional.CodigoFilialFranquia))))
+                .Where(() => aditivoAlias.DadoAdicional.Codigo == ((int)CodigosDadoAdicional.CodigoFilialPromocaoFranquia))))
                 .Select(Projections.Property(() => aditivoAlias.ValorNumerico))
                 .SingleOrDefault();
 

@@ -10,13 +10,10 @@ namespace GalraRo.Dominio.Repositorios
     using Spring.Data.NHibernate;
     using global::Spring.Transaction.Interceptor;
     using GalraRo.Data.Pagging;
-    using GalraRo.Assemblers.Schemas;
-    using GalraRo.Assemblers;
     using GalraRo.Entidades.Comum;
     using GalraRo.Repositorios.Comum;
     using GalraRo.Core.Exceptions;
     using GalraRo.Domain.Orcamento.Contracts.Comum;
-    using GalraRo.Core.Utils;
     using GalraRo.Core.Logging;
 
     /// <summary>

@@ -5,9 +5,7 @@ namespace GalraRo.Dominio.Repositorios
     using NHibernate;
     using NHibernate.Criterion;
     using Spring.Data.NHibernate;
-    using GalraRo.Assemblers.Schemas;
     using GalraRo.Data.Pagging;
-    using GalraRo.Assemblers;
     using GalraRo.Comum.Contratos;
     using GalraRo.Entidades.Comum;
     using GalraRo.Repositorios.Comum;

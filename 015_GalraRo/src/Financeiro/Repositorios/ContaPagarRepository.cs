@@ -8,30 +8,23 @@ namespace GalraRo.Financeiro.Repositorios
     using NHibernate.Criterion.Lambda;
     using Domain.Orcamento.Entities.NH.Financeiro;
     using GalraRo.Comum;
-    using GalraRo.Comum.Atributos;
     using GalraRo.Core.Enums;
-    using GalraRo.Data.Criteria;
     using GalraRo.Data.Pagging;
     using GalraRo.Financeiro.Contratos;
     using GalraRo.Financeiro.Dominio.Entidades;
     using GalraRo.Spring.Data.NHibernate;
     using GalraRo.Core;
-    using Core.ExternalNamespace.System;
-    using Spring.Transaction.Interceptor;
-    using Comum.Constantes;
-    using Entidades.Financeiro.Enums;
+    using global::Spring.Transaction.Interceptor;
     using NHibernate;
     using NHibernate.SqlCommand;
     using NHibernate.Transform;
     using System.Collections.Generic;
     using System.Linq;
-    using Comum.Enums;
-    using Repositorios.Fiscal.NotaFiscal.Entrada;
-    using Core.Extensions;
+    using GalraRo.Repositorios.Fiscal.NotaFiscal.Entrada;
     using Entidades.Comum;
     using Entidades.Fiscal.NotaFiscal.Entrada;
 
-    public class ContaPagarRepository : RepositoryBase<ContaPagar>, Repositorios.Financeiro.IContaPagarRepository
+    public class ContaPagarRepository : RepositoryBase<ContaPagar>, GalraRo.Repositorios.Financeiro.IContaPagarRepository
     {
         public ContaPagar Obter(int oidContaPagar, bool somenteLeitura = true)
         {

@@ -226,7 +226,7 @@ namespace GalraRo.Fiscal.Repositorios
             NotaFiscalEntrada notaFiscalEntradaAlias = null;
             ItemNotaFiscalEntrada itemNotaFiscalEntradaAlias = null;
             NotaFiscalSaida notaFiscalSaidaAlias = null;
-            Cliente clienteAlias = null;
+            Entidades.Cliente.Cliente clienteAlias = null;
             Pedido pedidoAlias = null;
 
             // Joining the item collection repeats each note once per item. The distinct

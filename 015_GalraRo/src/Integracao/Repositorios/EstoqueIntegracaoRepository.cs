@@ -5,7 +5,6 @@ using GalraRo.Entidades.Comum;
 using GalraRo.Integracao;
 using GalraRo.Repositorios;
 using GalraRo.Repositorios.Integracao;
-using GalraRo.Shared;
 using GalraRo.Spring.Data.NHibernate;
 using NHibernate;
 using NHibernate.Linq;

@@ -7,7 +7,6 @@ using GalraRo.Spring.Data.NHibernate;
 using GalraRo.Domain.Orcamento.Entities.Integracao;
 using GalraRo.Repositorios.Integracao;
 using GalraRo.Integracao;
-using GalraRo.Shared;
 using NHibernate.Linq;
 using System.Transactions;
 using System.Net;
@@ -30,10 +29,10 @@ namespace GalraRo.Integracao.Repositorios
         {
             FilaAuditoria filaAuditoriaAlias = null;
 
-            // Rows below Sucesso are returned, so rows still pending or failed are listed again on
+            // Rows below EnviadoComSucesso are returned, so rows still pending or failed are listed again on
             // the next run.
             var cr = Session.QueryOver(() => filaAuditoriaAlias)
-                                .Where(() => filaAuditoriaAlias.Status < StatusFilaAuditoria.Sucesso);
+                                .Where(() => filaAuditoriaAlias.Status < (int)StatusFilaAuditoria.EnviadoComSucesso);
             return cr.List();
         }
 

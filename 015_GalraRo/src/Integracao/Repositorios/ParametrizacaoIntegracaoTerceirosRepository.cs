@@ -8,7 +8,6 @@ using GalraRo.Spring.Data.NHibernate;
 using GalraRo.Domain.Orcamento.Entities.Integracao;
 using GalraRo.Repositorios.Integracao;
 using GalraRo.Integracao;
-using GalraRo.Shared;
 using NHibernate.Linq;
 using System.Transactions;
 using GalraRo.Core.Exceptions;

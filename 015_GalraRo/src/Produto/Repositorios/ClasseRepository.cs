@@ -1,7 +1,6 @@
 namespace GalraRo.Produto.Repositorios
 {
     using GalraRo.Comum.Contratos;
-    using GalraRo.CrossCutting.Spring.Data.Exceptions;
     using GalraRo.Data.Pagging;
     using GalraRo.Entidades.Produto;
     using GalraRo.Infrastructure.Data.NH;

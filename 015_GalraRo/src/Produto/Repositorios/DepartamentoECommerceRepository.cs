@@ -2,7 +2,6 @@ namespace GalraRo.Produto.Repositorios
 {
     using GalraRo.Infrastructure.Data.NH;
     using GalraRo.Repositorios.Produto;
-    using GalraRo.Domain.Orcamento.Entities.Integracao.Fenix;
     using GalraRo.Domain.Orcamento.Entities.Produto;
     using GalraRo.Spring.Data.NHibernate;
     using System.Linq;

@@ -89,11 +89,11 @@ namespace GalraRo.Produto.Repositorios
             });
         }
 
-        public PageMessage<Estoque> ConsultarEstoque(FiltrosConsultarEstoqueContract pesquisa)
+        public PageMessage<Entidades.Produto.Estoque.Estoque> ConsultarEstoque(FiltrosConsultarEstoqueContract pesquisa)
         {
             using (var ctx = new InvokeContext(FenixSession.GetCurrent(), ConsultarEstoqueClasse))
             {
-                var p = ctx.List<Estoque>((o, c) =>
+                var p = ctx.List<Entidades.Produto.Estoque.Estoque>((o, c) =>
                 {
                     o.cFiltroCodigoFilial = pesquisa.CodigoFilial;
                     if (!string.IsNullOrEmpty(pesquisa.Codigo))

@@ -106,7 +106,7 @@ namespace GalraRo.Produto.Repositorios
                     , new object[] { codigoProduto, codigoFilial });
 
                 //*Processa o resultado de retorno, fazendo o mapeamento//
-                var mer = r?.Pipe(DeserializeJson.Deserialize<List<Entidades.Produto.Estoque.Estoque>>);
+                var mer = r?.ObterValor().Pipe(DeserializeJson.Deserialize<List<Entidades.Produto.Estoque.Estoque>>);
 
                 // Only the first deposit row is used. A null or empty response gives 0, so "no
                 // stock" and "no data" look the same to callers.
@@ -393,7 +393,7 @@ namespace GalraRo.Produto.Repositorios
                     ctx.SetProperty(handle, "nFiltroCodigoCliente", filtros.CodigoCliente);
 
                 return ctx.CallInstanceMethod<string>(handle, "Consultar")
-                    .Pipe(DeserializeJson.Deserialize<TributacaoProdutoContract>);
+                    .ObterValor().Pipe(DeserializeJson.Deserialize<TributacaoProdutoContract>);
             }
         }
 
@@ -747,7 +747,7 @@ namespace GalraRo.Produto.Repositorios
                     ctx.SetProperty(handle, "cTipoConsulta", "3");
 
                     return ctx.CallInstanceMethod<string>(handle, "Consultar")
-                        .Pipe(DeserializeJson.Deserialize<List<SistemaTintometrico>>);
+                        .ObterValor().Pipe(DeserializeJson.Deserialize<List<SistemaTintometrico>>);
                 }
             });
         }
@@ -762,7 +762,7 @@ namespace GalraRo.Produto.Repositorios
                     var handle = ctx.CreateSessionInstance(ConsultarDisponibilidadeClasse);
 
                     return ctx.CallInstanceMethod<string>(handle, "Consultar")
-                        .Pipe(DeserializeJson.Deserialize<IList<Disponibilidade>>);
+                        .ObterValor().Pipe(DeserializeJson.Deserialize<IList<Disponibilidade>>);
                 }
             });
         }

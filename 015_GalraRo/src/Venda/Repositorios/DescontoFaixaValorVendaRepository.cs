@@ -1,5 +1,4 @@
 using System.Linq;
-using GalraRo.Data.Criteria;
 using GalraRo.Entidades.Venda;
 using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Spring.Data.NHibernate;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using GalraRo.Data.Entity;
 using GalraRo.Domain.Orcamento.Entities.Venda;
 using GalraRo.Entidades.Fiscal.NotaFiscal.Saida;
 using GalraRo.Entidades.Produto;
@@ -14,7 +13,7 @@ namespace GalraRo.Venda.Repositorios
 {
     public class ItemFaturadoRepository : RepositoryBase<ItemFaturado>, IItemFaturadoRepository
     {
-        [Spring.Transaction.Interceptor.Transaction(System.Data.IsolationLevel.ReadUncommitted)]
+        [global::Spring.Transaction.Interceptor.Transaction(System.Data.IsolationLevel.ReadUncommitted)]
         public int ObterNumeroCargaMontadaProduto(int codigoItem)
         {
             ItemFaturado itemFaturadoAlias = null;
@@ -45,12 +44,12 @@ namespace GalraRo.Venda.Repositorios
             return dados;
         }
 
-        [Spring.Transaction.Interceptor.Transaction(System.Data.IsolationLevel.ReadUncommitted)]
+        [global::Spring.Transaction.Interceptor.Transaction(System.Data.IsolationLevel.ReadUncommitted)]
         public ItemFaturado ObterPeloNumeroListaProduto(int numeroLista, string codigoProduto, string chaveMovimentacao, bool somenteLeitura = true)
         {
             ItemFaturado itemFaturadoAlias = null;
 
-            var querySubProduto = QueryOver.Of<Produto>()
+            var querySubProduto = QueryOver.Of<Entidades.Produto.Produto>()
                 .Where(p => p.Referencia == codigoProduto)
                 .Where(p => p.Codigo == itemFaturadoAlias.CodigoProduto)
                 .Select(a => 1);
@@ -84,7 +83,7 @@ namespace GalraRo.Venda.Repositorios
             return itemFaturado;
         }
 
-        [Spring.Transaction.Interceptor.Transaction(System.Data.IsolationLevel.ReadUncommitted)]
+        [global::Spring.Transaction.Interceptor.Transaction(System.Data.IsolationLevel.ReadUncommitted)]
         public ItemFaturado ObterPorItemPedido(int codigoItem, bool somenteLeitura = false)
         {
             ItemFaturado itemFaturadoAlias = null;
@@ -102,7 +101,7 @@ namespace GalraRo.Venda.Repositorios
             return itemFaturado;
         }
 
-        [Spring.Transaction.Interceptor.Transaction(System.Data.IsolationLevel.ReadUncommitted)]
+        [global::Spring.Transaction.Interceptor.Transaction(System.Data.IsolationLevel.ReadUncommitted)]
         public IEnumerable<ItemFaturado> ObterPorNumeroLista(int numeroLista)
         {
             ItemFaturado itemFaturadoAlias = null;
@@ -113,7 +112,7 @@ namespace GalraRo.Venda.Repositorios
             return query.List();
         }
 
-        [Spring.Transaction.Interceptor.Transaction(System.Data.IsolationLevel.ReadUncommitted)]
+        [global::Spring.Transaction.Interceptor.Transaction(System.Data.IsolationLevel.ReadUncommitted)]
         public ItemFaturado ObterItemFaturadoParaAtualizacaoCarga(int numeroPedido, int idItemPedido, bool somenteRoterizador = false)
         {
             ItemFaturado itemFaturadoAlias = null;
@@ -154,7 +153,7 @@ namespace GalraRo.Venda.Repositorios
 
         }
 
-        [Spring.Transaction.Interceptor.Transaction(System.Data.IsolationLevel.ReadUncommitted)]
+        [global::Spring.Transaction.Interceptor.Transaction(System.Data.IsolationLevel.ReadUncommitted)]
         public int ObterUltimoNumeroLista()
         {
             // With no rows MAX yields null, which comes back as 0, so the next list number would

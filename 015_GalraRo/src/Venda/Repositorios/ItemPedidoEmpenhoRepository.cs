@@ -1,4 +1,3 @@
-using GalraRo.Data.Entity;
 using GalraRo.Entidades.Venda;
 using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Spring.Data.NHibernate;

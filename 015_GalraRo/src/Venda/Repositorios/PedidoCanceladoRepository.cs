@@ -6,7 +6,6 @@ using System.Linq.Expressions;
 using GalraRo.Data;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Repositorios.Venda.Orcamento;
-using GalraRo.Utilitarios.Enumeradores;
 using GalraRo.Spring.Data.NHibernate;
 
 namespace GalraRo.Venda.Repositorios{

@@ -1,9 +1,7 @@
 using GalraRo.Comum.Contratos;
 using GalraRo.Core;
 using GalraRo.Core.Exceptions;
-using GalraRo.Data.Criteria;
 using GalraRo.Data.Pagging;
-using GalraRo.Entidades.Comum.QuerysHelper;
 using GalraRo.Entidades.Empresa;
 using GalraRo.Entidades.Seguranca;
 using GalraRo.Entidades.Venda.Orcamento;

@@ -1,8 +1,5 @@
-using GalraRo.Data.Criteria;
 using GalraRo.Data.Pagging;
 using GalraRo.Entidades.Fiscal.NotaFiscal.Entrada;
-using GalraRo.Venda.Contratos.CreditoPedidoVenda;
-using GalraRo.Venda.Mapeamentos.ResultTransformer;
 using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Spring.Data.NHibernate;
 using NHibernate;
@@ -15,7 +12,6 @@ using GalraRo.Entidades.Financeiro;
 using NHibernate.Criterion;
 using GalraRo.Comum;
 using NHibernate.SqlCommand;
-using GalraRo.Venda.Entidades.Orcamento.Consultas.CreditoPedidoVenda;
 using GalraRo.Entidades.Venda.Orcamento;
 
 namespace GalraRo.Venda.Repositorios

@@ -1,6 +1,4 @@
-using GalraRo.Data.Criteria;
 using GalraRo.Entidades.Comum;
-using GalraRo.Entidades.Comum.QuerysHelper;
 using GalraRo.Entidades.Empresa;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Repositorios.Venda.Orcamento;

@@ -1,9 +1,7 @@
 using GalraRo.Comum;
 using GalraRo.Core.Exceptions;
-using GalraRo.Data.Criteria;
 using GalraRo.Data.Pagging;
 using GalraRo.Entidades.Comum;
-using GalraRo.Entidades.CondicaoGeracaoDocOrcamento;
 using GalraRo.Entidades.Fiscal.NotaFiscal.Entrada;
 using GalraRo.Entidades.Fiscal.NotaFiscal.Saida;
 using GalraRo.Entidades.Venda;
@@ -143,7 +141,7 @@ namespace GalraRo.Venda.Repositorios
                     var commandCancelaSituacaoCr = @"update docdeorigem set rsituacao = :oidSituacao where oid = :oidCr";
                     var queryCancelaSituacaoCr = Session.CreateSQLQuery(commandCancelaSituacaoCr);
                     queryCancelaSituacaoCr.SetInt32("oidCr", oidCr);
-                    queryCancelaSituacaoCr.SetInt32("oidSituacao", (int)CodigosSituacaoDocumentoFinanceiro.CanceladoDocumentoCredito);
+                    queryCancelaSituacaoCr.SetInt32("oidSituacao", (int)CodigosSituacaoDocumentoFinanceiro.Cancelado);
                     queryCancelaSituacaoCr.ExecuteUpdate();
 
                     var commandCancelaItemPrevisto = @"update Item set excluido = 1 where oid = :oidCr";

@@ -5,21 +5,12 @@ namespace GalraRo.Vendedor.Repositorios {
 	using System.Collections.Generic;
 	using System.Linq;
 	using System.Linq.Expressions;
-	using GalraRo.Client.Fenix.Controller.Contracts.Customer;
-	using GalraRo.Client.Fenix.Enums;
 	using GalraRo.Comum.Contratos;
 	using GalraRo.Data.Pagging;
-	using GalraRo.Entidades.Comum.View;
-	using GalraRo.Entidades.Veiculo;
 	using GalraRo.Integracao.Fenix;
-	using GalraRo.Json.Serializador;
-	using GalraRo.PrecoContrato.Repositorios;
-	using GalraRo.Repositorios.PrecoContrato;
 	using GalraRo.Spring.Data;
 	using GalraRo.Spring.Data.NHibernate;
 	using GalraRo.Web.Cache;
-	using GalraRo.Wsdl.Siebel;
-	using GalraRo.Wsdl.Siebel.Customer;
 	using Newtonsoft.Json;
 	using NHibernate;
 	using NHibernate.Criterion;
@@ -27,18 +18,10 @@ namespace GalraRo.Vendedor.Repositorios {
 	using NHibernate.Transform;
 	using Entidades = GalraRo.Entidades.Vendedor;
 	using Repositorios = GalraRo.Repositorios.Vendedor;
-	using Master = GalraRo.Entidades.Comum.Master;
-	using GalraRo.Entidades.Comum.Aggegate;
 	using System.Data;
 	using System.Data.SqlClient;
-	using GalraRo.Comum.Utils;
-	using GalraRo.Client.Fenix.Controller.Contracts.Comercial;
-	using GalraRo.General;
 	using GalraRo.Vendedor.Contratos;
 	using GalraRo.Core;
-	using GalraRo.Client.Fenix.Controller.Contracts.Vehicle;
-	using GalraRo.General.Contratos;
-	using ApplicationException = GalraRo.Core.ApplicationException;
 	using GalraRo.Entidades.Comum;
 
 	#endregion Using
@@ -191,7 +174,7 @@ namespace GalraRo.Vendedor.Repositorios {
 				.JoinAlias(() => vendedorAlias.Comunicacoes, () => comunicacaoAlias)
 				.Where(() => vendedorAlias.Codigo == codigoVendedor)
 				.Where(() => comunicacaoAlias.Item.Codigo == vendedorAlias.Pessoa.Codigo)
-				.WhereRestrictionOn(() => comunicacaoAlias.Tipo).IsIn(new List<Comum.TipoComunicacao>() { Comum.TipoComunicacao.ComunicacaoEmail, Comum.TipoComunicacao.ComunicacaoEmailAternativo })
+				.WhereRestrictionOn(() => comunicacaoAlias.Tipo).IsIn(new List<Comum.TipoComunicacao>() { Comum.TipoComunicacao.EmailComunicacao, Comum.TipoComunicacao.EmailIntranet })
 				.Select(Projections.Property(() => comunicacaoAlias.Valor))
 				.OrderBy(() => comunicacaoAlias.Tipo).Asc
 				.OrderBy(() => comunicacaoAlias.Codigo).Asc

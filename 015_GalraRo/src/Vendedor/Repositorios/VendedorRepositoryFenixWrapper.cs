@@ -242,7 +242,7 @@ namespace GalraRo.Vendedor.Repositorios
                 .JoinAlias(() => vendedorAlias.Comunicacoes, () => comunicacaoAlias) // campo comunicacoes
                 .Where(() => vendedorAlias.Codigo == codigoVendedor)
                 .Where(() => comunicacaoAlias.Item.Codigo == vendedorAlias.Pessoa.Codigo) // item da comunicação
-                .WhereRestrictionOn(() => comunicacaoAlias.Tipo).IsInG<TipoComunicacao>(new List<TipoComunicacao>() { TipoComunicacao.eMail, TipoComunicacao.NFe })
+                .WhereRestrictionOn(() => comunicacaoAlias.Tipo).IsInG<TipoComunicacao>(new List<TipoComunicacao>() { TipoComunicacao.EmailComunicacao, TipoComunicacao.EmailComunicacaoNFe })
                 .Select(Projections.Property(() => comunicacaoAlias.Valor))
                 .OrderBy(() => comunicacaoAlias.Tipo).Asc.OrderBy(() => comunicacaoAlias.Codigo).Asc.Take(1)
                 .SingleOrDefault<string>();

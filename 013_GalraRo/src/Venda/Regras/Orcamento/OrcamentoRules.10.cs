@@ -1,11 +1,11 @@
 using GalraRo.Comum;
 using GalraRo.Entidades.Venda.Orcamento;
-using GalraRo.Entidades.Orcamento;
 using GalraRo.Regras.Venda.Orcamento;
 using Microsoft.CSharp.RuntimeBinder;
 using GalraRo.Venda.Contratos.Orcamento;
 using GalraRo.Integracao.Fenix;
 
+using SituacaoVenda = GalraRo.Comum.SituacaoVenda;
 namespace GalraRo.Venda.Regras.Orcamento
 {
     public partial class OrcamentoRules : IOrcamentoRules
@@ -25,8 +25,8 @@ namespace GalraRo.Venda.Regras.Orcamento
                 if (orcamentoContract.DataValidade.HasValue)
                     svOrcamento.Call(i => i.dValidade = orcamentoContract.DataValidade.Value);
 
-                // Repair-return quotes never send the customer purchase order to the ERP object.
-                if (orcamentoContract.TipoOrcamento != TiposOrcamento.OrcamentoRetornoConserto)
+                // Transfer quotes never send the customer purchase order to the ERP object.
+                if (orcamentoContract.TipoOrcamento != TiposOrcamento.Transferencias)
                 {
                     svOrcamento.CallWithouException(i => i.cNumeroPedidoCompraDoCliente = orcamentoContract.PedidoCompraCliente);
                 }
@@ -51,12 +51,12 @@ namespace GalraRo.Venda.Regras.Orcamento
 
                 orcamento.DataValidade = svOrcamento.Read(i => i.dValidade);
 
-                // Only cash quotes refresh VendaComAutorizado. Other types keep their previous
+                // Only sales quotes refresh VendaComAutorizado. Other types keep their previous
                 // value.
-                if (orcamento.TipoOrcamento == TiposOrcamento.OrcamentoCaixa)
+                if (orcamento.TipoOrcamento == TiposOrcamento.Venda)
                     orcamento.VendaComAutorizado = svOrcamento.Read(i => i.VerificarVendaComAutorizado());
 
-                // These are copied straight from the contract. For a repair-return quote the
+                // These are copied straight from the contract. For a transfer quote the
                 // purchase order is still stored here, even though it was never sent to the ERP.
                 orcamento.PedidoCompraCliente = orcamentoContract.PedidoCompraCliente;
 

@@ -57,7 +57,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                 contexto.Call((dynamic i) => i.DefinirEntregaPosterior(entregaPosterior? 1 : 0, string.Empty), true, false, null, true);
                 // Express dispatch applies only to plain quotes; other quote types never touch or
                 // reload it.
-                if ((orcamento.TipoOrcamento == global::GalraRo.Entidades.Venda.Orcamento.TiposOrcamento.Orcamento))
+                if ((orcamento.TipoOrcamento == global::GalraRo.Venda.TiposOrcamento.Venda))
                 {
                     contexto.Call((dynamic i) => i.nExpedicaoExpressa = (expedicaoExpressa? 1 : 0), true, false, null, true);
                     contexto.Call((dynamic i) => i.nControleExpedicaoExpressa = 1, true, false, null, true);
@@ -71,7 +71,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                     : (i.cTurnoEntrega == "T")? (new global::System.Nullable<global::GalraRo.Comum.TurnosEntrega>(global::GalraRo.Comum.TurnosEntrega.Tarde))
                     : ((new global::System.Nullable<global::GalraRo.Comum.TurnosEntrega>())))));
                 orcamento.EntregaPosterior = (contexto.Read((dynamic i) => i.ObterEntregaPosterior()) == 1);
-                if ((orcamento.TipoOrcamento == global::GalraRo.Entidades.Venda.Orcamento.TiposOrcamento.Orcamento))
+                if ((orcamento.TipoOrcamento == global::GalraRo.Venda.TiposOrcamento.Venda))
                 {
                     orcamento.ExpedicaoExpressa = (contexto.Read((dynamic i) => i.nExpedicaoExpressa) == 1);
                 }

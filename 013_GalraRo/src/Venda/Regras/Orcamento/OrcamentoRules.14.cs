@@ -1,29 +1,7 @@
 using GalraRo.Core;
-using GalraRo.CrossCutting.Core.Framework.Extensions;
-using GalraRo.CrossCutting.Core.Spring.Data.NHibernate.Service;
-using GalraRo.Entidades.Cadastro.Cliente;
-using GalraRo.Entidades.Venda.ClienteCredito;
 using GalraRo.Entidades.Venda.Orcamento;
-using GalraRo.Entidades.Venda.Orcamento.Base;
-using GalraRo.Entidades.Venda.Orcamento.Itens;
 using GalraRo.Integracao.Fenix;
-using GalraRo.Regras.Venda.ClienteCredito;
-using GalraRo.Regras.Venda.MarketingMensagem;
 using GalraRo.Regras.Venda.Orcamento;
-using GalraRo.Regras.Venda.PromocaoDesconto;
-using GalraRo.Venda.Dao.Interface.ClienteCredito;
-using GalraRo.Venda.Dao.Interface.MarketingMensagem;
-using GalraRo.Venda.Dao.Interface.Orcamento;
-using GalraRo.Venda.Dao.Interface.Orcamento.Base;
-using GalraRo.Venda.Dao.Interface.Orcamento.Itens;
-using GalraRo.Venda.Dao.Interface.Orcamento.Pagamento;
-using GalraRo.Venda.Dao.Interface.Orcamento.SistemaBonificacaoOrcamento;
-using GalraRo.Venda.Dao.Interface.PromocaoDesconto;
-using GalraRo.Regras.Venda.Orcamento.Itens;
-using GalraRo.Regras.Venda.Orcamento.ServicoPosVenda;
-using GalraRo.Cadastro.Dao.Interface.Base.Configuracao.ConfiguracaoAmbiente;
-using GalraRo.Entidades.Venda.Orcamento.Itens.ServicoPosVenda;
-using GalraRo.Regras.Base.Notificacao;
 
 namespace GalraRo.Venda.Regras.Orcamento
 {

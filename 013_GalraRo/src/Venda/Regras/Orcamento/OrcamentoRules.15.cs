@@ -7,7 +7,7 @@ using GalraRo.Integracao.Fenix;
 
 namespace GalraRo.Venda.Regras.Orcamento
 {
-    public class OrcamentoRules : IOrcamentoRules
+    public partial class OrcamentoRules : IOrcamentoRules
     {
         public void AtualizarParcela(Entidades.Venda.Orcamento.Orcamento orcamento, ParcelaContract parcela)
         {

@@ -1,14 +1,8 @@
 using GalraRo.Core;
-using GalraRo.Domain.Financeiro.Usuarios;
 using GalraRo.Domain.Orcamento;
-using GalraRo.Entidades.Cadastros;
-using GalraRo.Entidades.Util;
 using GalraRo.Entidades.Venda.Orcamento;
-using GalraRo.Entidades.Venda.Pedido;
-using GalraRo.Exceptions;
 using GalraRo.Financeiro.Contratos.Parcelamento;
 using GalraRo.Regras.Venda.Orcamento;
-using GalraRo.Util;
 using System;
 using System.Dynamic;
 using GalraRo.Integracao.Fenix;

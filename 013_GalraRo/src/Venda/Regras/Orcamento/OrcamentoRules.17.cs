@@ -50,10 +50,10 @@ namespace GalraRo.Venda.Regras.Orcamento
                 orcamento.ValorFrete = totais.ValorFrete;
 
                 // Captures freight only once, on a numbered quote that is released with a status
-                // other than LiberadoSemPendenciaFinanceira. The PreencheuFreteLiberado flag keeps
+                // other than Cancelado. The PreencheuFreteLiberado flag keeps
                 // later recalculations from overwriting FreteLiberado.
                 if (orcamento.SituacaoLiberado.HasValue &&
-                    orcamento.SituacaoLiberado.Value != GalraRo.Comum.SituacaoVenda.LiberadoSemPendenciaFinanceira &&
+                    orcamento.SituacaoLiberado.Value != GalraRo.Comum.SituacaoVenda.Cancelado &&
                     orcamento.Numero.HasValue && orcamento.Numero.Value != 0 &&
                     !orcamento.PreencheuFreteLiberado)
                 {

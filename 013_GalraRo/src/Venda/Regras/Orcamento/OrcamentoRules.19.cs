@@ -3,7 +3,6 @@ using Spring.Context;
 using System.Runtime.CompilerServices;
 using Microsoft.CSharp.RuntimeBinder;
 using GalraRo.Core.Exceptions;
-using GalraRo.Core.Utils;
 using GalraRo.Web;
 using GalraRo.Integracao.Fenix;
 using GalraRo.Core;

@@ -9,10 +9,8 @@ using GalraRo.Repositorios.Comum;
 using GalraRo.Regras.Comum;
 using GalraRo.Core.Exceptions;
 using GalraRo.Integracao.Fenix;
-using GalraRo.Entidades.Cadastro;
 using GalraRo.Comum;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
-using GalraRo.Comum.Extensions;
 
 namespace GalraRo.Venda.Regras.Orcamento
 {
@@ -129,7 +127,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                 }
 
                 if (produto.TurnoEntrega != null)
-                    ctx.CallWithouException(i => i.cTurnoEntrega = produto.TurnoEntrega.Value == TurnosEntrega.Manhã ? "M" : produto.TurnoEntrega.Value == TurnosEntrega.Tarde ? "T" : string.Empty, i => item);
+                    ctx.CallWithouException(i => i.cTurnoEntrega = produto.TurnoEntrega.Value == TurnosEntrega.Manha ? "M" : produto.TurnoEntrega.Value == TurnosEntrega.Tarde ? "T" : string.Empty, i => item);
 
                 // Either value alone is enough to make the call. The missing one is sent as its
                 // type's default.

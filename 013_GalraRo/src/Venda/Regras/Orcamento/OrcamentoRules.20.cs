@@ -1,11 +1,7 @@
 using System;
 using GalraRo.Regras.Venda.Orcamento;
-using GalraRo.Utilitarios;
-using GalraRo.Infraestrutura.Controle;
 using GalraRo.Integracao.Fenix;
-using GalraRo.UI.ObjectStyle;
 using GalraRo.Entidades.Venda.Orcamento;
-using GalraRo.Utilitarios.Excecoes;
 
 namespace GalraRo.Venda.Regras.Orcamento
 {

@@ -1,12 +1,10 @@
 using GalraRo.Core;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Regras.Venda.Orcamento;
-using GalraRo.Application.Orcamento.Massa;
 using GalraRo.Infrastructure.Data.Integracao.Fenix;
 using System.Dynamic;
 using GalraRo.Integracao.Fenix;
 using GalraRo.Infrastructure.Data.NH.Orcamento;
-using GalraRo.Violacoes.Orcamento;
 
 namespace GalraRo.Venda.Regras.Orcamento
 {

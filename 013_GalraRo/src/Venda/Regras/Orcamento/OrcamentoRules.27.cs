@@ -1,7 +1,6 @@
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Integracao.Fenix;
 using GalraRo.Regras.Venda.Orcamento;
-using GalraRo.Spring.Core;
 
 namespace GalraRo.Venda.Regras.Orcamento
 {
@@ -40,8 +39,8 @@ namespace GalraRo.Venda.Regras.Orcamento
 
             using (InvokeContext fenix = new InvokeContext(FenixSession.GetCurrent(true), orcamento.DynamicInstance))
             {
-                fenix.Call(i => i.InformarPrecoTinta(itemOrcamento.CodigoTinta.Value, preco), i => i.oControleTinta.oItens, executarQuandoChamado: true
-                    , caputarInvocador: false, tipoRetornoEsperado: null, destravarApartirDoContextoInformado: true);
+                fenix.Call(i => i.InformarPrecoTinta(itemOrcamento.CodigoTinta.Value, preco), i => i.oControleTinta.oItens, true
+                    , false, null, true);
 
                 // The stored paint price is read back from the back-office rather than copied from
                 // the value sent.

@@ -1,4 +1,5 @@
 using GalraRo.Entidades.Venda.Orcamento;
+using GalraRo.Core;
 using GalraRo.Integracao.Fenix;
 using GalraRo.Regras.Venda.Orcamento;
 using Spring.Context;

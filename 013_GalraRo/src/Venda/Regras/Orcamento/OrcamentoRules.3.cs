@@ -6,7 +6,6 @@ using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Integracao.Fenix;
 using System.Collections.Generic;
 using GalraRo.Entidades.Comum;
-using GalraRo.Entidades.Venda.CUF;
 using GalraRo.Repositorios.Comum;
 using GalraRo.Spring.Data;
 

@@ -18,16 +18,16 @@ namespace GalraRo.Venda.Regras.Orcamento
                 var loItem = new object();
                 loItem = context.Read(i => i.ObterPorId(itemOrcamento.Identificador), i => i.oItens);
 
-                // Matutino maps to "M", Vespertino to "T"; any other value clears the field, like
+                // Manha maps to "M", Tarde to "T"; any other value clears the field, like
                 // null.
                 if (turnoEntrega.HasValue)
-                    context.CallWithouException(i => i.cTurnoEntrega = turnoEntrega.GetValueOrDefault() == TurnosEntrega.Matutino ? "M" : turnoEntrega == TurnosEntrega.Vespertino ? "T" : string.Empty, i => loItem);
+                    context.CallWithouException(i => i.cTurnoEntrega = turnoEntrega.GetValueOrDefault() == TurnosEntrega.Manha ? "M" : turnoEntrega == TurnosEntrega.Tarde ? "T" : string.Empty, i => loItem);
                 else
                     context.CallWithouException(i => i.cTurnoEntrega = string.Empty, i => loItem);
 
                 // Read back from the engine, not taken from turnoEntrega, so the entity matches
                 // what was stored.
-                itemOrcamento.TurnoEntrega = context.Read(i => i.cTurnoEntrega == "M" ? TurnosEntrega.Matutino : i.cTurnoEntrega == "T" ? TurnosEntrega.Vespertino : (TurnosEntrega?)null, i => loItem);
+                itemOrcamento.TurnoEntrega = context.Read(i => i.cTurnoEntrega == "M" ? TurnosEntrega.Manha : i.cTurnoEntrega == "T" ? TurnosEntrega.Tarde : (TurnosEntrega?)null, i => loItem);
                 itemOrcamento.DataMarcadaEntrega = context.Read(i => i.dEntregaMarcada, i => loItem);
                 itemOrcamento.DataPrevisaoEntrega = context.Read(i => i.dPrevisaoEntrega, i => loItem);
             }

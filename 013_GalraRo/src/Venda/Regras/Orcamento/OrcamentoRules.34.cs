@@ -12,7 +12,7 @@ namespace GalraRo.Venda.Regras.Orcamento
     /// Pending-approval rules for quotation items, answered by the ERP through InvokeContext; an
     /// item the ERP cannot find counts as not pending.
     /// </summary>
-    public class OrcamentoRules : IOrcamentoRules
+    public partial class OrcamentoRules : IOrcamentoRules
     {
         public bool DescontoPendenteItemOrcamento(GalraRo.Entidades.Venda.Orcamento.Orcamento orcamento, ItemOrcamento itemOrcamento, double preco, double bonificacao)
         {

@@ -35,14 +35,14 @@ namespace GalraRo.Venda.Regras.Orcamento
 
         public String Duplicar(Int32 numero, String codigoVendedor)
         {
-            InvokeContext context = ObterContextoOrcamento(Repository.ObterTipoOrcamento(numero));
+            InvokeContext context = ObterContextoOrcamento(GalraRo.Spring.Data.DomainBase<GalraRo.Entidades.Venda.Orcamento.Orcamento, GalraRo.Repositorios.Venda.Orcamento.IOrcamentoRepository, IOrcamentoRules>.Repository.ObterTipoOrcamento(numero));
             //Define o vendedor
             context.Call(i => i.DefinirValor(codigoVendedor), i => i.oVendedor, userMessages: false);
             context.CallWithoutUserMessages(i => i.ImportarOrcamento(numero));
 
             GalraRo.Entidades.Venda.Orcamento.Orcamento orcamento = new GalraRo.Entidades.Venda.Orcamento.Orcamento(context.DynamicInstance);
 
-            Repository.CarregarOrcamento(orcamento);
+            GalraRo.Spring.Data.DomainBase<GalraRo.Entidades.Venda.Orcamento.Orcamento, GalraRo.Repositorios.Venda.Orcamento.IOrcamentoRepository, IOrcamentoRules>.Repository.CarregarOrcamento(orcamento);
 
             // Errors are checked only after loading, so a failed import throws before the quote is
             // stored in the session.

@@ -3,15 +3,7 @@ using Spring.Core;
 using GalraRo.Infrastructure.Data.Integracao.Fenix;
 using GalraRo.Core;
 using GalraRo.Integracao.Fenix;
-using Spring.Data.Core;
 using Spring.Data;
-using GalraRo.Integracao.Fenix.Data;
-using GalraRo.DataAccess.Venda.Orcamento;
-using GalraRo.Infrastructure.CC.Data;
-using GalraRo.Infrastructure.CC.Core.Data;
-using GalraRo.Contratos.Orcamento;
-using GalraRo.Util;
-using GalraRo.Exceptions;
 
 namespace GalraRo.Venda.Regras.Orcamento
 {

@@ -51,7 +51,7 @@ namespace GalraRo.Venda.Regras.Orcamento
         {
             // Only sales quotes can use express shipping, so any other quote type returns false
             // without calling the engine.
-            if (orcamento.TipoOrcamento != Entidades.Enumeradores.TipoOrcamento.Venda) return false;
+            if (orcamento.TipoOrcamento != TiposOrcamento.Venda) return false;
             using (InvokeContext inv = new InvokeContext(FenixSession.GetCurrent(true), orcamento.DynamicInstance))
             {
                 double retorno = inv.Read(i => i.nExpedicaoExpressa);

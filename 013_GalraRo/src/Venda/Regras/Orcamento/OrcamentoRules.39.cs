@@ -1,30 +1,13 @@
-using GalraRo.CC.Core.Log;
-using GalraRo.CC.Core.Security;
-using GalraRo.Application.Orcamento;
-using GalraRo.Application.Orcamento.Interface;
-using GalraRo.Compartilhados.Mensagens.Locacao.Filtros;
-using GalraRo.Compartilhados.Mensagens.Locacao.Reservas;
-using GalraRo.Comum.Contratos.Locacao;
-using GalraRo.DataBase;
-using GalraRo.Domain.Menssage;
 using GalraRo.Domain.Orcamento;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.CapacidadeCarga;
-using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.Financeiro.Parcelamento;
-using GalraRo.Entidades.Cadastro.Pessoa;
-using GalraRo.Entidades.Cadastro.Produto;
 using GalraRo.Entidades.Comum;
-using GalraRo.Entidades.Indicador.Fichas.EntidadesDCR;
-using GalraRo.Entidades.Indicador.Fichas.EntidadesFinanceiro;
-using GalraRo.Entidades.Locacao;
 using GalraRo.Entidades.Venda.Orcamento;
-using GalraRo.Integracao.Desenvolvimento.Comunicacao.Componentes;
 using GalraRo.Integracao.Fenix;
 using GalraRo.Regras.Venda.Orcamento;
 using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Spring.Data;
 using GalraRo.Venda.Contratos.Orcamento.Financeiro.Parcelamento.FormaPagamento;
-using GalraRo.Venda.Contratos.Orcamento.Produto.Item;
 
 
 
@@ -71,13 +54,13 @@ namespace GalraRo.Venda.Regras.Orcamento
             // Any type not listed, including Venda, falls back to the sales quote context.
             switch (tipoOrcamento)
             {
-				case TiposOrcamento.OutraSaidaProprio:
+				case TiposOrcamento.OutrasSaidas:
 					context =  new InvokeContext(FenixSession.GetCurrent(), OrcamentoOutraSaida);
 					break;
-				case TiposOrcamento.Transferencia:
+				case TiposOrcamento.Transferencias:
 					context =  new InvokeContext(FenixSession.GetCurrent(), OrcamentoTransferencia);
 					break;
-				case TiposOrcamento.RestituicaoDevolucao:
+				case TiposOrcamento.VendaRest:
 					context = new InvokeContext(FenixSession.GetCurrent(), OrcamentoVendaRest);
 					break;
 				default:

@@ -12,7 +12,7 @@ namespace GalraRo.Venda.Regras.Orcamento
     /// Business rules for quotes, applied by driving the legacy back-office quote object through
     /// InvokeContext.
     /// </summary>
-    public class OrcamentoRules : IOrcamentoRules
+    public partial class OrcamentoRules : IOrcamentoRules
     {
         /// <summary>
         /// Adds one instalment to the quote's oParcelamento, then sets only the optional fields

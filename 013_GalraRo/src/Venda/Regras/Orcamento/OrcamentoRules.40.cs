@@ -8,7 +8,7 @@ namespace GalraRo.Venda.Regras.Orcamento
     /// Each method opens its own InvokeContext over the quote's DynamicInstance and disposes it
     /// before returning.
     /// </summary>
-    public class OrcamentoRules : IOrcamentoRules
+    public partial class OrcamentoRules : IOrcamentoRules
     {
         public String ObterDAV(GalraRo.Entidades.Venda.Orcamento.Orcamento orcamento)
         {

@@ -11,7 +11,7 @@ namespace GalraRo.Venda.Regras.Orcamento
     /// Each method opens its own InvokeContext on the current integration session and the quote's
     /// DynamicInstance, and disposes it when its using block ends.
     /// </summary>
-    public class OrcamentoRules : IOrcamentoRules
+    public partial class OrcamentoRules : IOrcamentoRules
     {
 
         #region Métodos

@@ -4,8 +4,6 @@ using Microsoft.CSharp.RuntimeBinder;
 using GalraRo.Regras.Venda.Orcamento;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Integracao.Fenix;
-using GalraRo.Integracao.NVelocity.Util;
-using GalraRo.Eventos;
 using GalraRo.Venda.Contratos.Orcamento;
 using GalraRo.Venda.Contratos.Orcamento.Produto;
 using GalraRo.Entidades.Produto.Lote;
@@ -39,7 +37,7 @@ namespace GalraRo.Venda.Regras.Orcamento
         {
             // Only the first group whose Tipo is Pergunta is used; any later Pergunta groups are
             // ignored.
-            IList<InconsistenciaContract> perguntas = (inconsistencias != null && inconsistencias.Any(i => i.Tipo == TipoInconsistenciaOrcamento.Pergunta.ToString()) ? inconsistencias.First(i => i.Tipo == TipoInconsistenciaOrcamento.Pergunta.ToString()).Inconsistencias : null);
+            IList<InconsistenciaContract> perguntas = (inconsistencias != null && inconsistencias.Any(i => i.Tipo == TipoInconsistenciaOrcamento.PERGUNTA.ToString()) ? inconsistencias.First(i => i.Tipo == TipoInconsistenciaOrcamento.PERGUNTA.ToString()).Inconsistencias : null);
             // A null list, no Pergunta group or an empty group returns before any session context
             // is opened.
             if (perguntas == null || !perguntas.Any()) return;

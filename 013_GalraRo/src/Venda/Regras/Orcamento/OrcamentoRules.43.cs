@@ -14,13 +14,14 @@ using GalraRo.Integracao.Fenix;
 using GalraRo.Spring.Data;
 using GalraRo.Data;
 
+using SituacaoVenda = GalraRo.Comum.SituacaoVenda;
 namespace GalraRo.Venda.Regras.Orcamento
 {
     /// <summary>
     /// Business rules for sales quotes, driven through an InvokeContext over the quote's dynamic
     /// instance in the current Fenix session.
     /// </summary>
-    public class OrcamentoRules : GalraRo.Regras.Venda.Orcamento.IOrcamentoRules
+    public partial class OrcamentoRules : GalraRo.Regras.Venda.Orcamento.IOrcamentoRules
     {
         public bool SalvarOrcamento(Entidades.Venda.Orcamento.Orcamento orcamento, int sequencialAlteracao = 0)
         {

@@ -10,15 +10,11 @@ using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Regras.Venda.Orcamento;
 using GalraRo.Regras.Venda;
 using GalraRo.Comum;
-using GalraRo.Entidades.Basico.Cadastros;
-using GalraRo.Repositorios.Basico.Cadastros;
-using GalraRo.Application.Venda.Orcamento;
-using GalraRo.IntegracaoSPI.Venda.Orcamento;
 using GalraRo.Venda.Contratos.Orcamento;
-using GalraRo.Interfaces.Venda.Orcamento;
 using GalraRo.Venda.Contratos.Orcamento.Profissionais;
 using GalraRo.Integracao.Fenix;
   
+using SituacaoVenda = GalraRo.Comum.SituacaoVenda;
 namespace GalraRo.Venda.Regras.Orcamento
 {
     public partial class OrcamentoRules : IOrcamentoRules
@@ -96,14 +92,14 @@ namespace GalraRo.Venda.Regras.Orcamento
                 orcamento.CleanUserMessage();
                 ctx.Call(i => i.LimparLogErro());
 
-                // The instalment plan's own log is cleared only for normal quotes.
-                if (orcamento.TipoOrcamento == TiposOrcamento.Normal)
+                // The instalment plan's own log is cleared only for sales quotes.
+                if (orcamento.TipoOrcamento == TiposOrcamento.Venda)
                     ctx.Call(i => i.LimparLogErro(), i => i.oParcelamento);
 
-                // The exception is raised only when the caller asks for it, the quote is still in
-                // progress and at least one inconsistency group exists; finished quotes never
+                // The exception is raised only when the caller asks for it, the quote is still
+                // pending and at least one inconsistency group exists; finished quotes never
                 // throw here.
-                if (jogarExcecaoSeInvalido && orcamento.Situacao == SituacaoVenda.EmAndamento && orcamento.Inconsistencias != null)
+                if (jogarExcecaoSeInvalido && orcamento.Situacao == SituacaoVenda.Pendente && orcamento.Inconsistencias != null)
                 {
                     if (orcamento.PossuiErros == true || orcamento.PossuiPerguntas == true)
                     {

@@ -1,6 +1,4 @@
 using GalraRo.Core;
-using GalraRo.Core.Extensions;
-using GalraRo.Entidades.Compras.ProdutoEAN;
 using GalraRo.Integracao.Fenix;
 using GalraRo.Regras.Venda.Orcamento;
 using System;
@@ -15,7 +13,7 @@ namespace GalraRo.Venda.Regras.Orcamento
     /// Every method writes straight into the live engine quote and persists nothing here; calls
     /// with the same arguments use the same call options throughout.
     /// </summary>
-    public class OrcamentoRules : IOrcamentoRules
+    public partial class OrcamentoRules : IOrcamentoRules
     {
         /// <summary>
         /// Define as observações a serem utilizadas na emissão dos documentos

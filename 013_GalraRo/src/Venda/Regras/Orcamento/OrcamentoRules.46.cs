@@ -1,40 +1,23 @@
 using System.Linq;
 using Microsoft.CSharp.RuntimeBinder;
 using GalraRo.Comum;
-using GalraRo.Comum.Logger;
 using GalraRo.Comum.Contratos;
 using GalraRo.Core.Exceptions;
-using GalraRo.Core.DataLayer.NHibernate;
 using GalraRo.Core.Reflection;
-using GalraRo.Core.Util.Strings;
 using GalraRo.Core.Validators;
-using GalraRo.Entidades.Extensions.Venda.Orcamento;
 using GalraRo.Entidades.Venda;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Integracao.Fenix;
 using GalraRo.Regras.Venda.Orcamento;
 using GalraRo.Repositorios.Comum;
 using GalraRo.Spring;
-using GalraRo.Spring.Access;
 using GalraRo.Spring.Data;
 using GalraRo.Venda.Contratos.Orcamento.Produto;
-using GalraRo.Venda.Extensions.Orcamento;
-using GalraRo.Repositorios.CL.Orcamento;
 using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
-using GalraRo.Comum.Application;
-using GalraRo.Comum.Cache;
-using GalraRo.Core.Cache;
-using GalraRo.Core.FilterPagination;
-using GalraRo.Core.NHibernate;
-using GalraRo.Regras.BF.Venda.Orcamento;
 using GalraRo.Regras.Comum;
-using GalraRo.Venda.Extensions.Orcamento.Produto;
-using GalraRo.Venda.Orcamento.Contracts;
-using GalraRo.Venda.Orcamento.Contracts.ItemOrcamento;
+using GalraRo.Venda.Contratos.Orcamento;
 using GalraRo.Entidades.Comum;
-using GalraRo.Venda.Contratos.Orcamento.Orcamento;
-using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.Orcamento;
 
 namespace GalraRo.Venda.Regras.Orcamento
 {
@@ -43,7 +26,7 @@ namespace GalraRo.Venda.Regras.Orcamento
 		public bool RemoverPendencia(GalraRo.Entidades.Venda.Orcamento.Orcamento orcamento, string tipoPermissao)
 		{
 			// The context is disposed when the call returns or throws.
-			using (InvokeContext context = new InvokeContext(typeof(InvokeContext), FenixSession.GetCurrent(), orcamento.DynamicInstance))
+			using (InvokeContext context = new InvokeContext(FenixSession.GetCurrent(), orcamento.DynamicInstance))
 			{
 				return context.Call(i => (i.RemoverPendencia(tipoPermissao)));
 			}
@@ -51,7 +34,7 @@ namespace GalraRo.Venda.Regras.Orcamento
 
 		public bool RemoverLiberacao(GalraRo.Entidades.Venda.Orcamento.Orcamento orcamento, string tipoPermissao)
 		{
-			using (InvokeContext context = new InvokeContext(typeof(InvokeContext), FenixSession.GetCurrent(), orcamento.DynamicInstance))
+			using (InvokeContext context = new InvokeContext(FenixSession.GetCurrent(), orcamento.DynamicInstance))
 			{
 				return context.Call(i => (i.RemoverLiberacao(tipoPermissao)));
 			}
@@ -114,7 +97,7 @@ namespace GalraRo.Venda.Regras.Orcamento
 
 		private void AdicionarParametrosBasicos(GalraRo.Entidades.Venda.Orcamento.Orcamento orcamento, int oidFilial, string codigoVendedor, int oidReferencia)
 		{
-			using (InvokeContext context = new InvokeContext(typeof(InvokeContext), FenixSession.GetCurrent(), orcamento.DynamicInstance))
+			using (InvokeContext context = new InvokeContext(FenixSession.GetCurrent(), orcamento.DynamicInstance))
 			{
 				orcamento.CodigoVendedor = codigoVendedor;
 				context.Call(i => (i.DefinirValor(orcamento.CodigoVendedor)), i => (i.oVendedor));

@@ -14,7 +14,7 @@ using GalraRo.Vendedor.Contratos;
 
 namespace GalraRo.Venda.Regras.Orcamento
 {
-    public class OrcamentoRules : IOrcamentoRules
+    public partial class OrcamentoRules : IOrcamentoRules
     {
         #region Metodos
 

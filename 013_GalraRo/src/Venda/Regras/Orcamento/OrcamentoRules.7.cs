@@ -5,7 +5,7 @@ using GalraRo.Venda.Contratos.Orcamento;
 
 namespace GalraRo.Venda.Regras.Orcamento
 {
-    public class OrcamentoRules : GalraRo.Regras.Venda.Orcamento.IOrcamentoRules
+    public partial class OrcamentoRules : GalraRo.Regras.Venda.Orcamento.IOrcamentoRules
     {
         public GalraRo.Venda.Contratos.Orcamento.SimulacaoPrecoItemContract DefinirDadosSimulacaoPreco(GalraRo.Entidades.Venda.Orcamento.Orcamento orcamento,
             GalraRo.Entidades.Venda.Orcamento.ItemOrcamento itemOrcamento, string dadosSimulacaoJson, string tipo)

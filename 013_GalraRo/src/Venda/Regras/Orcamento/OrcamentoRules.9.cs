@@ -2,11 +2,10 @@ using Microsoft.CSharp.RuntimeBinder;
 using GalraRo.Integracao.Fenix;
 using GalraRo.Regras.Venda.Orcamento;
 using GalraRo.Entidades.Venda.Orcamento;
-using GalraRo.CC.Data;
 
 namespace GalraRo.Venda.Regras.Orcamento
 {
-    public class OrcamentoRules : IOrcamentoRules
+    public partial class OrcamentoRules : IOrcamentoRules
     {
         public void AtualizarAmbiente(GalraRo.Entidades.Venda.Orcamento.Orcamento orcamento, ItemOrcamento itemOrcamento, string ambiente)
         {

@@ -1,8 +1,6 @@
 using GalraRo.Regras.Venda.Orcamento;
 using GalraRo.Entidades.Venda.Orcamento;
-using GalraRo.Regras.Orcamento;
 using GalraRo.Integracao.Fenix;
-using GalraRo.Integracao.Fenix.Venda;
 
 namespace GalraRo.Venda.Regras.Orcamento
 {

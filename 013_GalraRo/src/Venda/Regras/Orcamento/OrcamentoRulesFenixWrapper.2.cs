@@ -1,5 +1,6 @@
 namespace GalraRo.Venda.Regras.Orcamento
 {
+    using SituacaoVenda = GalraRo.Comum.SituacaoVenda;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -12,7 +13,6 @@ namespace GalraRo.Venda.Regras.Orcamento
     using GalraRo.Core.Enums;
     using GalraRo.Infrastructure.CC.Core;
     using GalraRo.Entidades.Comum;
-    using GalraRo.Entidades.Venda.Cliente;
     using GalraRo.Entidades.Venda.Orcamento;
     using GalraRo.Integracao.Fenix;
     using GalraRo.Venda.Contratos.Orcamento;
@@ -82,7 +82,7 @@ namespace GalraRo.Venda.Regras.Orcamento
             {
                 // Validation runs before any back-office call, so a contract with two or more
                 // commercial addresses changes nothing on the quote.
-                if (clienteContract.Enderecos.Count(e => e.Classificacoes.Any(c => c == TipoClassificacaoEndereco.EnderecoComercial)) > 1)
+                if (clienteContract.Enderecos.Count(e => e.Classificacoes.Any(c => c == TipoClassificacaoEndereco.Comercial)) > 1)
                     throw new DomainLayerException("Somente é permitido 1(um) endereço do tipo Comercial.");
 
                 ivk.CallInstanceMethod(orcamento.DynamicInstanceClass, "DefinirClienteNaoCadastrado",
@@ -160,7 +160,7 @@ namespace GalraRo.Venda.Regras.Orcamento
 
                 // Transfer quotes never send the customer purchase order number, yet the local
                 // entity below still takes it from the contract.
-                if (orcamentoContract.TipoOrcamento != TiposOrcamento.Transferencia)
+                if (orcamentoContract.TipoOrcamento != TiposOrcamento.Transferencias)
                 {
                     ivk.SetProperty(orcamento.DynamicInstanceClass, "cNumeroPedidoCompraDoCliente", orcamentoContract.PedidoCompraCliente)
                         .ManageUserMessages(true, false);
@@ -199,7 +199,7 @@ namespace GalraRo.Venda.Regras.Orcamento
 
                 // Authorised-sale status is queried only for plain quotes; other quote types keep
                 // their current value.
-                if (orcamento.TipoOrcamento == TiposOrcamento.Orcamento)
+                if (orcamento.TipoOrcamento == TiposOrcamento.Venda)
                 {
                     orcamento.VendaComAutorizado = ivk.CallInstanceMethod<bool>(orcamento.DynamicInstanceClass, "VerificarVendaComAutorizado")
                         .ManageUserMessages();
@@ -336,7 +336,7 @@ namespace GalraRo.Venda.Regras.Orcamento
 
                 // Express dispatch is only written and read back for plain quotes; the control
                 // flag is set to 1 on every such update.
-                if (orcamento.TipoOrcamento == TiposOrcamento.Orcamento)
+                if (orcamento.TipoOrcamento == TiposOrcamento.Venda)
                 {
                     ivk.SetProperty(orcamento.DynamicInstanceClass, "nExpedicaoExpressa", expedicaoExpressa ? 1 : 0)
                        .ManageUserMessages();
@@ -355,7 +355,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                 orcamento.EntregaPosterior = ivk.CallInstanceMethod<int>(orcamento.DynamicInstanceClass, "ObterEntregaPosterior")
                                                        .ManageUserMessages() == 1;
 
-                if (orcamento.TipoOrcamento == TiposOrcamento.Orcamento)
+                if (orcamento.TipoOrcamento == TiposOrcamento.Venda)
                     orcamento.ExpedicaoExpressa = ivk.GetProperty<int>(orcamento.DynamicInstanceClass, "nExpedicaoExpressa")
                                                           .ValidatePropertyMessages() == 1;
 

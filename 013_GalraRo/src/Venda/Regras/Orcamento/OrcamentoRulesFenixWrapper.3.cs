@@ -11,15 +11,16 @@ using GalraRo.Repositorios.Comum;
 using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Spring.Data;
 using System;
-using Domain = GalraRo.Entidades.Venda.Orcamento.Orcamento;
 using Parcela = GalraRo.Financeiro.Contratos.Parcelamento.ParcelaContract;
 using GalraRo.Regras.Venda.Orcamento;
 using GalraRo.Venda.Contratos.Orcamento;
 using GalraRo.Core.Exceptions;
 using GalraRo.Venda.Contratos.Orcamento.Autorizado;
 
+using SituacaoVenda = GalraRo.Comum.SituacaoVenda;
 namespace GalraRo.Venda.Regras.Orcamento
 {
+    using Domain = GalraRo.Entidades.Venda.Orcamento.Orcamento;
     public partial class OrcamentoRulesFenixWrapper : IOrcamentoRules
     {
         #region Normais

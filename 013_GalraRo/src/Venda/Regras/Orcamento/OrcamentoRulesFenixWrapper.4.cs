@@ -1,6 +1,5 @@
 using System;
 using GalraRo.Core;
-using GalraRo.Domain.Orcamento.Enumeradores;
 using GalraRo.Infrastructure.CC.Core;
 using GalraRo.Infrastructure.CC.Core.FunctionalUtils;
 using GalraRo.Integracao.Fenix;
@@ -26,19 +25,19 @@ namespace GalraRo.Venda.Regras.Orcamento
             using (var context = InvokeContext2.GetForCurrentUser())
             {
                 context.CallInstanceMethod(orcamento.DynamicInstanceClass, "DefinirValorCarga",
-                    new object[] { frete.Carga, frete.Valor }, oPath: "oFrete")
+                    new object[] { frete.Carga, frete.Valor }, chainExpression: "oFrete")
                     ._(true, true);
                 
                 context.CallInstanceMethod(orcamento.DynamicInstanceClass, "DefinirTicketCarga",
-                    new object[] { frete.Carga, frete.Ticket }, oPath: "oFrete")
+                    new object[] { frete.Carga, frete.Ticket }, chainExpression: "oFrete")
                     ._(true, true);
 
                 frete.Valor = context.CallInstanceMethod<double>(orcamento.DynamicInstanceClass, "ObterValorCarga",
-                        new object[] { frete.Carga }, oPath: "oFrete")
+                        new object[] { frete.Carga }, chainExpression: "oFrete")
                     ._(true, true);
 
-                frete.Ticket = context.CallInstanceMethod<double>(orcamento.DynamicInstanceClass, "ObterTicketCarga",
-                        new object[] { frete.Carga }, oPath: "oFrete")
+                frete.Ticket = context.CallInstanceMethod<string>(orcamento.DynamicInstanceClass, "ObterTicketCarga",
+                        new object[] { frete.Carga }, chainExpression: "oFrete")
                     ._(true, true);
 
 
@@ -55,11 +54,11 @@ namespace GalraRo.Venda.Regras.Orcamento
                 context.CallInstanceMethod(orcamento.DynamicInstanceClass, "DefinirValor", new object[]
                     {
                         indicador.Codigo
-                    }, oPath: "oIndicador")
+                    }, chainExpression: "oIndicador")
                     ._(true, true);
 
                 context.CallInstanceMethod(orcamento.DynamicInstanceClass, "DefinirPagarComissaoNoCaixa",
-                        new object[] { indicador.LiberarPagamentoComissaoCaixa }, oPath: "oIndicador")
+                        new object[] { indicador.LiberarPagamentoComissaoCaixa }, chainExpression: "oIndicador")
                     ._(true, true);
 
                 // The billing address type is passed as a code string: "1" when the referrer's
@@ -68,7 +67,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                         "DefinirTipoEnderecoFaturamento", new object[]
                         {
                             indicador.EnderecoFaturamentoIndicador ? "1" : "2"
-                        }, oPath: "oIndicador")
+                        }, chainExpression: "oIndicador")
                     ._(true, true);
 
                 // The referrer is reloaded through the repository after the three settings, so the
@@ -88,13 +87,13 @@ namespace GalraRo.Venda.Regras.Orcamento
                 if (codigoParcela != null)
                 {
                     context.CallInstanceMethod(orcamento.DynamicInstanceClass, "DefinirValor",
-                            new object[] { codigoParcela }, oPath: "oParcelamento.oControlePlanodePagamento.oParcelaPlano")
+                            new object[] { codigoParcela }, chainExpression: "oParcelamento.oControlePlanodePagamento.oParcelaPlano")
                         ._(true, true);
                 }
                 else
                 {
                     context.CallInstanceMethod(orcamento.DynamicInstanceClass, "LimparPropriedades",
-                            oPath: "oParcelamento.oControlePlanodePagamento.oParcelaPlano")
+                            chainExpression: "oParcelamento.oControlePlanodePagamento.oParcelaPlano")
                         ._(true, true);
                 }
                 // The instalment plan is reloaded from the repository in both branches, so the
@@ -130,25 +129,25 @@ namespace GalraRo.Venda.Regras.Orcamento
                 if (tipo == "ValorDescontoNacional")
                 {
                     valorAnterior = context.GetProperty<double>(orcamento.DynamicInstanceClass,
-                            "nValorDescontoSobreMercadoriasNacionais", oPath: "oDesconto")
+                            "nValorDescontoSobreMercadoriasNacionais", chainExpression: "oDesconto")
                         ._(true, true);
                 }
                 else if (tipo == "ValorDescontoImportado")
                 {
                     valorAnterior = context.GetProperty<double>(orcamento.DynamicInstanceClass,
-                            "nValorDescontoSobreMercadoriasImportadas", oPath: "oDesconto")
+                            "nValorDescontoSobreMercadoriasImportadas", chainExpression: "oDesconto")
                         ._(true, true);
                 }
                 else if (tipo == "PercentualDescontoNacional")
                 {
                     valorAnterior = context.GetProperty<double>(orcamento.DynamicInstanceClass,
-                            "nPercentualDescontoSobreMercadoriasNacionais", oPath: "oDesconto")
+                            "nPercentualDescontoSobreMercadoriasNacionais", chainExpression: "oDesconto")
                         ._(true, true);
                 }
                 else if (tipo == "PercentualDescontoImportado")
                 {
                     valorAnterior = context.GetProperty<double>(orcamento.DynamicInstanceClass,
-                            "nPercentualDescontoSobreMercadoriasImportadas", oPath: "oDesconto")
+                            "nPercentualDescontoSobreMercadoriasImportadas", chainExpression: "oDesconto")
                         ._(true, true);
                 }
                 // The old value must be read before the new one is set: clearing is only triggered
@@ -157,7 +156,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                 if (valorAnterior > 0 && (valor == null || valor.Value == 0))
                 {
                     context.CallInstanceMethod(orcamento.DynamicInstanceClass, "LimparPropriedades",
-                            oPath: "oDesconto")
+                            chainExpression: "oDesconto")
                         ._(true, true);
                 }
                 // Runs after the reset so the new value is written on top of a cleared discount
@@ -166,22 +165,22 @@ namespace GalraRo.Venda.Regras.Orcamento
                 if (tipo == "ValorDescontoNacional")
                 {
                     context.SetProperty(orcamento.DynamicInstanceClass,
-                        "nValorDescontoSobreMercadoriasNacionais", valor, oPath: "oDesconto")._(true, false);
+                        "nValorDescontoSobreMercadoriasNacionais", valor, chainExpression: "oDesconto")._(true, false);
                 }
                 else if (tipo == "ValorDescontoImportado")
                 {
                     context.SetProperty(orcamento.DynamicInstanceClass,
-                        "nValorDescontoSobreMercadoriasImportadas", valor, oPath: "oDesconto")._(true, false);
+                        "nValorDescontoSobreMercadoriasImportadas", valor, chainExpression: "oDesconto")._(true, false);
                 }
                 else if (tipo == "PercentualDescontoNacional")
                 {
                     context.SetProperty(orcamento.DynamicInstanceClass,
-                        "nPercentualDescontoSobreMercadoriasNacionais", valor, oPath: "oDesconto")._(true, false);
+                        "nPercentualDescontoSobreMercadoriasNacionais", valor, chainExpression: "oDesconto")._(true, false);
                 }
                 else if (tipo == "PercentualDescontoImportado")
                 {
                     context.SetProperty(orcamento.DynamicInstanceClass,
-                        "nPercentualDescontoSobreMercadoriasImportadas", valor, oPath: "oDesconto")._(true, false);
+                        "nPercentualDescontoSobreMercadoriasImportadas", valor, chainExpression: "oDesconto")._(true, false);
                 }
 
                 // The totals are read back as a JSON string and every discount field on the entity
@@ -217,18 +216,18 @@ namespace GalraRo.Venda.Regras.Orcamento
                 // Same rule as for goods discounts: the previous percentage decides whether
                 // oDesconto is reset before the new value is written.
                 double percentualAnterior = context.GetProperty<double>(orcamento.DynamicInstanceClass,
-                        "nPercentualDesconto", oPath: "oDesconto")
+                        "nPercentualDesconto", chainExpression: "oDesconto")
                     ._(true, true);
 
                 if (percentualAnterior > 0 && (percentualDesconto == null || percentualDesconto.Value == 0))
                 {
                     context.CallInstanceMethod(orcamento.DynamicInstanceClass, "LimparPropriedades",
-                            oPath: "oDesconto")
+                            chainExpression: "oDesconto")
                         ._(true, true);
                 }
 
                 context.SetProperty(orcamento.DynamicInstanceClass, "nPercentualDesconto", percentualDesconto,
-                        oPath: "oDesconto")
+                        chainExpression: "oDesconto")
                     ._(true, false);
 
                 var retorno = context.CallInstanceMethod<string>(orcamento.DynamicInstanceClass, "ObterTotais")
@@ -261,7 +260,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                 // 0 rather than as null.
                 context.SetProperty(orcamento.DynamicInstanceClass, "nPercentualDescontoAcumulado",
                         percentualDescontoAcumulado == null ? 0 : percentualDescontoAcumulado.Value,
-                        oPath: "oDesconto")
+                        chainExpression: "oDesconto")
                     ._(true, false);
 
                 // Unlike the other discount methods, the reset here does not depend on a previous
@@ -269,7 +268,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                 if (percentualDescontoAcumulado == null || percentualDescontoAcumulado.Value == 0)
                 {
                     context.CallInstanceMethod(orcamento.DynamicInstanceClass, "LimparPropriedades",
-                            oPath: "oDesconto")
+                            chainExpression: "oDesconto")
                         ._(true, true);
                 }
 
@@ -312,13 +311,13 @@ namespace GalraRo.Venda.Regras.Orcamento
                 // The payment-plan flag is set before the plan code, and the entity drops its
                 // payment form (0) and is marked as using a plan. Totals are not refreshed here.
                 context.SetProperty(orcamento.DynamicInstanceClass, "lUsarPlanoDePagamento",
-                        true, oPath: "oParcelamento")
+                        true, chainExpression: "oParcelamento")
                     ._(true, true);
 
                 context.CallInstanceMethod(orcamento.DynamicInstanceClass, "DefinirValor", new object[]
                 {
                     codigoPlanoPagamento
-                }, oPath: "oParcelamento.oControlePlanodePagamento.oPlanoDePagamento")._(true, true);
+                }, chainExpression: "oParcelamento.oControlePlanodePagamento.oPlanoDePagamento")._(true, true);
 
                 orcamento.CodigoFormaPagamento = 0;
                 orcamento.UtilizaPlanoPagamento = true;
@@ -330,7 +329,7 @@ namespace GalraRo.Venda.Regras.Orcamento
             using (var context = InvokeContext2.GetForCurrentUser())
             {
                 context.SetProperty(orcamento.DynamicInstanceClass, "lTemEntrada", comEntrada,
-                        oPath: "oParcelamento.oControlePlanodePagamento")
+                        chainExpression: "oParcelamento.oControlePlanodePagamento")
                     ._(true, true);
                 // The instalment plan is reloaded because toggling the down payment changes the
                 // instalments.
@@ -358,7 +357,7 @@ namespace GalraRo.Venda.Regras.Orcamento
             {
                 // Item edits locate the back-office item by the entity's identifier and act on the
                 // handle returned, not on the quote object.
-                var itemDeOrcamentoPorIdentificador = context.CallInstanceMethod<Guid>(orcamento.DynamicInstanceClass, "ObterPorId", new object[] { itemOrcamento.Identificador }, oPath: "oItens")._(true, true);
+                var itemDeOrcamentoPorIdentificador = context.CallInstanceMethod<Guid>(orcamento.DynamicInstanceClass, "ObterPorId", new object[] { itemOrcamento.Identificador }, chainExpression: "oItens")._(true, true);
                 // Only the fields given a value are written; both are read back afterwards, so a
                 // null argument leaves that field as the back office holds it.
                 if(percentualBonificacao.HasValue)
@@ -383,7 +382,7 @@ namespace GalraRo.Venda.Regras.Orcamento
         {
             using (var context = InvokeContext2.GetForCurrentUser())
             {
-                var itemDeOrcamentoPorIdentificador = context.CallInstanceMethod<Guid>(orcamento.DynamicInstanceClass, "ObterPorId", new object[] { itemOrcamento.Identificador }, oPath: "oItens")._(true, true);
+                var itemDeOrcamentoPorIdentificador = context.CallInstanceMethod<Guid>(orcamento.DynamicInstanceClass, "ObterPorId", new object[] { itemOrcamento.Identificador }, chainExpression: "oItens")._(true, true);
              
                 // The back office works out the sale price from the target markup; the real markup
                 // it reaches and the resulting price are read back, and they may differ from the
@@ -392,7 +391,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                     ._(true, false);
 
                 itemOrcamento.PercentualMarkUp = context.GetProperty<double>(itemDeOrcamentoPorIdentificador,
-                        "nPercentualMarkUpReal", oPath: "oMarkUpItem")
+                        "nPercentualMarkUpReal", chainExpression: "oMarkUpItem")
                     ._(true, false);
 
                 itemOrcamento.PrecoProduto = context.GetProperty<double>(itemDeOrcamentoPorIdentificador, "nPreco")
@@ -413,7 +412,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                         {
                             itemOrcamento.CodigoTinta.Value,
                             preco
-                        }, oPath: "oItens.oControleTinta")
+                        }, chainExpression: "oItens.oControleTinta")
                     ._(true, true);
 
                 // The paint price is read back as stored by the back office, which may be null.
@@ -421,7 +420,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                         "ObterPrecoTinta", new object[]
                         {
                             itemOrcamento.CodigoTinta.Value
-                        }, oPath: "oItens.oControleTinta")
+                        }, chainExpression: "oItens.oControleTinta")
                     ._(true, true);
 
                 AtualizarTotaisOrcamento(orcamento);
@@ -432,7 +431,7 @@ namespace GalraRo.Venda.Regras.Orcamento
         {
             using (var context = InvokeContext2.GetForCurrentUser())
             {
-                var itemDeOrcamentoPorIdentificador = context.CallInstanceMethod<Guid>(orcamento.DynamicInstanceClass, "ObterPorId", new object[] { itemOrcamento.Identificador }, oPath: "oItens")._(true, true);
+                var itemDeOrcamentoPorIdentificador = context.CallInstanceMethod<Guid>(orcamento.DynamicInstanceClass, "ObterPorId", new object[] { itemOrcamento.Identificador }, chainExpression: "oItens")._(true, true);
 
                 context.SetProperty(itemDeOrcamentoPorIdentificador, "nQuantidade", quantidade)
                     ._(true, false);
@@ -450,7 +449,7 @@ namespace GalraRo.Venda.Regras.Orcamento
         {
             using (var context = InvokeContext2.GetForCurrentUser())
             {
-                var itemDeOrcamentoPorIdentificador = context.CallInstanceMethod<Guid>(orcamento.DynamicInstanceClass, "ObterPorId", new object[] { itemOrcamento.Identificador }, oPath: "oItens")._(true, true);
+                var itemDeOrcamentoPorIdentificador = context.CallInstanceMethod<Guid>(orcamento.DynamicInstanceClass, "ObterPorId", new object[] { itemOrcamento.Identificador }, chainExpression: "oItens")._(true, true);
                 context.CallInstanceMethod(itemDeOrcamentoPorIdentificador, "DefinirIdCentroCusto", new object[] { idCentroCusto })
                     ._(true, false);
                 
@@ -462,7 +461,7 @@ namespace GalraRo.Venda.Regras.Orcamento
         {
             using (var context = InvokeContext2.GetForCurrentUser())
             {
-                var itemDeOrcamentoPorIdentificador = context.CallInstanceMethod<Guid>(orcamento.DynamicInstanceClass, "ObterPorId", new object[] { itemOrcamento.CodigoObjetoItem }, oPath: "oItens")._(true, true);
+                var itemDeOrcamentoPorIdentificador = context.CallInstanceMethod<Guid>(orcamento.DynamicInstanceClass, "ObterPorId", new object[] { itemOrcamento.CodigoObjetoItem }, chainExpression: "oItens")._(true, true);
 
                 // An item code the back office does not find ends the method with nothing changed.
                 if (context.IsNull(itemDeOrcamentoPorIdentificador)
@@ -490,7 +489,7 @@ namespace GalraRo.Venda.Regras.Orcamento
             using (var context = InvokeContext2.GetForCurrentUser())
             {
                 string tipoEntrega = codigoTipoEntrega;
-                var itemDeOrcamentoPorIdentificador = context.CallInstanceMethod<Guid>(orcamento.DynamicInstanceClass, "ObterPorId", new object[] { itemOrcamento.Identificador }, oPath: "oItens")._(true, true);
+                var itemDeOrcamentoPorIdentificador = context.CallInstanceMethod<Guid>(orcamento.DynamicInstanceClass, "ObterPorId", new object[] { itemOrcamento.Identificador }, chainExpression: "oItens")._(true, true);
 
                 context.SetProperty(itemDeOrcamentoPorIdentificador, "cTipoEntrega", codigoTipoEntrega)
                     ._(true, false);
@@ -527,7 +526,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                             "ObterPorId", new object[]
                             {
                                 itemOrcamento.Identificador
-                            }, oPath: "oItens")
+                            }, chainExpression: "oItens")
                         ._(true, true);
 
                 // With no billing type given, 1 is sent to the back office.
@@ -547,7 +546,7 @@ namespace GalraRo.Venda.Regras.Orcamento
             {
                 // The default route is set on the address object only; the entity and totals are
                 // not touched.
-                context.SetProperty(orcamento.DynamicInstanceClass, "cRoteiroDefault", codigoRoteiroPadrao,oPath: "oEndereco")
+                context.SetProperty(orcamento.DynamicInstanceClass, "cRoteiroDefault", codigoRoteiroPadrao,chainExpression: "oEndereco")
                     ._(true, true);
             }
 

@@ -1,4 +1,5 @@
 using GalraRo.Comum;
+using GalraRo.Core;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Infrastructure.CC.Core;
 using GalraRo.Infrastructure.CC.Core.FunctionalUtils;

@@ -16,13 +16,13 @@ using GalraRo.Regras.Venda.Orcamento;
 using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Spring.Data;
 using GalraRo.Venda.Contratos.Orcamento.Financeiro.Parcelamento.FormaPagamento;
-using GalraRo.Venda.Contratos.Orcamento.IndicadorOrcamento;
 using GalraRo.Venda.Contratos.Orcamento.Produto;
 using GalraRo.Venda.Contratos.Orcamento.Profissionais;
 using GalraRo.Venda.Contratos.Orcamento;
 using GalraRo.Vendedor.Contratos;
 using GalraRo.Infrastructure.CC.Core.FunctionalUtils;
 
+using SituacaoVenda = GalraRo.Comum.SituacaoVenda;
 namespace GalraRo.Venda.Regras.Orcamento
 {
     public partial class OrcamentoRulesFenixWrapper : IOrcamentoRules
@@ -336,9 +336,9 @@ namespace GalraRo.Venda.Regras.Orcamento
         {
             // Only answers in the first group of type Pergunta are sent; any other group of that
             // type is ignored.
-            var inconsistenciasObtidas = inconsistencias == null || !inconsistencias.Any(i => i.Tipo == TipoInconsistenciaOrcamento.Pergunta.ToString())
+            var inconsistenciasObtidas = inconsistencias == null || !inconsistencias.Any(i => i.Tipo == TipoInconsistenciaOrcamento.PERGUNTA.ToString())
                 ? null
-                : inconsistencias.First(i => i.Tipo == TipoInconsistenciaOrcamento.Pergunta.ToString()).Inconsistencias;
+                : inconsistencias.First(i => i.Tipo == TipoInconsistenciaOrcamento.PERGUNTA.ToString()).Inconsistencias;
 
             if (inconsistenciasObtidas == null || !inconsistenciasObtidas.Any()) 
                 return;

@@ -1,28 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalraRo.Audit.Contratos;
 using GalraRo.Comum;
 using GalraRo.Comum.Contratos;
 using GalraRo.Core;
 using GalraRo.Core.Exceptions;
-using GalraRo.Core.Extensions;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
 using GalraRo.Entidades.Venda;
-using GalraRo.Entidades.Venda.Cliente;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Infrastructure.CC.Core;
 using GalraRo.Infrastructure.CC.Core.FunctionalUtils;
-using GalraRo.Infrastructure.CC.DDD;
-using GalraRo.Infrastructure.CC.Design;
-using GalraRo.Infrastructure.CC.Spring;
-using GalraRo.Infrastructure.CC.Spring.Data.NHibernate;
 using GalraRo.Infrastructure.Data.Integracao.Fenix;
 using GalraRo.Infrastructure.Data.NH.Orcamento.Repositories;
 using GalraRo.Integracao.Fenix;
 using GalraRo.Regras.Comum;
-using GalraRo.Regras.Venda.Integracao;
 using GalraRo.Regras.Venda.Orcamento;
 using GalraRo.Repositorios.Comum;
 using GalraRo.Repositorios.Venda.Orcamento;
@@ -31,6 +23,7 @@ using GalraRo.Venda.Contratos;
 using GalraRo.Venda.Contratos.Orcamento;
 using GalraRo.Venda.Contratos.Orcamento.Produto;
 
+using SituacaoVenda = GalraRo.Comum.SituacaoVenda;
 namespace GalraRo.Venda.Regras.Orcamento
 {
     public partial class OrcamentoRulesFenixWrapper :IOrcamentoRules
@@ -320,7 +313,7 @@ namespace GalraRo.Venda.Regras.Orcamento
             using (var ivk = InvokeContext2.GetForCurrentUser())
             {
                 var descontos = ivk.CallInstanceMethod<string>(orcamento.DynamicInstanceClass,
-                    "ObterDescontosAdicionais").OkayOrThrowDomain().Pipe(DeserializeJson.DeserializeObject<DescontosAdicionaisContract>);
+                    "ObterDescontosAdicionais").OkayOrThrowDomain().Pipe(DeserializeJson._<DescontosAdicionaisContract>);
 
                 // An empty or unparsable discount payload leaves the entity discount fields
                 // unchanged.

@@ -69,16 +69,19 @@ namespace GalraRo.Venda.Regras.Orcamento
       }
     }
 
-    public GalraRo.Entidades.Venda.Orcamento.Orcamento IniciarOrcamento(int oidFilial, string codigoVendedor, TiposOrcamento tipoOrcamento = TiposOrcamento.Vendas, int oidReferencia = 0)
+    // InvokeContext refuses to run while the wrapper mode is on; the class name comes from the quote type.
+    public InvokeContext ObterContextoOrcamento(TiposOrcamento tipoOrcamento) => new InvokeContext(FenixSession.GetCurrent(), tipoOrcamento.ObterNomeClasseNaDLLFenix());
+
+    public GalraRo.Entidades.Venda.Orcamento.Orcamento IniciarOrcamento(int oidFilial, string codigoVendedor, TiposOrcamento tipoOrcamento = TiposOrcamento.Venda, int oidReferencia = 0)
     {
       // Unknown quote kinds map to null, which is then passed both to the engine and to the entity
       // constructor.
       var instanceType = new Func<string>(() =>
       {
-        return (tipoOrcamento == TiposOrcamento.Vendas) ? OrcamentoVenda :
+        return (tipoOrcamento == TiposOrcamento.Venda) ? OrcamentoVenda :
           (tipoOrcamento == TiposOrcamento.OutrasSaidas) ? OrcamentoOutraSaida :
           (tipoOrcamento == TiposOrcamento.Transferencias) ? OrcamentoTransferencia :
-          (tipoOrcamento == TiposOrcamento.VendasRest) ? OrcamentoVendaRest : null;
+          (tipoOrcamento == TiposOrcamento.VendaRest) ? OrcamentoVendaRest : null;
       });
 
       using (var context = InvokeContext2.GetForCurrentUser())

@@ -5,7 +5,6 @@ using GalraRo.Comum;
 using GalraRo.Core;
 using GalraRo.Core.Exceptions;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
-using GalraRo.Domain.Orcamento.Enums.Venda.Orcamento;
 using GalraRo.Entidades.Comum;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Financeiro.Contratos.Parcelamento;
@@ -174,13 +173,13 @@ namespace GalraRo.Venda.Regras.Orcamento
 
 
                         // The encomenda value is read again after nComprarTotal is set, because
-                        // that assignment can change it. It is switched to ComprarAteFinalizar
-                        // only when it is not already Comprar and the TRATAR_VENDAS_SOB_ENCOMENDA
+                        // that assignment can change it. It is switched to Manual
+                        // only when it is not already Automatica and the TRATAR_VENDAS_SOB_ENCOMENDA
                         // parameter is anything other than "1".
-                        if (ctx.CallInstanceMethod<int>(itemOrcamentoGuid, "ObterEncomenda")._() != (int)OrcamentoItemComandaEncomendaEnum.Comprar)
+                        if (ctx.CallInstanceMethod<int>(itemOrcamentoGuid, "ObterEncomenda")._() != (int)TipoVendaSobEncomenda.Automatica)
                         {
-                            if (DomainBase<Parametro, Repositorios.Comum.IParametroRepository, IParametroRules>.Repository.ObterParametro("TRATAR_VENDAS_SOB_ENCOMENDA") != "1")
-                                ctx.CallInstanceMethod(itemOrcamentoGuid, "DefinirEncomenda", new object[] { (int)OrcamentoItemComandaEncomendaEnum.ComprarAteFinalizar })._(useDefaultFor: false);
+                            if (DomainBase<Parametro, GalraRo.Repositorios.Comum.IParametroRepository, IParametroRules>.Repository.ObterParametro("TRATAR_VENDAS_SOB_ENCOMENDA") != "1")
+                                ctx.CallInstanceMethod(itemOrcamentoGuid, "DefinirEncomenda", new object[] { (int)TipoVendaSobEncomenda.Manual })._(useDefaultFor: false);
                         }
                     }
                 }
@@ -237,7 +236,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                 // The returned entity is looked up in the repository by the engine's object id, so
                 // it reflects what the engine stored.
                 int idItem = ctx.CallInstanceMethod<int>(itemOrcamentoGuid, "ObterIDObjeto")._();
-                var itemOrcamento = DomainBase<GalraRo.Entidades.Venda.Orcamento.ItemOrcamento, Repositorios.Venda.Orcamento.IOrcamentoRepository, IOrcamentoRules>.Repository.ObterItemOrcamentoPorIdItemObjeto(orcamento, idItem);
+                var itemOrcamento = DomainBase<GalraRo.Entidades.Venda.Orcamento.ItemOrcamento, GalraRo.Repositorios.Venda.Orcamento.IOrcamentoRepository, IOrcamentoRules>.Repository.ObterItemOrcamentoPorIdItemObjeto(orcamento, idItem);
                 return itemOrcamento;
             }
         }
@@ -314,10 +313,10 @@ namespace GalraRo.Venda.Regras.Orcamento
                         {
                             ctx.SetProperty(itemOrcamentoGuid, "nComprarTotal", 1)._(useDefaultFor: false);
 
-                            if (ctx.CallInstanceMethod<int>(itemOrcamentoGuid, "ObterEncomenda")._() != (int)OrcamentoItemComandaEncomendaEnum.Comprar)
+                            if (ctx.CallInstanceMethod<int>(itemOrcamentoGuid, "ObterEncomenda")._() != (int)TipoVendaSobEncomenda.Automatica)
                             {
-                                if (DomainBase<Parametro, Repositorios.Comum.IParametroRepository, IParametroRules>.Repository.ObterParametro("TRATAR_VENDAS_SOB_ENCOMENDA") != "1")
-                                    ctx.CallInstanceMethod(itemOrcamentoGuid, "DefinirEncomenda", new object[] { (int)OrcamentoItemComandaEncomendaEnum.ComprarAteFinalizar })._(useDefaultFor: false);
+                                if (DomainBase<Parametro, GalraRo.Repositorios.Comum.IParametroRepository, IParametroRules>.Repository.ObterParametro("TRATAR_VENDAS_SOB_ENCOMENDA") != "1")
+                                    ctx.CallInstanceMethod(itemOrcamentoGuid, "DefinirEncomenda", new object[] { (int)TipoVendaSobEncomenda.Manual })._(useDefaultFor: false);
                             }
                         }
                     }

@@ -4,7 +4,6 @@ namespace GalraRo.Venda.Repositorios.Orcamento
   using Entidades.Venda.Orcamento;
   using Integracao.Fenix;
   using GalraRo.Repositorios.Venda.Orcamento;
-  using Venda.Contratos.Comum;
   using Venda.Contratos.Orcamento.Autorizado;
   using Comum.Contratos;
   using Core;

@@ -17,7 +17,7 @@ namespace GalraRo.Venda.Repositorios.Orcamento
         // Delivery routes come from the engine's oEndereco member.
         var ofdic = context.CallInstanceMethodGetPageMessage<RoteiroEntrega>(orcamento.DynamicInstanceClass, "ObterListaRoteiroEntrega", null, "oEndereco");
         // Returns null instead of an empty list when the engine gives no result or no entities.
-        return ofdic?.Entities?.ToList();
+        return ofdic._()?.Entities?.ToList();
       }
     }
   }

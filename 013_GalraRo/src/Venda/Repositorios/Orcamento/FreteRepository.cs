@@ -32,7 +32,7 @@ namespace GalraRo.Venda.Repositorios.Orcamento
 				return 
 					ctx
 					.CallInstanceMethodGetPageMessage<Frete>(orcamento.DynamicInstanceClass, "ObterListaFretePorCarga", null, null, filtros.TamanhoPagina, filtros.NumeroPagina, true, true, false, true, true, true)
-					.Block(true, true);
+					._(true, true);
 			}
 		}
 	}

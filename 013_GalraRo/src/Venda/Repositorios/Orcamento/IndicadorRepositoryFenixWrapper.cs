@@ -22,7 +22,7 @@ namespace GalraRo.Venda.Repositorios.Orcamento
                 return
                     context.CallInstanceMethodGetPageMessage<Indicador>(orcamento.DynamicInstanceClass, "ObterLista",
                         new object[] {filtros.Todos, filtros.Nome, filtros.CpfCnpj}, "oIndicador",
-                        filtros.TamanhoPagina, filtros.NumeroPagina, true, true, false, false, true).Result;
+                        filtros.TamanhoPagina, filtros.NumeroPagina, true, true, false, false, true)._();
         }
 
         /// <summary>
@@ -35,10 +35,10 @@ namespace GalraRo.Venda.Repositorios.Orcamento
             {
                 // The lookup has no quote to call on, so it creates its own session instance of
                 // the "OrcamentoVenda" class.
-                var sessionInstanceId = context.CreateSessionInstance(IndicadorClasse, true, true, true).Result;
+                var sessionInstanceId = context.CreateSessionInstance(IndicadorClasse, true, true, true)._();
                 var indicadores =
                     context.CallInstanceMethodGetPageMessage<Indicador>(sessionInstanceId, "ObterLista",
-                        new object[] { true, null }, "oIndicador").Result;
+                        new object[] { true, null }, "oIndicador")._();
 
                 return indicadores != null && indicadores.Entities != null && indicadores.Entities.Any() ?
                     indicadores.Entities.FirstOrDefault(e => e.Codigo == codigoIndicador) : null;

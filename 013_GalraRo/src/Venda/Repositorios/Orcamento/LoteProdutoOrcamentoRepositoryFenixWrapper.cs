@@ -22,7 +22,7 @@ namespace GalraRo.Venda.Repositorios.Orcamento
                 return
                     context.CallInstanceMethodGetPageMessage<LoteProdutoOrcamento>(orcamento.DynamicInstanceClass,
                         "ObterListaLancamentoDeLote", new object[] { filtros.CodigoObjetoItemOrcamento },
-                        "oControleLote", 0, 0, true, true, false).Result;
+                        "oControleLote", 0, 0, true, true, false)._();
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace GalraRo.Venda.Repositorios.Orcamento
             using (var context = InvokeContext2.GetForCurrentUser())
                 return context.CallInstanceMethod<double>(orcamento.DynamicInstanceClass,
                     "ObterTotalJaReservado", new object[] { codigoItemOrcamento },
-                    "oControleLote").Result;
+                    "oControleLote")._();
         }
     }
 }

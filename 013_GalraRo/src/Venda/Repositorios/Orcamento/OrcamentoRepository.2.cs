@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalraRo.Comum.Contratos;
-using GalraRo.Comum.Log;
 using GalraRo.Data.Pagging;
 using GalraRo.Domain.Orcamento.Entities.FENIX.Financeiro.Parcelamento;
 using GalraRo.Entidades.Venda.Orcamento;
@@ -27,11 +26,11 @@ namespace GalraRo.Venda.Repositorios.Orcamento
             using (InvokeContext context = new InvokeContext(FenixSession.GetCurrent(true),orcamento.DynamicInstance))
             {
                 // Verifica se é orçamento de loja e não passou os dados da loja
-                if (orcamento.TipoOrcamento == TiposOrcamento.Loja && orcamento.FilialDestinoCodigo == string.Empty)
+                if (orcamento.TipoOrcamento == TiposOrcamento.Transferencias && orcamento.FilialDestinoCodigo == string.Empty)
                     return null;
 
                 // Verifica se não é orçamento de loja e não possui o cliente preenchido
-                if (orcamento.TipoOrcamento != TiposOrcamento.Loja && !orcamento.ClienteNaoCadastrado
+                if (orcamento.TipoOrcamento != TiposOrcamento.Transferencias && !orcamento.ClienteNaoCadastrado
                     && (orcamento.Cliente == null || orcamento.Cliente.Codigo < 8))
                     return null;
 

@@ -113,7 +113,7 @@ namespace GalraRo.Venda.Repositorios.Orcamento
                 // Destination deposit, tax message, taxed operation and return flags are copied
                 // only for other-outflow quotes; for other types the local values are left
                 // untouched.
-                if (o.TipoOrcamento == TiposOrcamento.OutraSaida)
+                if (o.TipoOrcamento == TiposOrcamento.OutrasSaidas)
                 {
                     orcamento.CodigoDepositoDestino = o.CodigoDepositoDestino;
                     orcamento.CodigoMensagemTributaria = o.CodigoMensagemTributaria;
@@ -121,7 +121,7 @@ namespace GalraRo.Venda.Repositorios.Orcamento
                     orcamento.MercadoriaComRetorno = o.MercadoriaComRetorno;
                 }
                 // The destination branch is copied only for transfers.
-                if (o.TipoOrcamento == TiposOrcamento.Transferencia)
+                if (o.TipoOrcamento == TiposOrcamento.Transferencias)
                 {
                     orcamento.FilialDestinoCodigo = o.FilialDestinoCodigo;
                 }
@@ -136,7 +136,7 @@ namespace GalraRo.Venda.Repositorios.Orcamento
                 // Runs at most once per object because PreencheuPrazoMedioLiberado is set inside,
                 // so the released average term and its payment-form parameter stay fixed after the
                 // first load of a numbered quote that is not in typing status.
-                if (orcamento.SituacaoLiberado.HasValue && orcamento.SituacaoLiberado.Value != SituacaoVenda.EmDigitacao && orcamento.Numero.HasValue && orcamento.Numero.Value != 0 && !orcamento.PreencheuPrazoMedioLiberado)
+                if (orcamento.SituacaoLiberado.HasValue && orcamento.SituacaoLiberado.Value != GalraRo.Comum.SituacaoVenda.ApenasOrcandoNaoFazReservaEstoque && orcamento.Numero.HasValue && orcamento.Numero.Value != 0 && !orcamento.PreencheuPrazoMedioLiberado)
                 {
                     orcamento.PreencheuPrazoMedioLiberado = true;
                     // Reads the FORMADEPAGAR_PRAZO_MEDIO parameter for the payment form the sales

@@ -15,7 +15,7 @@ namespace GalraRo.Venda.Repositorios.Orcamento
             {
                 // The quote must not be null because it is dereferenced here. A missing page or
                 // entity set gives null rather than an exception.
-                return ctx.CallInstanceMethodGetPageMessage<Transportadora>(orcamento.DynamicInstanceClass, "BuscarLista", null, "oTransportadora", 0, 0, true, true, false, false, true, true).ApplyModify(o => o, true, true)?.Entities?.ToList();
+                return ctx.CallInstanceMethodGetPageMessage<Transportadora>(orcamento.DynamicInstanceClass, "BuscarLista", null, "oTransportadora", 0, 0, true, true, false, false, true, true)._(true, true)?.Entities?.ToList();
             }
         }
 
@@ -26,7 +26,7 @@ namespace GalraRo.Venda.Repositorios.Orcamento
                 // This is the same call as Listar, differing only in the
                 // "oTransportadoraRedespacho" member. Nothing is cached, because the result
                 // depends on the quote.
-                return ctx.CallInstanceMethodGetPageMessage<Transportadora>(orcamento.DynamicInstanceClass, "BuscarLista", null, "oTransportadoraRedespacho", 0, 0, true, true, false, false, true, true).ApplyModify(o => o, true, true)?.Entities?.ToList();
+                return ctx.CallInstanceMethodGetPageMessage<Transportadora>(orcamento.DynamicInstanceClass, "BuscarLista", null, "oTransportadoraRedespacho", 0, 0, true, true, false, false, true, true)._(true, true)?.Entities?.ToList();
             }
         }
     }

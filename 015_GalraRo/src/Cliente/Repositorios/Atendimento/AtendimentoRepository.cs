@@ -1,5 +1,6 @@
 using System.Linq;
 using GalraRo.Cliente.Contratos.Atendimento;
+using GalraRo.Comum.Contratos;
 using GalraRo.Core;
 using GalraRo.Core.Exceptions;
 using GalraRo.Data.Pagging;
@@ -22,7 +23,7 @@ namespace GalraRo.Cliente.Repositorios.Atendimento
         {
             Entidades.Cliente.Cliente cliente = null;
             Entidades.Cliente.Atendimento.Atendimento atendimento = null;
-            Vendedor vendedor = null;
+            Entidades.Vendedor.Vendedor vendedor = null;
 
             var queryOver = Session.QueryOver(() => atendimento)
                 .JoinAlias(() => atendimento.Cliente, () => cliente, JoinType.LeftOuterJoin)

@@ -92,15 +92,12 @@ namespace GalraRo.Compra.Repositorios.Mapeamentos
                 .Column("COMPRADOR")
                 .Length(2);
 
-            // NomeTransportadora maps to DESPINCL with a decimal precision and scale, and
-            // DespesaInclusa maps to DESPNINCL; keep the property and column types in agreement
-            // when changing either one.
-            Map(x => x.NomeTransportadora)
+            Map(x => x.DespesaInclusa)
                 .Column("DESPINCL")
                 .Precision(15)
                 .Scale(2);
 
-            Map(x => x.DespesaInclusa)
+            Map(x => x.DespesaNaoInclusa)
                 .Column("DESPNINCL")
                 .Precision(15)
                 .Scale(2);

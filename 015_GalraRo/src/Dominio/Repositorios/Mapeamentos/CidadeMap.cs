@@ -14,7 +14,7 @@ namespace GalraRo.Dominio.Repositorios.Mapeamentos
             // The key is assigned, so the caller must set Codigo before saving.
             Id(m => m.Codigo, "OID").GeneratedBy.Assigned();
 
-            Map(m => m.Oid, "OID");
+            Map(m => m.Oid, "OID").ReadOnly();
             Map(m => m.DDD, "DDD");
             Map(m => m.Cep, "CEPCIDADE");
             Map(m => m.Nome, "Nome");

@@ -23,8 +23,8 @@ namespace GalraRo.Dominio.Repositorios.Mapeamentos
             Map(m => m.Tipo, "Type");
             Map(m => m.Origem, "Source");
             Map(m => m.Mensagem, "Message");
-            // User is a reserved word in SQL Server, so the column name must keep its brackets.
-            Map(m => m.Usuario, "[User]");
+            // User is a reserved word, so the column name is quoted; backticks let NHibernate quote it per dialect.
+            Map(m => m.Usuario, "`User`");
             Map(m => m.Status, "StatusCode");
             Map(m => m.ValorDataHora, "TimeUtc");
             Map(m => m.Xml, "AllXml");

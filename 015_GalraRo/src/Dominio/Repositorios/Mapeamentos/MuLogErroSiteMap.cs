@@ -24,9 +24,9 @@ namespace GalraRo.Dominio.Repositorios.Mapeamentos
             Map(m => m.UsuarioWS, "USUARIOWS").Nullable();
             Map(m => m.MensagemErro, "MSGERRO").Nullable();
             Map(m => m.ComandoErro, "COMANDO").Nullable();
-            // StringClob with nvarchar(max) keeps large platform JSON payloads from being cut to
+            // StringClob (unlimited text) keeps large platform JSON payloads from being cut to
             // the default string length.
-            Map(m => m.JsonPlataformaIntegracao, "JSONPLATAFORMA").CustomType("StringClob").CustomSqlType("nvarchar(max)").Nullable();
+            Map(m => m.JsonPlataformaIntegracao, "JSONPLATAFORMA").CustomType("StringClob").Nullable();
         }
     }
 }

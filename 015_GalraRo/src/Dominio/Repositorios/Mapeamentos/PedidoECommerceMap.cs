@@ -23,8 +23,8 @@ namespace GalraRo.Dominio.Repositorios.Mapeamentos
             Map(m => m.DataAtualizacao).Column("DTATUALIZACAO").Nullable();
             Map(m => m.DataEncerramento).Column("DTENCERRAMENTO").Nullable();
             Map(m => m.NumeroPedidoSequencial).Column("NUMPEDSEQUENCIAL").Nullable();
-            // Raw creation payload, stored as unlimited nvarchar so large JSON is not truncated.
-            Map(m => m.JsonCriacao).Column("JSONCRIACAO").CustomType("StringClob").CustomSqlType("nvarchar(max)");
+            // Raw creation payload, stored as unlimited text so large JSON is not truncated.
+            Map(m => m.JsonCriacao).Column("JSONCRIACAO").CustomType("StringClob");
             Map(m => m.MarketPlace).Column("MARKETPLACE").Nullable();
             Map(m => m.SituacaoFaturamentoAutomatico).Column("SITFATURAMENTOAUT").Nullable();
             Map(m => m.DataFaturamentoAutomatico).Column("DTFATURAMENTOAUT").Nullable();
@@ -34,7 +34,7 @@ namespace GalraRo.Dominio.Repositorios.Mapeamentos
             Map(m => m.DataEntrega).Column("DTENTREGA").Nullable();
             Map(m => m.IdMercadoECommerce).Column("IDMERCADOECOMMERCE").Nullable();
             // Same unlimited storage for the integration platform payload.
-            Map(m => m.JsonPlataformaIntegracao).Column("JSONPLATAFORMA").CustomType("StringClob").CustomSqlType("nvarchar(max)");
+            Map(m => m.JsonPlataformaIntegracao).Column("JSONPLATAFORMA").CustomType("StringClob");
 
             // Fees and tariff may be absent, so these columns allow null.
             Map(m => m.TaxaMercadoPago).Column("TaxaMercadoPago").Nullable();

@@ -21,7 +21,7 @@ namespace GalraRo.Dominio.Repositorios.Mapeamentos
 			this.Map(m => m.Senha).Column("SENHA");
 
             // Autonomy shares the CODSEN key with this record.
-            this.References(m => m.AutonomiaSenhaVenda, "CODSEN").LazyLoad().Fetch.Select().Cascade.None();
+            this.References(m => m.AutonomiaSenhaVenda, "CODSEN").ReadOnly().LazyLoad().Fetch.Select().Cascade.None();
             // Permissions are neither saved nor deleted with the password; persist them
             // separately.
             this.HasMany(m => m.Permissoes).KeyColumn("CODSEN").Inverse().LazyLoad().Fetch.Select().Cascade.None();

@@ -1,13 +1,11 @@
 using GalraRo.Spring.Data.NHibernate;
 using System.Linq;
 using System.Text;
-using GalraRo.Assemblers.Schemas;
 using GalraRo.Entidades.Comum;
 using GalraRo.Data;
 using GalraRo.Repositorios.Comum.Relatorio;
 using GalraRo.Entidades.Comum.Relatorio;
 using GalraRo.Comum.Contratos.Relatorio;
-using GalraRo.Dominio.Schemas.Comum.Relatorio;
 
 namespace GalraRo.Dominio.Repositorios.Relatorio
 {

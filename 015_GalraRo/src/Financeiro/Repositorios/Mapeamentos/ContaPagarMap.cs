@@ -51,7 +51,6 @@ namespace GalraRo.Financeiro.Repositorios.Mapeamentos
 
             //Bancos
             References(m => m.TipoVencimento, "RTIPODEVENCIMENTO")
-                .Formula("RTIPODEVENCIMENTO > 7")
                 .LazyLoad()
                 .ReadOnly()
                 .NotFound.Ignore()
@@ -106,7 +105,6 @@ namespace GalraRo.Financeiro.Repositorios.Mapeamentos
 
                 // Bancos
                 j.References(m => m.Emitente, "REMITENTE")
-                    .Formula("REMITENTE > 7")
                     .LazyLoad()
                     .ReadOnly()
                     .NotFound.Ignore()
@@ -116,7 +114,6 @@ namespace GalraRo.Financeiro.Repositorios.Mapeamentos
                 // With NotFound.Ignore, a missing referenced row gives null instead of an
                 // exception; these references are never written or cascaded.
                 j.References(m => m.Destinatario, "RDESTINATARIO")
-                    .Formula("RDESTINATARIO > 7")
                     .LazyLoad()
                     .ReadOnly()
                     .NotFound.Ignore()
@@ -124,7 +121,6 @@ namespace GalraRo.Financeiro.Repositorios.Mapeamentos
                     .Fetch.Select();
 
                 j.References(m => m.Situacao, "RSITUACAO")
-                    .Formula("RSITUACAO > 7")
                     .LazyLoad()
                     .ReadOnly()
                     .NotFound.Ignore()
@@ -132,7 +128,6 @@ namespace GalraRo.Financeiro.Repositorios.Mapeamentos
                     .Fetch.Select();
 
                 j.References(m => m.TipoDocumento, "RTIPO")
-                    .Formula("RTIPO > 7")
                     .LazyLoad()
                     .ReadOnly()
                     .NotFound.Ignore()

@@ -45,10 +45,10 @@ namespace GalraRo.Financeiro.Repositorios.Mapeamentos
             // written back, and it is null when no matching DOCDEORIGEM row exists.
             Map(m => m.ValorPendente).Formula(" (SELECT top 1 DO.VALORNAMOEDA1 FROM DOCDEORIGEM DO WHERE DO.OID = OID)-CREDITOACUMULADO ");
 
-            References(m => m.BorderoAReceber, "RBORDEROARECEBER").Formula("RBORDEROARECEBER > 7").LazyLoad().ReadOnly().Fetch.Select();
+            References(m => m.BorderoAReceber, "RBORDEROARECEBER").LazyLoad().ReadOnly().Fetch.Select();
             // A key that points to no row yields null instead of throwing.
-            References(m => m.TipoVencimento, "RTIPODEVENCIMENTO").Formula("RTIPODEVENCIMENTO > 7").LazyLoad().ReadOnly().NotFound.Ignore().Cascade.None().Fetch.Select();
-            References(m => m.RelacionaNotaCreditoOrcamento, "OID").PropertyRef("OidNotaCredito").Formula("OidNotaCredito > 7").LazyLoad().ReadOnly().Fetch.Select();
+            References(m => m.TipoVencimento, "RTIPODEVENCIMENTO").LazyLoad().ReadOnly().NotFound.Ignore().Cascade.None().Fetch.Select();
+            References(m => m.RelacionaNotaCreditoOrcamento, "OID").PropertyRef("OidNotaCredito").ForeignKey("none").LazyLoad().ReadOnly().Fetch.Select();
 
             Join("ITEM_R", j =>
             {
@@ -94,10 +94,10 @@ namespace GalraRo.Financeiro.Repositorios.Mapeamentos
                 j.Map(m => m.StatusEmissao, "STATUSEMISSAO");
                 j.Map(m => m.CodigoDeBarra, "CODIGOBARRA");
                 j.Map(m => m.Programacao, "PROGRAMACAO");
-                j.References(m => m.Emitente, "REMITENTE").Formula("REMITENTE > 7").LazyLoad().ReadOnly().NotFound.Ignore().Cascade.None().Fetch.Select();
-                j.References(m => m.Destinatario, "RDESTINATARIO").Formula("RDESTINATARIO > 7").LazyLoad().ReadOnly().NotFound.Ignore().Cascade.None().Fetch.Select();
-                j.References(m => m.Situacao, "RSITUACAO").Formula("RSITUACAO > 7").LazyLoad().ReadOnly().NotFound.Ignore().Cascade.None().Fetch.Select();
-                j.References(m => m.TipoDocumento, "RTIPO").Formula("RTIPO > 7").LazyLoad().ReadOnly().NotFound.Ignore().Cascade.None().Fetch.Select();
+                j.References(m => m.Emitente, "REMITENTE").LazyLoad().ReadOnly().NotFound.Ignore().Cascade.None().Fetch.Select();
+                j.References(m => m.Destinatario, "RDESTINATARIO").LazyLoad().ReadOnly().NotFound.Ignore().Cascade.None().Fetch.Select();
+                j.References(m => m.Situacao, "RSITUACAO").LazyLoad().ReadOnly().NotFound.Ignore().Cascade.None().Fetch.Select();
+                j.References(m => m.TipoDocumento, "RTIPO").LazyLoad().ReadOnly().NotFound.Ignore().Cascade.None().Fetch.Select();
             });
         }
     }

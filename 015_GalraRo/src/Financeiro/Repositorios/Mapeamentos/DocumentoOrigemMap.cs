@@ -69,12 +69,10 @@ namespace GalraRo.Financeiro.Repositorios.Mapeamentos
                 j.Map(m => m.Observacao, "OBSERVACAO");
             });
 
-            // The formula makes this reference evaluate REMITENTE > 7 instead of reading the
-            // column, and ReadOnly keeps it out of inserts and updates. The code column is written
+            // ReadOnly keeps this reference out of inserts and updates. The code column is written
             // only through CodigoEmitente.
             this.References(m => m.Emitente, "REMITENTE")
                .LazyLoad()
-               .Formula("REMITENTE > 7")
                .ReadOnly()
                .NotFound.Ignore()
                .Cascade.None()
@@ -84,7 +82,6 @@ namespace GalraRo.Financeiro.Repositorios.Mapeamentos
             // target row matches.
             this.References(m => m.Destinatario, "RDESTINATARIO")
                 .LazyLoad()
-                .Formula("RDESTINATARIO > 7")
                 .ReadOnly()
                 .NotFound.Ignore()
                 .Cascade.None()
@@ -92,7 +89,6 @@ namespace GalraRo.Financeiro.Repositorios.Mapeamentos
 
             this.References(m => m.Situacao, "RSITUACAO")
                 .LazyLoad()
-                .Formula("RSITUACAO > 7")
                 .ReadOnly()
                 .NotFound.Ignore()
                 .Cascade.None()
@@ -100,7 +96,6 @@ namespace GalraRo.Financeiro.Repositorios.Mapeamentos
 
             this.References(m => m.TipoDocumento, "RTIPO")
                 .LazyLoad()
-                .Formula("RTIPO > 7")
                 .ReadOnly()
                 .NotFound.Ignore()
                 .Cascade.None()

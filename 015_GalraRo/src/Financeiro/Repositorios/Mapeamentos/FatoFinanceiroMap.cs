@@ -18,8 +18,8 @@ namespace GalraRo.Financeiro.Repositorios.Mapeamentos
             Id(m => m.Codigo, "OID");
             Map(m => m.DataConciliado, "DATACONCILIADO");
 
-            // These foreign key codes are plain columns, while RATOFINANCEIRO is also mapped by
-            // the AtoFinanceiro reference below, so both write the same column.
+            // These foreign key codes are plain columns; RATOFINANCEIRO is also read by the
+            // read-only AtoFinanceiro reference below.
             Map(x => x.OidMoeda).Column("RMOEDA").Not.Nullable().Precision(10);
             Map(x => x.OidTipo).Column("RTIPO").Not.Nullable().Precision(10);
             Map(x => x.OidFontePagadora).Column("RFONTEPAGADORA").Not.Nullable().Precision(10);
@@ -41,7 +41,7 @@ namespace GalraRo.Financeiro.Repositorios.Mapeamentos
 
             // A missing target row gives null rather than an error, and saving an entry never
             // cascades to the act.
-            References(m => m.AtoFinanceiro, "RATOFINANCEIRO").LazyLoad().Cascade.None().NotFound.Ignore().Fetch.Select();
+            References(m => m.AtoFinanceiro, "RATOFINANCEIRO").ReadOnly().LazyLoad().Cascade.None().NotFound.Ignore().Fetch.Select();
         }
     }
 }

@@ -22,7 +22,7 @@ namespace GalraRo.Financeiro.Repositorios.Mapeamentos
             // FILIAL is joined to the branch's Codigo property rather than its id, so that
             // property must be unique.
             this.References(m => m.Filial, "FILIAL")
-                .PropertyRef("Codigo")
+                .PropertyRef("Codigo").ForeignKey("none")
                 .LazyLoad()
                 .Fetch.Select();
 

@@ -1,6 +1,5 @@
 using FluentNHibernate.Mapping;
 using GalraRo.Domain.Orcamento.Entities.Integracao;
-using GalraRo.Shared;
 
 namespace GalraRo.Integracao.Repositorios.Mapeamentos
 {
@@ -24,9 +23,9 @@ namespace GalraRo.Integracao.Repositorios.Mapeamentos
             Map(m => m.OidStatus, "OidStatus");
             Map(m => m.AtualizadoEm, "AtualizadoEm");
             Map(m => m.Observacao, "Observacao");
-            // StringClob with nvarchar(max) keeps the sent JSON from being truncated to the
+            // StringClob (unlimited text) keeps the sent JSON from being truncated to the
             // default string length.
-            Map(m => m.JsonEnviadoRoteirizador, "jsonEnviadoRoteirizador").CustomSqlType("nvarchar(max)").CustomType("StringClob");
+            Map(m => m.JsonEnviadoRoteirizador, "jsonEnviadoRoteirizador").CustomType("StringClob");
             Map(m => m.IDRomaneioRoteirizador, "IDRomaneioRoteirizador");
             Map(m => m.CodigoEventoRoteirizador, "CodigoEventoRoteirizador");
             Map(m => m.IdEventoRoteirizador, "IdEventoRoteirizador");

@@ -19,9 +19,9 @@ namespace GalraRo.Integracao.Repositorios.Mapeamentos
             Map(m => m.OidStatus, "OidStatus");
             Map(m => m.DataStatus, "DataStatus");
             Map(m => m.IdRomaneioRoteirizador, "IDRomaneioRoteirizador");
-            // StringClob with nvarchar(max) keeps the sent JSON from being truncated to the
+            // StringClob (unlimited text) keeps the sent JSON from being truncated to the
             // default string length.
-            Map(m => m.JsonEnviadoRoteirizador, "JsonEnviadoRoteirizador").CustomType("StringClob").CustomSqlType("nvarchar(max)");
+            Map(m => m.JsonEnviadoRoteirizador, "JsonEnviadoRoteirizador").CustomType("StringClob");
             Map(m => m.Observacao, "Observacao");
             // Order number, shipment and item together form one unique key; inserting a duplicate
             // combination fails.

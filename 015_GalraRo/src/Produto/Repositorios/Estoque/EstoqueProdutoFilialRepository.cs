@@ -150,7 +150,7 @@ namespace GalraRo.Produto.Repositorios.Estoque
 
             // A stable order by product code is required so consecutive pages neither overlap nor
             // skip rows.
-            query.OrderBy(() => produtoAlias.Codigo)
+            query = query.OrderBy(() => produtoAlias.Codigo)
                     .Asc;
             // The projection aliases use dotted paths such as "Produto.Classe.Codigo", and this
             // transformer rebuilds those paths as nested objects on EstoqueProdutoFilial.

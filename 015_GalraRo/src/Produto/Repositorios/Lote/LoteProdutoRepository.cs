@@ -1,7 +1,6 @@
 using GalraRo.Comum;
 using GalraRo.Core;
 using GalraRo.Data.Pagging;
-using GalraRo.Data.NHibernate.Projections;
 using GalraRo.Entidades.Comum;
 using GalraRo.Entidades.Empresa;
 using GalraRo.Entidades.Produto.Estoque;
@@ -74,7 +73,7 @@ namespace GalraRo.Produto.Repositorios.Lote
 
             ItemPedido itemPedidoAlias = null;
             Pedido pedidoAlias = null;
-            Vendedor vendedorAlias = null;
+            Entidades.Vendedor.Vendedor vendedorAlias = null;
             GalraRo.Entidades.Produto.Produto produtoAlias = null;
             LoteProduto loteProdutoAlias = null;
             ReservaLoteProduto reservaLoteProdutoAlias = null;
@@ -193,7 +192,7 @@ namespace GalraRo.Produto.Repositorios.Lote
 
             ItemPedido itemPedidoAlias = null;
             Pedido pedidoAlias = null;
-            Vendedor vendedorAlias = null;
+            Entidades.Vendedor.Vendedor vendedorAlias = null;
             GalraRo.Entidades.Produto.Produto produtoAlias = null;
             LoteProduto loteProdutoAlias = null;
             ReservaLoteProduto reservaLoteProdutoAlias = null;
@@ -272,7 +271,7 @@ namespace GalraRo.Produto.Repositorios.Lote
 
             ItemPedido itemPedidoAlias = null;
             Pedido pedidoAlias = null;
-            Vendedor vendedorAlias = null;
+            Entidades.Vendedor.Vendedor vendedorAlias = null;
             GalraRo.Entidades.Produto.Produto produtoAlias = null;
             LoteProduto loteProdutoAlias = null;
             ReservaLoteProduto reservaLoteProdutoAlias = null;
@@ -348,7 +347,7 @@ namespace GalraRo.Produto.Repositorios.Lote
 
             ItemPedido itemPedidoAlias = null;
             Pedido pedidoAlias = null;
-            Vendedor vendedorAlias = null;
+            Entidades.Vendedor.Vendedor vendedorAlias = null;
             GalraRo.Entidades.Produto.Produto produtoAlias = null;
             LoteProduto loteProdutoAlias = null;
             ReservaLoteProduto reservaLoteProdutoAlias = null;
@@ -410,7 +409,7 @@ namespace GalraRo.Produto.Repositorios.Lote
 
             ItemPedido itemPedidoAlias = null;
             Pedido pedidoAlias = null;
-            Vendedor vendedorAlias = null;
+            Entidades.Vendedor.Vendedor vendedorAlias = null;
             GalraRo.Entidades.Produto.Produto produtoAlias = null;
             LoteProduto loteProdutoAlias = null;
             ReservaLoteProduto reservaLoteProdutoAlias = null;
@@ -454,7 +453,7 @@ namespace GalraRo.Produto.Repositorios.Lote
 
             ItemPedido itemPedidoAlias = null;
             Pedido pedidoAlias = null;
-            Vendedor vendedorAlias = null;
+            Entidades.Vendedor.Vendedor vendedorAlias = null;
             GalraRo.Entidades.Produto.Produto produtoAlias = null;
             LoteProduto loteProdutoAlias = null;
             ReservaLoteProduto reservaLoteProdutoAlias = null;

@@ -121,7 +121,7 @@ namespace GalraRo.Produto.Repositorios.Mapeamentos
             // The private _imagens field is mapped through Reveal, so NHibernate fills the backing
             // field and skips the property. Without Inverse this side owns the CODPRO foreign key,
             // and AllDeleteOrphan deletes an image row that is removed from the collection.
-            HasMany(Reveal.Member<Entidades.Produto.Produto>("_imagens"))
+            HasMany<ImagemProduto>(Reveal.Member<Entidades.Produto.Produto>("_imagens"))
                 .KeyColumn("CODPRO")
                 .LazyLoad()
                 .Fetch.Select()

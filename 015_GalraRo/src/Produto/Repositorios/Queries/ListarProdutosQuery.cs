@@ -6,8 +6,8 @@ using GalraRo.Comum;
 using GalraRo.Comum.Contratos;
 using GalraRo.Core;
 using GalraRo.Data.NHibernate.Queries;
-using GalraRo.Data.NHibernate.Transform;
 using GalraRo.Data.Pagging;
+using GalraRo.Data.NHibernate.Transform;
 using GalraRo.Domain.Orcamento.Entidades.NH.Produto;
 using GalraRo.Entidades.Comum;
 using GalraRo.Entidades.Empresa;
@@ -301,7 +301,7 @@ namespace GalraRo.Produto.Repositorios.Queries
                     a.SelectSubQuery<EstoqueProdutoFilial>(QueryOver.Of(() => _estoqueFilialAlias)
                             .Where(() => _estoqueFilialAlias.Produto.Codigo == Alias.Codigo &&
                                          _estoqueFilialAlias.CodigoFilial == Filtros.CodigosFilialOrcamento)
-                            .Select(new SqlProjection("QUANT - QTDERESERV as QuantidadeDisponivel",
+                            .Select(Projections.SqlProjection("QUANT - QTDERESERV as QuantidadeDisponivel",
                                 new[] {"QuantidadeDisponivel"},
                                 new IType[] {NHibernateUtil.Double}).WithAlias(() => _estoqueFilialAlias.QuantidadeDisponivel))
                             .Take(1))
@@ -345,7 +345,7 @@ namespace GalraRo.Produto.Repositorios.Queries
                                                 .Where(() => _estoqueCDAlias.Produto.Codigo == Alias.Codigo)
                                                 .WhereRestrictionOn(() => _estoqueCDAlias.CodigoFilial)
                                                 .IsInG(filialEstoqueCD.Select(f => f.Codigo).ToList())
-                                                .Select(new SqlProjection("sum(QUANT - QTDERESERV) as QuantidadeDisponivel",
+                                                .Select(Projections.SqlProjection("sum(QUANT - QTDERESERV) as QuantidadeDisponivel",
                                                         new[] { "QuantidadeDisponivel" },
                                                         new IType[] { NHibernateUtil.Double })
                                                     .WithAlias(() => _estoqueCDAlias.QuantidadeDisponivel)).Take(1))
@@ -361,7 +361,7 @@ namespace GalraRo.Produto.Repositorios.Queries
                                         .WhereRestrictionOn(() => _estoqueOutrasFiliaisAlias.CodigoFilial)
                                         .Not.IsInG(filiais)
 
-                                        .Select(new SqlProjection("SUM(QUANT - QTDERESERV) as QuantidadeDisponivel",
+                                        .Select(Projections.SqlProjection("SUM(QUANT - QTDERESERV) as QuantidadeDisponivel",
                                                 new[] { "QuantidadeDisponivel" },
                                                 new IType[] { NHibernateUtil.Double })
                                             .WithAlias(() => _estoqueOutrasFiliaisAlias.QuantidadeDisponivel)).Take(1))
@@ -378,7 +378,7 @@ namespace GalraRo.Produto.Repositorios.Queries
                     {
                         a.SelectSubQuery<ProdutoAgregado>(QueryOver.Of<ProdutoAgregado>()
                             .Where(x => x.ProdutoSuperior.Codigo == Alias.Codigo)
-                            .Select(new SqlProjection("COUNT(1) as QuantidadeAgregados",
+                            .Select(Projections.SqlProjection("COUNT(1) as QuantidadeAgregados",
                                     new[] { "QuantidadeAgregados" },
                                     new IType[] { NHibernateUtil.Boolean }))
                                 .Take(1))
@@ -411,7 +411,7 @@ namespace GalraRo.Produto.Repositorios.Queries
                     {
                         a.SelectSubQuery<ProdutoAgregadoSugerido>(QueryOver.Of<ProdutoAgregadoSugerido>()
                                 .Where(x => x.CodigoProdutoAnalisado == Alias.Codigo)
-                                .Select(new SqlProjection("COUNT(1) as QuantidadeAgregadosSugerido",
+                                .Select(Projections.SqlProjection("COUNT(1) as QuantidadeAgregadosSugerido",
                                         new[] { "QuantidadeAgregadosSugerido" },
                                         new IType[] { NHibernateUtil.Boolean }))
                                 .Take(1))

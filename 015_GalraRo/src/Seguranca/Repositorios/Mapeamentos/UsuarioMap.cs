@@ -28,7 +28,7 @@ namespace GalraRo.Seguranca.Repositorios.Mapeamentos
 				j.Map(m => m.Nome, "NOME");
 				// RESCOPO is read both as a raw id and as the superior user reference.
 				j.Map(m => m.OidGrupoPrincipal, "RESCOPO");
-				j.References(m => m.UsuarioSuperior, "RESCOPO").LazyLoad().Fetch.Select();
+				j.References(m => m.UsuarioSuperior, "RESCOPO").ReadOnly().LazyLoad().Fetch.Select();
 				j.HasMany(m => m.Usuarios)
 					.KeyColumn("RESCOPO")
 					.LazyLoad()

@@ -25,12 +25,12 @@ namespace GalraRo.Transporte.Repositorios.Mapeamentos
 
             // Joins on Filial's Codigo property instead of its key.
             References(m => m.Filial, "FILIALCADASTRO")
-                .PropertyRef("Codigo").LazyLoad().Fetch.Select();
+                .PropertyRef("Codigo").ForeignKey("none").LazyLoad().Fetch.Select();
 
             // Reuses the key column and joins on the item's NumeroConhecimento, not on the item's
             // ID.
             References(m => m.ItemConhecimentoTransporte, "NUMEROCONHECIMENTO")
-                .PropertyRef("NumeroConhecimento").LazyLoad().Fetch.Select();
+                .PropertyRef("NumeroConhecimento").ForeignKey("none").ReadOnly().LazyLoad().Fetch.Select();
 
             References(m => m.Transportadora, "TRANSPORTADORA").LazyLoad().Fetch.Select();
         }

@@ -1,7 +1,6 @@
 using FluentNHibernate.Mapping;
 using GalraRo.Comum;
 using GalraRo.Data.NHibernate.Mapping.EnumMapper;
-using GalraRo.Domain.Entidades.Repositorios;
 using GalraRo.Entidades.Empresa;
 using GalraRo.Entidades.Fiscal.NotaFiscal.Saida;
 using GalraRo.Entidades.Produto;
@@ -90,16 +89,13 @@ namespace GalraRo.Venda.Repositorios.Mapeamentos
             // is read-only, so only the string property writes the column.
             References(m => m.FilialRetirada, "FILIALRETIRADA").PropertyRef("Codigo").LazyLoad().NotFound.Ignore().ReadOnly().Cascade.None().Fetch.Select();
             References(m => m.FilialTransferencia, "FILIALTRANSFERENCIA").PropertyRef("Codigo").LazyLoad().NotFound.Ignore().ReadOnly().Cascade.None().Fetch.Select();
-            // Both NumOrdRet mappings read the column without writing it back. The Formula on line
-            // 68 takes the place of the column, so NumeroOrdemNotaFiscalRetirada holds the SQL
-            // result of NumOrdRet > 0 and not the raw number.
+            // The invoice reference is read-only, so NumOrdRet is written only through
+            // NumeroOrdemNotaFiscalRetirada.
             References(m => m.NotaFiscalRetirada, "NumOrdRet").LazyLoad().NotFound.Ignore().Cascade.None().ReadOnly().Fetch.Select();
-            Map(m => m.NumeroOrdemNotaFiscalRetirada, "NumOrdRet").Formula("NumOrdRet > 0");
-            // The Formula replaces the plain column, so the key used to resolve the invoice is the
-            // result of the comparison and not NumOrdTransf itself. NotFound.Ignore gives null
-            // when no invoice matches.
-            References(m => m.NotaFiscalTransferencia, "NumOrdTransf").Formula("NumOrdTransf > 0").LazyLoad().NotFound.Ignore().Cascade.None().ReadOnly().Fetch.Select();
-            References(m => m.NotaFiscalFaturamento, "NumOrdFat").Formula("NumOrdFat > 0").LazyLoad().NotFound.Ignore().ReadOnly().Fetch.Select();
+            Map(m => m.NumeroOrdemNotaFiscalRetirada, "NumOrdRet");
+            // NotFound.Ignore gives null when no invoice matches the number.
+            References(m => m.NotaFiscalTransferencia, "NumOrdTransf").LazyLoad().NotFound.Ignore().Cascade.None().ReadOnly().Fetch.Select();
+            References(m => m.NotaFiscalFaturamento, "NumOrdFat").LazyLoad().NotFound.Ignore().ReadOnly().Fetch.Select();
                 // Inverse with no cascade: the lot reservation rows own the RITEM link. Adding to
                 // or removing from this collection writes nothing, so the reservations have to be
                 // saved on their own.

@@ -38,12 +38,10 @@ namespace GalraRo.Venda.Repositorios.Mapeamentos
 			Map(m => m.DataValidade, "DTVALIDADE");
 			Map(m => m.Valor, "VALPED");
 			Map(m => m.SituacaoConferencia, "SitConf");
-			// SITVEN is mapped twice: once as the SituacaoVenda enum and once as its raw code. Two
-			// properties on one column need one of them marked not insertable and not updatable
-			// before this entity is ever written; read-only keeps it working now.
+			// SITVEN is mapped twice: once as the SituacaoVenda enum and once, read-only, as its raw code.
 			Map(m => m.Situacao, "SITVEN").CustomType<GalraRo.Data.NHibernate.Mapping.EnumMapper.TypeUserType<SituacaoVenda>>();
 			// Raw form of the same SITVEN column as Situacao above.
-			Map(m => m.CodigoSituacaoVenda, "SITVEN");
+			Map(m => m.CodigoSituacaoVenda, "SITVEN").ReadOnly();
 			Map(m => m.ValorDesconto, "DESCONTO");
 			Map(m => m.NomeCliente, "RAZAOCLI");
 			Map(m => m.SituacaoManutencao, "SITMANUT");

@@ -270,7 +270,7 @@ namespace GalraRo.Venda.Repositorios.Mapeamentos
                 j.Map(m => m.DescontoImportados).Column("DESCONTOIMPORTADOS");
                 j.Map(m => m.OidSeparador).Column("rSeparador").Not.Nullable();
                 j.Map(m => m.OidConferente).Column("rConferente").Not.Nullable();
-                j.Map(m => m.VendaParaDorvatro).Column("vendaparacaemg");
+                j.Map(m => m.VendaParaCaemg).Column("vendaparacaemg");
                 j.Map(m => m.VendedorDesdobramento).Column("VENDEDORDESDOBRAMENTO");
                 j.Map(m => m.PercentualDescontoImportados).Column("PERCDESCONTOIMPORTADOS");
                 j.Map(m => m.PontuacaoProfissional).Column("PONTUACAOPROFISSIONAL");
@@ -395,7 +395,7 @@ namespace GalraRo.Venda.Repositorios.Mapeamentos
             // mapping to SQL Server. The collection is read-only, so changes to it are never
             // saved.
             this.HasMany(m => m.ControleIntegracao)
-                .KeyColumn("CHAVEPRIMARIA")
+                .KeyColumn("CHAVEPRIMARIA").ForeignKeyConstraintName("none")
                 .Where("(ISNUMERIC(CHAVEPRIMARIA) = 1)")
                 .LazyLoad()
                 .ReadOnly()

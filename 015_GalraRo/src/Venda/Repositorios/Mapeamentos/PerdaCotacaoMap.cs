@@ -38,7 +38,7 @@ namespace GalraRo.Venda.Repositorios.Mapeamentos
             // ---------
             // Relacionamentos
             // ---------
-            References(m => m.Filial, "FILIAL").PropertyRef("Codigo").LazyLoad().ReadOnly().Fetch.Select();
+            References(m => m.Filial, "FILIAL").PropertyRef("Codigo").ForeignKey("none").LazyLoad().ReadOnly().Fetch.Select();
             // These references reuse the scalar columns above and are read-only, so changing the
             // navigation object never updates CODCLIE, CODPRO or CODVEND.
             References(m => m.Cliente, "CODCLIE").LazyLoad().ReadOnly().Fetch.Select();

@@ -3,7 +3,6 @@ using System.Linq;
 using Spring.Data;
 using NHibernate;
 using GalraRo.Data.Pagging;
-using GalraRo.Core.Extension;
 using GalraRo.Entidades.Cliente;
 using GalraRo.Cliente.Repositorios;
 using GalraRo.Entidades.Venda.Orcamento;

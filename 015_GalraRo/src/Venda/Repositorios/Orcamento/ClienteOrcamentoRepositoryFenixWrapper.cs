@@ -3,7 +3,6 @@ using GalraRo.Cliente.Repositorios;
 using GalraRo.Data.Pagging;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Integracao.Fenix;
-using GalraRo.Integracao.Pojo;
 using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Venda.Contratos.Orcamento;
 using GalraRo.Infrastructure.CC.Core;

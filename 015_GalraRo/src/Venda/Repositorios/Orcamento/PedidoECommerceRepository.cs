@@ -3,9 +3,8 @@ using System.Linq;
 using GalraRo.Domain.Orcamento.Contracts.Comum;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento;
 using GalraRo.Entidades.Venda.Orcamento;
-using GalraRo.Core.Extension;
-using GalraRo.Data.NHibernate.Transform;
 using GalraRo.Data.Pagging;
+using GalraRo.Data.NHibernate.Transform;
 using GalraRo.Spring.Data.NHibernate;
 using GalraRo.Repositorios.Venda.Orcamento;
 using NHibernate;
@@ -31,7 +30,7 @@ namespace GalraRo.Venda.Repositorios.Orcamento
         query.Where(() => controlePedidoAlias.NumeroPedidoErp == filtros.NumeroPedidoErp);
 
       // Ordered by order date ascending so that paging is stable and oldest orders come first.
-      var ret = QueryOverExtensions.Page(query.OrderBy(() => controlePedidoAlias.DataPedido).Asc, new PageMessage { ActualPage = filtros.NumeroPagina, PageSize = filtros.TamanhoPagina });
+      var ret = GalraRo.Spring.Data.NHibernate.QueryOverExtensions.Page(query.OrderBy(() => controlePedidoAlias.DataPedido).Asc, new PageMessage { ActualPage = filtros.NumeroPagina, PageSize = filtros.TamanhoPagina });
 
       return ret;
     }

@@ -92,7 +92,7 @@ namespace GalraRo.Vendedor.Repositorios.Mapeamentos
                 // leaves Filial null instead of throwing.
                 References(m => m.Filial, "FILIAL").PropertyRef(m => m.Codigo).NotFound.Ignore().Cascade.None().LazyLoad().Fetch.Select();
                 References(m => m.Pessoa, "RPESSOA").LazyLoad().Cascade.None().Fetch.Select();
-                References(m => m.Gerente, "CODGER").LazyLoad().Cascade.None().Fetch.Select();
+                References(m => m.Gerente, "CODGER").ReadOnly().LazyLoad().Cascade.None().Fetch.Select();
             #endregion
             #region Relacionamentos
                 // Password history rows are owned by the salesperson: removing one from the
@@ -117,7 +117,7 @@ namespace GalraRo.Vendedor.Repositorios.Mapeamentos
                     .ParentKeyColumn("NVALOR")
                     .ParentKeyColumn("CodigoPessoa")
                     .ChildKeyColumn("RITEM")
-                    .Where(string.Format("RDEFINICAO  = {0} AND NVALOR > 7", (int)EnumTipoAditivo.VendedorCliente))
+                    .Where(string.Format("RDEFINICAO  = {0} AND NVALOR > 7", GalraRo.Comum.Constantes.VendedorRelacionado))
                     .LazyLoad()
                     .Fetch.Select().Cascade.AllDeleteOrphan();
             #endregion

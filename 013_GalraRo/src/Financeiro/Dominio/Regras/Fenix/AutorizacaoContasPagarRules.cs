@@ -36,7 +36,7 @@ namespace GalraRo.Financeiro.Dominio.Regras.Fenix
         {
             var context = FenixSession.GetCurrent();
 
-            var docOrigem = context.ObterInstancia(DocOrigemClasse);
+            dynamic docOrigem = context.ObterInstancia(DocOrigemClasse);
             docOrigem.DefinirOID(idNotaFiscal);
             // The follow-up is tagged MANUAL here; InserirAcompanhamentoServico uses EMAIL for the
             // same operation.
@@ -59,7 +59,7 @@ namespace GalraRo.Financeiro.Dominio.Regras.Fenix
         {
             var context = FenixSession.GetCurrent();
 
-            var docOrigem = context.ObterInstancia(DocOrigemClasse);
+            dynamic docOrigem = context.ObterInstancia(DocOrigemClasse);
             docOrigem.DefinirOID(idNotaFiscal);
             var acompanhamento = docOrigem.InserirAcompanhamento(observacao, "EMAIL");
 
@@ -73,7 +73,7 @@ namespace GalraRo.Financeiro.Dominio.Regras.Fenix
         {
             var context = FenixSession.GetCurrent();
 
-            var docOrigem = context.ObterInstancia(DocOrigemClasse);
+            dynamic docOrigem = context.ObterInstancia(DocOrigemClasse);
             docOrigem.DefinirOID(idNotaFiscal);
             // Authorises payment of the instalments of the invoice whose OID was set above;
             // DefinirOID must come first so the call targets that invoice.
@@ -112,7 +112,7 @@ namespace GalraRo.Financeiro.Dominio.Regras.Fenix
             // failed send leaves the follow-ups already written.
             foreach (var nota in listaNotasAlerta)
             {
-                DomainBaseRepository<Acompanhamento, IAcompanhamentoRepository>.Repository.Gravar(TipoAcompanhamento.PAGAMENTO, nota.OidContaPagar, nota.Email);
+                DomainBaseRepository<Acompanhamento, IAcompanhamentoRepository>.Repository.Gravar(TipoAcompanhamento.ENVIADO_ALERTA_POR_EMAIL_PELA_FALTA_DE_AUTORIZACAO_CP, nota.OidContaPagar, nota.Email);
             }
 
 

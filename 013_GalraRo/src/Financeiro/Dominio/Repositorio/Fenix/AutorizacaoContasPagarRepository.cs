@@ -52,12 +52,12 @@ namespace GalraRo.Financeiro.Dominio.Repositorio.Fenix
             }
         }
 
-        public PageMessage<GalraRo.Entidades.Fornecedor.Fornecedor> ConsultarFornecedoresNota()
+        public PageMessage<Entidades.Fornecedor> ConsultarFornecedoresNota()
         {
             using (var context = new InvokeContext(FenixSession.GetCurrent(true), ConsultarNotaClasse))
             {
 
-                return context.List<GalraRo.Entidades.Fornecedor.Fornecedor>((o, c) =>
+                return context.List<Entidades.Fornecedor>((o, c) =>
                 {
                     // Requests page 0 with size 1 and passes no filter, unlike the invoice search
                     // that shares this remote class.
@@ -89,7 +89,7 @@ namespace GalraRo.Financeiro.Dominio.Repositorio.Fenix
                 Directory.CreateDirectory(GalraRo.Core.FenixConfig.CaminhoArquivos);
 
             var session = FenixSession.GetCurrent(true);
-            var anexo = session.ObterInstancia("Anexo");
+            dynamic anexo = session.ObterInstancia("Anexo");
 
             string caminho =  anexo.ObterPeloItem(idNotaFiscal, "pdf", GalraRo.Core.FenixConfig.CaminhoArquivos);
 
@@ -151,7 +151,7 @@ namespace GalraRo.Financeiro.Dominio.Repositorio.Fenix
             var session = FenixSession.GetCurrent(true);
             // Copies the SMTP settings as strings, with no defaults or validation, so empty remote
             // values pass straight through.
-            var configuracao = session.ObterInstancia(ConsultarConfiguracaoSmtp);
+            dynamic configuracao = session.ObterInstancia(ConsultarConfiguracaoSmtp);
 
             var result = new ConfiguracaoEmail()
             {

@@ -29,7 +29,7 @@ namespace GalraRo.Financeiro.Dominio.Repositorio.Fenix
         {
 	        using (var context = InvokeContext2.GetForCurrentUser())
 	        {
-	            Guid instanceKey = context.CreateSessionInstance(ConsultarNotaClasse);
+	            Guid instanceKey = context.CreateSessionInstance(ConsultarNotaClasse)._();
 
 				// Each filter is sent only when given; zero or a negative supplier code and null
 				// dates leave the filter off, so the query is not narrowed by it.
@@ -42,20 +42,20 @@ namespace GalraRo.Financeiro.Dominio.Repositorio.Fenix
 
                 // Paging arguments go in as size then page, the reverse of this method's parameter
                 // order.
-                var pageMessage = context.CallInstanceMethodGetPageMessage<NotaFiscal>(instanceKey, "Consultar", null, null, tamanhoPagina, pagina);
+                var pageMessage = context.CallInstanceMethodGetPageMessage<NotaFiscal>(instanceKey, "Consultar", null, null, tamanhoPagina, pagina)._();
 
                 return pageMessage;
 	        }
         }
 
-        public PageMessage<Fornecedor> ConsultarFornecedoresNota()
+        public PageMessage<Entidades.Fornecedor> ConsultarFornecedoresNota()
         {
             using (var context = InvokeContext2.GetForCurrentUser())
             {
-                Guid instanceKey = context.CreateSessionInstance(ConsultarNotaClasse);
+                Guid instanceKey = context.CreateSessionInstance(ConsultarNotaClasse)._();
                 // The supplier list comes from the same remote class as the unapproved invoices,
                 // so it only covers suppliers that still have invoices awaiting approval.
-                var pageMessage = context.CallInstanceMethodGetPageMessage<Fornecedor>(instanceKey, "ObterFornecedoresDasNotasNaoAutorizadas", null, null, 1, 0);
+                var pageMessage = context.CallInstanceMethodGetPageMessage<Entidades.Fornecedor>(instanceKey, "ObterFornecedoresDasNotasNaoAutorizadas", null, null, 1, 0)._();
                 return pageMessage;
             }
         }
@@ -64,10 +64,10 @@ namespace GalraRo.Financeiro.Dominio.Repositorio.Fenix
         {
             using (var context = InvokeContext2.GetForCurrentUser())
             {
-                Guid instanceKey = context.CreateSessionInstance(ConsultarDuplicataNotaClasse);
+                Guid instanceKey = context.CreateSessionInstance(ConsultarDuplicataNotaClasse)._();
                 context.SetProperty(instanceKey, "nOIDNotaFiscal", idNotaFiscal);
 
-                var pageMessage = context.CallInstanceMethodGetPageMessage<Dominio.Entidades.Duplicata>(instanceKey, "Consultar", null, null, tamanhoPagina, pagina);
+                var pageMessage = context.CallInstanceMethodGetPageMessage<Dominio.Entidades.Duplicata>(instanceKey, "Consultar", null, null, tamanhoPagina, pagina)._();
 
                 return pageMessage;
             }
@@ -82,8 +82,8 @@ namespace GalraRo.Financeiro.Dominio.Repositorio.Fenix
                 if (!Directory.Exists(FenixConfig.CaminhoArquivos))
                     Directory.CreateDirectory(FenixConfig.CaminhoArquivos);
 
-                Guid instanceKey = context.CreateSessionInstance("Anexo");
-                string nomeArquivo = context.CallInstanceMethod<string>(instanceKey, "ObterPeloItem", idNotaFiscal, "pdf", FenixConfig.CaminhoArquivos);
+                Guid instanceKey = context.CreateSessionInstance("Anexo")._();
+                string nomeArquivo = context.CallInstanceMethod<string>(instanceKey, "ObterPeloItem", new object[] { idNotaFiscal, "pdf", FenixConfig.CaminhoArquivos })._();
 
                 // An empty or null file name means the invoice has no PDF attachment, and this is
                 // surfaced as a domain error instead of a null result.
@@ -94,11 +94,11 @@ namespace GalraRo.Financeiro.Dominio.Repositorio.Fenix
 
                 // LogUsuario is checked before Log, so a message meant for the user wins when the
                 // remote instance reports both.
-                if (!string.IsNullOrEmpty(context.GetProperty<string>(instanceKey, "LogUsuario")))
-                    throw new DomainLayerException(context.GetProperty<string>(instanceKey, "LogUsuario"));
+                if (!string.IsNullOrEmpty(context.GetProperty<string>(instanceKey, "LogUsuario")._()))
+                    throw new DomainLayerException(context.GetProperty<string>(instanceKey, "LogUsuario")._());
 
-                if (!string.IsNullOrEmpty(context.GetProperty<string>(instanceKey, "Log")))
-                    throw new DomainLayerException(context.GetProperty<string>(instanceKey, "Log"));
+                if (!string.IsNullOrEmpty(context.GetProperty<string>(instanceKey, "Log")._()))
+                    throw new DomainLayerException(context.GetProperty<string>(instanceKey, "Log")._());
 
                 // A name returned for a file that is not on disk yields null rather than an
                 // exception, so callers must handle a null result as well as a thrown
@@ -114,10 +114,10 @@ namespace GalraRo.Financeiro.Dominio.Repositorio.Fenix
         {
             using (var context = InvokeContext2.GetForCurrentUser())
             {
-                Guid instanceKey = context.CreateSessionInstance(ConsultarAcompanhamentoNotaClasse);
+                Guid instanceKey = context.CreateSessionInstance(ConsultarAcompanhamentoNotaClasse)._();
                 context.SetProperty(instanceKey, "nOIDNotaFiscal", idNotaFiscal);
 
-                var pageMessage = context.CallInstanceMethodGetPageMessage<AcompanhamentoNota>(instanceKey, "Consultar", null, null, tamanhoPagina, pagina);
+                var pageMessage = context.CallInstanceMethodGetPageMessage<AcompanhamentoNota>(instanceKey, "Consultar", null, null, tamanhoPagina, pagina)._();
 
                 return pageMessage;
             }
@@ -127,10 +127,10 @@ namespace GalraRo.Financeiro.Dominio.Repositorio.Fenix
         {
             using (var context = InvokeContext2.GetForCurrentUser())
             {
-                Guid instanceKey = context.CreateSessionInstance(ConsultarNotaEnvioAlertaClasse);
+                Guid instanceKey = context.CreateSessionInstance(ConsultarNotaEnvioAlertaClasse)._();
                 // Like the supplier query, this passes page size 1 and page 0 and returns the
                 // whole page's entities as the full alert list.
-                var pageMessage = context.CallInstanceMethodGetPageMessage<NotaFiscalAlerta>(instanceKey, "Consultar", null, null, 1, 0);
+                var pageMessage = context.CallInstanceMethodGetPageMessage<NotaFiscalAlerta>(instanceKey, "Consultar", null, null, 1, 0)._();
                 // An empty result is returned as null, never as an empty list, so callers test for
                 // null before iterating.
                 return pageMessage == null || !pageMessage.HasEntities ? null : pageMessage.Entities;
@@ -141,18 +141,18 @@ namespace GalraRo.Financeiro.Dominio.Repositorio.Fenix
         {
             using (var context = InvokeContext2.GetForCurrentUser())
             {
-                Guid instanceKey = context.CreateSessionInstance(ConsultarConfiguracaoSmtp);
+                Guid instanceKey = context.CreateSessionInstance(ConsultarConfiguracaoSmtp)._();
 
                 // Port is read as a string and kept as such; any conversion to a number is left to
                 // whoever sends the mail.
                 ConfiguracaoEmail email = new ConfiguracaoEmail()
                 {
-                    Servidor = context.GetProperty<string>(instanceKey, "sServidor"),
-                    Porta = context.GetProperty<string>(instanceKey, "sPorta"),
-                    Usuario = context.GetProperty<string>(instanceKey, "sUsuario"),
-                    Senha = context.GetProperty<string>(instanceKey, "sSenha"),
-                    Assunto = context.GetProperty<string>(instanceKey, "sAssunto"),
-                    EmailAdministrador = context.GetProperty<string>(instanceKey, "sEmailAdministrador")
+                    Servidor = context.GetProperty<string>(instanceKey, "sServidor")._(),
+                    Porta = context.GetProperty<string>(instanceKey, "sPorta")._(),
+                    Usuario = context.GetProperty<string>(instanceKey, "sUsuario")._(),
+                    Senha = context.GetProperty<string>(instanceKey, "sSenha")._(),
+                    Assunto = context.GetProperty<string>(instanceKey, "sAssunto")._(),
+                    EmailAdministrador = context.GetProperty<string>(instanceKey, "sEmailAdministrador")._()
                 };
 
                 return email;

@@ -22,7 +22,7 @@ namespace GalraRo.Fiscal.Repositorios.Mapeamentos.NotaFiscal
 
             // NUMORD serves as both key and reference column; Cascade.None means saving this never
             // saves the invoice.
-            References(m => m.NotaFiscalSaida, "NUMORD").LazyLoad().Cascade.None().Fetch.Select();
+            References(m => m.NotaFiscalSaida, "NUMORD").ReadOnly().LazyLoad().Cascade.None().Fetch.Select();
         }
     }
 }

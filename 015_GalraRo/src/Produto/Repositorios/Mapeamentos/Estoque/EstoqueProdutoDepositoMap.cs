@@ -1,5 +1,5 @@
 using FluentNHibernate.Mapping;
-using GalraRo.Comum.Data.Mapping;
+using GalraRo.Data.NHibernate.Mapping.EnumMapper;
 using GalraRo.Entidades.Produto.Estoque;
 
 namespace GalraRo.Produto.Repositorios.Mapeamentos.Estoque
@@ -44,7 +44,7 @@ namespace GalraRo.Produto.Repositorios.Mapeamentos.Estoque
 
             #region References
             
-            References(m => m.Filial, "FILIAL").PropertyRef("Codigo").ReadOnly().LazyLoad().Fetch.Select();
+            References(m => m.Filial, "FILIAL").PropertyRef("Codigo").ForeignKey("none").ReadOnly().LazyLoad().Fetch.Select();
             // The warehouse is joined in the same query, unlike the branch, which loads by a
             // separate select on first use.
             References(m => m.Deposito, "DEPOSITO").ReadOnly().LazyLoad().Fetch.Join();

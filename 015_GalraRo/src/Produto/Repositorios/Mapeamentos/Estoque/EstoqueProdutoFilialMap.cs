@@ -51,7 +51,7 @@ namespace GalraRo.Produto.Repositorios.Mapeamentos.Estoque
             // FILIAL is already written through the composite key, so this reference must stay
             // insert- and update-free to avoid mapping the column twice; it joins on the branch's
             // Codigo, not its Id.
-            References(m => m.Filial, "FILIAL").PropertyRef("Codigo").ReadOnly().LazyLoad().Not.Insert().Not.Update().Fetch.Select();
+            References(m => m.Filial, "FILIAL").PropertyRef("Codigo").ForeignKey("none").ReadOnly().LazyLoad().Not.Insert().Not.Update().Fetch.Select();
         }
     }
 }

@@ -1,5 +1,5 @@
 using FluentNHibernate.Mapping;
-using GalraRo.Comum.Data.Mapping;
+using GalraRo.Data.NHibernate.Mapping.EnumMapper;
 using GalraRo.Entidades.Produto.Estoque;
 
 namespace GalraRo.Produto.Repositorios.Mapeamentos.Estoque
@@ -49,7 +49,7 @@ namespace GalraRo.Produto.Repositorios.Mapeamentos.Estoque
             References(m => m.Usuario, "OIDUSUARIO").LazyLoad().ReadOnly().Fetch.Select();
             // Branch and product are read-only because their columns belong to the key; set the
             // key properties instead.
-            References(m => m.Filial, "FILIAL").ReadOnly().LazyLoad().Fetch.Select();
+            References(m => m.Filial, "FILIAL").PropertyRef("Codigo").ForeignKey("none").ReadOnly().LazyLoad().Fetch.Select();
             References(m => m.Produto, "CODPRO").ReadOnly().LazyLoad().Fetch.Select();
 
             #endregion

@@ -1,5 +1,5 @@
 using FluentNHibernate.Mapping;
-using GalraRo.Comum.Data.Mapping;
+using GalraRo.Data.NHibernate.Mapping.EnumMapper;
 using GalraRo.Entidades.Produto.Lote;
 
 namespace GalraRo.Produto.Repositorios.Mapeamentos.Lote
@@ -51,7 +51,7 @@ namespace GalraRo.Produto.Repositorios.Mapeamentos.Lote
 
             // These references reuse key or mapped columns, so they are read-only and never write
             // those columns; set the key properties to change them.
-            References(m => m.Filial, "FILIAL").PropertyRef("Codigo").LazyLoad().ReadOnly().Fetch.Select().Cascade.None();
+            References(m => m.Filial, "FILIAL").PropertyRef("Codigo").ForeignKey("none").LazyLoad().ReadOnly().Fetch.Select().Cascade.None();
 
             References(m => m.Pedido, "NumPed").LazyLoad().ReadOnly().Fetch.Select().Cascade.None();
 

@@ -1,5 +1,5 @@
 using FluentNHibernate.Mapping;
-using GalraRo.Comum.Data.Mapping;
+using GalraRo.Data.NHibernate.Mapping.EnumMapper;
 using GalraRo.Entidades.Produto.Lote;
 
 namespace GalraRo.Produto.Repositorios.Mapeamentos.Lote

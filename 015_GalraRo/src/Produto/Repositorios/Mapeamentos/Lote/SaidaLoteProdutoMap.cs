@@ -1,5 +1,5 @@
 using FluentNHibernate.Mapping;
-using GalraRo.Comum.Data.Mapping;
+using GalraRo.Data.NHibernate.Mapping.EnumMapper;
 using GalraRo.Entidades.Produto.Lote;
 
 namespace GalraRo.Produto.Repositorios.Mapeamentos.Lote
@@ -40,7 +40,7 @@ namespace GalraRo.Produto.Repositorios.Mapeamentos.Lote
             // incoming invoice; which one applies is not decided here.
             References(m => m.NotaFiscalSaida, "NUMORD").ReadOnly().LazyLoad().Fetch.Select();
             References(m => m.NotaFiscalEntrada, "NUMORD").ReadOnly().LazyLoad().Fetch.Select();
-            References(m => m.Filial, "FILIAL").PropertyRef("Codigo").ReadOnly().LazyLoad().Fetch.Select();
+            References(m => m.Filial, "FILIAL").PropertyRef("Codigo").ForeignKey("none").ReadOnly().LazyLoad().Fetch.Select();
 
 
             #endregion

@@ -14,7 +14,7 @@ namespace GalraRo.Produto.Repositorios.Mapeamentos.Preco
             References(m => m.Produto, "CODPRO").LazyLoad().Fetch.Select();
             // Joins on the branch's Codigo property rather than its id; ReadOnly keeps this side
             // from writing FILIAL.
-            References(m => m.Filial, "FILIAL").PropertyRef("Codigo").LazyLoad().ReadOnly().Fetch.Select();
+            References(m => m.Filial, "FILIAL").PropertyRef("Codigo").ForeignKey("none").LazyLoad().ReadOnly().Fetch.Select();
         }
     }
 }

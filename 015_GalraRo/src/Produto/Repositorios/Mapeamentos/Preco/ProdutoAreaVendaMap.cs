@@ -18,7 +18,7 @@ namespace GalraRo.Produto.Repositorios.Mapeamentos.Preco
 
             // AREAVEND is shared with the key, so this reference reads the column the key already
             // writes.
-            References(m => m.AreaVenda, "AREAVEND").LazyLoad().Fetch.Select();
+            References(m => m.AreaVenda, "AREAVEND").ReadOnly().LazyLoad().Fetch.Select();
         }
     }
 }

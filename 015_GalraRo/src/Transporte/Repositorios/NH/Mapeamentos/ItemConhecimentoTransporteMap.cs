@@ -27,7 +27,7 @@ namespace GalraRo.Transporte.Repositorios.NH.Mapeamentos
             References(m => m.Pedido, "NUMPED").LazyLoad().Fetch.Select();
             // Joins RITEM to the billed item's ItemPedido property and is read-only, so saving
             // this item never changes RITEM through it.
-            References(m => m.ItemFaturado, "RITEM").PropertyRef("ItemPedido").LazyLoad().ReadOnly().Fetch.Select();
+            References(m => m.ItemFaturado, "RITEM").PropertyRef("ItemPedido").ForeignKey("none").LazyLoad().ReadOnly().Fetch.Select();
         }
     }
 }

@@ -8,13 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Spring.Context;
 using Spring.Context.Support;
-using GalraRo.Data.Sessions;
-using GalraRo.Infrastructure.CC.Data;
-using GalraRo.Infrastructure.CC.Matematica;
-using GalraRo.Infrastructure.CC.RegraDeNegocio.Data;
 using GalraRo.Infrastructure.Data;
-using GalraRo.Infrastructure.Data.NH;
-using GalraRo.Infrastructure.Data.NH.Routers;
 using GalraRo.Repositorios;
 using NHibernate.Criterion;
 
@@ -35,9 +29,9 @@ namespace GalraRo.Infrastructure.Data.Fenix.Orcamento.Repositories.Comum
 			{
 				using (InvokeContext2 context = InvokeContext2.GetForCurrentUser())
 				{
-					Guid session = context.CreateSessionInstance(EnderecoClasse).GetResultNoDefaultSync<Guid>();
+					Guid session = context.CreateSessionInstance(EnderecoClasse)._(false);
 
-					return context.CallInstanceMethodGetPageMessage<Bairro>(session, "ObterListaBairros", new object[] {bairro}).GetResultNoDefaultSync<PageMessage<Bairro>>()?.Entities?.ToList();
+					return context.CallInstanceMethodGetPageMessage<Bairro>(session, "ObterListaBairros", new object[] {bairro})._(false)?.Entities?.ToList();
 				}
 			});
 		}
@@ -50,9 +44,9 @@ namespace GalraRo.Infrastructure.Data.Fenix.Orcamento.Repositories.Comum
 				using (InvokeContext2 context = InvokeContext2.GetForCurrentUser())
 				{
 
-					Guid session = context.CreateSessionInstance(EnderecoClienteClasse).GetResultNoDefaultSync<Guid>();
+					Guid session = context.CreateSessionInstance(EnderecoClienteClasse)._(false);
 
-					List<ClassificacaoEndereco> result = context.CallInstanceMethodGetPageMessage<ClassificacaoEndereco>(session, "ObterListaClassificacao").GetResultNoDefaultSync<PageMessage<ClassificacaoEndereco>>()?.Entities?.ToList();
+					List<ClassificacaoEndereco> result = context.CallInstanceMethodGetPageMessage<ClassificacaoEndereco>(session, "ObterListaClassificacao")._(false)?.Entities?.ToList();
 
 					return result;
 				}
@@ -75,9 +69,9 @@ namespace GalraRo.Infrastructure.Data.Fenix.Orcamento.Repositories.Comum
 
 			using (InvokeContext2 context = InvokeContext2.GetForCurrentUser())
 			{
-				Guid guidPropriedadeCep = context.CreateSessionInstance("CEP").GetResultNoDefaultSync<Guid>();
+				Guid guidPropriedadeCep = context.CreateSessionInstance("CEP")._(false);
 
-				bool? definirValor = context.CallInstanceMethod<bool?>(guidPropriedadeCep, "DefinirValor", new object[] {cep}).GetResultNoDefaultSync();
+				bool? definirValor = context.CallInstanceMethod<bool?>(guidPropriedadeCep, "DefinirValor", new object[] {cep})._(false);
 
 				// A null or false answer from DefinirValor means the code was not accepted, so no
 				// partial address is built.
@@ -90,17 +84,17 @@ namespace GalraRo.Infrastructure.Data.Fenix.Orcamento.Repositories.Comum
 				{
 					Cep = cep,
 					Logradouro =
-						$"{context.CallInstanceMethod<string>(guidPropriedadeCep, "ObterTipoLogradouro").GetResultNoDefaultSync().Trim()} {context.CallInstanceMethod<string>(guidPropriedadeCep, "ObterLogradouro").GetResultNoDefaultSync().Trim()}",
+						$"{context.CallInstanceMethod<string>(guidPropriedadeCep, "ObterTipoLogradouro")._(false).Trim()} {context.CallInstanceMethod<string>(guidPropriedadeCep, "ObterLogradouro")._(false).Trim()}",
 					Cidade = new Cidade
 					{
-						Codigo = context.CallInstanceMethod<int>(guidPropriedadeCep, "ObterOIDCidade").GetResultNoDefaultSync(),
-						Nome = context.CallInstanceMethod<string>(guidPropriedadeCep, "ObterCidade").GetResultNoDefaultSync()
+						Codigo = context.CallInstanceMethod<int>(guidPropriedadeCep, "ObterOIDCidade")._(false),
+						Nome = context.CallInstanceMethod<string>(guidPropriedadeCep, "ObterCidade")._(false)
 					},
-					Bairro = context.CallInstanceMethod<string>(guidPropriedadeCep, "ObterBairro").GetResultNoDefaultSync(),
+					Bairro = context.CallInstanceMethod<string>(guidPropriedadeCep, "ObterBairro")._(false),
 					Estado = new Estado
 					{
-						Codigo = context.CallInstanceMethod<int>(guidPropriedadeCep, "ObterOIDUF").GetResultNoDefaultSync(),
-						Sigla = context.CallInstanceMethod<string>(guidPropriedadeCep, "ObterUF").GetResultNoDefaultSync()
+						Codigo = context.CallInstanceMethod<int>(guidPropriedadeCep, "ObterOIDUF")._(false),
+						Sigla = context.CallInstanceMethod<string>(guidPropriedadeCep, "ObterUF")._(false)
 					}
 				};
 

@@ -1,6 +1,6 @@
 using System;
 using FluentNHibernate.Mapping;
-using GalraRo.Data.NHibernate.Mapping;
+using EnumMapper = GalraRo.Data.NHibernate.Mapping.EnumMapper;
 using GalraRo.Domain.Orcamento.Entities.Fiscal.NotaFiscal;
 using GalraRo.Domain.Orcamento.Entities.Integracao;
 using GalraRo.Entidades.Cliente;
@@ -156,9 +156,7 @@ namespace GalraRo.Fiscal.Repositorios.NH.Mapeamentos.NotaFiscal.Entradada
 
             // Joins on the branch Codigo rather than its id.
             base.References(m => m.Filial, "FILIAL")
-               .PropertyRef("Codigo")
-               // Evita carregar filial nula na consulta single e async
-               .Formula("FILIAL <> '' ")
+               .PropertyRef("Codigo").ForeignKey("none")
                .LazyLoad()
                .Not.Insert().Not.Update()
                .Fetch.Select();
@@ -166,16 +164,15 @@ namespace GalraRo.Fiscal.Repositorios.NH.Mapeamentos.NotaFiscal.Entradada
             // Joins on HierarquiaNumero and is read-only because TPO is already written by
             // HierarquiaTpO.
             base.References(m => m.TipoOperacao, "TPO")
-               .PropertyRef("HierarquiaNumero")
+               .PropertyRef("HierarquiaNumero").ForeignKey("none")
                .ReadOnly()
-               .Formula("OID > 7")
                .LazyLoad()
                .Not.Insert().Not.Update()
                .Fetch.Select();
 
             // Only numeric CHAVEPRIMARIA values are compared with NUMORD.
             base.HasMany(m => m.ControleIntegracao)
-                .KeyColumn("CHAVEPRIMARIA")
+                .KeyColumn("CHAVEPRIMARIA").ForeignKeyConstraintName("none")
                 .Where("(ISNUMERIC(CHAVEPRIMARIA) = 1)")
                 .LazyLoad()
                 .ReadOnly()

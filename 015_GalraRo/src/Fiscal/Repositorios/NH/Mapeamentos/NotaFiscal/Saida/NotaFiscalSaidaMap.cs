@@ -85,17 +85,16 @@ namespace GalraRo.Fiscal.Repositorios.NH.Mapeamentos.NotaFiscal.Saida
             // exists.
             References(m => m.Cfop, "CFO").LazyLoad().Not.Insert().Not.Update().NotFound.Ignore().Fetch.Select();
             References(m => m.Cliente, "CODCLIE").ReadOnly().LazyLoad().Fetch.Select();
-            References(m => m.Pedido, "NUMPED").Formula("NUMPED > 0 AND NUMPED <> 7").LazyLoad().Not.Insert().Not.Update().Fetch.Select();
-            References(m => m.NotaFiscalEntrada, "NUMORD").Formula("NUMORD > 0").LazyLoad().ReadOnly().Not.Insert().Not.Update().Fetch.Select();
-            References(m => m.Venda, "NORDVEN").Formula("NUMORD > 0").LazyLoad().Not.Insert().Not.Update().Fetch.Select();
-            // The join goes through Codigo, not the primary key, and the formula excludes blank
-            // branch codes.
-            References(m => m.Filial, "FILIAL").PropertyRef(p => p.Codigo).Formula("FILIAL <> '' ").LazyLoad().Not.Insert().Not.Update().Fetch.Select();
+            References(m => m.Pedido, "NUMPED").LazyLoad().Not.Insert().Not.Update().Fetch.Select();
+            References(m => m.NotaFiscalEntrada, "NUMORD").LazyLoad().ReadOnly().Not.Insert().Not.Update().Fetch.Select();
+            References(m => m.Venda, "NORDVEN").LazyLoad().Not.Insert().Not.Update().Fetch.Select();
+            // The join goes through Codigo, not the primary key.
+            References(m => m.Filial, "FILIAL").PropertyRef(p => p.Codigo).ForeignKey("none").LazyLoad().Not.Insert().Not.Update().Fetch.Select();
             References(m => m.RoteiroEntrega, "CODROTE").LazyLoad().Not.Insert().Not.Update().Fetch.Select();
             References(m => m.Transportadora, "CODTRAN").LazyLoad().Not.Insert().Not.Update().Fetch.Select();
             References(m => m.TransportadoraRedespacho, "CODTRAN2").LazyLoad().Not.Insert().Not.Update().Fetch.Select();
             // Joins on HierarquiaNumero; TPO itself is written only through HierarquiaTpO.
-            References(m => m.TipoOperacao, "TPO").PropertyRef(p => p.HierarquiaNumero).Formula("OID > 7").ReadOnly()
+            References(m => m.TipoOperacao, "TPO").PropertyRef(p => p.HierarquiaNumero).ForeignKey("none").ReadOnly()
                 .LazyLoad().Not.Insert().Not.Update().Fetch.Select();
 
             // Receivables are joined on OidDocumentoOrigem instead of NUMORD, so that value must
@@ -170,7 +169,7 @@ namespace GalraRo.Fiscal.Repositorios.NH.Mapeamentos.NotaFiscal.Saida
             // CHAVEPRIMARIA is not numeric in every row, so ISNUMERIC keeps only rows whose key
             // can match NUMORD.
             HasMany(m => m.ControleIntegracao)
-                .KeyColumn("CHAVEPRIMARIA")
+                .KeyColumn("CHAVEPRIMARIA").ForeignKeyConstraintName("none")
                 .Where("(ISNUMERIC(CHAVEPRIMARIA) = 1)")
                 .LazyLoad()
                 .ReadOnly()
@@ -179,13 +178,13 @@ namespace GalraRo.Fiscal.Repositorios.NH.Mapeamentos.NotaFiscal.Saida
             // Same key rule as ControleIntegracao, further restricted to the single operation id
             // formatted into the filter.
             HasMany(m => m.IntegracaoOperacaoRetornoNotaVenda)
-                .KeyColumn("CHAVEPRIMARIA")
+                .KeyColumn("CHAVEPRIMARIA").ForeignKeyConstraintName("none")
                 .Where(string.Format("(ISNUMERIC(CHAVEPRIMARIA) = 1) AND (OIDOPERACAO = {0})", 38656))
                 .LazyLoad()
                 .ReadOnly()
                 .Fetch.Select();
 
-            References(m => m.FilialTransferencia, "FILTRANSF").PropertyRef(p => p.Codigo).LazyLoad().Not.Insert().Not.Update().Fetch.Select();
+            References(m => m.FilialTransferencia, "FILTRANSF").PropertyRef(p => p.Codigo).ForeignKey("none").LazyLoad().Not.Insert().Not.Update().Fetch.Select();
 
             // Flags the invoice as awaiting conference when its latest stock log entry by DATAHORA
             // has SITNOTA '1'; with no log rows the result is 0.

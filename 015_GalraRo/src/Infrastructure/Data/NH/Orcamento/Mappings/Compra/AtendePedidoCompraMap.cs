@@ -45,7 +45,7 @@ namespace GalraRo.Infrastructure.Data.NH.Orcamento.Mappings.Compra
             // Composite reference on NUMEROPEDIDO and CODPRO; both columns are also mapped as
             // scalars above, so the scalars are what get written.
             References(m => m.ItemPedidoCompra)
-              .Columns("NUMEROPEDIDO", "CODPRO")
+              .Columns("NUMEROPEDIDO", "CODPRO").ReadOnly()
               .LazyLoad()
               .Fetch.Select()
               .Cascade.None()
@@ -55,7 +55,7 @@ namespace GalraRo.Infrastructure.Data.NH.Orcamento.Mappings.Compra
             // NUMERONOTA and ITEMNOTA must match the invoice item's composite key in that order;
             // an unmatched pair loads as null because of NotFound.Ignore.
             References(m => m.ItemNotaFiscalEntrada)
-              .Columns("NUMERONOTA", "ITEMNOTA")
+              .Columns("NUMERONOTA", "ITEMNOTA").ReadOnly()
               .LazyLoad()
               .Fetch.Select()
               .Cascade.None()

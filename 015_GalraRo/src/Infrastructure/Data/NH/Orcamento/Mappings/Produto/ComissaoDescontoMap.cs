@@ -16,18 +16,17 @@ namespace GalraRo.Infrastructure.Data.NH.Orcamento.Mappings.Produto
             DynamicUpdate();
             LazyLoad();
 
-            // These key columns are also mapped below as plain properties. NHibernate may reject
-            // the duplicate column mapping or double-write those columns.
+            // These key columns are also mapped below as read-only plain properties.
             CompositeId()
                 .KeyProperty(x => x.percdescontoinicial, "PERCDESCONTOINICIAL")
                 .KeyProperty(x => x.percdescontofinal, "PERCDESCONTOFINAL")
                 .KeyProperty(x => x.clasprod, "CLASPROD");
 
             Map(m => m.percdesconto, "percdesconto").Nullable();
-            Map(m => m.percdescontofinal, "percdescontofinal").Nullable();
-            Map(m => m.percdescontoinicial, "percdescontoinicial").Nullable();
+            Map(m => m.percdescontofinal, "percdescontofinal").Nullable().ReadOnly();
+            Map(m => m.percdescontoinicial, "percdescontoinicial").Nullable().ReadOnly();
             Map(m => m.perccomissao, "perccomissao").Nullable();
-            Map(m => m.clasprod, "clasprod").Nullable();
+            Map(m => m.clasprod, "clasprod").Nullable().ReadOnly();
         }
     }
 }

@@ -16,7 +16,7 @@ namespace GalraRo.Infrastructure.Data.NH.Orcamento.Repositories.Fiscal
         /// Read-only and read-uncommitted, so the result may reflect uncommitted writes from other
         /// transactions.
         /// </summary>
-        [Transaction(ReadOnly = true, Isolation = IsolationLevel.ReadUncommitted)]
+        [Transaction(ReadOnly = true, IsolationLevel = IsolationLevel.ReadUncommitted)]
         public LogOperacaoEntradaSaida ObterUltimoLog(int numeroOrdemNota, TipoNotaFiscalLogOperacaoEntradaSaida tipo)
         {
             // Newest by DataHora wins; NumeroOperacao breaks ties when two logs share a timestamp.
@@ -35,12 +35,12 @@ namespace GalraRo.Infrastructure.Data.NH.Orcamento.Repositories.Fiscal
         {
             LogOperacaoEntradaSaida logOperacaoEntradaSaidaAlias = null;
 
-            // SingleOrDefault throws if more than one open NFe log exists for the same note order;
+            // SingleOrDefault throws if more than one output-note log awaiting goods check exists for the same note order;
             // returns null when none is open.
             return Session.QueryOver<LogOperacaoEntradaSaida>(() => logOperacaoEntradaSaidaAlias)
                 .Where(() => logOperacaoEntradaSaidaAlias.NumeroOrdemNota == numeroOrdem)
-                .Where(() => logOperacaoEntradaSaidaAlias.SituacaoNota == SituacaoNotaFiscalLogOperacaoEntradaSaida.Aberta)
-                .Where(() => logOperacaoEntradaSaidaAlias.TipoNF == TipoNotaFiscalLogOperacaoEntradaSaida.NFe)
+                .Where(() => logOperacaoEntradaSaidaAlias.SituacaoNota == SituacaoConferenciaNotaFiscal.AguardandoConferenciaMercadoria)
+                .Where(() => logOperacaoEntradaSaidaAlias.TipoNF == TipoNotaFiscalLogOperacaoEntradaSaida.NotaFiscalSaida)
                 .SingleOrDefault();
         }
     }

@@ -54,10 +54,9 @@ namespace GalraRo.Infrastructure.Data.NH.Orcamento.Mappings.Venda.Simulacao
                 .Column("PERCENTUALVALOR");
 
             // If the referenced row is missing, the reference loads as null instead of throwing,
-            // because of NotFound.Ignore. The column string has a trailing space that is passed
-            // through as written.
-            References(m => m.TipoPesquisa, "RTIPOPESQUISA ").LazyLoad().ReadOnly().NotFound.Ignore().Cascade.None().Fetch.Select();
-            References(m => m.Calculo, "RCALCULO ").LazyLoad().ReadOnly().NotFound.Ignore().Cascade.None().Fetch.Select();
+            // because of NotFound.Ignore.
+            References(m => m.TipoPesquisa, "RTIPOPESQUISA").LazyLoad().ReadOnly().NotFound.Ignore().Cascade.None().Fetch.Select();
+            References(m => m.Calculo, "RCALCULO").LazyLoad().ReadOnly().NotFound.Ignore().Cascade.None().Fetch.Select();
         }
     }
 }

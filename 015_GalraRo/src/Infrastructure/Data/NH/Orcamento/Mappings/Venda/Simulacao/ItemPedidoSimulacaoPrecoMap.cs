@@ -42,9 +42,8 @@ namespace GalraRo.Infrastructure.Data.NH.Orcamento.Mappings.Venda.Simulacao
             // CODPRO is written through CodigoProduto only. Produto is read-only, so assigning a
             // different product object does not change the stored code.
             References(x => x.Produto, "CODPRO").LazyLoad().ReadOnly().Fetch.Select();
-            // This reference is not marked read-only, unlike the one above. RTIPOPESQUISA is also
-            // mapped as OidTipoPesquisa, so both properties write the same column.
-            References(m => m.TipoPesquisa, "RTIPOPESQUISA ").LazyLoad().NotFound.Ignore().Cascade.None().Fetch.Select();
+            // Read-only like the one above: RTIPOPESQUISA is written through OidTipoPesquisa.
+            References(m => m.TipoPesquisa, "RTIPOPESQUISA").LazyLoad().ReadOnly().NotFound.Ignore().Cascade.None().Fetch.Select();
         }
     }
 }

@@ -16,7 +16,7 @@ namespace GalraRo.Infrastructure.Data.NH.Orcamento.Repositories.Financeiro.Parce
         /// <summary>
         /// Reads uncommitted data, so a plan being edited in another transaction may be returned.
         /// </summary>
-        [Transaction(Isolation = IsolationLevel.ReadUncommitted)]
+        [Transaction(IsolationLevel = IsolationLevel.ReadUncommitted)]
         public PlanoDePagamento Obter(int oidPlano, bool somenteLeitura = true)
         {
             // Only codes above 100000 are treated as plans here; smaller codes always return null.

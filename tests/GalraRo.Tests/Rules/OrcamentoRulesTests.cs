@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using GalraRo.Comum;
+using GalraRo.Core;
+using GalraRo.Core.Contexts;
+using GalraRo.Core.Security.Credentials;
+using GalraRo.Entidades.Venda.Orcamento;
+using GalraRo.Integracao.Fenix;
+using GalraRo.Venda.Contratos.Orcamento;
+using GalraRo.Venda.Regras.Orcamento;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace GalraRo.Tests.Rules
+{
+    using Orcamento = GalraRo.Entidades.Venda.Orcamento.Orcamento;
+    using SituacaoVenda = GalraRo.Comum.SituacaoVenda;
+
+    /// <summary>The Fenix quote object as the rules reach it (its engine is the Fenix system): records what it is told.</summary>
+    public class OrcamentoFenixFalso
+    {
+        public string LogUsuario { get; set; }
+        public string LogAviso { get; set; }
+        public string Log { get; set; }
+        public object LimparLogErro() => null;
+
+        public string Totais { get; set; }
+        public List<string> Chamadas { get; } = new List<string>();
+        public ItensFenixFalsos oItens { get; } = new ItensFenixFalsos();
+
+        public object DefinirTipoRetornoDados(string tipo) => null;
+        public string ObterTotais() => Totais;
+        public object ResponderPerguntaValidacacao(string codigo, bool resposta) { Chamadas.Add(codigo + "=" + resposta); return true; }
+    }
+
+    public class ItensFenixFalsos
+    {
+        public string LogUsuario { get; set; }
+        public string LogAviso { get; set; }
+        public string Log { get; set; }
+        public object LimparLogErro() => null;
+        public ItemFenixFalso Item { get; } = new ItemFenixFalso();
+        public object ObterPorId(int identificador) => Item;
+    }
+
+    public class ItemFenixFalso
+    {
+        public string LogUsuario { get; set; }
+        public string LogAviso { get; set; }
+        public string Log { get; set; }
+        public object LimparLogErro() => null;
+        public string cTurnoEntrega { get; set; }
+        public DateTime? dEntregaMarcada { get; set; }
+        public DateTime? dPrevisaoEntrega { get; set; }
+    }
+
+    /// <summary>
+    /// OrcamentoRules (the COM-side rules, FenixConfig.UsarFenixWrapper off) on a quote whose Fenix object is faked. The
+    /// session's FenixContext is registered for the test user without its constructor, which would open the COM library.
+    /// </summary>
+    public class OrcamentoRulesTests : IDisposable
+    {
+        private const int Sessao = 9301;
+        private readonly OrcamentoRules _rules = new OrcamentoRules();
+        private readonly OrcamentoFenixFalso _fenix = new OrcamentoFenixFalso();
+        private readonly Orcamento _orcamento;
+
+        public OrcamentoRulesTests()
+        {
+            FenixConfig.UsarFenixWrapper = false;
+            FenixConfig.UsarSTA = false;
+            _orcamento = new Orcamento((object)_fenix);
+            var contexto = (FenixContext)FormatterServices.GetUninitializedObject(typeof(FenixContext));
+            contexto.IdSessao = Sessao;
+            FenixSession.Add(contexto);
+            ThreadContext.AddUserCredential(new UserCredential { SessionId = Sessao });
+        }
+
+        public void Dispose() => ThreadContext.RemoveCurrent();
+
+        [Fact]
+        public void AtualizarTotais_CopiaOsTotaisDoMotorECapturaOFreteLiberadoUmaVez()
+        {
+            _fenix.Totais = JsonConvert.SerializeObject(new TotaisOrcamentoContract { ValorTotalMercadorias = 100, ValorFrete = 12.5, ValorDesconto = 10, ValorTotal = 102.5 });
+            _orcamento.Numero = 4711;
+            _orcamento.SituacaoLiberado = SituacaoVenda.AguardandoFaturamento;
+
+            _rules.AtualizarTotaisOrcamento(_orcamento);
+
+            Assert.Equal(100, _orcamento.ValorTotalMercadorias);
+            Assert.Equal(10, _orcamento.ValorDesconto);
+            Assert.Equal(102.5, _orcamento.ValorTotal);
+            Assert.True(_orcamento.PreencheuFreteLiberado);
+            Assert.Equal(12.5, _orcamento.FreteLiberado);
+
+            // Released freight stays as first captured when the freight changes later.
+            _fenix.Totais = JsonConvert.SerializeObject(new TotaisOrcamentoContract { ValorFrete = 30 });
+            _rules.AtualizarTotaisOrcamento(_orcamento);
+            Assert.Equal(30, _orcamento.ValorFrete);
+            Assert.Equal(12.5, _orcamento.FreteLiberado);
+        }
+
+        [Fact]
+        public void AtualizarTotais_NaoCapturaFreteDeOrcamentoCanceladoOuSemNumero()
+        {
+            _fenix.Totais = JsonConvert.SerializeObject(new TotaisOrcamentoContract { ValorFrete = 12.5 });
+            _orcamento.Numero = 4711;
+            _orcamento.SituacaoLiberado = SituacaoVenda.Cancelado;
+            _rules.AtualizarTotaisOrcamento(_orcamento);
+            Assert.False(_orcamento.PreencheuFreteLiberado);
+
+            _orcamento.Numero = 0;
+            _orcamento.SituacaoLiberado = SituacaoVenda.AguardandoFaturamento;
+            _rules.AtualizarTotaisOrcamento(_orcamento);
+            Assert.False(_orcamento.PreencheuFreteLiberado);
+        }
+
+        [Theory]
+        [InlineData(TurnosEntrega.Manha, "M")]
+        [InlineData(TurnosEntrega.Tarde, "T")]
+        [InlineData(null, "")]
+        public void DefinirTurnoEntrega_GravaOTurnoNoItemELeDeVolta(TurnosEntrega? turno, string gravado)
+        {
+            var item = new ItemOrcamento(_orcamento) { Identificador = 7 };
+            _fenix.oItens.Item.dEntregaMarcada = new DateTime(2026, 12, 20);
+
+            _rules.DefinirTurnoEntregaItemOrcamento(_orcamento, item, turno);
+
+            Assert.Equal(gravado, _fenix.oItens.Item.cTurnoEntrega);
+            Assert.Equal(turno, item.TurnoEntrega);
+            Assert.Equal(new DateTime(2026, 12, 20), item.DataMarcadaEntrega);
+        }
+
+        [Fact]
+        public void ResponderPerguntas_EnviaSoAsRespostasDoGrupoDePerguntas()
+        {
+            var inconsistencias = new List<TipoInconsistenciaContract>
+            {
+                new TipoInconsistenciaContract { Tipo = "ERRO", Inconsistencias = new List<InconsistenciaContract> { new InconsistenciaContract { Codigo = "E1", Resposta = true } } },
+                new TipoInconsistenciaContract { Tipo = "PERGUNTA", Inconsistencias = new List<InconsistenciaContract>
+                {
+                    new InconsistenciaContract { Codigo = "P1", Resposta = true },
+                    new InconsistenciaContract { Codigo = "P2", Resposta = false }
+                } }
+            };
+
+            _rules.ResponderPerguntas(_orcamento, inconsistencias);
+
+            Assert.Equal(new[] { "P1=True", "P2=False" }, _fenix.Chamadas);
+        }
+    }
+}
