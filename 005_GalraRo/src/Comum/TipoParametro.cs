@@ -16,6 +16,7 @@ namespace GalraRo.Comum
         CaixaConta = 27024,
         Financeira = 22670,
         Representante = 20303,
+        Transportadora = 20304,
         Filial = 11767        
     }
 }

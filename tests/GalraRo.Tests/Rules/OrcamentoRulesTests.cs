@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using Castle.DynamicProxy;
 using GalraRo.Comum;
+using GalraRo.Comum.Contratos;
 using GalraRo.Core;
 using GalraRo.Core.Contexts;
 using GalraRo.Core.Security.Credentials;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Integracao.Fenix;
+using GalraRo.Regras.Venda.Orcamento;
+using GalraRo.Repositorios.Venda.Orcamento;
+using GalraRo.Spring.Data;
 using GalraRo.Venda.Contratos.Orcamento;
 using GalraRo.Venda.Regras.Orcamento;
 using Newtonsoft.Json;
@@ -28,9 +33,13 @@ namespace GalraRo.Tests.Rules
         public string Totais { get; set; }
         public List<string> Chamadas { get; } = new List<string>();
         public ItensFenixFalsos oItens { get; } = new ItensFenixFalsos();
+        public OrcamentoFenixFalso oEndereco => this;
 
         public object DefinirTipoRetornoDados(string tipo) => null;
         public string ObterTotais() => Totais;
+        public object DefinirEnderecoEntrega(int codigo) { Chamadas.Add("Entrega " + codigo); return null; }
+        public object DefinirEnderecoCobranca(int codigo) { Chamadas.Add("Cobranca " + codigo); return null; }
+        public object DefinirEnderecoFaturamento(int codigo) { Chamadas.Add("Faturamento " + codigo); return null; }
         public object ResponderPerguntaValidacacao(string codigo, bool resposta) { Chamadas.Add(codigo + "=" + resposta); return true; }
     }
 
@@ -59,15 +68,22 @@ namespace GalraRo.Tests.Rules
     /// OrcamentoRules (the COM-side rules, FenixConfig.UsarFenixWrapper off) on a quote whose Fenix object is faked. The
     /// session's FenixContext is registered for the test user without its constructor, which would open the COM library.
     /// </summary>
+    /// <summary>Runs alone: FenixConfig.UsarFenixWrapper is process-wide and the Fenix tests switch it on.</summary>
+    [CollectionDefinition(nameof(OrcamentoRulesTests), DisableParallelization = true)]
+    public class ColecaoRegras { }
+
+    [Collection(nameof(OrcamentoRulesTests))]
     public class OrcamentoRulesTests : IDisposable
     {
         private const int Sessao = 9301;
         private readonly OrcamentoRules _rules = new OrcamentoRules();
         private readonly OrcamentoFenixFalso _fenix = new OrcamentoFenixFalso();
         private readonly Orcamento _orcamento;
+        private readonly (bool wrapper, bool sta) _configuracao;
 
         public OrcamentoRulesTests()
         {
+            _configuracao = (FenixConfig.UsarFenixWrapper, FenixConfig.UsarSTA);
             FenixConfig.UsarFenixWrapper = false;
             FenixConfig.UsarSTA = false;
             _orcamento = new Orcamento((object)_fenix);
@@ -77,7 +93,40 @@ namespace GalraRo.Tests.Rules
             ThreadContext.AddUserCredential(new UserCredential { SessionId = Sessao });
         }
 
-        public void Dispose() => ThreadContext.RemoveCurrent();
+        public void Dispose()
+        {
+            DomainBase<Orcamento, IOrcamentoRepository, IOrcamentoRules>.Repository = null;
+            ThreadContext.RemoveCurrent();
+            (FenixConfig.UsarFenixWrapper, FenixConfig.UsarSTA) = _configuracao;
+        }
+
+        /// <summary>The repository, faked through its interface: ListarEnderecosOrcamento gives the addresses the quote reloads.</summary>
+        private class RepositorioFalso : IInterceptor
+        {
+            public IList<EnderecoOrcamento> Enderecos { get; } = new List<EnderecoOrcamento>();
+            public void Intercept(IInvocation invocation) =>
+                invocation.ReturnValue = invocation.Method.Name == nameof(IOrcamentoRepository.ListarEnderecosOrcamento) ? Enderecos : null;
+        }
+
+        [Fact]
+        public void AtualizarEnderecos_DefineCadaPapelPeloPrimeiroEnderecoMarcadoEZeroSemEndereco()
+        {
+            var repositorio = new RepositorioFalso();
+            DomainBase<Orcamento, IOrcamentoRepository, IOrcamentoRules>.Repository = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IOrcamentoRepository>(repositorio);
+
+            _rules.AtualizarEnderecos(_orcamento, new List<EnderecoContract>());
+            Assert.Empty(_fenix.Chamadas);
+
+            _rules.AtualizarEnderecos(_orcamento, new List<EnderecoContract>
+            {
+                new EnderecoContract { Codigo = 11, Cobranca = true },
+                new EnderecoContract { Codigo = 22, Entrega = true },
+                new EnderecoContract { Codigo = 33, Entrega = true }
+            });
+
+            Assert.Equal(new[] { "Entrega 22", "Cobranca 11", "Faturamento 0" }, _fenix.Chamadas);
+            Assert.Same(repositorio.Enderecos, _orcamento.Enderecos);
+        }
 
         [Fact]
         public void AtualizarTotais_CopiaOsTotaisDoMotorECapturaOFreteLiberadoUmaVez()

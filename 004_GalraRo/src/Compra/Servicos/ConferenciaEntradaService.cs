@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalraRo.Compra.Web.Services.WCF;
 using GalraRo.Comum;
 using GalraRo.Core;
 using GalraRo.Core.Exceptions;
 using GalraRo.Core.Logging;
-using GalraRo.Core.Util;
 using GalraRo.Data;
 using GalraRo.Domain.Orcamento.Entities.Fiscal.NotaFiscal;
 using GalraRo.Domain.Orcamento.Interfaces.Repositories.Compra;
@@ -193,7 +191,7 @@ namespace GalraRo.Compra.Servicos
             return idConferePedidoLista;
         }
 
-        private Produto ObterProdutoDaConferencia(string codigoProduto, string referenciaProduto, out bool usarReferencia)
+        private Entidades.Produto.Produto ObterProdutoDaConferencia(string codigoProduto, string referenciaProduto, out bool usarReferencia)
         {
             // The reference is used only when no product code is sent and the parameter
             // WMS_CHAVE_MOVIMENTACAO is "R", in any case. A code that is sent always takes

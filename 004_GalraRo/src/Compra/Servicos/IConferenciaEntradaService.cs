@@ -1,4 +1,3 @@
-using GalraRo.Compra.Drop.Compra;
 using GalraRo.Core;
 using GalraRo.Core.Services.Exceptions;
 using GalraRo.Entidades.Fiscal.NotaFiscal.Entrada;

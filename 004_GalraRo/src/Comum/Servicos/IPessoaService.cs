@@ -1,5 +1,4 @@
 using GalraRo.Comum.Contratos;
-using GalraRo.Comum.Drops;
 using GalraRo.Core;
 using GalraRo.Core.Services.Exceptions;
 using System.Collections.Generic;

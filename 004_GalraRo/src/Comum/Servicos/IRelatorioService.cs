@@ -1,7 +1,6 @@
 namespace GalraRo.Comum.Servicos
 {
     using GalraRo.Core;
-    using GalraRo.Core.Services.Exceptions.Attributes;
     using GalraRo.Data.Pagging;
     using GalraRo.Comum.Contratos.Relatorio;
     using System.Collections.Generic;

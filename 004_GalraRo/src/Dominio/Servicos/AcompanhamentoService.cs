@@ -1,18 +1,12 @@
 using GalraRo.Cliente.Contratos;
 using GalraRo.Comum;
 using GalraRo.Comum.Contratos;
-using GalraRo.Comum.Contratos.Filtros;
 using GalraRo.Comum.Servicos;
-using GalraRo.Comum.Spring;
 using GalraRo.Core.Exceptions;
 using GalraRo.Data.Pagging;
-using GalraRo.Domain.Contracts;
-using GalraRo.Domain.Orcamento.Contracts.Compra;
 using GalraRo.Entidades.Comum;
-using GalraRo.Integracao.Fenix.WS_Fenix.v1;
 using GalraRo.Repositorios.Comum;
 using GalraRo.Spring.Data;
-using GalraRo.Spring.Utils.Helpers;
 
 using Spring.Transaction;
 using Spring.Transaction.Interceptor;

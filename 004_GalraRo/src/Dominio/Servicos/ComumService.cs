@@ -18,6 +18,7 @@ namespace GalraRo.Dominio.Servicos
     using GalraRo.Domain.Orcamento.Entities.Integracao;
     using GalraRo.Domain.Orcamento.Entities.Seguranca;
     using GalraRo.Domain.Orcamento.Interfaces.Repositories.Seguranca;
+    using GalraRo.Cliente.Contratos.Atendimento;
     using GalraRo.Entidades.Cliente;
     using GalraRo.Entidades.Comum;
     using GalraRo.Entidades.Venda.Orcamento;
@@ -31,7 +32,7 @@ namespace GalraRo.Dominio.Servicos
     using GalraRo.Spring;
     using GalraRo.Spring.Data;
     using GalraRo.Web;
-    using Spring.Transaction.Interceptor;
+    using global::Spring.Transaction.Interceptor;
 
     /// <summary>
     /// Serviço de serviços comuns

@@ -2,13 +2,11 @@ using GalraRo.Comum;
 using GalraRo.Comum.Servicos;
 using GalraRo.Core.Exceptions;
 using GalraRo.Data.Pagging;
-using GalraRo.Domain.Orcamento.Contracts;
 using GalraRo.Domain.Orcamento.Contracts.Comum;
 using GalraRo.Entidades.Comum;
 using GalraRo.Integracao;
 using GalraRo.Repositorios.Comum;
 using GalraRo.Spring.Data;
-using GalraRo.Spring.Utils.Helpers;
 using GalraRo.Web;
 
 using Spring.Transaction;

@@ -5,10 +5,8 @@ namespace GalraRo.Empresa.Servicos
 	using Contratos;
 	using Core;
 	using Data.Pagging;
-	using Domain.Orcamento.Interfaces.Repositories.Empresa.Regra;
 	using Entidades.Empresa;
-	using Regras.Empresa;
-	using Repositorios.Empresa;
+	using GalraRo.Repositorios.Empresa;
 	using Spring.Data;
 	using System.Collections.Generic;
 	using System.Linq;
@@ -18,8 +16,6 @@ namespace GalraRo.Empresa.Servicos
 	using Entidades.Comum;
 	using Core.Exceptions;
 	using System.ServiceModel;
-	using Domain.Orcamento.Regras.Produto.Tingimento;
-	using Core.Extensions;
 	using global::Spring.Transaction.Interceptor;
 	using System.Data;
 

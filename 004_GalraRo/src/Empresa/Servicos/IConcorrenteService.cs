@@ -1,7 +1,6 @@
 namespace GalraRo.Empresa.Servicos
 {
     using GalraRo.Core;
-    using GalraRo.Core.Services.Exceptions.Attributes;
     using GalraRo.Empresa.Contratos;
     using System.Collections.Generic;
     using System.ServiceModel;

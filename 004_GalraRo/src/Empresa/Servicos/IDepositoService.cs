@@ -2,7 +2,6 @@ namespace GalraRo.Empresa.Servicos
 {
     using GalraRo.Comum.Contratos;
     using GalraRo.Core;
-    using GalraRo.Core.Services.Exceptions.Attributes;
     using GalraRo.Data.Pagging;
     using GalraRo.Empresa.Contratos;
     using System.Collections.Generic;

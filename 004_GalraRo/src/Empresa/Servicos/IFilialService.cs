@@ -1,7 +1,6 @@
 namespace GalraRo.Empresa.Servicos
 {
     using GalraRo.Core;
-    using GalraRo.Core.Services.Exceptions.Attributes;
     using GalraRo.Data.Pagging;
     using GalraRo.Empresa.Contratos;
     using System;

@@ -1,6 +1,5 @@
 using System;
 using GalraRo.Core.Logging;
-using GalraRo.Domain.Orcamento.Entities.HelpersAndExtensions;
 using GalraRo.Entidades.Seguranca;
 using GalraRo.Integracao.Fenix;
 using GalraRo.Regras.Seguranca;

@@ -3,7 +3,6 @@ using System.ServiceModel;
 namespace GalraRo.FenixWrapper.Servicos
 {
     using GalraRo.Core;
-    using GalraRo.Core.Services.Exceptions.Attributes;
 
     /// <summary>
     /// Contrato para os serviços de FecharSessao.

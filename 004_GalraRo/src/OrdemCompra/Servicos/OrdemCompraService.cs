@@ -30,7 +30,7 @@ using StatusDoItemRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.
 using EstoqueProdutoFilialRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Entidades.Produto.Estoque.EstoqueProdutoFilial, GalraRo.Repositorios.Produto.Estoque.IEstoqueProdutoFilialRepository>;
 using FilialOrcamentoRepository = GalraRo.Spring.Data.DomainBaseNoRules<GalraRo.Entidades.Empresa.FilialOrcamento, GalraRo.Repositorios.Empresa.IFilialOrcamentoRepository>;
 
-namespace GalraRo.OrdemCompra.Servicos
+namespace GalraRo.Compra.Servicos
 {
     [ServiceBehavior(AddressFilterMode = AddressFilterMode.Any, InstanceContextMode = InstanceContextMode.PerCall)]
     public class OrdemCompraService : IOrdemCompraService
@@ -79,7 +79,7 @@ namespace GalraRo.OrdemCompra.Servicos
 
             if (VerificarSePodeAprovar(aprovarOrdemCompra.Oid))
             {
-                AcompanhamentoRepository.Repository.Gravar(TipoAcompanhamento.Aprovacao, ordemCompra.Oid, "");
+                AcompanhamentoRepository.Repository.Gravar(TipoAcompanhamento.Liberado, ordemCompra.Oid, "");
 
                 decimal valor = OrdemCompraRepository.Repository.ObterValor(aprovarOrdemCompra.Oid);
 
@@ -131,7 +131,7 @@ namespace GalraRo.OrdemCompra.Servicos
             GalraRo.Entidades.Compra.OrdemCompra ordemCompra = ValidacoesParaAprovarOuNaoAprovarOrdemDeCompra(naoAprovarOrdemCompra.Oid, naoAprovarOrdemCompra.UsuarioId);
 
             //gerar acompanhamento
-            AcompanhamentoRepository.Repository.Gravar(TipoAcompanhamento.NaoAprovacao, ordemCompra.Oid, "");
+            AcompanhamentoRepository.Repository.Gravar(TipoAcompanhamento.OrdemNaoAprovada, ordemCompra.Oid, "");
 
             decimal valor = OrdemCompraRepository.Repository.ObterValor(naoAprovarOrdemCompra.Oid);
 
@@ -227,16 +227,16 @@ namespace GalraRo.OrdemCompra.Servicos
 
             TipoAcompanhamento tipoAcompanhamento = default(TipoAcompanhamento);
 
-            if (papel == Convert.ToInt64(TipoGrupoUsuario.VISTO))
+            if (papel == Convert.ToInt64(PapelNaAprovacaoDaOrdemDeCompra.Visto))
             {
-                tipoAcompanhamento = TipoAcompanhamento.Visto;
+                tipoAcompanhamento = TipoAcompanhamento.Vistar;
             }
-            else if (papel == Convert.ToInt64(TipoGrupoUsuario.APROVACAO))
+            else if (papel == Convert.ToInt64(PapelNaAprovacaoDaOrdemDeCompra.Aprovacao))
             {
-                tipoAcompanhamento = TipoAcompanhamento.Autorizacao;
+                tipoAcompanhamento = TipoAcompanhamento.Aprovar;
             }
 
-            if (tipoAcompanhamento != TipoAcompanhamento.Visto && tipoAcompanhamento != TipoAcompanhamento.Autorizacao)
+            if (tipoAcompanhamento != TipoAcompanhamento.Vistar && tipoAcompanhamento != TipoAcompanhamento.Aprovar)
                 throw new DomainLayerException("Parâmetro \"Papel na aprovação da ordem de compra\" não está configurado.");
 
             return tipoAcompanhamento;
@@ -264,12 +264,12 @@ namespace GalraRo.OrdemCompra.Servicos
         private static void VerificaAQuantidadeDeVistoOuAprovacao(int ordemCompraOid, TipoAcompanhamento tipoAcompanhamento, AlcadaContract alcada)
         {
             int visto = OrdemCompraRepository.Repository.ObterQuantidadeVistoOuAutorizacao(ordemCompraOid, (int)tipoAcompanhamento);
-            if (tipoAcompanhamento == TipoAcompanhamento.Visto && (visto >= alcada.Visto))
+            if (tipoAcompanhamento == TipoAcompanhamento.Vistar && (visto >= alcada.Visto))
             {
                 throw new DomainLayerException("Ordem de compra já atingiu o limite necessário de visto.");
             }
 
-            if (tipoAcompanhamento == TipoAcompanhamento.Autorizacao && (visto >= alcada.Aprovacao))
+            if (tipoAcompanhamento == TipoAcompanhamento.Aprovar && (visto >= alcada.Aprovacao))
             {
                 throw new DomainLayerException("Ordem de compra já atingiu o limite necessário de aprovação.");
             }
@@ -286,12 +286,12 @@ namespace GalraRo.OrdemCompra.Servicos
             bool tem = OrdemCompraRepository.Repository.TeveRegistroDoUsuarioLogado(ordemCompraOid, usuarioId);
             if (tem)
             {
-                if (tipoAcompanhamento == TipoAcompanhamento.Visto)
+                if (tipoAcompanhamento == TipoAcompanhamento.Vistar)
                 {
                     throw new DomainLayerException("Ordem de compra já teve o visto do usuário logado.");
                 }
 
-                if (tipoAcompanhamento == TipoAcompanhamento.Autorizacao)
+                if (tipoAcompanhamento == TipoAcompanhamento.Aprovar)
                 {
                     throw new DomainLayerException("Ordem de compra já teve a aprovação do usuário logado.");
                 }
@@ -305,8 +305,8 @@ namespace GalraRo.OrdemCompra.Servicos
         /// <returns></returns> 
         private static bool VerificarSePodeAprovar(int ordemCompraOid)
         {
-            int vistos = OrdemCompraRepository.Repository.ObterQuantidadeVistoOuAutorizacao(ordemCompraOid, (int)TipoAcompanhamento.Visto);
-            int aprovacao = OrdemCompraRepository.Repository.ObterQuantidadeVistoOuAutorizacao(ordemCompraOid, (int)TipoAcompanhamento.Autorizacao);
+            int vistos = OrdemCompraRepository.Repository.ObterQuantidadeVistoOuAutorizacao(ordemCompraOid, (int)TipoAcompanhamento.Vistar);
+            int aprovacao = OrdemCompraRepository.Repository.ObterQuantidadeVistoOuAutorizacao(ordemCompraOid, (int)TipoAcompanhamento.Aprovar);
 
             AlcadaContract alcada = ObterAlcada(ordemCompraOid);
 

@@ -39,7 +39,7 @@ namespace GalraRo.Seguranca.Servicos
 			grid.AtualizarColunas(colunas);
 			grid.AtualizarColunasUsuario(codigoUsuario, colunas);
 
-			var colunasUsuario = grid.ListarColunasUsuario(codigoUsuario, ref tamanhoFonte);
+			var colunasUsuario = grid.ListarColunasUsuario(codigoUsuario, out tamanhoFonte);
 			var gridRetorno = grid.Transform<GridContract>();
 
 			if (colunasUsuario == null || !colunasUsuario.Any())
@@ -272,7 +272,7 @@ namespace GalraRo.Seguranca.Servicos
 
 			byte tamanhoFonte = 13;
 
-			var colunasUsuario = grid.ListarColunasUsuario(codigoUsuario, ref tamanhoFonte);
+			var colunasUsuario = grid.ListarColunasUsuario(codigoUsuario, out tamanhoFonte);
 
 			var gridRetorno = grid.Transform<GridContract>();
 

@@ -4,7 +4,7 @@ using GalraRo.Venda.Contratos.Orcamento;
 using System.Collections.Generic;
 using System.ServiceModel;
 
-namespace GalraRo.TipoPesquisa.Servicos
+namespace GalraRo.Venda.Servicos
 {
     /// <summary>
     /// Lists the available search types; no filter is taken.

@@ -1,4 +1,4 @@
-namespace GalraRo.TipoPesquisa.Servicos
+namespace GalraRo.Venda.Servicos
 {
     using System.Collections.Generic;
     using System.ServiceModel;

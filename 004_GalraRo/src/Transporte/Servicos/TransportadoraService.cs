@@ -31,7 +31,7 @@ namespace GalraRo.Transporte.Servicos
         /// Read-only transaction at read-uncommitted isolation, so the listing may include
         /// uncommitted rows.
         /// </summary>
-        [Spring.Transaction.Interceptor.Transaction(IsolationLevel.ReadUncommitted, ReadOnly = true)]
+        [global::Spring.Transaction.Interceptor.Transaction(IsolationLevel.ReadUncommitted, ReadOnly = true)]
         public PageMessage<TransportadoraPorMercadoContract> ObterTransportadorasPorMercado(int oidPlataforma, int idMercadoEcommerce, string nomeTransportadoraNoIntegrador = "", string codigoTransportadoraNoERP = "", int oidFilial = 0, int numeroPagina = 1, int tamanhoPagina = 0)
         {
             if (!Enum.IsDefined(typeof(PlataformaIntegradorECommerce), oidPlataforma))
@@ -87,12 +87,12 @@ namespace GalraRo.Transporte.Servicos
             return retorno;
         }
 
-        [Spring.Transaction.Interceptor.Transaction(IsolationLevel.ReadUncommitted, ReadOnly = true)]
+        [global::Spring.Transaction.Interceptor.Transaction(IsolationLevel.ReadUncommitted, ReadOnly = true)]
         public IList<TransportadoraContract> ObterTransportadoras(FiltrosPesquisaTransportadoraContract filtro)
         {
-            // Only the PortoSeguro integration type is accepted when an integration Oid is given;
+            // Only the Roteirizador integration type is accepted when an integration Oid is given;
             // no value means no integration filter.
-            if (filtro.OidIntegracao.HasValue && !(TipoIntegracaoSistema.PortoSeguro.ToInt32() == Convert.ToInt32(filtro.OidIntegracao)))
+            if (filtro.OidIntegracao.HasValue && !(TipoIntegracaoSistema.Roteirizador.ToInt32() == Convert.ToInt32(filtro.OidIntegracao)))
                 throw new ServiceLayerException(string.Format("OidIntegracao informado [{0}] inválido.", filtro.OidIntegracao));
 
             IList<TransportadoraContract> retorno = DomainBaseRepository<TransportadoraNH, ITransportadoraNHRepository>.Repository.ObterTransportadorasIntegracao(filtro);

@@ -16,7 +16,7 @@ namespace GalraRo.Transporte.Servicos
         /// <summary>
         /// Read-only, read-uncommitted transaction; uncommitted transport documents may be listed.
         /// </summary>
-        [Spring.Transaction.Interceptor.Transaction(IsolationLevel.ReadUncommitted, ReadOnly = true)]
+        [global::Spring.Transaction.Interceptor.Transaction(IsolationLevel.ReadUncommitted, ReadOnly = true)]
         public IList<Contrato.ConhecimentoTransporte.ConhecimentoTransporteContract> ListarConhecimentoTransportePorOrcamento(int numeroOrcamento)
         {
             IList<ConhecimentoTransporte> conhecimentosTransportes = DomainBaseNoRules<ConhecimentoTransporte, ITransporteRepository>.Repository.ListarConhecimentoTransportePorOrcamento(numeroOrcamento);

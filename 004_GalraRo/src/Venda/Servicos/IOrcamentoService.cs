@@ -1758,7 +1758,7 @@ namespace GalraRo.Venda.Servicos
         /// </summary>
         [OperationContract]
         [FaultContract(typeof(GenericFaultException))]
-        void ConfirmarRecebimentoCheckoutMovel(ConfirmarRecebimentoCheckoutMovelContract dados);
+        bool ConfirmarRecebimentoCheckoutMovel(ConfirmarRecebimentoCheckoutMovelContract dados);
 
         /// <summary>
         /// Obter lista de filiais para um item do orçamento.
@@ -1779,7 +1779,7 @@ namespace GalraRo.Venda.Servicos
         /// </summary>
         [OperationContract]
         [FaultContract(typeof(GenericFaultException))]
-        bool VerificarSeEstaAptoLiberacaoPendencia(Orcamento orcamento);
+        bool VerificarSeEstaAptoLiberacaoPendencia(Entidades.Venda.Orcamento.Orcamento orcamento);
 
 
         /// <summary>

@@ -1,36 +1,20 @@
 using Newtonsoft.Json;
 using GalraRo.Comum;
-using GalraRo.Contratos.Loja;
 using GalraRo.Core;
 using GalraRo.Core.Exceptions;
 using GalraRo.Core.Logging;
-using GalraRo.Core.Transformations;
-using GalraRo.Core.Validation;
-using GalraRo.Core.Validation.DataAnnotations;
 using GalraRo.Data;
-using GalraRo.Data.Linq;
 using GalraRo.Data.Pagging;
 using GalraRo.Domain.Orcamento.Contracts;
-using GalraRo.Domain.Orcamento.Contracts.Cancelamento;
-using GalraRo.Domain.Orcamento.Contracts.Devolucao;
 using GalraRo.Domain.Orcamento.Contracts.Integracao;
 using GalraRo.Domain.Orcamento.Entities.Integracao;
-using GalraRo.Domain.Orcamento.ViewData.Contracts;
-using GalraRo.Domain.Orcamento.ViewData.Entities.Pagamento;
 using GalraRo.Entidades;
-using GalraRo.Entidades.Cadastro;
 using GalraRo.Entidades.Comum;
 using GalraRo.Entidades.Seguranca;
 using GalraRo.Entidades.Venda;
 using GalraRo.Entidades.Venda.Orcamento;
-using GalraRo.Entidades.Venda.Orcamento.Integracao;
-using GalraRo.Entidades.Venda.Orcamento.Visualizacao;
-using GalraRo.Entidades.Venda.ViewData;
-using GalraRo.Repositorios.Cadastro;
 using GalraRo.Repositorios.Comum;
 using GalraRo.Repositorios.Integracao;
-using GalraRo.Repositorios.Itens;
-using GalraRo.Regras.Loja;
 using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Spring.Data;
 using Spring.Transaction.Interceptor;
@@ -39,15 +23,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Activation;
-using GalraRo.Comum.Extensions;
 using GalraRo.Venda.Contratos;
 using GalraRo.Venda.Contratos.Orcamento;
-using GalraRo.Venda.Contratos.Orcamento.Entrega;
 using GalraRo.Venda.Contratos.Orcamento.Cancelamento;
-using GalraRo.Venda.Contratos.Orcamento.Logistica;
-using GalraRo.Venda.Contratos.Orcamento.PrecoPromocao;
-using GalraRo.Venda.Contratos.Orcamento.Visualizacao;
-using Permissoes = GalraRo.Venda.Contratos.Orcamento.Permissoes;
 
 namespace GalraRo.Venda.Servicos
 {
@@ -166,7 +144,7 @@ namespace GalraRo.Venda.Servicos
             return orcamento.Transform<ItensTotaisOrcamentoContract>();
         }
 
-        private void TratarDescontos_CriarHcu(Orcamento orcamento, CriarOrcamentoContract orcamentoContract)
+        private void TratarDescontos_CriarHcu(Entidades.Venda.Orcamento.Orcamento orcamento, CriarOrcamentoContract orcamentoContract)
         {
 
             LogHelper.Performance<OrcamentoService>($"Importacao Pedido Rest - Parametro DESCONSIDERAR_VALIDACAO_PRECO_IMPORTACAO_PEDIDO_ECOMMERCE=\"{Parametro.Obter("DESCONSIDERAR_VALIDACAO_PRECO_IMPORTACAO_PEDIDO_ECOMMERCE")}\"", true);

@@ -5,25 +5,16 @@ using System.Data;
 
 using GalraRo.Comum;
 using GalraRo.Comum.Contratos;
-using GalraRo.Comum.Entidades;
 using GalraRo.Core;
-using GalraRo.Core.Calculos;
-using GalraRo.Core.Cpf;
 using GalraRo.Core.Exceptions;
 using GalraRo.Core.Logging;
 using GalraRo.Data;
-using GalraRo.Data.Configuration;
 using GalraRo.Entidades;
 using GalraRo.Entidades.Cliente;
 using GalraRo.Entidades.Comum;
-using GalraRo.Entidades.CreditoEReceitaFiscal;
 using GalraRo.Entidades.Produto;
 using GalraRo.Entidades.Produto.Lote;
-using GalraRo.Entidades.Produtos;
-using GalraRo.Entidades.TabelaPreco;
-using GalraRo.Entidades.UsuarioDesconto;
 using GalraRo.Entidades.Venda;
-using GalraRo.Entidades.Venda.Fiscal;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Infrastructure.Data.Integracao.Fenix;
 using GalraRo.Integracao.Contratos;
@@ -35,10 +26,7 @@ using GalraRo.Spring;
 using GalraRo.Spring.Data;
 using GalraRo.Venda.Contratos;
 using GalraRo.Venda.Contratos.Orcamento;
-using GalraRo.Venda.Contratos.Orcamento.Checkout;
 using GalraRo.Venda.Contratos.Orcamento.Produto;
-using GalraRo.Venda.Contratos.Orcamento.ProdutoLoteVenda;
-using GalraRo.Venda.Contratos.Orcamento.SubstituicaoTributaria;
 using GalraRo.Venda.Servicos;
 using GalraRo.Web;
 using NHibernate;
@@ -48,7 +36,6 @@ using Spring.Transaction;
 using Spring.Transaction.Interceptor;
 using GalraRo.Financeiro.Contratos.Parcelamento;
 using GalraRo.Repositorios.Venda.Orcamento;
-using GalraRo.Venda.Contratos.Aplicacao.Orcamento.MarcarItensSelecionados;
 using GalraRo.Security;
 
 namespace GalraRo.Venda.Servicos
@@ -320,7 +307,7 @@ namespace GalraRo.Venda.Servicos
         }
 
         [TransactionAttribute(IsolationLevel.ReadUncommitted)]
-        private void ValidarSeGravouCorretamente(Orcamento orcamentoImportado, string identificadorClienteValidacao, string nomeClienteValidacao, string codigoRoteiroValidacao, int numeroProcesso)
+        private void ValidarSeGravouCorretamente(Entidades.Venda.Orcamento.Orcamento orcamentoImportado, string identificadorClienteValidacao, string nomeClienteValidacao, string codigoRoteiroValidacao, int numeroProcesso)
         {
             if (orcamentoImportado != null)
             {

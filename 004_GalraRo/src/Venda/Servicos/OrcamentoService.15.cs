@@ -12,7 +12,6 @@ using System.ServiceModel;
 
 namespace GalraRo.Venda.Servicos
 {
-    [ServiceBehavior(AddressFilterMode = AddressFilterMode.Any, InstanceContextMode = InstanceContextMode.PerCall)]
     public partial class OrcamentoService : IOrcamentoService
     {
         /// <summary>

@@ -16,7 +16,7 @@ namespace GalraRo.Venda.Servicos
         /// RequiresNew runs the import in its own transaction, separate from any transaction the
         /// caller may have open.
         /// </summary>
-        [Spring.Transaction.Interceptor.Transaction(Spring.Transaction.TransactionPropagation.RequiresNew)]
+        [global::Spring.Transaction.Interceptor.Transaction(global::Spring.Transaction.TransactionPropagation.RequiresNew)]
         public OrcamentoContract CriarEletro(CriarOrcamentoContract orc)
         {
             // The system version is read before the null check, so the parameter lookup runs even

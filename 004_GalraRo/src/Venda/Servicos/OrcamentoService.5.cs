@@ -1,7 +1,4 @@
 using GalraRo.Comum.Contratos;
-using GalraRo.Comum.Filtros;
-using GalraRo.Contratos.Embalagem;
-using GalraRo.Contratos.Orcamento;
 using GalraRo.Core;
 using GalraRo.Core.Exceptions;
 using GalraRo.Data.Pagging;

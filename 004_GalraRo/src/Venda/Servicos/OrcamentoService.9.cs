@@ -14,7 +14,6 @@ using GalraRo.Repositorios.Comum;
 using GalraRo.Repositorios.Empresa;
 using GalraRo.Repositorios.Produto;
 using GalraRo.Repositorios.Produto.Lote;
-using GalraRo.Repositorios.Venda.Cadastros;
 using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Spring.Data;
 using GalraRo.Spring.Services;
@@ -24,12 +23,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using GalraRo.Domain.Orcamento.Contracts.Fiscal;
-using GalraRo.Fiscal.Servicos;
+//TMP using GalraRo.Fiscal.Servicos;
 using Spring.Transaction.Interceptor;
 
 namespace GalraRo.Venda.Servicos
 {
-    public partial class OrcamentoService : GalraRo.Services.Venda.IOrcamentoService
+    public partial class OrcamentoService : IOrcamentoService
     {
         #region private methods
 
@@ -77,7 +76,7 @@ namespace GalraRo.Venda.Servicos
             }
         }
 
-        private Produto ObterProdutoDaConferencia(string codigoProduto, string referenciaProduto)
+        private Entidades.Produto.Produto ObterProdutoDaConferencia(string codigoProduto, string referenciaProduto)
         {
             if (string.IsNullOrEmpty(codigoProduto) && string.IsNullOrEmpty(referenciaProduto))
                 throw new ArgumentNullException("Informe o Código ou a Referência do produto.");
@@ -90,7 +89,7 @@ namespace GalraRo.Venda.Servicos
             // The code takes precedence, and the reference is used only when no code is given.
             bool obterPelaReferencia = string.IsNullOrEmpty(codigoProduto) && !string.IsNullOrEmpty(referenciaProduto);
 
-            Produto produto = null;
+            Entidades.Produto.Produto produto = null;
             if (obterPelaReferencia)
                 produto = Produto.Repository.ObterPorReferencia(referenciaProduto);
             else

@@ -4,8 +4,6 @@ using System.Linq;
 
 using GalraRo.Core;
 using GalraRo.Comum;
-using GalraRo.Comum.Configuracao;
-using GalraRo.Comum.Extensoes;
 using GalraRo.Data.Pagging;
 using GalraRo.Integracao.Contratos;
 using GalraRo.Domain.Orcamento.Entities.Integracao;

@@ -17,12 +17,12 @@ namespace GalraRo.Venda.Servicos
     using Entidades.Venda.Orcamento;
     using Infrastructure.CC.Core;
     using Produto.Contratos;
-    using Regras.Cliente;
-    using Regras.Comum;
-    using Regras.Venda.Orcamento;
-    using Repositorios.Cliente;
-    using Repositorios.Comum;
-    using Repositorios.Venda.Orcamento;
+    using GalraRo.Regras.Cliente;
+    using GalraRo.Regras.Comum;
+    using GalraRo.Regras.Venda.Orcamento;
+    using GalraRo.Repositorios.Cliente;
+    using GalraRo.Repositorios.Comum;
+    using GalraRo.Repositorios.Venda.Orcamento;
     using Security;
     using Spring.Data;
     using global::Spring.Transaction.Interceptor;

@@ -41,7 +41,7 @@ namespace GalraRo.Financeiro.Repositorios
 
                 if (tipoParcela != null)
                 {
-                    // A TipoParcela value other than AVista or APrazo adds no filter, so all
+                    // A TipoParcela value other than Vista or Prazo adds no filter, so all
                     // document types are returned, the same as null.
                     switch (tipoParcela)
                     {

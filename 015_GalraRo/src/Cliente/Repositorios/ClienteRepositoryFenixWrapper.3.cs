@@ -86,7 +86,7 @@ namespace GalraRo.Cliente.Repositorios
                 var pageMessage = indIfInvokeContext2.CallInstanceMethodGetPageMessage<FichaFinanceira>(classId, "ConsultarFichaResumida", (object[])null, (string)null, pesquisa.TamanhoPagina, pesquisa.NumeroPagina, true, true, false, true, true);
                 // Only the first entity of the page is returned. A null page, null entity list or
                 // empty list gives null.
-                return pageMessage?.Entities?.FirstOrDefault();
+                return pageMessage?.ObterValor()?.Entities?.FirstOrDefault();
             }
         }
 
@@ -105,7 +105,7 @@ namespace GalraRo.Cliente.Repositorios
                 // The page size is fixed at 1 and the page number at 0, because only the first
                 // entity is used. The request's paging fields are ignored here.
                 var pageMessage = indIfInvokeContext2.CallInstanceMethodGetPageMessage<LimiteCredito>(classId, "ObterLimiteCredito", (object[])null, (string)null, 1,0, true, true, false, true, true);
-                return pageMessage?.Entities?.FirstOrDefault();
+                return pageMessage?.ObterValor()?.Entities?.FirstOrDefault();
             }
         }
 
@@ -206,7 +206,7 @@ namespace GalraRo.Cliente.Repositorios
 
                 // Null when the remote call returns no page or no entities, otherwise every
                 // returned segment.
-                return result?.Entities?.ToList();
+                return result?.ObterValor()?.Entities?.ToList();
 
             }
         }
@@ -242,7 +242,7 @@ namespace GalraRo.Cliente.Repositorios
                 // The remote call returns the customer as a JSON string, which is deserialized
                 // here. The following lines dereference the result without a null check.
                 var resultado = context.CallInstanceMethod<string>(gd, "ObterCliente", (object[])null, (string)null, true, true, true, true)
-                    .Pipe(DeserializeJson.To<Entidades.Cliente.Cliente>);
+                    .ObterValor().Pipe(Core.DeserializeJson.To<Entidades.Cliente.Cliente>);
 
                 // Each address gets a back reference to the deserialized customer, so navigation
                 // from an address reaches the same instance. A null or empty address list is left

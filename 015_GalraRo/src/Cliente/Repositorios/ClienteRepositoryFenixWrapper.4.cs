@@ -125,7 +125,7 @@ namespace GalraRo.Cliente.Repositorios
                     {
                         // A provisional profit/loss act goes only to Total and skips the charge,
                         // discount and partial classification below.
-                        if (tipoAto == (int)TipoDeAtoFinanceiro.LucroPerdaProvisorio)
+                        if (tipoAto == (int)GalraRo.Financeiro.TipoDeAtoFinanceiro.RECEBER_Lucros_e_Perdas)
                         {
                             docQuitado.LucrosEPerdas = true;
                             docQuitado.Total += valor;
@@ -135,19 +135,19 @@ namespace GalraRo.Cliente.Repositorios
                             // The parent type (rsuper) is checked before the payment type itself.
                             // A row whose parent is a charge or a discount is never counted as a
                             // partial write-off.
-                            if (tipoConsultadoSuper == (int)TipoEncargoSuper.Encargo)
+                            if (tipoConsultadoSuper == (int)GalraRo.Comum.TiposDeTipoDeDocumento.TipoDeEncargo)
                             {
                                 docQuitado.Encargos += valor;
                                 docQuitado.Total += +valor;
                             }
-                            else if (tipoConsultadoSuper == (int)TipoEncargoSuper.Desconto)
+                            else if (tipoConsultadoSuper == (int)GalraRo.Comum.TiposDeTipoDeDocumento.TipoDeDesconto)
                             {
                                 docQuitado.Descontos += valor;
                                 // Discounts lower Total, while charges, partial write-offs and
                                 // other payments raise it.
                                 docQuitado.Total -= valor;
                             }
-                            else if (tipoConsultado == (int)TipoRecebimento.BaixaParcial)
+                            else if (tipoConsultado == 2976)
                             {
                                 docQuitado.BaixaParcial += valor;
                                 docQuitado.Total += valor;
@@ -179,7 +179,7 @@ namespace GalraRo.Cliente.Repositorios
             {
                 var conexao = invokeContext.CreateSessionInstance(RepresentanteClasse)._();
                 // The code has to be set on the instance before ObterCliente is called.
-                invokeContext.CallInstanceMethod(conexao, "DefinirValor", codigoIndicador);
+                invokeContext.CallInstanceMethod(conexao, "DefinirValor", new object[] { codigoIndicador });
                 var retornoIndicador = invokeContext.CallInstanceMethod<string>(conexao, "ObterCliente")._();
 
                 // The back office returns the referrer as JSON. A null reply gives a null
@@ -306,13 +306,13 @@ namespace GalraRo.Cliente.Repositorios
                     // Protest has priority over overdue: a protested document stays Protestado
                     // even when Atraso > 0.
                     if (!string.IsNullOrEmpty(item.CartorioProtesto))
-                        item.TipoDocumento = (int)TipoDocumentoCliente.Protestado;
+                        item.TipoDocumento = 2;
 
                     else if (item.Atraso > 0)
-                        item.TipoDocumento = (int)TipoDocumentoCliente.Vencido;
+                        item.TipoDocumento = 3;
 
                     else
-                        item.TipoDocumento = (int)TipoDocumentoCliente.DocumentoEmAberto;
+                        item.TipoDocumento = 1;
                 }
 
                 return retorno;
@@ -326,7 +326,7 @@ namespace GalraRo.Cliente.Repositorios
             return Session.QueryOver(() => clienteAlias)
                 .JoinAlias(() => clienteAlias.VendedoresRelacionados, () => vendedorAlias)
                 .Where(() => clienteAlias.Codigo == codigoCliente)
-                .Where(() => vendedorAlias.Pessoa.Codigo > (int)TipoCadastroPessoa.Principal)
+                .Where(() => vendedorAlias.Pessoa.Codigo > 7)
                 .RowCount() > 0;
         }
 
@@ -357,12 +357,12 @@ namespace GalraRo.Cliente.Repositorios
                 .QueryOver(() => contaReceberAlias)
                 .WhereRestrictionOn(() => contaReceberAlias.Oid)
                 .IsInG(oidCreditosSelecionados)
-                .Where(() => contaReceberAlias.CodigoSituacaoPrevisao != (int)SituacaoPrevisao.Cancelada)
+                .Where(() => contaReceberAlias.CodigoSituacaoPrevisao != 2)
                 .Where(() => contaReceberAlias.CodigoSituacaoPrevisao > 0)
                 .Where(() => contaReceberAlias.Valor < 0)
-                .Where(() => contaReceberAlias.TipoDocumento.Codigo == (int)TipoDocumentoFinanceiro.NotaCredito)
+                .Where(() => contaReceberAlias.TipoDocumento.Codigo == (int)GalraRo.Comum.CodigosTipoCompromisso.NotaDeCredito)
                 .Where(() => contaReceberAlias.ValorPendente < 0)
-                .Where(() => contaReceberAlias.CodigoSituacao == (int)SituacaoFinanceira.Aberto)
+                .Where(() => contaReceberAlias.CodigoSituacao == (int)GalraRo.Comum.CodigosSituacaoDocumentoFinanceiro.EmAberto)
                 .List();
 
 

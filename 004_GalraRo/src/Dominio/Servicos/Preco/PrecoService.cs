@@ -5,7 +5,6 @@ using System.Linq;
 using System.ServiceModel;
 
 using GalraRo.Application.Orcamento.Interfaces.AgendamentoServico;
-using GalraRo.Common.Constants;
 using GalraRo.Core;
 using GalraRo.Core.Exceptions;
 using GalraRo.Data;

@@ -28,7 +28,7 @@ namespace GalraRo.Venda.Repositorios.Orcamento
 			using (var ctx = InvokeContext2.GetForCurrentUser())
 			{
 				// Requests only the page given by the page size and page number of the filter;
-				// Block waits for the call before the context is disposed.
+				// ._(true, true) waits for the call before the context is disposed.
 				return 
 					ctx
 					.CallInstanceMethodGetPageMessage<Frete>(orcamento.DynamicInstanceClass, "ObterListaFretePorCarga", null, null, filtros.TamanhoPagina, filtros.NumeroPagina, true, true, false, true, true, true)

@@ -55,7 +55,7 @@ namespace GalraRo.Venda.Repositorios.Orcamento
                 // returns null to the caller.
                 var cliente = context
                     .CallInstanceMethod<string>(orcamento.DynamicInstanceClass, "ObterCliente")
-                    .Pipe(DeserializeJson.From<Entidades.Cliente.Cliente>);
+                    .ObterValor().Pipe(Core.DeserializeJson.From<Entidades.Cliente.Cliente>);
 
                 if (cliente == null)
                     return null;
@@ -83,7 +83,7 @@ namespace GalraRo.Venda.Repositorios.Orcamento
                 // call.
                 var content = context
                     .CallInstanceMethod<string>(orcamento.DynamicInstanceClass, "ObterFilialDestino")
-                    ?.Pipe(DeserializeJson.From<Entidades.Cliente.Cliente>);
+                    ?.ObterValor().Pipe(Core.DeserializeJson.From<Entidades.Cliente.Cliente>);
 
                 // Callers always get an object: an empty customer stands in when no destination
                 // branch comes back.

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using GalraRo.Comum;
 using GalraRo.Core;
-using GalraRo.Venda.Contratos.Orcamento.Produto;
 
-namespace GalraRo.Venda.Contratos.Orcamento
+namespace GalraRo.Venda.Contratos.Orcamento.Produto
 {
     /// <summary>
     /// An item of a quotation as the screens and the printout see it; filled from ItemOrcamento by

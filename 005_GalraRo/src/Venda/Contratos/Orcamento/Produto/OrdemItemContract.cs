@@ -1,6 +1,6 @@
 using GalraRo.Core;
 
-namespace GalraRo.Comum.Contratos
+namespace GalraRo.Venda.Contratos.Orcamento.Produto
 {
     /// <summary>
     /// The position wanted for a quotation item.

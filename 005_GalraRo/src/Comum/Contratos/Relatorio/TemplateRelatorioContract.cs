@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace GalraRo.Comum.Contratos.Relatorio
+{
+    public class TemplateRelatorioContract : ListarTemplateRelatorioContract
+    {
+        public IList<TemplateAcaoRelatorioContract> Acoes { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using GalraRo.Core;
+
+namespace GalraRo.Comum.Contratos
+{
+    public class UnidadeMedidaContract : ContractBase
+    {
+        public int Codigo { get; set; }
+        public string Sigla { get; set; }
+        public string Nome { get; set; }
+    }
+}
