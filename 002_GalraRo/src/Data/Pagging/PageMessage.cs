@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 
 namespace GalraRo.Data.Pagging
 {
@@ -12,6 +14,22 @@ namespace GalraRo.Data.Pagging
         public int PageSize { get; set; }
         public int RowsCount { get; set; }
         public int ActualPage { get; set; }
+
+        /// <summary>
+        /// Named values the query adds about the whole result (e.g. a total over every row).
+        /// </summary>
+        [IgnoreDataMember]
+        public IDictionary<string, object> Data { get; set; }
+
+        /// <summary>
+        /// The named value as T; default(T) when it was never set.
+        /// </summary>
+        public T GetData<T>(string name)
+        {
+            object value = null;
+            if (Data == null || !Data.TryGetValue(name, out value) || value == null) return default(T);
+            return value is T typed ? typed : (T)Convert.ChangeType(value, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
+        }
     }
 
     /// <summary>

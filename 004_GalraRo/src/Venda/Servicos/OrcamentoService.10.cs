@@ -17,6 +17,8 @@ using GalraRo.Domain.Orcamento.Entities.NH.Financeiro;
 using GalraRo.Domain.Orcamento.Entities.Venda;
 using GalraRo.Entidades.Venda;
 using GalraRo.Entidades.Venda.Orcamento;
+using SituacaoVenda = GalraRo.Comum.SituacaoVenda;
+using TipoEntrega = GalraRo.Comum.TipoEntrega;
 using GalraRo.Financeiro.Contratos.Parcelamento;
 
 namespace GalraRo.Venda.Servicos
@@ -31,7 +33,7 @@ namespace GalraRo.Venda.Servicos
            if (filial == null || filial.Oid != orc.OidFilial)
                throw new ServiceLayerException("Não foi possível obter a filial [" + orc.OidFilial + "]");
 
-           var vendedor = Vendedor.Repository.Get(orc.CodigoVendedor);
+           var vendedor = Entidades.Vendedor.Vendedor.Repository.Get(orc.CodigoVendedor);
            if (vendedor == null || vendedor.Codigo != orc.CodigoVendedor)
                throw new ServiceLayerException("Não foi possível obter o vendedor [" + orc.CodigoVendedor + "]");
 
@@ -200,7 +202,7 @@ namespace GalraRo.Venda.Servicos
                     NumeroCarga = "A",
                     SituacaoConferencia = SituacaoConferencia.ConferenciaNaoRealizada,
                     DataPrevisaoEntrega = pedido.PrevisaoEntrega,
-                    Produto = Produto.Repository.Obter(produto.Codigo, true)
+                    Produto = Entidades.Produto.Produto.Repository.Obter(produto.Codigo, true)
                 };
                 if (itemPedido.Produto == null || itemPedido.Produto?.Codigo?.TrimEnd() != produto.Codigo?.TrimEnd())
                     throw new ServiceLayerException("Não foi possível obter o produto [" + produto.Codigo + "]");
@@ -210,11 +212,11 @@ namespace GalraRo.Venda.Servicos
                 itemPedido.FatorConversaoUnidade = itemPedido.Produto.FatorConversao == null ? 1 : (decimal)itemPedido.Produto.FatorConversao.Value;
 
                 if (produto.TipoEntregaPedido?.ToUpper() == "C")
-                    itemPedido.TipoEntrega = TipoEntrega.RetiradaNoBalcaoPresencial;
+                    itemPedido.TipoEntrega = TipoEntrega.Caixa;
                 else if (produto.TipoEntregaPedido?.ToUpper() == "F")
-                    itemPedido.TipoEntrega = TipoEntrega.RetiradaNoBalcaoFuturo;
+                    itemPedido.TipoEntrega = TipoEntrega.Futura;
                 else if (produto.TipoEntregaPedido?.ToUpper() == "E")
-                    itemPedido.TipoEntrega = TipoEntrega.EntregaProgramada;
+                    itemPedido.TipoEntrega = TipoEntrega.Expedicao;
                 else
                     throw new ServiceLayerException("Tipo de entrega [" + produto.TipoEntregaPedido?.ToUpper() + "] desconhecido para Produto [" + produto.Codigo + "]");
 
@@ -372,7 +374,7 @@ namespace GalraRo.Venda.Servicos
                 parcelaPedido.FatorFinanceira = (double)carencia?.FatorFinanceira.Value;
                 parcelaPedido.FatorEmpresa = (double)carencia?.FatorEmpresa.Value;
                 parcelaPedido.Valor = parcela.Valor;
-                parcelaPedido.NumeroParcelas = (double?)parcela.QuantidadeParcelasCartao;
+                parcelaPedido.NumeroParcelas = (double)parcela.QuantidadeParcelasCartao;
                 parcelaPedido.ValorParcela = parcela.ValorParcelasCartao;
 
 

@@ -26,6 +26,9 @@ using System.ServiceModel.Activation;
 using GalraRo.Venda.Contratos;
 using GalraRo.Venda.Contratos.Orcamento;
 using GalraRo.Venda.Contratos.Orcamento.Cancelamento;
+using PedidoData = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Entidades.Venda.Pedido, GalraRo.Repositorios.Venda.Orcamento.IPedidoRepository>;
+using OrcamentoData = GalraRo.Spring.Data.DomainBase<GalraRo.Entidades.Venda.Orcamento.Orcamento, GalraRo.Repositorios.Venda.Orcamento.IOrcamentoRepository, GalraRo.Regras.Venda.Orcamento.IOrcamentoRules>;
+using ControleIntegracaoData = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Domain.Orcamento.Entities.Integracao.ControleIntegracao, GalraRo.Repositorios.Integracao.IControleIntegracaoRepository>;
 
 namespace GalraRo.Venda.Servicos
 {
@@ -45,9 +48,9 @@ namespace GalraRo.Venda.Servicos
             return new ValidarOrcamentoContract
             {
                 Inconsistencias = inconsistencias,
-                PossuiErros = inconsistencias != null && inconsistencias.Any(i => i.Tipo == TipoInconsistenciaOrcamento.Error.ToString() && (i.Inconsistencias != null && i.Inconsistencias.Any())),
-                PossuiPendencias = inconsistencias != null && inconsistencias.Any(i => i.Tipo == TipoInconsistenciaOrcamento.NotificationBlock.ToString() && ((i.Inconsistencias != null && i.Inconsistencias.Any(a => !a.Autorizado)))),
-                PossuiPerguntas = inconsistencias != null && inconsistencias.Any(i => i.Tipo == TipoInconsistenciaOrcamento.Notification.ToString() && ((i.Inconsistencias != null && i.Inconsistencias.Any(a => !a.Autorizado))))
+                PossuiErros = inconsistencias != null && inconsistencias.Any(i => i.Tipo == TipoInconsistenciaOrcamento.ERRO.ToString() && (i.Inconsistencias != null && i.Inconsistencias.Any())),
+                PossuiPendencias = inconsistencias != null && inconsistencias.Any(i => i.Tipo == TipoInconsistenciaOrcamento.PENDENCIA.ToString() && ((i.Inconsistencias != null && i.Inconsistencias.Any(a => !a.Autorizado)))),
+                PossuiPerguntas = inconsistencias != null && inconsistencias.Any(i => i.Tipo == TipoInconsistenciaOrcamento.PERGUNTA.ToString() && ((i.Inconsistencias != null && i.Inconsistencias.Any(a => !a.Autorizado))))
             };
         }
 

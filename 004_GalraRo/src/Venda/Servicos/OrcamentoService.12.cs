@@ -15,6 +15,8 @@ using GalraRo.Entidades.Empresa;
 using GalraRo.Entidades.Venda;
 using GalraRo.Entidades.Venda.Faturamento;
 using GalraRo.Entidades.Venda.Orcamento;
+using SituacaoVenda = GalraRo.Comum.SituacaoVenda;
+using SituacaoFaturamento = GalraRo.Comum.SituacaoDeFaturamentoItemPedido;
 using GalraRo.Empresa.Contratos;
 using GalraRo.Infrastructure.CC.Core.Net;
 using GalraRo.Integracao.Contratos;
@@ -300,7 +302,7 @@ namespace GalraRo.Venda.Servicos
                 if (item.Quantidade != itemPedido.Quantidade) throw new DomainLayerException($"Quantidade do item do filtro [{item.Quantidade}] é diferente da quantidade do item do pedido  [{itemPedido.Quantidade}] - Índice: {count}");
                 if ((itemPedido.SituacaoConferencia != SituacaoConferencia.AguardandoConferencia) && 
                     (itemPedido.SituacaoConferencia != SituacaoConferencia.EmProcessoDeSeparacao) && 
-                    itemPedido.SituacaoConferencia != SituacaoConferencia.ParcialConferido)
+                    itemPedido.SituacaoConferencia != SituacaoConferencia.ParcialmenteConferido)
                     throw new DomainLayerException($"Item do Pedido [{itemPedido.Codigo}] não está \"Aguardando conferência\" ou \"Parcialmente Conferido\" ou \"Em Processo De Separação\" - Índice: {count}");
                 if (itemPedido.SituacaoFaturamento != SituacaoFaturamento.NaoFaturado) throw new DomainLayerException($"Item do Pedido [{itemPedido.Codigo}] não está como \"Não Faturado\"- Índice: {count}");
 

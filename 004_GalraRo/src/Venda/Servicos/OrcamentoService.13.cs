@@ -30,6 +30,14 @@ using System.Data;
 using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Activation;
+using AditivoRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Entidades.Comum.Aditivo, GalraRo.Repositorios.Comum.IAditivoRepository>;
+using CargaTransporteRepository = GalraRo.Spring.Data.DomainBaseNoRules<GalraRo.Entidades.Transporte.CargaTransporte, GalraRo.Repositorios.Transporte.ICargaTransporteRepository>;
+using ChaveUnicaRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Domain.Orcamento.Entities.Comum.ChaveUnica, GalraRo.Domain.Orcamento.Interfaces.Repositories.Comum.IChaveUnicaRepository>;
+using ItemFaturadoRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Entidades.Venda.Faturamento.ItemFaturado, GalraRo.Repositorios.Venda.Orcamento.IItemFaturadoRepository>;
+using ItemPedidoRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Entidades.Venda.ItemPedido, GalraRo.Repositorios.Venda.Orcamento.IItemPedidoRepository>;
+using ParametroRepository = GalraRo.Spring.Data.DomainBase<GalraRo.Entidades.Comum.Parametro, GalraRo.Repositorios.Comum.IParametroRepository, GalraRo.Regras.Comum.IParametroRules>;
+using PedidoEcommerceRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Entidades.Venda.Orcamento.PedidoECommerce, GalraRo.Repositorios.Venda.Orcamento.IPedidoECommerceRepository>;
+using PedidoRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Entidades.Venda.Pedido, GalraRo.Repositorios.Venda.Orcamento.IPedidoRepository>;
 
 namespace GalraRo.Venda.Servicos
 {

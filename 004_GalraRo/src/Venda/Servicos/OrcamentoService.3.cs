@@ -17,6 +17,7 @@
     using System.Data;
     using System.Linq;
     using LegadoOrcamento = GalraRo.Entidades.Venda.Orcamento.Orcamento;
+    using SituacaoVenda = GalraRo.Comum.SituacaoVenda;
 
 namespace GalraRo.Venda.Servicos
 {

@@ -15,7 +15,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Generic;
 using System.ServiceModel;
-//TMP using GalraRo.Application.Orcamento.Interfaces.CapacidadeCarga;
+using GalraRo.Application.Orcamento.Interfaces.CapacidadeCarga;
 using GalraRo.Core.Exceptions;
 using GalraRo.Comum;
 using GalraRo.Integracao.Contratos;
@@ -67,7 +67,7 @@ namespace GalraRo.Venda.Servicos
         /// </summary>
         public DateTime? ObterDataPrevistaOuDataMarcadaItemOrcamento(int? numeroOrcamento, int identificadorItem)
         {
-            return DomainBaseRepository<ItemPedido, Repositorios.Venda.Orcamento.IItemPedidoRepository>.Repository.ObterDataPrevistaOuDataMarcadaItem(numeroOrcamento.GetValueOrDefault(), identificadorItem);
+            return DomainBaseRepository<ItemPedido, GalraRo.Repositorios.Venda.Orcamento.IItemPedidoRepository>.Repository.ObterDataPrevistaOuDataMarcadaItem(numeroOrcamento.GetValueOrDefault(), identificadorItem);
         }
 
         public ItensTotaisOrcamentoContract DefinirDataPrevisaoEntregaItemOrcamento(string identificadorOrcamento, int identificador, DateTime? dataPrevisaoEntrega)
@@ -271,7 +271,7 @@ namespace GalraRo.Venda.Servicos
 
             // The purchase order is set through the quote rules, and nothing is sent back to the
             // caller.
-            DomainBase<Orcamento, Repositorios.Venda.Orcamento.IOrcamentoRepository, IOrcamentoRules>.Rules.DefinirPedidoCompraOrcamento(orcamento, pedidoCompra);
+            DomainBase<Orcamento, GalraRo.Repositorios.Venda.Orcamento.IOrcamentoRepository, IOrcamentoRules>.Rules.DefinirPedidoCompraOrcamento(orcamento, pedidoCompra);
         }
 
         public ParcelasItensTotaisOrcamentoContract DefinirPercentualDesconto(string identificadorOrcamento, double? percentualDesconto)

@@ -1,9 +1,11 @@
+using GalraRo.Comum;
 using GalraRo.Comum.Contratos;
 using GalraRo.Core;
 using GalraRo.Core.Exceptions;
 using GalraRo.Data.Pagging;
 using GalraRo.Entidades.Comum;
 using GalraRo.Entidades.Venda.Orcamento;
+using SituacaoVenda = GalraRo.Comum.SituacaoVenda;
 using GalraRo.Regras.Venda.Orcamento;
 using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Spring.Data;
@@ -276,7 +278,7 @@ namespace GalraRo.Venda.Servicos
                                             contract.MotivoLiberacaoPendencia,
                                             string.Format("{0},{1},{2}",
                                                 TipoInconsistenciaOrcamento.Desconto,
-                                                TipoInconsistenciaOrcamento.Pendencia,
+                                                TipoInconsistenciaOrcamento.PENDENCIA,
                                                 TipoInconsistenciaOrcamento.PeriodoLiberacao));
 
                 // When errors remain the quote is not saved, but it is still transformed and
@@ -382,7 +384,7 @@ namespace GalraRo.Venda.Servicos
         public PageMessage<GalraRo.Venda.Contratos.Orcamento.Cliente.IndicadorContract> ListarIndicadores(GalraRo.Venda.Contratos.Orcamento.Cliente.FiltrosIndicadorContract filtros)
         {
             Orcamento orcamento = _ObterOrcamentoPeloIdentificador(filtros.IdentificadorOrcamento);
-            PageMessage<GalraRo.Entidades.Cliente.Indicador> response = Entidades.Venda.Orcamento.Indicador.Repository.Listar(orcamento, filtros);
+            PageMessage<GalraRo.Entidades.Cliente.Indicador> response = Entidades.Cliente.Indicador.Repository.Listar(orcamento, filtros);
             return response != null ? response.Transform<PageMessage<GalraRo.Venda.Contratos.Orcamento.Cliente.IndicadorContract>>() : null;
         }
 

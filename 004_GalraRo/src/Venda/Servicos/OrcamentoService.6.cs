@@ -271,7 +271,7 @@ namespace GalraRo.Venda.Servicos
             var objeto = orcamento.Transform<EntregaContract>();
 
             // Trabalha Expedição Expressa Sem Intervenção
-            if (orcamento.TipoOrcamento == TiposOrcamento.VENDA)
+            if (orcamento.TipoOrcamento == TiposOrcamento.Venda)
             {
                 // The parameter is inverted: express shipping is seller-driven unless the branch
                 // parameter equals "S". A missing or any other value counts as seller-driven.

@@ -7,6 +7,7 @@ using GalraRo.Domain.Orcamento.Contracts.CapacidadeCarga;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento;
 using GalraRo.Entidades.Comum;
 using GalraRo.Entidades.Venda.Orcamento;
+using SituacaoVenda = GalraRo.Comum.SituacaoVenda;
 using GalraRo.Integracao.Contratos;
 using GalraRo.Repositorios.Cliente;
 using GalraRo.Repositorios.Venda.Orcamento;
@@ -55,7 +56,7 @@ namespace GalraRo.Venda.Servicos
                             lock (clienteOrcamento)
                             {
                                 bool clienteSalvoComSucesso = false;
-                                clienteOrcamento.SalvarCliente(clienteContract, ref clienteSalvoComSucesso);
+                                clienteOrcamento.SalvarCliente(clienteContract, out clienteSalvoComSucesso);
                                 // The success flag set by SalvarCliente is passed on, so the quote
                                 // knows whether the customer was actually persisted.
                                 orcamento.AtualizarCliente(clienteOrcamento.Codigo, false, null, null, !_SilenciarWarning, "", clienteSalvoComSucesso);

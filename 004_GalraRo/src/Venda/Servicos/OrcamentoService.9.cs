@@ -23,7 +23,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using GalraRo.Domain.Orcamento.Contracts.Fiscal;
-//TMP using GalraRo.Fiscal.Servicos;
+using GalraRo.Fiscal.Servicos;
 using Spring.Transaction.Interceptor;
 
 namespace GalraRo.Venda.Servicos
@@ -91,9 +91,9 @@ namespace GalraRo.Venda.Servicos
 
             Entidades.Produto.Produto produto = null;
             if (obterPelaReferencia)
-                produto = Produto.Repository.ObterPorReferencia(referenciaProduto);
+                produto = Entidades.Produto.Produto.Repository.ObterPorReferencia(referenciaProduto);
             else
-                produto = Produto.Repository.Obter(codigoProduto, true);
+                produto = Entidades.Produto.Produto.Repository.Obter(codigoProduto, true);
 
             if (produto == null)
                 throw new NullReferenceException("Produto [" + (obterPelaReferencia ? "Ref: " + referenciaProduto : codigoProduto) + "] não foi localizado.");
@@ -189,16 +189,16 @@ namespace GalraRo.Venda.Servicos
             if (itemPedido.Pedido.Situacao != SituacaoVenda.Incluido && itemPedido.Pedido.Situacao != SituacaoVenda.Aprovado && itemPedido.Pedido.Situacao != SituacaoVenda.Carregado)
                 throw new System.ApplicationException(string.Format("Pedido [{0}] com a situação da venda inválida[1]. - Situação atual [{1}]", itemPedido.Pedido.Numero, itemPedido.Pedido.Situacao));
 
-            if (itemPedido.Pedido.SituacaoConferencia != SituacaoConferencia.Ausente && itemPedido.Pedido.SituacaoConferencia != SituacaoConferencia.Parcial && itemPedido.Pedido.SituacaoConferencia != SituacaoConferencia.SemLotePendente)
+            if (itemPedido.Pedido.SituacaoConferencia != (int)SituacaoConferencia.Ausente && itemPedido.Pedido.SituacaoConferencia != (int)SituacaoConferencia.ParcialmenteConferido && itemPedido.Pedido.SituacaoConferencia != (int)SituacaoConferencia.SemLotePendente)
                 throw new System.ApplicationException(string.Format("Pedido [{0}] com a situação da conferência inválida[1]. - Situação atual [{1}]", itemPedido.Pedido.Numero, itemPedido.Pedido.SituacaoConferencia));
 
-            if (itemPedido.SituacaoFaturamento != SituacaoFaturamentoItem.Aberto)
+            if (itemPedido.SituacaoFaturamento != SituacaoDeFaturamentoItemPedido.NaoFaturado)
                 throw new System.ApplicationException(string.Format("Item pedido [{0}] com a situação do faturamento inválida. - Situação atual [{1}]", itemPedido.Codigo, itemPedido.SituacaoFaturamento));
 
             if (!string.IsNullOrEmpty(itemPedido.Pedido.SituacaoManutencao.Trim()))
                 throw new System.ApplicationException(string.Format("Pedido [{0}] em uso.", itemPedido.Pedido.Numero));
 
-            if (itemPedido.SituacaoConferencia != SituacaoConferencia.Ausente && itemPedido.SituacaoConferencia != SituacaoConferencia.Parcial)
+            if (itemPedido.SituacaoConferencia != SituacaoConferencia.Ausente && itemPedido.SituacaoConferencia != SituacaoConferencia.ParcialmenteConferido)
                 throw new System.ApplicationException(string.Format("Item pedido [{0}] com a situação da conferência inválida[1]. - Situação atual [{1}]", itemPedido.Codigo, itemPedido.SituacaoConferencia));
 
             if (!string.IsNullOrEmpty(itemFaturado.SituacaoManutencao.Trim()))
@@ -255,7 +255,7 @@ namespace GalraRo.Venda.Servicos
                     double novaQuantidade = itemFaturado.Quantidade - reservaLote.Quantidade;
                     itemPedido.Quantidade = novaQuantidade;
                     itemFaturado.Quantidade = novaQuantidade;
-                    itemPedido.SituacaoConferencia = SituacaoConferencia.Parcial;
+                    itemPedido.SituacaoConferencia = SituacaoConferencia.ParcialmenteConferido;
                     ItemPedido.Repository.SaveOrUpdate(itemPedido);
                     ItemPedido.Repository.Flush();
 

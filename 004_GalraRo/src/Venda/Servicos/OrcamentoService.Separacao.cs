@@ -27,6 +27,12 @@ using Spring.Transaction.Interceptor;
 using System.Runtime.Remoting.Messaging;
 using Spring.Expressions;
 using GalraRo.Entidades;
+using ConfereSaidaComLoteRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Entidades.Produto.Lote.ConfereSaidaComLote, GalraRo.Repositorios.Produto.Lote.IConfereSaidaComLoteRepository>;
+using ConfereSemLoteRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Entidades.Produto.Lote.ConfereSemLote, GalraRo.Repositorios.Produto.Lote.IConfereSemLoteRepository>;
+using ItemFaturadoRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Entidades.Venda.Faturamento.ItemFaturado, GalraRo.Repositorios.Venda.Orcamento.IItemFaturadoRepository>;
+using ItemPedidoEmpenhoRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Entidades.Venda.ItemPedidoEmpenho, GalraRo.Repositorios.Venda.Orcamento.IItemPedidoEmpenhoRepository>;
+using ItemPedidoRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Entidades.Venda.ItemPedido, GalraRo.Repositorios.Venda.Orcamento.IItemPedidoRepository>;
+using ReservaLoteProdutoRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Entidades.Produto.Lote.ReservaLoteProduto, GalraRo.Repositorios.Produto.Lote.IReservaLoteProdutoRepository>;
 
 namespace GalraRo.Venda.Servicos
 {
@@ -162,7 +168,7 @@ namespace GalraRo.Venda.Servicos
             {
                 if (itemPedido.ItemCompletamenteConferido())
                 {
-                    itemPedido.SituacaoConferencia = SituacaoConferencia.ConferidaCompleto;
+                    itemPedido.SituacaoConferencia = SituacaoConferencia.Conferido;
                     ItemPedidoRepository.Repository.SaveOrUpdate(itemPedido);
                     ItemPedidoRepository.Repository.Flush();
                 }
@@ -205,7 +211,7 @@ namespace GalraRo.Venda.Servicos
                         itemFaturado.Quantidade = itemPedido.ReservaLote.Sum(l => l.Quantidade);
                         itemPedido.SituacaoConferencia = lotesOriginalConferido.Any(l => l.QuantidadeConferido == 0)
                             ? SituacaoConferencia.EmConferencia
-                            : SituacaoConferencia.ConferidaCompleto;
+                            : SituacaoConferencia.Conferido;
 
                         //atualizar item pedido qtd nota fiscal atributo 1350
                         itemPedidoEmpenhOriginal = ItemPedidoEmpenhoRepository.Repository.ObterPorItemPedido(itemPedido.Codigo);
@@ -222,7 +228,7 @@ namespace GalraRo.Venda.Servicos
                     {
                         itemPedido.Quantidade = quantidadeSeparadaProduto;
                         itemFaturado.Quantidade = quantidadeSeparadaProduto;
-                        itemPedido.SituacaoConferencia = SituacaoConferencia.ConferidaCompleto;
+                        itemPedido.SituacaoConferencia = SituacaoConferencia.Conferido;
 
                         //atualizar item pedido qtd nota fiscal atributo 1350
                         itemPedidoEmpenhOriginal = ItemPedidoEmpenhoRepository.Repository.ObterPorItemPedido(itemPedido.Codigo);
@@ -380,7 +386,7 @@ namespace GalraRo.Venda.Servicos
                 itemPedido.SituacaoConferencia = confirmarSemLoteAuxiliar.QtdConferido == 0
                     ? SituacaoConferencia.Pendente
                     : itemPedido.ItemCompletamenteConferido()
-                        ? SituacaoConferencia.ConferidaCompleto
+                        ? SituacaoConferencia.Conferido
                         : SituacaoConferencia.EmConferencia;
 
                 ItemPedidoRepository.Repository.SaveOrUpdate(itemPedido);
@@ -430,7 +436,7 @@ namespace GalraRo.Venda.Servicos
                         ConfereSaidaComLoteRepository.Repository.Delete(confirmarSaidaLoteAuxiliarDel);
                 }
 
-                itemPedido.Pedido.SituacaoConferencia = (int)SituacaoConferencia.ConferidaCompleto;
+                itemPedido.Pedido.SituacaoConferencia = (int)SituacaoConferencia.Conferido;
                 ItemPedidoRepository.Repository.SaveOrUpdate(itemPedido);
                 ItemPedidoRepository.Repository.Flush();
             }

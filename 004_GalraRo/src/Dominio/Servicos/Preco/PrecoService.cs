@@ -5,6 +5,7 @@ using System.Linq;
 using System.ServiceModel;
 
 using GalraRo.Application.Orcamento.Interfaces.AgendamentoServico;
+using GalraRo.Common.Constants;
 using GalraRo.Core;
 using GalraRo.Core.Exceptions;
 using GalraRo.Data;
@@ -48,7 +49,7 @@ namespace GalraRo.Dominio.Servicos.Preco
             try
             {
                 var agendamento = DomainBaseRepository<AgendamentoServico, IAgendamentoServicoRepository>.Repository
-                    .SelectQuery(p => p.Id == idAgendamento).List().FirstOrDefault();
+                    .SelectQuery<AgendamentoServico>(p => p.Id == idAgendamento).List().FirstOrDefault();
 
                 if (agendamento == null) throw new DomainLayerException($"Não foi possível encontrar agendamento com ID = {idAgendamento}");
 
@@ -172,7 +173,7 @@ namespace GalraRo.Dominio.Servicos.Preco
                 // id therefore still costs one query before the error is thrown.
                 var listaPrecoFuturo = ObterListaPrecoFuturo();
 
-                var agendamentoServico = DomainBaseRepository<AgendamentoServico, IAgendamentoServicoRepository>.Repository.SelectQuery(p => p.Id == idAgendamento).List().FirstOrDefault();
+                var agendamentoServico = DomainBaseRepository<AgendamentoServico, IAgendamentoServicoRepository>.Repository.SelectQuery<AgendamentoServico>(p => p.Id == idAgendamento).List().FirstOrDefault();
 
                 if (agendamentoServico == null) throw new DomainLayerException($"Não foi possível encontrar agendamento com ID = {idAgendamento}");
 
@@ -202,9 +203,9 @@ namespace GalraRo.Dominio.Servicos.Preco
                             // Oid. Max throws if the product has no survey, and that exception is
                             // not a DomainLayerException, so it is not turned into an error
                             // response.
-                            int oidPesquisa = DomainBaseRepository<Pesquisa, IPesquisaRepository>.Repository.SelectQuery(p => p.CodigoExterno == Item.CodPro).List().Max(x => x.Oid);
+                            int oidPesquisa = DomainBaseRepository<Pesquisa, IPesquisaRepository>.Repository.SelectQuery<Pesquisa>(p => p.CodigoExterno == Item.CodPro).List().Max(x => x.Oid);
 
-                            var pesquisa = DomainBaseRepository<Pesquisa, IPesquisaRepository>.Repository.SelectQuery(p => p.Oid == oidPesquisa).List().FirstOrDefault();
+                            var pesquisa = DomainBaseRepository<Pesquisa, IPesquisaRepository>.Repository.SelectQuery<Pesquisa>(p => p.Oid == oidPesquisa).List().FirstOrDefault();
 
                             InserirHistoricoProduto(Item.CodPro, pesquisa.ValorCusto);
 
@@ -353,10 +354,10 @@ namespace GalraRo.Dominio.Servicos.Preco
             {
                 // Due changes are matched on the exact calendar date. A run that skips a day never
                 // picks up that day's rows, because only DataPrevista equal to today is selected.
-                lista = DomainBaseRepository<PrecoFuturo, IPrecoFuturoRepository>.Repository.SelectQuery(x => x.DataPrevista == DateTime.Now.Date).List();
+                lista = DomainBaseRepository<PrecoFuturo, IPrecoFuturoRepository>.Repository.SelectQuery<PrecoFuturo>(x => x.DataPrevista == DateTime.Now.Date).List();
             }
             else
-                lista = DomainBaseRepository<PrecoFuturo, IPrecoFuturoRepository>.Repository.SelectQuery(x => x.DataPrevista == DateTime.Now.Date && x.AreaVenda <= AreaNacional).List();
+                lista = DomainBaseRepository<PrecoFuturo, IPrecoFuturoRepository>.Repository.SelectQuery<PrecoFuturo>(x => x.DataPrevista == DateTime.Now.Date && x.AreaVenda <= AreaNacional).List();
 
             return lista;
         }
@@ -365,7 +366,7 @@ namespace GalraRo.Dominio.Servicos.Preco
         {
             var precoAtualizado = false;
 
-            ProdutoAreaVenda produtoAreaVenda = DomainBaseRepository<ProdutoAreaVenda, IProdutoAreaVendaRepository>.Repository.SelectQuery(p => p.Produto.Codigo == itemPrecoFuturo.CodPro && p.AreaVenda.Codigo == itemPrecoFuturo.AreaVenda).List().FirstOrDefault();
+            ProdutoAreaVenda produtoAreaVenda = DomainBaseRepository<ProdutoAreaVenda, IProdutoAreaVendaRepository>.Repository.SelectQuery<ProdutoAreaVenda>(p => p.Produto.Codigo == itemPrecoFuturo.CodPro && p.AreaVenda.Codigo == itemPrecoFuturo.AreaVenda).List().FirstOrDefault();
 
             // This check repeats the caller's area test on the stored row. FirstOrDefault returns
             // null when the product has no row for this area, so the member access throws here.

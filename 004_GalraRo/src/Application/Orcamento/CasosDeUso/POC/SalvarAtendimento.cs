@@ -22,14 +22,10 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.POC
             // Codigo is read after Save, which lets NHibernate assign the identifier.
             transactionContext.Commit();
 
-            return new ResultadoOperacao<SalvarAtendimentoOutput>
+            return ResultadoOperacao<SalvarAtendimentoOutput>.Sucesso(new SalvarAtendimentoOutput
             {
-                Resultado = new SalvarAtendimentoOutput
-                {
-                    AtendimentoId = atendimento.Codigo
-                },
-                Status = StatusOperacao.Sucesso
-            };
+                AtendimentoId = atendimento.Codigo
+            });
         }
     }
 

@@ -1,7 +1,6 @@
 using GalraRo.Core;
 using GalraRo.Core.Services.Exceptions;
 using GalraRo.Domain.Orcamento.Contracts;
-using GalraRo.Domain.Orcamento.Contracts.Produto.AgendamentoServico;
 using System.ServiceModel;
 
 namespace GalraRo.Application.Orcamento.Interfaces.AgendamentoServico

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using GalraRo.Comum;
 using GalraRo.Core;
+using GalraRo.Core.Reflection;
+using GalraRo.Produto.Contratos;
 
 namespace GalraRo.Venda.Contratos.Orcamento.Produto
 {
@@ -42,6 +44,8 @@ namespace GalraRo.Venda.Contratos.Orcamento.Produto
         public bool EntregaPosterior { get; set; }
         public bool EstoqueProdutoDisponivel { get; set; }
         public int Identificador { get; set; }
+        [Map("Produto.Imagens")]
+        public IList<ImagemProdutoContract> Imagens { get; set; }
         public int Index { get; set; }
         public string LocalizacaoEstoque { get; set; }
         public double? MenorFracaoVenda { get; set; }
@@ -62,6 +66,8 @@ namespace GalraRo.Venda.Contratos.Orcamento.Produto
         public double QuantidadeEstoque { get; set; }
         public string QuantidadeEstoqueFormatado { get; set; }
         public double? QuantidadeFaltante { get; set; }
+        [Map("Produto.Referencia")]
+        public string ReferenciaProduto { get; set; }
         public IList<LoteProdutoContract> ReservaLote { get; set; }
         public string StatusProduto { get; set; }
         public string TextoTecnico { get; set; }

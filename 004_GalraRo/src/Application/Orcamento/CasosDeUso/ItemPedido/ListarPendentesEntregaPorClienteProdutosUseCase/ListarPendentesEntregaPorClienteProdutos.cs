@@ -1,4 +1,5 @@
 using GalraRo.Application.Orcamento.CasosDeUso.DB;
+using GalraRo.Comum;
 using GalraRo.Core;
 using GalraRo.Entidades.Venda;
 using NHibernate;
@@ -32,8 +33,8 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.ItemPedido.ListarPendentesEnt
                     .JoinAlias(() => item.Pedido, () => pedido)
                     .JoinAlias(() => pedido.TipoOperacao, () => tipoOperacao)
                     .JoinAlias(() => item.Produto, () => produto)
-                    .Where(() => item.SituacaoFaturamento == SituacaoFaturamentoItem.NaoFaturado)
-                    .Where(() => pedido.Situacao == SituacaoPedido.EmAtendimento)
+                    .Where(() => item.SituacaoFaturamento == SituacaoDeFaturamentoItemPedido.NaoFaturado)
+                    .Where(() => pedido.Situacao == SituacaoVenda.AguardandoFaturamento)
                     .WhereRestrictionOn(() => tipoOperacao.HierarquiaNumero)
                         .IsInsensitiveLike("2", MatchMode.Start)
                     .Where(() => pedido.Cliente.Codigo == input.CodigoCliente)

@@ -18,6 +18,7 @@ using GalraRo.Data.Pagging;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Infrastructure.CC.Core;
+using GalraRo.Produto.Contratos;
 using GalraRo.Integracao.Fenix;
 using GalraRo.Venda;
 using System;
@@ -70,7 +71,7 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AdicionarItemUseCas
                     ProdutoJaAdicionado(itens, produto.Codigo);
 
                 ItemOrcamento itemVenda = null;
-                if (produtoJaAdicionado && produto.AcaoProdutoRepetido == AcaoProdutoRepetido.SomarQuantidade)
+                if (produtoJaAdicionado && produto.AcaoProdutoRepetido == AcaoProdutoRepetido.IncrementarQuantidade)
                 {
                     // For tinted paint only the line whose Classe is "itempedidovenda"
                     // (case-insensitive) is taken, and the last matching line wins when several
@@ -118,7 +119,7 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AdicionarItemUseCas
 
                 // Index is the 1-based position of the item as the last line: with 3 lines after
                 // adding, the item gets Index 3.
-                if (atualizarIndices) itemVenda.Index = orcamento.ItensOrcamento_(reload: false).Count;
+                if (atualizarIndices) itemVenda.Index = orcamento.ItensOrcamento_(false).Count;
 
                 if (!string.IsNullOrEmpty(produto.Ambiente)) itemVenda.AtualizarAmbiente(produto.Ambiente);
 
@@ -127,7 +128,7 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AdicionarItemUseCas
                 // not listed twice.
                 if (itemVenda.VendaSobEncomenda)
                 {
-                    if (!produtoJaAdicionado || produto.AcaoProdutoRepetido != AcaoProdutoRepetido.SomarQuantidade || !vendaSobEncomenda)
+                    if (!produtoJaAdicionado || produto.AcaoProdutoRepetido != AcaoProdutoRepetido.IncrementarQuantidade || !vendaSobEncomenda)
                     {
                         orcamento._mensagemProdutoIncluidoSobEncomenda = orcamento._mensagemProdutoIncluidoSobEncomenda.ConcatenarComQuebraLinha($"&nbsp;&nbsp;- {itemVenda.CodigoProduto}");
                     }

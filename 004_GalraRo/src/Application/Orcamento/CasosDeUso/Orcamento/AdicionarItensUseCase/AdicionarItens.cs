@@ -6,10 +6,8 @@ using GalraRo.Comum;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Entidades.Venda;
-using GalraRo.Entidades.Venda.Clientes;
 using GalraRo.Core;
 using GalraRo.Core.Exceptions;
-using GalraRo.Core.Extensions;
 using GalraRo.Core.Logging;
 
 using System.Text;
@@ -30,6 +28,7 @@ using NHibernate;
 using GalraRo.Application.Orcamento.CasosDeUso.ItemPedido.ObterEstoqueFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamentoUseCase;
 using GalraRo.Application.Orcamento.CasosDeUso.Pedido.ObterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamentoUseCase;
 using GalraRo.Infrastructure.CC.Core;
+using GalraRo.Produto.Contratos;
 using GalraRo.Application.Orcamento.CasosDeUso.ItemPedido.DefinirQuantidadeUseCase;
 using GalraRo.Integracao.Fenix;
 
@@ -81,8 +80,7 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AdicionarItensUseCa
                         ItemOrcamento itemOrcamento = null;
 
                         // With DefinirPreco and no source system, every product is added on its
-                        // own with prices set, and the repeat and tint rules are skipped. This
-                        // path passes neither the quote nor the system to AdicionarItem.
+                        // own with prices set, and the repeat and tint rules are skipped.
                         if (input.DefinirPreco && input.Sistema == SistemaMU.NENHUM)
                         {
                             // Only an empty code is rejected here; a null code gets past this
@@ -96,7 +94,8 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AdicionarItensUseCa
                                 Produto = produto,
                                 AtualizarTotais = false,
                                 AtualizarIndices = true,
-                                DefinirPrecos = input.DefinirPreco
+                                DefinirPrecos = input.DefinirPreco,
+                                Orcamento = orcamento
                             },
                         obterListaItensAtualizada,
                         atualizarListaItens,
@@ -118,7 +117,7 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AdicionarItensUseCa
                             // Repeated products never create a new line. A plain product matches
                             // the last line with the same code. A tinted one matches the last
                             // sales-order line with the same tint product and colour code.
-                            if (produto.AcaoProdutoRepetido == AcaoProdutoRepetido.INCREMENTAR_QUANTIDADE)
+                            if (produto.AcaoProdutoRepetido == AcaoProdutoRepetido.IncrementarQuantidade)
                             {
                                 itemOrcamento = ((produto.CorTinta == null)
                             ? itensExistentes.LastOrDefault(i => i.Codigo == produto.Codigo)

@@ -44,7 +44,7 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AdicionarItensWrapp
                     new AtualizarAlertasEntregaPendenteUseCase.AtualizarAlertasEntregaPendente(),
                     new Parametro.ObterParametroUseCase.ObterParametro(),
                     new ItemPedido.ListarPendentesEntregaPorClienteProdutosUseCase.ListarPendentesEntregaPorClienteProdutos(),
-                    new DB.GetSession().Abrir(),
+                    new DB.GetSession()._(),
                     new AtualizarListaEstoqueProdutoUseCase.AtualizarListaEstoqueProduto(),
                     new ItemPedido.ObterEstoqueFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamentoUseCase.ObterEstoqueFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamento(),
                     new Pedido.ObterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamentoUseCase.ObterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamento(),

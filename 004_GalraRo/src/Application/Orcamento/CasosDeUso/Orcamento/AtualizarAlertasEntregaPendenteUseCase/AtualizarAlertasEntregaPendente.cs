@@ -8,7 +8,6 @@ using GalraRo.Infrastructure.CC.Core;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Venda;
 using GalraRo.Comum;
-using GalraRo.Entidades.Venda.Clientes;
 using static GalraRo.Application.Orcamento.CasosDeUso.ItemPedido.ListarPendentesEntregaPorClienteProdutosUseCase.ListarPendentesEntregaPorClienteProdutos;
 using NHibernate;
 
@@ -62,7 +61,7 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AtualizarAlertasEnt
                     // Only the first line with that product code is flagged, so a product repeated
                     // across several lines gets the alert on one of them.
                     var itemOrcamento = itens.FirstOrDefault(i => i.Codigo == itemPedido.Produto.Codigo);
-                    itemOrcamento?.AdicionarAlerta(TipoAlertaItemOrcamento.ENTREGA_PENDENTE, "Entrega pendente");
+                    itemOrcamento?.AdicionarAlerta(TipoAlertaItemOrcamento.Critico, "Entrega pendente");
                 }
         
                 return ResultadoOperacao<AtualizarAlertasEntregaPendenteOutput>

@@ -1,7 +1,6 @@
 using GalraRo.Application.Orcamento.CasosDeUso.ItemPedido.ObterEstoqueFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamentoUseCase;
 using GalraRo.Application.Orcamento.CasosDeUso.Pedido.ObterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamentoUseCase;
 using GalraRo.Core;
-using GalraRo.Core.Extensions;
 using GalraRo.Entidades.Venda.Orcamento;
 using NHibernate;
 using System;

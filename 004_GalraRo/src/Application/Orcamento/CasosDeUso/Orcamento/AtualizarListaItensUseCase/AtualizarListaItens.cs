@@ -3,10 +3,8 @@ using GalraRo.Application.Orcamento.CasosDeUso.Parametro.ObterParametroUseCase;
 
 using GalraRo.Core;
 using GalraRo.Data.Pagging;
-using GalraRo.Entidades.Devolucao;
 using GalraRo.Entidades.Produto;
 using GalraRo.Entidades.Venda.Orcamento;
-using GalraRo.Entidades.Venda.Pedido;
 using GalraRo.Integracao.Fenix;
 using NHibernate;
 using System;

@@ -1,7 +1,6 @@
 using GalraRo.Application.Orcamento.CasosDeUso.Parametro.ObterParametroUseCase;
 using GalraRo.Comum;
 using GalraRo.Core;
-using GalraRo.Dominio.Venda.Contratos.Orcamento;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Venda.Contratos.Orcamento;
 using NHibernate;
@@ -9,11 +8,6 @@ using System;
 
 namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.CalcularTotaisSolicitadosTotaisPendentesUseCase
 {
-    public interface ICalcularTotaisSolicitadosTotaisPendentes
-    {
-        ResultadoOperacao<CalcularTotaisSolicitadosTotaisPendentesOutput> Executar(CalcularTotaisSolicitadosTotaisPendentesInput input, IObterParametro obterParametro, ISession session);
-    }
-
     public class CalcularTotaisSolicitadosTotaisPendentes : ICalcularTotaisSolicitadosTotaisPendentes
     {
 

@@ -13,20 +13,6 @@ using System.Collections.Generic;
 
 namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.ObterListaItensAtualizadaUseCase
 {
-    public interface IObterListaItensAtualizada
-    {
-        ResultadoOperacao<ObterListaItensAtualizadaOutput> Executar(
-            ObterListaItensAtualizadaInput input
-            , IAtualizarListaItens atualizarListaItens
-            , IAtualizarAlertasEntregaPendente atualizarAlertasEntregaPendente
-            , IObterParametro obterParametro
-            , ItemPedido.ListarPendentesEntregaPorClienteProdutosUseCase.IListarPendentesEntregaPorClienteProdutos listarPendentesEntregaPorClienteProdutos
-            , ISession session
-            , IAtualizarListaEstoqueProduto atualizarListaEstoqueProduto
-            , IObterEstoqueFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamento obterEstoqueFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamento
-            , IObterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamento obterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamento);
-    }
-
     public class ObterListaItensAtualizada : IObterListaItensAtualizada
     {
         public ResultadoOperacao<ObterListaItensAtualizadaOutput> Executar(
@@ -62,7 +48,7 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.ObterListaItensAtua
                     // The stock step receives both branch use cases, so it can limit stock figures
                     // to branches flagged for the quote grid. The result replaces the item list.
                     itens = atualizarListaEstoqueProduto.Executar(
-                    new AtualizarListaEstoqueProdutoInput { Itens = itens }
+                    new AtualizarListaEstoqueProdutoInput { Itens = itens, CodigoFilial = input.Orcamento.Filial.Codigo }
                     , obterEstoqueFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamento
                     , obterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamento
                     , session

@@ -9,15 +9,6 @@ using System;
 
 namespace GalraRo.Application.Orcamento.CasosDeUso.Parametro.ObterParametroUseCase
 {
-    public interface IObterParametro
-    {
-        ResultadoOperacao<ObterParametroOutput1> Obter(string nomeInterno, ISession session);
-        ResultadoOperacao<ObterParametroOutput1> Obter(string nomeInterno, int oid, ISession session);
-        ResultadoOperacao<ObterParametroOutput2<T>> Obter<T>(string nomeInterno, ISession session);
-        bool Igual(string nomeInterno, string valor, ISession session, bool caseSensitive = false);
-		bool Igual(string nomeInterno, int oid, string valor, ISession session, bool caseSensitive = false);
-	}
-
 	public class ObterParametro : IObterParametro
     {
         /// <summary>
@@ -41,7 +32,7 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Parametro.ObterParametroUseCa
 
             switch (tipoParametro)
             {
-                case TipoParametro.Sistema:
+                case TipoParametro.Gerais:
                     {
                         // System-level parameters are always stored against item 1, the same item
                         // the general fallback in _ObterParametro reads.

@@ -2,17 +2,13 @@ using GalraRo.Core;
 using GalraRo.Entidades.Comum;
 using GalraRo.Entidades.Empresa;
 using NHibernate;
+using NHibernate.Criterion;
 using NHibernate.Transform;
 using System;
 using System.Collections.Generic;
 
 namespace GalraRo.Application.Orcamento.CasosDeUso.Pedido.ObterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamentoUseCase
 {
-    public interface IObterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamento
-    {
-        ResultadoOperacao<ObterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamentoOutput> Executar(ObterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamentoInput input, ISession session);
-    }
-
     public class ObterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamento : IObterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamento
     {
         public ResultadoOperacao<ObterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamentoOutput> Executar(ObterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamentoInput input, ISession session)
