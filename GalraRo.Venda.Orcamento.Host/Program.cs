@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
 using System.Threading;
 using GalraRo.Spring;
 using GalraRo.Venda.Orcamento.Host.Manager;
@@ -40,9 +43,11 @@ namespace GalraRo.Venda.Orcamento.Host
                     .FirstOrDefault(i => i.IsDefined(typeof(ServiceContractAttribute), false));
                 if (contrato == null) continue;
 
+                // The service is described by its own class; each call runs on the container's object
+                // (with its transaction and context proxies), handed in by ObjetoDoContainer.
                 var nome = contrato.Name.Substring(1);
-                var servico = new ServiceHost(objeto);
-                servico.Description.Behaviors.Find<ServiceBehaviorAttribute>().InstanceContextMode = InstanceContextMode.Single;
+                var servico = new ServiceHost(ObjectFactory.GetTarget(objeto).GetType());
+                servico.Description.Behaviors.Add(new ObjetoDoContainer(id));
                 servico.Description.Behaviors.Find<ServiceBehaviorAttribute>().IncludeExceptionDetailInFaults = true;
                 servico.AddServiceEndpoint(contrato, HostManager.NetTcpBinding, host.GetWcfFullAddress() + nome);
                 servico.Description.Behaviors.Add(new ServiceMetadataBehavior());
@@ -51,6 +56,29 @@ namespace GalraRo.Venda.Orcamento.Host
                 abertos.Add(servico);
             }
             return abertos;
+        }
+
+        private class ObjetoDoContainer : IServiceBehavior, IInstanceProvider
+        {
+            private readonly string _id;
+
+            public ObjetoDoContainer(string id) => _id = id;
+
+            public object GetInstance(InstanceContext instanceContext) => ObjectFactory.GetObject(_id);
+
+            public object GetInstance(InstanceContext instanceContext, Message message) => GetInstance(instanceContext);
+
+            public void ReleaseInstance(InstanceContext instanceContext, object instance) { }
+
+            public void ApplyDispatchBehavior(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase)
+            {
+                foreach (var endpoint in serviceHostBase.ChannelDispatchers.OfType<ChannelDispatcher>().SelectMany(c => c.Endpoints))
+                    endpoint.DispatchRuntime.InstanceProvider = this;
+            }
+
+            public void AddBindingParameters(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase, Collection<ServiceEndpoint> endpoints, BindingParameterCollection bindingParameters) { }
+
+            public void Validate(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase) { }
         }
     }
 }

@@ -50,7 +50,10 @@ namespace GalraRo.Comum
         OrcamentoAguardandoProducao = 10,
 
         [StringValue(Description = "Orçamento em produção", Value = "Q")]
-        OrcamentoEmProducao = 11
+        OrcamentoEmProducao = 11,
+
+        [StringValue(Description = "Orçamento aprovado com alteração", Value = "R")]
+        OrcamentoAprovadoComAlteracao = 12
         
     }
 }

@@ -20,6 +20,9 @@ namespace GalraRo.Venda
         Transferencias = 2,
 
         [StringValue(Value = "REST", Description = "Importação REST")]
-        VendaRest = 3
+        VendaRest = 3,
+
+        [StringValue(Value = "BOR", Description = "Borracharia")]
+        Borracharia = 4
     }
 }

@@ -1,5 +1,4 @@
 using GalraRo.Cliente.Contratos;
-using GalraRo.Cliente.Drops;
 using GalraRo.Comum.Contratos;
 using GalraRo.Core;
 using GalraRo.Financeiro.Contratos;

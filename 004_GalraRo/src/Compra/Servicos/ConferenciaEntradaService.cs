@@ -43,6 +43,8 @@ using GalraRo.Domain.Orcamento.Interfaces.Repositories.Fiscal.NotaFiscal.Entrada
 
 namespace GalraRo.Compra.Servicos
 {
+    using Produto = GalraRo.Entidades.Produto.Produto;
+
     [ServiceBehavior(AddressFilterMode = AddressFilterMode.Any, InstanceContextMode = InstanceContextMode.PerCall)]
     public partial class ConferenciaEntradaService : IConferenciaEntradaService
     {
@@ -191,7 +193,7 @@ namespace GalraRo.Compra.Servicos
             return idConferePedidoLista;
         }
 
-        private Entidades.Produto.Produto ObterProdutoDaConferencia(string codigoProduto, string referenciaProduto, out bool usarReferencia)
+        private Produto ObterProdutoDaConferencia(string codigoProduto, string referenciaProduto, out bool usarReferencia)
         {
             // The reference is used only when no product code is sent and the parameter
             // WMS_CHAVE_MOVIMENTACAO is "R", in any case. A code that is sent always takes
@@ -303,10 +305,10 @@ namespace GalraRo.Compra.Servicos
             var produto = ObterProdutoDaConferencia(conferenciaEntrada.CodigoProduto, conferenciaEntrada.ReferenciaProduto, out usarReferencia);
 
             //FICHA:413080.
-            var ultimoLogOperacaoEntradaSaida = DomainBaseRepository<LogOperacaoEntradaSaida, ILogOperacaoEntradaSaidaRepository>.Repository.ObterUltimoLog(notaFiscalEntrada.Codigo, TipoNotaFiscalLogOperacaoEntradaSaida.Entrada);
+            var ultimoLogOperacaoEntradaSaida = DomainBaseRepository<LogOperacaoEntradaSaida, ILogOperacaoEntradaSaidaRepository>.Repository.ObterUltimoLog(notaFiscalEntrada.Codigo, TipoNotaFiscalLogOperacaoEntradaSaida.NotaFiscalEntrada);
             // Only the latest entry log counts. A note with no log at all is treated as not
             // awaiting conference.
-            if (ultimoLogOperacaoEntradaSaida == null || ultimoLogOperacaoEntradaSaida.SituacaoNota != SituacaoConferenciaNotaFiscal.AguardandoConferencia)
+            if (ultimoLogOperacaoEntradaSaida == null || ultimoLogOperacaoEntradaSaida.SituacaoNota != SituacaoConferenciaNotaFiscal.AguardandoConferenciaMercadoria)
                 throw new ServiceLayerException("Nota Fiscal de Entrada não está aguardando conferência.");
 
             // Items must match the product code and the unit after trimming. The unit sent in the
@@ -465,7 +467,7 @@ namespace GalraRo.Compra.Servicos
             // A note order of zero, a negative number or 7 is ignored and returns false.
             if (numeroOrdemNota > 0 && numeroOrdemNota != 7)
             {
-                var ultimoLogOperacaoEntradaSaida = DomainBaseRepository<LogOperacaoEntradaSaida, ILogOperacaoEntradaSaidaRepository>.Repository.ObterUltimoLog(numeroOrdemNota, TipoNotaFiscalLogOperacaoEntradaSaida.Entrada);
+                var ultimoLogOperacaoEntradaSaida = DomainBaseRepository<LogOperacaoEntradaSaida, ILogOperacaoEntradaSaidaRepository>.Repository.ObterUltimoLog(numeroOrdemNota, TipoNotaFiscalLogOperacaoEntradaSaida.NotaFiscalEntrada);
                 LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==>INICIO TratarNotaTotalmenteConferida - ObterUltimoLog - [{0}] - {1} ", SituacaoConferenciaNotaFiscal.ConferenciaConcluida, stopWatch.Elapsed.TotalSeconds), true);
 
                 // A note whose latest entry log already shows ConferenciaConcluida is not
@@ -804,7 +806,7 @@ namespace GalraRo.Compra.Servicos
             var logOperacaoEntradaSaida = new LogOperacaoEntradaSaida()
             {
                 NumeroOrdemNota = numeroOrdemNota,
-                TipoNF = TipoNotaFiscalLogOperacaoEntradaSaida.Entrada,
+                TipoNF = TipoNotaFiscalLogOperacaoEntradaSaida.NotaFiscalEntrada,
                 SituacaoNota = SituacaoConferenciaNotaFiscal.ConferenciaConcluida,
                 EstoqueNota = notaFiscalEntrada.IntegracaoComEstoque,
                 CodigoFilialNF = notaFiscalEntrada.Filial.Codigo,

@@ -11,8 +11,8 @@ namespace GalraRo.Fornecedor.Servicos
 	using Comum.Contratos;
 	using Entidades.Comum;
 	using Entidades.Fornecedor;
-	using Repositorios.Comum;
-	using Repositorios.Fornecedor;
+	using GalraRo.Repositorios.Comum;
+	using GalraRo.Repositorios.Fornecedor;
 	using Spring.Data;
     using Contratos;
     using Core;
@@ -103,6 +103,35 @@ namespace GalraRo.Fornecedor.Servicos
         {
             var result = DomainBaseNoRules<Entidades.Fornecedor.Fornecedor, IFornecedorRepository>.Repository.ObterFornecedoresParaOrdemDeCompra(usuarioId);
             return result != null ? result.TransformList<FornecedorContract>() : null;
+        }
+
+        /// <summary>
+        /// Suppliers for the Antecipa integration, with their addresses and phone/e-mail contacts; a
+        /// supplier lacking either contact is logged for the branch's company.
+        /// </summary>
+        public IList<SupplierContract> ObterFornecedoresParaIntegracaoAntecipa(int oidFilial, string identificadorFornecedor, System.DateTime? dataInicial, System.DateTime? dataFinal, int oidFornecedor, int pagina, int tamanhoPagina)
+        {
+            var fornecedores = DomainBaseNoRules<Entidades.Fornecedor.Fornecedor, IFornecedorRepository>.Repository.ObterFornecedoresParaIntegracaoAntecipa(identificadorFornecedor, dataInicial, dataFinal, oidFornecedor, pagina, tamanhoPagina);
+            var oidEmpresa = DomainBaseNoRules<Entidades.Empresa.Filial, GalraRo.Repositorios.Empresa.IFilialRepository>.Repository.ObterPorOid(oidFilial).OidEmpresa;
+            var telefones = new[] { Comum.TipoComunicacao.Telefone, Comum.TipoComunicacao.TelefoneCelular };
+            var suppliers = new List<SupplierContract>();
+
+            foreach (var fornecedor in fornecedores.Entities)
+            {
+                var supplier = fornecedor.Transform<SupplierContract>();
+                supplier.Addresses = fornecedor.Enderecos?.TransformList<AddressSupplierContract>();
+                supplier.Contacts = (fornecedor.Comunicacoes ?? new List<Comunicacao>())
+                    .Where(c => telefones.Contains(c.Tipo) || c.Tipo == Comum.TipoComunicacao.EmailComunicacao)
+                    .Select(c => new ContactSupplierContract { Id = c.Codigo.ToString(), Name = fornecedor.Nome, Type = c.Tipo.ToString(), Value = c.Valor })
+                    .ToList();
+
+                var achouTelefone = fornecedor.Comunicacoes?.Any(c => telefones.Contains(c.Tipo)) == true;
+                var achouEmail = fornecedor.Comunicacoes?.Any(c => c.Tipo == Comum.TipoComunicacao.EmailComunicacao) == true;
+                GravarLogAntecipacao(oidEmpresa, supplier, achouTelefone, achouEmail);
+                suppliers.Add(supplier);
+            }
+
+            return suppliers;
         }
 
         [global::Spring.Transaction.Interceptor.Transaction(IsolationLevel.ReadUncommitted)]

@@ -1,25 +1,20 @@
 using System;
 using System.Linq;
 using System.ServiceModel;
-using GalraRo.Core.DTO;
+using GalraRo.Comum.Contratos;
 using GalraRo.Core.Exceptions;
 using GalraRo.Core.Logging;
 using GalraRo.Data.Pagging;
 using GalraRo.Domain.Orcamento.Contracts.Produto.Estoque;
-using GalraRo.Entidades.DTO;
 using GalraRo.Entidades.Produto;
 using GalraRo.Entidades.Produto.Estoque;
 using GalraRo.Entidades.Produto.Preco;
-using GalraRo.Entidades.Venda.TabelaPreco;
 using GalraRo.Integracao.Contratos;
 using GalraRo.Produto.Contratos;
 using GalraRo.Produto.Contratos.Estoque;
 using GalraRo.Repositorios.Produto.Estoque;
 using GalraRo.Spring;
 using GalraRo.Spring.Data;
-using GalraRo.Spring.Library;
-using GalraRo.Spring.Library.Attributes;
-using GalraRo.Spring.Security;
 using GalraRo.Web;
 using Spring.Transaction.Interceptor;
 using GalraRo.Core;
@@ -92,7 +87,7 @@ namespace GalraRo.Produto.Servicos
             return retorno.Transform<PageMessage<ReservaProdutoContract>>();
         }
 
-        public PageMessage<ProdutoForaEstoqueContract> ListarProdutosForaEstoque(GalraRo.Venda.Contratos.Orcamento.Produto.PesquisaProdutosForaEstoqueContract filtros)
+        public PageMessage<ProdutoForaEstoqueContract> ListarProdutosForaEstoque(PesquisaProdutosForaEstoqueContract filtros)
         {
             var retorno = DomainBaseNoRules<Entidades.Produto.ProdutoForaEstoque, GalraRo.Repositorios.Produto.IProdutoRepository>.Repository.ListarProdutosForaEstoque(filtros);
             // A null repository result passes through as null instead of raising

@@ -1,4 +1,5 @@
 using GalraRo.Core;
+using GalraRo.Comum.Contratos;
 using GalraRo.Core.Services.Exceptions;
 using GalraRo.Data.Pagging;
 using GalraRo.Domain.Orcamento.Contracts.Produto.Estoque;

@@ -6,23 +6,15 @@ using System.ServiceModel;
 using GalraRo.Core.Exceptions;
 using GalraRo.Data.Pagging;
 using GalraRo.Entidades.Comum;
-using GalraRo.Entidades.DTO;
 using GalraRo.Entidades.Produto;
 using GalraRo.Entidades.Produto.Estoque;
 using GalraRo.Entidades.Produto.Lote;
 using GalraRo.Entidades.Produto.Preco;
-using GalraRo.Entidades.Venda.TabelaPreco;
 using GalraRo.Produto.Contratos.Lote;
 using GalraRo.Repositorios.Produto.Lote;
 using GalraRo.Spring.Data;
-using GalraRo.Spring.Library;
-using GalraRo.Spring.Library.Attributes;
-using GalraRo.Spring.Library.Notifications;
-using GalraRo.Spring.Library.Records;
-using GalraRo.Spring.Security;
 using Spring.Transaction.Interceptor;
 using GalraRo.Core;
-using GalraRo.Venda.Contratos.Orcamento.TabelaPreco;
 
 namespace GalraRo.Produto.Servicos
 {

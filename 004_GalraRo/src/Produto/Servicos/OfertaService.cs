@@ -2,24 +2,17 @@ using System;
 using System.Data;
 using System.Linq;
 using System.ServiceModel;
-using GalraRo.Core.DTO;
 using GalraRo.Core.Exceptions;
 using GalraRo.Data.Pagging;
 using GalraRo.Entidades.Comum;
-using GalraRo.Entidades.DTO;
 using GalraRo.Entidades.Produto;
 using GalraRo.Entidades.Produto.Preco;
 using GalraRo.Produto.Contratos.Preco;
-using GalraRo.Spring.Library;
-using GalraRo.Spring.Library.Attributes;
-using GalraRo.Spring.Security;
 using Spring.Transaction.Interceptor;
 using GalraRo.Core;
-using GalraRo.Entidades.Venda.TabelaPreco;
 using GalraRo.Spring.Data;
 using GalraRo.Regras.Produto;
 using GalraRo.Repositorios.Produto.Preco;
-using GalraRo.Repositorios.Produto.UnidadeMedida;
 
 namespace GalraRo.Produto.Servicos
 {

@@ -104,9 +104,9 @@ namespace GalraRo.Produto.Servicos
             }
 
             //Adiciona a pesquisa do Usuario na tabela
-            HistoricoPesquisa.Repository.AtualizaPesquisaProduto(oidUsuario, ((int)TipoPesquisa.Produtos).ToInt32(), CodigoClientePesq, CodigoVendedorPesq, idFiltro);
+            HistoricoPesquisa.Repository.AtualizaPesquisaProduto(oidUsuario, ((int)TipoPesquisa.Produto).ToInt32(), CodigoClientePesq, CodigoVendedorPesq, idFiltro);
             //Retorna a lista de pesquisas Anteriores do Usuario na tabela
-            var result = HistoricoPesquisa.Repository.Listar(oidUsuario, ((int)TipoPesquisa.Produtos).ToInt32(), CodigoClientePesq, CodigoVendedorPesq);
+            var result = HistoricoPesquisa.Repository.Listar(oidUsuario, ((int)TipoPesquisa.Produto).ToInt32(), CodigoClientePesq, CodigoVendedorPesq);
 
             return result?.TransformList<HistoricoPesquisaContract>();
         }

@@ -29,7 +29,7 @@ namespace GalraRo.Venda.Servicos
 
             Func<string, int?> obterAreaVendaPorVendedor = codigoVendedor =>
             {
-                var areaVenda = DomainBase<Vendedor, IVendedorRepository, IVendedorRules>.Repository.Obter(codigoVendedor)?.OidAreaVenda;
+                var areaVenda = DomainBase<Entidades.Vendedor.Vendedor, IVendedorRepository, IVendedorRules>.Repository.Obter(codigoVendedor)?.OidAreaVenda;
                 var areaVendaDePadraoDoVendedor = 07;
                 // A vendor area counts only when it is above 7 and the quote type is not
                 // "TRA_OUT". A null or lower area becomes 0, which passes the lookup to the next

@@ -26,6 +26,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.ServiceModel;
+using SituacaoVenda = GalraRo.Comum.SituacaoVenda;
 
 namespace GalraRo.Venda.Servicos
 {
@@ -54,9 +55,9 @@ namespace GalraRo.Venda.Servicos
 
             var pedido = Pedido.Repository.Obter(numeroPedido, true);
             if (pedido == null) return null;
-            if (pedido.Situacao == SituacaoVenda.OrcamentoCancelado) throw new OrcamentoJaCanceladoException();
+            if (pedido.Situacao == SituacaoVenda.Cancelado) throw new OrcamentoJaCanceladoException();
 
-            if (Parametro.Igual("GERAR_NOTA_CREDITO_CANCELAMENTO_PEDIDO", "S") && (pedido.Situacao == SituacaoVenda.Faturado || pedido.Situacao == SituacaoVenda.FaturadoParcial))
+            if (Parametro.Igual("GERAR_NOTA_CREDITO_CANCELAMENTO_PEDIDO", "S") && (pedido.Situacao == SituacaoVenda.Faturado || pedido.Situacao == SituacaoVenda.FaturadoParcialmente))
             {
                 var tipoOperacao = Parametro.Obter("TPO_GERACAO_NOTA_CREDITO_CANCELAMENTO_PEDIDO");
                 if (string.IsNullOrEmpty(tipoOperacao) || int.Parse(tipoOperacao) <= 7)
@@ -147,7 +148,7 @@ namespace GalraRo.Venda.Servicos
                     var numeroPedidoCompra = PedidoCompra.Repository.ObterNumeroPedidoCompraPorItem(itemContract.Codigo);
                     if (numeroPedidoCompra > 0) itemContract.MensagemErro = itemContract.MensagemErro.ConcatenarComQuebraLinhaDupla("O produto " + itemContract.CodigoProdutoExibicao + " não pode ser cancelado, pois está vinculado ao pedido de compra " + numeroPedidoCompra + ". Solicite ao setor de compras a retirada do vínculo.");
 
-                    if (string.IsNullOrEmpty(itemContract.MensagemErro) && item.SituacaoFaturamento == SituacaoDeFaturamentoItemPedido.AguardandoFaturamento && item.ItemFoiFaturado == 1)
+                    if (string.IsNullOrEmpty(itemContract.MensagemErro) && item.SituacaoFaturamento == SituacaoDeFaturamentoItemPedido.NaoFaturado && item.ItemFoiFaturado == 1)
                         itemContract.MensagemErro = itemContract.MensagemErro.ConcatenarComQuebraLinhaDupla("Produto " + itemContract.CodigoProdutoExibicao + " já faturado");
                 }
 
@@ -214,7 +215,7 @@ namespace GalraRo.Venda.Servicos
                         throw new ContasAReceberBorderoException();
 
                     if (pedido.Venda.ContasReceber
-                                     .Where(i => i.SituacaoPrevisao == SituacaoPrevisao.Proveniente)
+                                     .Where(i => i.SituacaoPrevisao == SituacaoPrevisao.Consolidado)
                                      .Any())
                         throw new ContasAReceberConsolidadaException();
 
@@ -287,8 +288,8 @@ namespace GalraRo.Venda.Servicos
             string retorno = string.Empty;
             string numeroNotaCredito = string.Empty;
             bool sucessoDeduzir = false;
-            double valorTotalProdutosACancelarContaReceberPrevisao = (double)Venda.Repository.ObterTotalContaReceberPeloNumeroPedido(numeroPedido, SituacaoPrevisao.Provisionada);
-            double valorTotalProdutosACancelarContaReceberConsolidado = (double)Venda.Repository.ObterTotalContaReceberPeloNumeroPedido(numeroPedido, SituacaoPrevisao.Consolidada);
+            double valorTotalProdutosACancelarContaReceberPrevisao = (double)Venda.Repository.ObterTotalContaReceberPeloNumeroPedido(numeroPedido, SituacaoPrevisao.Previsto, null);
+            double valorTotalProdutosACancelarContaReceberConsolidado = (double)Venda.Repository.ObterTotalContaReceberPeloNumeroPedido(numeroPedido, SituacaoPrevisao.Consolidado, null);
 
             bool isVendaNFSaida = pedido.TipoOperacao.HierarquiaNumero.Substring(0, 1) == "2" && pedido.Situacao == SituacaoVenda.Faturado;
             bool precisaDeduzirItensCancelados = ValidarPrecisaDeduzirItemCanceladoDoContaReceberPrevisto(numeroPedido);
@@ -302,7 +303,7 @@ namespace GalraRo.Venda.Servicos
             pedido.SaveOrUpdate();
             pedido.Flush();
 
-            if (precisaDeduzirItensCancelados) sucessoDeduzir = pedido.DeduzirCrPrevisto(itensACancelar, valorTotalProdutosACancelarContaReceberPrevisao, valorTotalProdutosACancelarContaReceberConsolidado, ref retorno);
+            if (precisaDeduzirItensCancelados) sucessoDeduzir = pedido.DeduzirCrPrevisto(itensACancelar, valorTotalProdutosACancelarContaReceberPrevisao, valorTotalProdutosACancelarContaReceberConsolidado, out retorno);
             if (retorno != string.Empty && !mensagemRetorno.Contains(retorno)) mensagemRetorno = mensagemRetorno.ConcatenarComQuebraLinhaDupla(retorno);
 
             if (gerarNotaCreditoCancelamentoPedido && isVendaNFSaida)

@@ -1,4 +1,3 @@
-using GalraRo.Domain.Orcamento.Contracts.Venda.DescontoFaixaValorVenda;
 using System.ServiceModel;
 
 namespace GalraRo.Venda.Servicos

@@ -54,8 +54,7 @@ namespace GalraRo.Venda.Servicos
                     ActualPage = 1
                 };
 
-                // The false argument differs from the repository path below.
-                return retorno?.Transform<PageMessage<CotacaoPerdidaContract>>(false);
+                return retorno?.Transform<PageMessage<CotacaoPerdidaContract>>();
             }
 
             retorno = DomainBaseRepository<Entidades.Venda.Orcamento.PerdaCotacao, IPerdaCotacaoRepository>.Repository.Listar(filtrosCotacaoPerdidaContract);

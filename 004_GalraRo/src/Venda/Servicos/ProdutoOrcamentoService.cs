@@ -10,25 +10,19 @@ using GalraRo.Entidades.Produto;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Entidades.Produto.Preco;
 using GalraRo.Entidades.Seguranca;
-using GalraRo.Entidades.Venda.Orcamento.Mensagem;
-using GalraRo.Entidades.Venda.Tabela;
 using GalraRo.Regras.Seguranca;
 using GalraRo.Regras.Venda.Orcamento;
 using GalraRo.Repositorios.Produto;
 using GalraRo.Repositorios.Seguranca;
 using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Spring.Data;
-using GalraRo.Venda.Orcamento.Common.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
-using GalraRo.Entidades.Venda.Tabela.Regra;
 using GalraRo.Produto.Contratos;
 using GalraRo.Produto.Contratos.Preco;
-using GalraRo.Regras.Venda.Orcamento.Mensagem;
 using GalraRo.Venda.Contratos.Orcamento.Produto;
-using GalraRo.Repositorios.Venda.Calculo;
 using GalraRo.Security;
 using  GalraRo.Domain.Orcamento.Contracts.Produto;
 using Spring.Transaction.Interceptor;
@@ -375,12 +369,12 @@ namespace GalraRo.Venda.Servicos
             if (produtosLista.RowsCount > 0 && produtosLista.RowsCount <= 100)
             {
                 var produtosPesquisados = produtosLista.Entities.Select(c => c.Codigo);
-                var result = Spring.Data.DomainBase<Orcamento, IOrcamentoRepository, IOrcamentoRules>.Repository.CalcularMarkupPesquisaProduto(string.Join(",", produtosPesquisados.ToArray()), orcamento);
+                var markups = Spring.Data.DomainBase<Orcamento, IOrcamentoRepository, IOrcamentoRules>.Repository.CalcularMarkupPesquisaProduto(string.Join(",", produtosPesquisados.ToArray()), orcamento);
                 foreach (var produto in produtosLista.Entities)
                 {
                     // SingleOrDefault throws if the markup result holds the same product code
                     // twice. A product that is missing from the result keeps its current markup.
-                    var produtoAtual = result.Where(c => c.CodigoProduto == produto.Codigo).SingleOrDefault();
+                    var produtoAtual = markups.Where(c => c.CodigoProduto == produto.Codigo).SingleOrDefault();
                     if (produtoAtual != null)
                         produto.MarkupCalculado = produtoAtual.MarkupCalculado;
                 }

@@ -74,7 +74,7 @@ namespace GalraRo.Venda.Servicos
         /// </summary>
         public VendaFrete CalcularFreteAutomaticamente(string filial, int codigoCliente, string tipoTransportadora, double valorOrcamento)
         {
-            var cliente = DomainBase<Cliente, IClienteRepository, IClienteRules>.Repository.ObterCliente(codigoCliente);
+            var cliente = DomainBase<Entidades.Cliente.Cliente, IClienteRepository, IClienteRules>.Repository.ObterCliente(codigoCliente);
 
             if (cliente == null)
                 return null;
@@ -95,7 +95,7 @@ namespace GalraRo.Venda.Servicos
         {
             try
             {
-                var cliente = DomainBase<Cliente, IClienteRepository, IClienteRules>.Repository.ObterCliente(codigoCliente);
+                var cliente = DomainBase<Entidades.Cliente.Cliente, IClienteRepository, IClienteRules>.Repository.ObterCliente(codigoCliente);
 
                 if (cliente == null)
                     return false;

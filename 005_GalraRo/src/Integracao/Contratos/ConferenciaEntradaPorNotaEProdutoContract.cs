@@ -11,7 +11,7 @@ namespace GalraRo.Integracao.Contratos
         public string CodigoProduto { get; set; }
         public string ReferenciaProduto { get; set; }
         public string Unidade { get; set; }
-        public double QuantidadeConferida { get; set; }
+        public decimal QuantidadeConferida { get; set; }
         public string LoteInterno { get; set; }
     }
 }

@@ -1,4 +1,3 @@
-// Waits for the MVC references in GalraRo.Tests.csproj (see the Web helper's report); then rename to MvcTests.cs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
