@@ -6,6 +6,7 @@ namespace GalraRo.Comum
     public enum CategoriaPessoa
     {
         Fornecedor = 2125,
-        Financeira = 17752
+        Financeira = 17752,
+        Empresa = 2122
     }
 }

@@ -64,6 +64,33 @@ namespace GalraRo.Comum
         ConferidoEConfirmadoComDivergencia = 14,
 
         [StringValue(Description = "Conferido e confirmado", Value = "E")]
-        ConferidoEConfirmado = 15
+        ConferidoEConfirmado = 15,
+
+        [StringValue(Description = "Ausente", Value = "F")]
+        Ausente = 16,
+
+        [StringValue(Description = "Separado", Value = "G")]
+        Separado = 17,
+
+        [StringValue(Description = "Validação pela PS pelas quantidades", Value = "H")]
+        ValidacaoPelaPsPelasQuantidades = 18,
+
+        [StringValue(Description = "Problemas na conferência", Value = "I")]
+        ProblemasConferencia = 19,
+
+        [StringValue(Description = "Sem lote pendente", Value = "J")]
+        SemLotePendente = 20,
+
+        [StringValue(Description = "Pendente com conferência mais uma vez", Value = "K")]
+        PendenteComConferenciaMaisUmaVez = 21,
+
+        [StringValue(Description = "Não definida", Value = "L")]
+        NaoDefinida = 22,
+
+        [StringValue(Description = "Separação antecipada", Value = "M")]
+        SeparacaoAntecipada = 23,
+
+        [StringValue(Description = "Conferida sem lote", Value = "N")]
+        ConferidaSemLote = 24
     }
 }

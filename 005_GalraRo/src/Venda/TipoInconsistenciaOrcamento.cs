@@ -20,6 +20,10 @@ namespace GalraRo.Venda
         [StringValue(Description = "Alerta")] 
         ALERTA = 3,
         [StringValue(Description = "Pendência")] 
-        PENDENCIA = 4
+        PENDENCIA = 4,
+        [StringValue(Description = "Desconto")]
+        Desconto = 5,
+        [StringValue(Description = "Período de liberação")]
+        PeriodoLiberacao = 6
     }
 }

@@ -16,18 +16,20 @@ namespace GalraRo.Financeiro.Servicos
     using NHibernate;
     using NHibernate.Linq;
     using Regras.Comum;
-    using Repositorios.Comum;
-    using Repositorios.Compra;
-    using Repositorios.Contabilidade;
-    using Repositorios.Integracao;
-    using Repositorios.Financeiro;
-    using Repositorios.Fornecedor;
+    using GalraRo.Repositorios.Comum;
+    using GalraRo.Repositorios.Compra;
+    using GalraRo.Repositorios.Contabilidade;
+    using GalraRo.Repositorios.Integracao;
+    using GalraRo.Repositorios.Financeiro;
+    using GalraRo.Repositorios.Fornecedor;
     using Spring.Data;
     using global::Spring.Transaction.Interceptor;
     using System;
     using System.Collections.Generic;
     using System.Data;
     using System.Linq;
+    using TipoDePessoa = GalraRo.Comum.CategoriaPessoa;
+    using TipoDeStatus = GalraRo.Comum.CodigosSituacaoDocumentoFinanceiro;
     using System.ServiceModel;
     using SituacaoPrevisao = GalraRo.Comum.SituacaoPrevisao;
 
@@ -300,9 +302,9 @@ namespace GalraRo.Financeiro.Servicos
             contaPagarNova.Oid = 0;
 
             contaPagarNova.OidDocumentoOrigem = (int)TipoDocumentoFinanceiroIntegracaoAntecipa.ContasPagar;
-            // The new bill is created in renegotiation status. EstornarConsolidacao accepts open
-            // or in-renegotiation bills as the generated side of a reversal.
-            contaPagarNova.CodigoSituacao = (int)TipoDeStatus.EmRenegociacao;
+            // The new bill is created in anticipated status. EstornarConsolidacao accepts open
+            // or anticipated bills as the generated side of a reversal.
+            contaPagarNova.CodigoSituacao = (int)TipoDeStatus.Antecipado;
             contaPagarNova.DataVencimento = antecipacao.EarlyDueDate.Date;
             contaPagarNova.CodigoDeBarra = antecipacao.BarCode?.TrimEnd();
 
@@ -767,7 +769,7 @@ namespace GalraRo.Financeiro.Servicos
                 {
                     // A generated bill can be removed only while it is open or in renegotiation,
                     // is in no bordereau, and has no payment against it.
-                    if (acao.ContaPagar.CodigoSituacao != (int)TipoDeStatus.EmAberto && !(acao.ContaPagar.CodigoSituacao == (int)TipoDeStatus.EmRenegociacao))
+                    if (acao.ContaPagar.CodigoSituacao != (int)TipoDeStatus.EmAberto && !(acao.ContaPagar.CodigoSituacao == (int)TipoDeStatus.Antecipado))
                     {
                         throw new DomainLayerException("Consolidação " + atoFinanceiro.Item.Nome + " não pode ser estornada porque conta a pagar " + acao.ContaPagar.Numero + " não está mais em aberto.");
                     }

@@ -1,13 +1,11 @@
 namespace GalraRo.Financeiro.Servicos
 {
     using GalraRo.Core;
-    using GalraRo.Core.Services.Exceptions.Attributes;
     using GalraRo.Data.Pagging;
     using System;
     using System.Collections.Generic;
     using System.ServiceModel;
     using GalraRo.Domain.Orcamento.Contracts.Integracao;
-    using GalraRo.Financeiro.Contratos.Filtros;
     using GalraRo.Financeiro.Contratos;
 
     /// <summary>

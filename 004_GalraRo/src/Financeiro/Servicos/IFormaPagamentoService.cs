@@ -3,9 +3,7 @@ namespace GalraRo.Financeiro.Servicos
     using System.Collections.Generic;
     using System.ServiceModel;
     using Core;
-    using Core.Services.Exceptions.Attributes;
     using GalraRo.Domain.Orcamento.Contracts.Comum;
-    using GalraRo.Domain.Orcamento.Contracts.Licitacao;
     using GalraRo.Financeiro.Contratos;
     using GalraRo.Financeiro.Contratos.Parcelamento;
     using GalraRo.Web;

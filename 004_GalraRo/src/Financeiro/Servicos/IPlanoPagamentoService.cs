@@ -1,7 +1,6 @@
 namespace GalraRo.Financeiro.Servicos
 {
     using GalraRo.Core;
-    using GalraRo.Core.Services.Exceptions.Attributes;
     using GalraRo.Data.Pagging;
     using GalraRo.Domain.Orcamento.Contracts.Comum;
     using GalraRo.Financeiro.Contratos;

@@ -1,7 +1,6 @@
 namespace GalraRo.Financeiro.Servicos
 {
     using GalraRo.Core;
-    using GalraRo.Core.Services.Exceptions.Attributes;
     using GalraRo.Data.Pagging;
     using GalraRo.Financeiro.Contratos;
     using System.Collections.Generic;

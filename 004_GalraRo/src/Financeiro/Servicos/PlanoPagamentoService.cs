@@ -3,6 +3,8 @@ using GalraRo.Domain.Orcamento.Contracts.Comum;
 using GalraRo.Domain.Orcamento.Entities;
 using GalraRo.Domain.Orcamento.Entities.FENIX.Financeiro.Parcelamento;
 using GalraRo.Domain.Orcamento.Entities.NH.Financeiro.Parcelamento;
+using CarenciaParcelaPlanoPagamento = GalraRo.Domain.Orcamento.Entities.FENIX.Financeiro.Parcelamento.CarenciaParcelaPlanoPagamento;
+using ParcelaPlanoPagamento = GalraRo.Domain.Orcamento.Entities.FENIX.Financeiro.Parcelamento.ParcelaPlanoPagamento;
 using GalraRo.Entidades.Comum;
 using GalraRo.Entidades.Financeiro;
 using GalraRo.Financeiro.Contratos;

@@ -1,7 +1,6 @@
 namespace GalraRo.Fiscal.Servicos
 {
     using GalraRo.Core;
-    using GalraRo.Core.Services.Exceptions.Attributes;
     using GalraRo.Data.Pagging;
     using GalraRo.Domain.Orcamento.Contracts.Fiscal;
     using GalraRo.Empresa.Contratos;

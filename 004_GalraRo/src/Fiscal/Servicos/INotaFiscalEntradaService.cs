@@ -1,7 +1,6 @@
 namespace GalraRo.Fiscal.Servicos
 {
     using GalraRo.Core;
-    using GalraRo.Core.Services.Exceptions.Attributes;
     using GalraRo.Data.Pagging;
     using GalraRo.Fiscal.Contratos.NotaFiscal;
     using System.Collections.Generic;

@@ -8,7 +8,6 @@ using GalraRo.Spring.Data;
 using GalraRo.Integracao.Contratos;
 using GalraRo.Entidades.Comum;
 using GalraRo.Repositorios.Comum;
-using GalraRo.Contratos.Servicos.Fiscal;
 using GalraRo.Entidades.Fiscal.NotaFiscal.Saida;
 using GalraRo.Repositorios.Fiscal.NotaFiscal.Saida;
 using GalraRo.Entidades.Produto.Estoque;
@@ -27,8 +26,7 @@ namespace GalraRo.Fiscal.Servicos
     /// PerCall gives each request a new service instance, so no state carries over between
     /// invoices.
     /// </summary>
-    [ServiceBehavior(AddressFilterMode = AddressFilterMode.Any, InstanceContextMode = InstanceContextMode.PerCall)]
-    public class NotaFiscalSaidaService : INotaFiscalSaidaService
+    public partial class NotaFiscalSaidaService : INotaFiscalSaidaService
     {
         /// <summary>
         /// Every write below shares this transaction, so an exception thrown at any step should

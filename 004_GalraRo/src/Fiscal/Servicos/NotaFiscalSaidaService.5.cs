@@ -6,7 +6,7 @@ using GalraRo.Entidades.Comum;
 using GalraRo.Entidades.Fiscal.NotaFiscal.Entrada;
 using GalraRo.Entidades.Fiscal.NotaFiscal.Saida;
 using GalraRo.Entidades.Produto.Lote;
-using GalraRo.Fiscal.Contratos.NotaFiscalSaida;
+using GalraRo.Fiscal.Contratos.NotaFiscal.Saida;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;

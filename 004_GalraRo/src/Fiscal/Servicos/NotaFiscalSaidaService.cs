@@ -27,7 +27,7 @@ namespace GalraRo.Fiscal.Servicos
     /// Serviço para Nota fiscal saída
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, AddressFilterMode = AddressFilterMode.Any)]
-    public class NotaFiscalSaidaService : INotaFiscalSaidaService
+    public partial class NotaFiscalSaidaService : INotaFiscalSaidaService
     {
         /// <summary>
         /// Lista contas a receber

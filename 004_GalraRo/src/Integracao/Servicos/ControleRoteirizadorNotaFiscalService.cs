@@ -9,7 +9,7 @@ namespace GalraRo.Integracao.Servicos
     using Domain.Orcamento.Contracts.Integracao;
     using System.Linq;
     using System.Data;
-    using Spring.Transaction.Interceptor;
+    using global::Spring.Transaction.Interceptor;
     using Data.Pagging;
     using System.ServiceModel.Activation;
 

@@ -16,6 +16,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using ControleRoteirizadorPedidoRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Domain.Orcamento.Entities.Integracao.ControleRoteirizadorPedido, GalraRo.Repositorios.Integracao.IControleRoteirizadorPedidoRepository>;
+using ControleRoteirizadorNotaFiscalRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Domain.Orcamento.Entities.Integracao.ControleRoteirizadorNotaFiscal, GalraRo.Repositorios.Integracao.IControleRoteirizadorNotaFiscalRepository>;
+using ItemPedidoRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Entidades.Venda.ItemPedido, GalraRo.Repositorios.Venda.Orcamento.IItemPedidoRepository>;
 
 namespace GalraRo.Integracao.Servicos
 {
@@ -61,9 +64,9 @@ namespace GalraRo.Integracao.Servicos
                 // unchanged.
                 if (errorDuplicada.Message.Contains($"More than one row with the given identifier was found: {controleRoteirizadorPedidoContract.IdItemPedido}"))
                 {
-                    // Duplicates are accepted only for an ExclusaoExecutada status. For any other
+                    // Duplicates are accepted only for an ExcluidoComSucesso status. For any other
                     // status the duplicate error is rethrown, and nothing is saved for the item.
-                    if (controleRoteirizadorPedidoContract.OidStatus != (int)SituacaoIntegracaoSistema.ExclusaoExecutada)
+                    if (controleRoteirizadorPedidoContract.OidStatus != (int)SituacaoIntegracaoSistema.ExcluidoComSucesso)
                     {
                         throw errorDuplicada;
                     }

@@ -19,7 +19,6 @@ using GalraRo.Repositorios.Comum;
 using GalraRo.Repositorios.Fiscal.NotaFiscal.Saida;
 using GalraRo.Repositorios.Seguranca;
 using Newtonsoft.Json;
-using GalraRo.Core.WCF;
 
 namespace GalraRo.Integracao.Servicos
 {

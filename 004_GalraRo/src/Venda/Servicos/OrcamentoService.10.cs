@@ -200,7 +200,7 @@ namespace GalraRo.Venda.Servicos
                     Reserva = "N",
                     Filial = pedido.Filial,
                     NumeroCarga = "A",
-                    SituacaoConferencia = SituacaoConferencia.ConferenciaNaoRealizada,
+                    SituacaoConferencia = SituacaoConferencia.AguardandoConferencia,
                     DataPrevisaoEntrega = pedido.PrevisaoEntrega,
                     Produto = Entidades.Produto.Produto.Repository.Obter(produto.Codigo, true)
                 };
@@ -353,7 +353,7 @@ namespace GalraRo.Venda.Servicos
                             valorCalculadoFrete += parcelaFrete.Valor;
                         }
 
-                        parcelaFrete.Tipo = valorEntrada ? TipoParcela.Entrada : TipoParcela.Boleto;
+                        parcelaFrete.Tipo = valorEntrada ? TipoParcela.Entrada : TipoParcela.Prazo;
                         parcelaFrete.Vencimento = parcela.Vencimento;
                         parcelaFrete.OidTipoDeDocumento = (int)orc.OidTipoDocumentoFrete.Value;
 
@@ -384,7 +384,7 @@ namespace GalraRo.Venda.Servicos
                     parcelaPedido.ValorParcela = Math.Round(parcelaPedido.Valor / parcela.QuantidadeParcelasCartao, 2);
 
                 parcelaPedido.Vencimento = parcela.Vencimento;
-                parcelaPedido.Tipo = valorEntrada ? TipoParcela.Entrada : TipoParcela.Boleto;
+                parcelaPedido.Tipo = valorEntrada ? TipoParcela.Entrada : TipoParcela.Prazo;
                 parcelaPedido.TipoItem = "P";
 
                 if (parcelaPedido.Vencimento == null)

@@ -104,7 +104,7 @@ namespace GalraRo.Venda.Servicos
                     // their current status. They still count in the order total below.
                     if (item.ProdutoUtilizaConferencia == 1 && item.PossuiConfereSemLote == 1)
                     {
-                        SituacaoConferencia situacaoConferencia = SituacaoConferencia.Nada;
+                        SituacaoConferencia situacaoConferencia = SituacaoConferencia.NaoNecessitaDeConferencia;
                         // Pickup branch values of 7 or less fall back to the order's own branch
                         // for the parameter lookups.
                         int filialConsiderar = (item.OidFilialRetirada > 7)
@@ -123,17 +123,17 @@ namespace GalraRo.Venda.Servicos
                         {
                             // Tipo Operação inicia com cod forma 9 ou CONFERENCIA_DIRETO_FILIAL_VENDA = S 
                             if (pedido.HierarquiaNumeroTpO.StartsWith("9"))
-                                situacaoConferencia = SituacaoConferencia.Aguardando;
+                                situacaoConferencia = SituacaoConferencia.AguardandoConferencia;
                             else if (Parametro.Obter("CONFERENCIA_DIRETO_FILIAL_VENDA").ToUpper() == "S")
-                                situacaoConferencia = SituacaoConferencia.Aguardando;
+                                situacaoConferencia = SituacaoConferencia.AguardandoConferencia;
                             else if (item.TipoEntrega == "E" || item.TipoEntrega == "F")
                             {
                                 // Tipo Operação inicia com cod forma 8 e marcou Feira Park
                                 if (pedido.HierarquiaNumeroTpO.StartsWith("8") && DomainBaseRepository<TipoOperacao, ITipoOperacaoRepository>.Repository.ObterIntegracao(pedido.OidTpO, (int)TipoIntegracao.FeiraPark).ToUpper() == "S")
-                                    situacaoConferencia = SituacaoConferencia.Aguardando;
+                                    situacaoConferencia = SituacaoConferencia.AguardandoConferencia;
                                 // Operação Navulsa ou Entregue - Entrega em Outra Filial
                                 else if (!string.IsNullOrWhiteSpace(item.FilialRetirada))
-                                    situacaoConferencia = SituacaoConferencia.Aguardando;
+                                    situacaoConferencia = SituacaoConferencia.AguardandoConferencia;
                             }
                             // Operação Pigmentação que já passou pelo sistema tintométrico
                             else if (item.IdTinta > 0 &&
@@ -145,7 +145,7 @@ namespace GalraRo.Venda.Servicos
                         }
 
                         // Nada means no rule matched, and then the item is not touched.
-                        if (situacaoConferencia > SituacaoConferencia.Nada)
+                        if (situacaoConferencia > SituacaoConferencia.NaoNecessitaDeConferencia)
                         {
                             ItemPedido itemPedido = DomainBaseRepository<ItemPedido, IItemPedidoRepository>
                                                     .Repository.ObterPorPedidoEIdItem(itenspedido.NumeroPedido, item.CodigoItem);
@@ -164,13 +164,13 @@ namespace GalraRo.Venda.Servicos
                 // checking, then separated.
                 Pedido p = DomainBaseRepository<Pedido, IPedidoRepository>.Repository.Obter(itenspedido.NumeroPedido, false);
 
-                SituacaoConferencia sitConferencia = SituacaoConferencia.Nada;
+                SituacaoConferencia sitConferencia = SituacaoConferencia.NaoNecessitaDeConferencia;
                 // Verifica se algum item está com divergências de conferência
                 if (p.Itens.Where(x => x.SituacaoConferencia == SituacaoConferencia.ProblemasConferencia).Count() > 0)
                     sitConferencia = SituacaoConferencia.ProblemasConferencia;
                 // Verifica se há algum item aguardando conferência
-                else if (p.Itens.Where(x => x.SituacaoConferencia == SituacaoConferencia.Aguardando).Count() > 0)
-                    sitConferencia = SituacaoConferencia.Aguardando;
+                else if (p.Itens.Where(x => x.SituacaoConferencia == SituacaoConferencia.AguardandoConferencia).Count() > 0)
+                    sitConferencia = SituacaoConferencia.AguardandoConferencia;
                 else if (p.Itens.Where(x => x.SituacaoConferencia == SituacaoConferencia.AguardandoConferencia).Count() > 0)
                     sitConferencia = SituacaoConferencia.AguardandoConferencia;
                 // Verifica se há algum item com separação completada
@@ -183,7 +183,7 @@ namespace GalraRo.Venda.Servicos
                 {
                     p.SituacaoConferencia = (int)sitConferencia;
                     DomainBaseRepository<Pedido, IPedidoRepository>.Repository.SaveOrUpdate(p);
-                    if (sitConferencia > SituacaoConferencia.Nada)
+                    if (sitConferencia > SituacaoConferencia.NaoNecessitaDeConferencia)
                         DomainBaseRepository<HistoricoPedido, IHistoricoPedidoRepository>.Repository.Gerar(p, @"Pedido foi enviado para conferência sem impressão de ordem separação.");
                 }
 

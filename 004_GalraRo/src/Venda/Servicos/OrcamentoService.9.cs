@@ -145,7 +145,7 @@ namespace GalraRo.Venda.Servicos
             LogHelper.Performance<OrcamentoService>("RetirarItemContract 6 " + retirarItem.SituacaoConferencia, true);
             // A null conference status is allowed; the request can only ask for Pendente or
             // Ausente.
-            if (retirarItem.SituacaoConferencia.HasValue && retirarItem.SituacaoConferencia != SituacaoConferencia.Pendente && retirarItem.SituacaoConferencia != SituacaoConferencia.Ausente)
+            if (retirarItem.SituacaoConferencia.HasValue && retirarItem.SituacaoConferencia != SituacaoConferencia.AguardandoConferencia && retirarItem.SituacaoConferencia != SituacaoConferencia.Ausente)
                 throw new ArgumentNullException(string.Format("Situação de Conferência [{0}] inválido para esse método.", retirarItem.SituacaoConferencia));
 
             LogHelper.Performance<OrcamentoService>("RetirarItemContract 7", true);
@@ -164,7 +164,7 @@ namespace GalraRo.Venda.Servicos
                     throw new NullReferenceException(string.Format("Não foi encontrado Item pedido [Produto={0} - NumeroLista={1}].", retirarItem.CodigoProduto, retirarItem.NumeroLista.Value));
 
                 LogHelper.Performance<OrcamentoService>("RetirarItemContract 9", true);
-                itemPedido = ItemPedido.Repository.Obter(itemFaturado.ItemPedido.Codigo, produtoAtualizado: true);
+                itemPedido = ItemPedido.Repository.Obter(itemFaturado.ItemPedido.Codigo, somenteLeitura: false);
                 LogHelper.Performance<OrcamentoService>("RetirarItemContract 10", true);
             }
             else
@@ -228,11 +228,11 @@ namespace GalraRo.Venda.Servicos
             #endregion
 
             #region Atualiza Situação da Conferência do Itempedido para Pendente
-            itemPedido.SituacaoConferencia = SituacaoConferencia.Pendente;
+            itemPedido.SituacaoConferencia = SituacaoConferencia.AguardandoConferencia;
             // Only Pendente or Ausente from the request can override the default; any other value
             // was already rejected, and a null request value leaves Pendente in place.
-            if (retirarItem.SituacaoConferencia == SituacaoConferencia.Pendente || retirarItem.SituacaoConferencia == SituacaoConferencia.Ausente)
-                itemPedido.SituacaoConferencia = retirarItem.SituacaoConferencia ?? SituacaoConferencia.Pendente;
+            if (retirarItem.SituacaoConferencia == SituacaoConferencia.AguardandoConferencia || retirarItem.SituacaoConferencia == SituacaoConferencia.Ausente)
+                itemPedido.SituacaoConferencia = retirarItem.SituacaoConferencia ?? SituacaoConferencia.AguardandoConferencia;
             ItemPedido.Repository.SaveOrUpdate(itemPedido);
             ItemPedido.Repository.Flush();
             #endregion
@@ -265,7 +265,7 @@ namespace GalraRo.Venda.Servicos
                     // Pendente, while the original stays on the load marked Parcial.
                     itemPedidoClonado.NumeroCarga = string.Empty;
                     itemPedidoClonado.Quantidade = reservaLote.Quantidade;
-                    itemPedidoClonado.SituacaoConferencia = SituacaoConferencia.Pendente;
+                    itemPedidoClonado.SituacaoConferencia = SituacaoConferencia.AguardandoConferencia;
                     ItemPedido.Repository.SaveOrUpdate(itemPedidoClonado);
                     ItemPedido.Repository.Flush();
 

@@ -75,7 +75,7 @@ namespace GalraRo.Venda.Servicos
             // quantity greater than zero.
             if (conferirItem.QuantidadeSeparadaProduto.Value < 0) throw new ArgumentException("Parâmetro (QuantidadeSeparadaProduto) deve ser maior ou igual que zero.");
             if (conferirItem.SituacaoConferencia != null &&
-                conferirItem.SituacaoConferencia != SituacaoConferencia.Pendente &&
+                conferirItem.SituacaoConferencia != SituacaoConferencia.AguardandoConferencia &&
                 conferirItem.SituacaoConferencia != SituacaoConferencia.PendenteComConferenciaMaisUmaVez &&
                 conferirItem.SituacaoConferencia != SituacaoConferencia.NaoDefinida)
                 throw new NullReferenceException("Situação de conferencia [" + conferirItem.SituacaoConferencia + "] não é válido (Somente 0,1,8).");

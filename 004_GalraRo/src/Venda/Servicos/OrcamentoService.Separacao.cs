@@ -174,7 +174,7 @@ namespace GalraRo.Venda.Servicos
                 }
                 else if (itemPedido.ItemCompletamenteConferido(conferirItemLote))
                 {
-                    itemPedido.SituacaoConferencia = SituacaoConferencia.EmConferencia;
+                    itemPedido.SituacaoConferencia = SituacaoConferencia.ParcialmenteConferido;
                     ItemPedidoRepository.Repository.SaveOrUpdate(itemPedido);
                     ItemPedidoRepository.Repository.Flush();
                 }
@@ -210,7 +210,7 @@ namespace GalraRo.Venda.Servicos
                         itemPedido.Quantidade = itemPedido.ReservaLote.Sum(l => l.Quantidade);
                         itemFaturado.Quantidade = itemPedido.ReservaLote.Sum(l => l.Quantidade);
                         itemPedido.SituacaoConferencia = lotesOriginalConferido.Any(l => l.QuantidadeConferido == 0)
-                            ? SituacaoConferencia.EmConferencia
+                            ? SituacaoConferencia.ParcialmenteConferido
                             : SituacaoConferencia.Conferido;
 
                         //atualizar item pedido qtd nota fiscal atributo 1350
@@ -307,7 +307,7 @@ namespace GalraRo.Venda.Servicos
                     switch (situacaoConferenciaItem)
                     {
                         case SituacaoConferencia.ConferidaSemLote:
-                        case SituacaoConferencia.Pendente:
+                        case SituacaoConferencia.AguardandoConferencia:
                         case SituacaoConferencia.SeparacaoAntecipada:
                             situacaoConferenciaParaRestanteDoDesdobramento = situacaoConferenciaItem;
                             break;
@@ -384,10 +384,10 @@ namespace GalraRo.Venda.Servicos
                 // Without a split, the situation follows the running total. Zero conferred is
                 // Pendente, full is ConferidaCompleto, and anything else is EmConferencia.
                 itemPedido.SituacaoConferencia = confirmarSemLoteAuxiliar.QtdConferido == 0
-                    ? SituacaoConferencia.Pendente
+                    ? SituacaoConferencia.AguardandoConferencia
                     : itemPedido.ItemCompletamenteConferido()
                         ? SituacaoConferencia.Conferido
-                        : SituacaoConferencia.EmConferencia;
+                        : SituacaoConferencia.ParcialmenteConferido;
 
                 ItemPedidoRepository.Repository.SaveOrUpdate(itemPedido);
                 ItemPedidoRepository.Repository.Flush();
@@ -443,7 +443,7 @@ namespace GalraRo.Venda.Servicos
             else
             {
                 // The order falls back to Pendente only if no item has anything conferred.
-                itemPedido.Pedido.SituacaoConferencia = itemPedido.PedidoPossuiTodosItensQuantidadeConferidoZerado() ? (int)SituacaoConferencia.Pendente : (int)SituacaoConferencia.EmConferencia;
+                itemPedido.Pedido.SituacaoConferencia = itemPedido.PedidoPossuiTodosItensQuantidadeConferidoZerado() ? (int)SituacaoConferencia.AguardandoConferencia : (int)SituacaoConferencia.ParcialmenteConferido;
                 ItemPedidoRepository.Repository.SaveOrUpdate(itemPedido);
                 ItemPedidoRepository.Repository.Flush();
             }

@@ -21,11 +21,11 @@ namespace GalraRo.Integracao.Repositorios
         /// </summary>
         void GravarLog(int oidContaPagar,
                                     string historico, 
-                                    int? oidEmpresa = null, 
-                                    int? oidFornecedor = null, 
-                                    int? oidFornecedorAntecipacao = null, 
-                                    bool? CapitalProprio = null,
-                                    decimal? descontoAntecipacao = null);
+                                    int? oidMovimento = null, 
+                                    int? oidConta2 = null, 
+                                    int? oidCapital = null, 
+                                    bool? capitalProprio = null,
+                                    decimal? valor = null);
 
         /// <summary>
         /// Overload with only the payable and its history, for entries with no extra details.

@@ -170,7 +170,7 @@ namespace GalraRo.Financeiro.Dominio.Servicos
             if (string.IsNullOrEmpty(observacao))
                 throw new DomainLayerException("O campo \"Observação\" é obrigatório.");
 
-            DomainBaseRepository<Acompanhamento, IAcompanhamentoRepository>.Repository.Gravar(TipoAcompanhamento.AvisoEmail, idNotaFiscal, observacao);
+            DomainBaseRepository<Acompanhamento, IAcompanhamentoRepository>.Repository.Gravar(TipoAcompanhamento.ENVIADO_ALERTA_POR_EMAIL_PELA_FALTA_DE_AUTORIZACAO_CP, idNotaFiscal, observacao);
 
             return ConsultarAcompanhamentoNota(idNotaFiscal, 1, 10);
         }
