@@ -16,7 +16,7 @@ namespace GalraRo.Tests.Data
         public void HostManagerFindsTheHostRunningOnItsPortAndGivesTheServiceAddress() =>
             Assert.Equal("net.tcp://localhost:18523/ComumService", SpringDomain.Run(() =>
             {
-                var host = new TcpListener(IPAddress.Loopback, 18523);
+                var host = TcpListener.Create(18523);
                 host.Start();
                 try
                 {
