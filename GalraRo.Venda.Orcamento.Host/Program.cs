@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using GalraRo.Spring;
 using GalraRo.Venda.Orcamento.Host.Manager;
 
@@ -16,6 +21,9 @@ namespace GalraRo.Venda.Orcamento.Host
     /// The Orcamento host, the program's start: builds the container (ObjectFactory) and opens one
     /// ServiceHost per service object of it on net.tcp://localhost:{wcfPort}/{service}, with metadata on
     /// wcfMexPort, until it is stopped. HostManager starts it as "sessionId wcfPort wcfMexPort".
+    /// Mono's net.tcp transport binds one socket per listener and has no port sharing, so each ServiceHost
+    /// listens on a loopback port of its own and the two public ports hand each connection on to the service
+    /// that the Via of its net.tcp preamble names.
     /// </summary>
     public static class Program
     {
@@ -36,11 +44,13 @@ namespace GalraRo.Venda.Orcamento.Host
         public static List<ServiceHost> Abrir(Manager.Host host)
         {
             var abertos = new List<ServiceHost>();
+            var portas = new Dictionary<string, int>();
             foreach (var id in ObjectFactory.GetObjectDefinitionNames())
             {
                 var objeto = ObjectFactory.GetObject(id);
                 var contrato = objeto?.GetType().GetInterfaces()
-                    .FirstOrDefault(i => i.IsDefined(typeof(ServiceContractAttribute), false));
+                    .FirstOrDefault(i => i.IsDefined(typeof(ServiceContractAttribute), false)
+                        && i.GetMethods().Any(m => m.IsDefined(typeof(OperationContractAttribute), false)));
                 if (contrato == null) continue;
 
                 // The service is described by its own class; each call runs on the container's object
@@ -49,13 +59,65 @@ namespace GalraRo.Venda.Orcamento.Host
                 var servico = new ServiceHost(ObjectFactory.GetTarget(objeto).GetType());
                 servico.Description.Behaviors.Add(new ObjetoDoContainer(id));
                 servico.Description.Behaviors.Find<ServiceBehaviorAttribute>().IncludeExceptionDetailInFaults = true;
-                servico.AddServiceEndpoint(contrato, HostManager.NetTcpBinding, host.GetWcfFullAddress() + nome);
+                servico.AddServiceEndpoint(contrato, HostManager.NetTcpBinding, new Uri(host.GetWcfFullAddress() + nome), Interno(portas, nome));
                 servico.Description.Behaviors.Add(new ServiceMetadataBehavior());
-                servico.AddServiceEndpoint(typeof(IMetadataExchange), MetadataExchangeBindings.CreateMexTcpBinding(), host.GetWcMexfFullAddress() + nome + "/mex");
+                servico.AddServiceEndpoint(typeof(IMetadataExchange), MetadataExchangeBindings.CreateMexTcpBinding(), new Uri(host.GetWcMexfFullAddress() + nome + "/mex"), Interno(portas, nome + "/mex"));
                 servico.Open();
                 abertos.Add(servico);
             }
+            Rotear(host.WcfPort, portas);
+            Rotear(host.WcfMexPort, portas);
             return abertos;
+        }
+
+        private static Uri Interno(Dictionary<string, int> portas, string caminho)
+        {
+            var livre = new TcpListener(IPAddress.Loopback, 0);
+            livre.Start();
+            portas[caminho] = ((IPEndPoint)livre.LocalEndpoint).Port;
+            livre.Stop();
+            return new Uri($"net.tcp://localhost:{portas[caminho]}/{caminho}");
+        }
+
+        private static void Rotear(int porta, Dictionary<string, int> portas)
+        {
+            var publica = TcpListener.Create(porta);
+            publica.Start();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    var cliente = publica.AcceptTcpClient();
+                    Task.Run(() => Encaminhar(cliente, portas));
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        // The preamble starts with the version record (3 bytes), the mode record (2) and the via record: its type
+        // byte, the via's length (7-bit encoded) and the via itself, all handed on to the service as read.
+        private static async Task Encaminhar(TcpClient cliente, Dictionary<string, int> portas)
+        {
+            using (cliente)
+            {
+                var entrada = cliente.GetStream();
+                var lidos = new MemoryStream();
+                int Ler() { var b = entrada.ReadByte(); lidos.WriteByte((byte)b); return b; }
+                for (var i = 0; i < 6; i++) Ler();
+                int tamanho = 0, deslocamento = 0, parte;
+                do { parte = Ler(); tamanho |= (parte & 0x7F) << deslocamento; deslocamento += 7; } while ((parte & 0x80) != 0);
+                var via = new byte[tamanho];
+                for (var lido = 0; lido < tamanho;) lido += entrada.Read(via, lido, tamanho - lido);
+                lidos.Write(via, 0, tamanho);
+
+                if (!portas.TryGetValue(new Uri(Encoding.UTF8.GetString(via)).AbsolutePath.Trim('/'), out var destino)) return;
+                using (var servico = new TcpClient())
+                {
+                    await servico.ConnectAsync(IPAddress.Loopback, destino);
+                    var saida = servico.GetStream();
+                    lidos.WriteTo(saida);
+                    await Task.WhenAny(entrada.CopyToAsync(saida), saida.CopyToAsync(entrada));
+                }
+            }
         }
 
         private class ObjetoDoContainer : IServiceBehavior, IInstanceProvider

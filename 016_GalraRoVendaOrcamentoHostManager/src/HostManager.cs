@@ -87,9 +87,12 @@ namespace GalraRo.Venda.Orcamento.Host.Manager
             if (IsListening(host.WcfPort))
                 return host.UpdateAddresses();
 
-            var processo = Process.Start(new ProcessStartInfo(Config["executable"], $"{sessionId} {host.WcfPort} {host.WcfMexPort}")
+            // The executable's path is taken from the application's folder, where the host reads its objects XML.
+            var executavel = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Config["executable"]);
+            var processo = Process.Start(new ProcessStartInfo(executavel, $"{sessionId} {host.WcfPort} {host.WcfMexPort}")
             {
-                UseShellExecute = false
+                UseShellExecute = false,
+                WorkingDirectory = System.IO.Path.GetDirectoryName(executavel)
             });
             host.ProcessId = processo.Id;
 

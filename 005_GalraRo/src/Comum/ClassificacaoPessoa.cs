@@ -7,6 +7,7 @@ namespace GalraRo.Comum
     public enum ClassificacaoPessoa
     {
         Representante = 2123,
-        Transportadora = 2124
+        Transportadora = 2124,
+        Vendedor = 2126
     }
 }

@@ -19,6 +19,14 @@ namespace GalraRo.Comum
         public const int BarraFerramenta = 1022;
         public const int QuestionarioAssistenciaTecnica = 25001;
 
+        public struct Numero
+        {
+            public const int ZERO = 0;
+            public const int UM = 1;
+            public const int SETE = 7;
+            public const int NOVE = 9;
+        }
+
         public struct Filial
         {
             public const int OrdemRetiradaProdutos = 32002;

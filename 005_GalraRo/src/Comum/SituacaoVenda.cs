@@ -53,7 +53,19 @@ namespace GalraRo.Comum
         OrcamentoEmProducao = 11,
 
         [StringValue(Description = "Orçamento aprovado com alteração", Value = "R")]
-        OrcamentoAprovadoComAlteracao = 12
+        OrcamentoAprovadoComAlteracao = 12,
+
+        [StringValue(Description = "Incluído", Value = "I")]
+        Incluido = 13,
+
+        [StringValue(Description = "Carregado", Value = "C")]
+        Carregado = 14,
+
+        [StringValue(Description = "Cálculo incompleto", Value = "N")]
+        CalculoIncompleto = 15,
+
+        [StringValue(Description = "Liberação de faturamento (produção de terceiro)", Value = "T")]
+        LiberacaoFaturamentoProducaoTerceiro = 16
         
     }
 }

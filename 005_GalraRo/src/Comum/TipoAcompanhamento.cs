@@ -15,5 +15,8 @@ namespace GalraRo.Comum
         OrdemNaoAprovada = 30822,
         NotaDeCredito = 15932,
         ENVIADO_ALERTA_POR_EMAIL_PELA_FALTA_DE_AUTORIZACAO_CP = 37560,
+        ItemPedidoVenda = 38443,
+        IncluirCredito = 38444,
+        Orcamento = 40220,
     }
 }

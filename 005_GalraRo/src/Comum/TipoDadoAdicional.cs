@@ -11,6 +11,9 @@ namespace GalraRo.Comum
         TextoLongo = 1016,
         Identidade = 21611,
         WmsCodigoIntegracao = 38588,
-        ClienteMais = 39488
+        ClienteMais = 39488,
+        GrupoEstoque = 39489,
+        CodigoTransacoesCieloEcommerceLio = 39490,
+        Filial_Orcamento_Configuracoes_Deposito = 40230
     }
 }

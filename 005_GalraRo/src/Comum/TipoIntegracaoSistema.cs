@@ -28,7 +28,11 @@ namespace GalraRo.Comum
 
         Integrador_de_Terceiros= 39779,
 
-        WmsDelage = 40037
+        WmsDelage = 40037,
+
+        GeraNotaCompletaRomaneio = 40100,
+
+        Bluesoft = 40110
 
     }
 }

@@ -7,6 +7,8 @@ namespace GalraRo.Financeiro
         /// </summary>
         Confirmado = 1,
         AguardandoConfirmacao = 2,
-        Cancelado = 3
+        Cancelado = 3,
+        Bloqueado = 4,
+        Aberto = 5
     }
 }

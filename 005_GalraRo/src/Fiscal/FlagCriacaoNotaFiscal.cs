@@ -7,6 +7,7 @@ namespace GalraRo.Fiscal
         /// </summary>
         CriadoNoTrade = 0,
         CriadoNoMasterEn = 1,
-        CriadoNoMasterEnViaImportacaoXml = 2
+        CriadoNoMasterEnViaImportacaoXml = 2,
+        NotaAvulsa = 3
     }
 }

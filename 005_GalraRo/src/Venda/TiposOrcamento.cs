@@ -23,6 +23,15 @@ namespace GalraRo.Venda
         VendaRest = 3,
 
         [StringValue(Value = "BOR", Description = "Borracharia")]
-        Borracharia = 4
+        Borracharia = 4,
+
+        [StringValue(Value = "ORC", Description = "Orçamento")]
+        Orcamento = 5,
+
+        [StringValue(Value = "TRO", Description = "Troca")]
+        TROCA = 6,
+
+        [StringValue(Value = "DEV", Description = "Devolução")]
+        DEVOLUCAO = 7
     }
 }

@@ -17,7 +17,7 @@ namespace Spring.Aop
         object GetTarget();
     }
 
-    internal class SingletonTargetSource : ITargetSource
+    public class SingletonTargetSource : ITargetSource
     {
         private readonly object _target;
         public SingletonTargetSource(object target) => _target = target;

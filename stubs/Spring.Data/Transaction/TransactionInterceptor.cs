@@ -6,6 +6,8 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Castle.DynamicProxy;
+using Spring.Aop;
+using Spring.Aop.Framework.DynamicProxy;
 using Spring.Objects.Factory.Config;
 
 namespace Spring.Transaction.Interceptor
@@ -63,9 +65,12 @@ namespace Spring.Transaction.Interceptor
 
             var interceptor = new TransactionInterceptor { TransactionManager = TransactionManager };
             var interfaces = type.GetInterfaces().Where(i => i.IsPublic || i.IsNestedPublic).ToArray();
-            return interfaces.Length == 0
-                ? Generator.CreateClassProxyWithTarget(type, instance, interceptor)
-                : Generator.CreateInterfaceProxyWithTarget(interfaces[0], interfaces.Skip(1).ToArray(), instance, interceptor);
+            if (interfaces.Length == 0) return Generator.CreateClassProxyWithTarget(type, instance, interceptor);
+            // An AdvisedProxy, as the other proxies, so that ObjectFactory.GetTarget finds the object inside.
+            var options = new ProxyGenerationOptions { BaseTypeForInterfaceProxy = typeof(AdvisedProxy) };
+            var proxy = (AdvisedProxy)Generator.CreateInterfaceProxyWithTarget(interfaces[0], interfaces.Skip(1).ToArray(), instance, options, interceptor);
+            proxy.TargetSource = new SingletonTargetSource(instance);
+            return proxy;
         }
     }
 }

@@ -19,13 +19,18 @@ namespace GalraRo.Tests.Mappings
     public class SchemaExportFixture
     {
         private const string Conexao = "Host=localhost;Database=galraro;Username=galraro;Password=galraro";
-        private const string Schema = "galraro_mappings";
+        private readonly string Schema;
 
         public FluentNHibernateLocalSessionFactoryObject SessionFactoryObject { get; }
         public List<string> TabelasCriadas { get; } = new List<string>();
 
-        public SchemaExportFixture()
+        public SchemaExportFixture() : this("galraro_mappings")
         {
+        }
+
+        protected SchemaExportFixture(string schema)
+        {
+            Schema = schema;
             Executar("create schema if not exists " + Schema);
             SessionFactoryObject = new FluentNHibernateLocalSessionFactoryObject
             {

@@ -468,12 +468,12 @@ namespace GalraRo.Compra.Servicos
             if (numeroOrdemNota > 0 && numeroOrdemNota != 7)
             {
                 var ultimoLogOperacaoEntradaSaida = DomainBaseRepository<LogOperacaoEntradaSaida, ILogOperacaoEntradaSaidaRepository>.Repository.ObterUltimoLog(numeroOrdemNota, TipoNotaFiscalLogOperacaoEntradaSaida.NotaFiscalEntrada);
-                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==>INICIO TratarNotaTotalmenteConferida - ObterUltimoLog - [{0}] - {1} ", SituacaoConferenciaNotaFiscal.ConferenciaConcluida, stopWatch.Elapsed.TotalSeconds), true);
+                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==>INICIO TratarNotaTotalmenteConferida - ObterUltimoLog - [{0}] - {1} ", SituacaoConferenciaNotaFiscal.OperacaoConfirmada, stopWatch.Elapsed.TotalSeconds), true);
 
-                // A note whose latest entry log already shows ConferenciaConcluida is not
+                // A note whose latest entry log already shows OperacaoConfirmada is not
                 // confirmed a second time. ConfirmarAposConferencia writes that log, so repeated
                 // calls do nothing once it has succeeded.
-                if (ultimoLogOperacaoEntradaSaida == null || ultimoLogOperacaoEntradaSaida.SituacaoNota != SituacaoConferenciaNotaFiscal.ConferenciaConcluida)
+                if (ultimoLogOperacaoEntradaSaida == null || ultimoLogOperacaoEntradaSaida.SituacaoNota != SituacaoConferenciaNotaFiscal.OperacaoConfirmada)
                 {
                     LogHelper.Performance<ConferenciaEntradaService>("MANUT-559 ==> TratarNotaTotalmenteConferida - log=" + JsonConvert.SerializeObject(ultimoLogOperacaoEntradaSaida), true);
 
@@ -807,7 +807,7 @@ namespace GalraRo.Compra.Servicos
             {
                 NumeroOrdemNota = numeroOrdemNota,
                 TipoNF = TipoNotaFiscalLogOperacaoEntradaSaida.NotaFiscalEntrada,
-                SituacaoNota = SituacaoConferenciaNotaFiscal.ConferenciaConcluida,
+                SituacaoNota = SituacaoConferenciaNotaFiscal.OperacaoConfirmada,
                 EstoqueNota = notaFiscalEntrada.IntegracaoComEstoque,
                 CodigoFilialNF = notaFiscalEntrada.Filial.Codigo,
                 CodigoFilialAtualizada = notaFiscalEntrada.Filial.Codigo,
@@ -956,6 +956,42 @@ namespace GalraRo.Compra.Servicos
                     estoqueProdutoFilial.Flush();
                     DomainBaseRepository<EstoqueProdutoFilial, IEstoqueProdutoFilialRepository>.Repository.Flush();
                 }
+            }
+        }
+
+        /// <summary>
+        /// Reserves the sales order items this purchase was bought for (PedidoCompraRelacionadoPedidoVenda of the note)
+        /// that still wait on stock (PendenteEstoque "*"): their branch stock reserves the item's quantity and the item
+        /// counts as reserved, as ItemPedido.CancelarItem releases it again.
+        /// </summary>
+        /// <param name="notaFiscalEntrada">Nota fiscal de entrada que está sendo atualizada</param>
+        [TransactionAttribute(IsolationLevel.ReadUncommitted)]
+        protected void EfetuarReservaAutomaticaParaPedidoVendaRelacionadoCompra(NotaFiscalEntrada notaFiscalEntrada)
+        {
+            if (notaFiscalEntrada == null)
+                throw new ServiceLayerException("Nota Fiscal de Entrada não informada");
+
+            foreach (var relacionado in Entidades.Compra.PedidoCompraRelacionadoPedidoVenda.Repository.Obter(notaFiscalEntrada.Codigo))
+            {
+                var itemPedido = relacionado.ItemPedido;
+                if (itemPedido == null || itemPedido.PendenteEstoque != "*" || itemPedido.DataCancelamento != null)
+                    continue;
+
+                var codigoFilial = itemPedido.FilialRetirada != null && !string.IsNullOrWhiteSpace(itemPedido.FilialRetirada.Codigo)
+                    ? itemPedido.FilialRetirada.Codigo : itemPedido.Filial.Codigo;
+                var estoqueProdutoFilial = DomainBaseRepository<EstoqueProdutoFilial, IEstoqueProdutoFilialRepository>.Repository
+                    .ObterPorCodigoProdutoEhFilial(itemPedido.Produto.Codigo, codigoFilial);
+                if (estoqueProdutoFilial == null)
+                    continue;
+
+                estoqueProdutoFilial.QuantidadeReservada += itemPedido.Quantidade;
+                estoqueProdutoFilial.SaveOrUpdate();
+                estoqueProdutoFilial.Flush();
+
+                itemPedido.Reserva = "S";
+                itemPedido.PendenteEstoque = string.Empty;
+                itemPedido.SaveOrUpdate();
+                itemPedido.Flush();
             }
         }
 

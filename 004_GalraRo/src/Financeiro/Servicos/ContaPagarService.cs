@@ -1,6 +1,6 @@
 namespace GalraRo.Financeiro.Servicos
 {
-    using Common.Logging;
+    using global::Common.Logging;
     using Core;
     using Core.Enums;
     using Core.Exceptions;
@@ -466,7 +466,7 @@ namespace GalraRo.Financeiro.Servicos
         {
             // Salvar and Flush are called so that Codigo is set before the two actions refer to
             // it.
-            AtoFinanceiro atoFinanceiro = new AtoFinanceiro() { Tipo = TipoDeAtoFinanceiro.AntecipacaoNotaFiscal };
+            AtoFinanceiro atoFinanceiro = new AtoFinanceiro() { Tipo = TipoDeAtoFinanceiro.PAGAR_Consolidacao };
             atoFinanceiro.Salvar();
             atoFinanceiro.Flush();
 
@@ -700,7 +700,7 @@ namespace GalraRo.Financeiro.Servicos
                     // ones such as a supplier mismatch.
                     if (resultado.Mensagem.Count() == 0)
                     {
-                        IList<AtoFinanceiro> atoFinanceiro = DomainBaseRepository<AtoFinanceiro, IAtoFinanceiroRepository>.Repository.ObterPorContaPagar(int.Parse(pagamento.OidContaPagar), (int)TipoDeAtoFinanceiro.AntecipacaoNotaFiscal);
+                        IList<AtoFinanceiro> atoFinanceiro = DomainBaseRepository<AtoFinanceiro, IAtoFinanceiroRepository>.Repository.ObterPorContaPagar(int.Parse(pagamento.OidContaPagar), (int)TipoDeAtoFinanceiro.PAGAR_Consolidacao);
 
                         if (atoFinanceiro == null || atoFinanceiro.Count() == 0)
                             throw new Exception("Consolidação do conta a pagar não foi encontrada.");
@@ -805,7 +805,7 @@ namespace GalraRo.Financeiro.Servicos
 
             // The reversal act records the originals that were restored, and the original act
             // points to it through OidEstorno.
-            AtoFinanceiro atoFinanceiroEstorno = new AtoFinanceiro() { Tipo = TipoDeAtoFinanceiro.EstornoNotaFiscalParaAntecipacao, AcaoFinanceira = new List<AcaoFinanceira>() };
+            AtoFinanceiro atoFinanceiroEstorno = new AtoFinanceiro() { Tipo = TipoDeAtoFinanceiro.PAGAR_Estorno, AcaoFinanceira = new List<AcaoFinanceira>() };
             atoFinanceiroEstorno.Salvar();
 
             foreach (ContaPagar contaPagar in contasAEstornar)

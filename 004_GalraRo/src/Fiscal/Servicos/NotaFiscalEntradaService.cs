@@ -63,9 +63,9 @@ namespace GalraRo.Fiscal.Servicos
             // message.
             switch (notaFiscal.SituacaoDevolucao)
             {
-                case SituacaoDevolucao.AbaterDuplicataExistente:
+                case SituacaoDevolucao.AbaterDuplicata:
                     throw new DomainLayerException("Forma de crédito escolhida: Abater em duplicata existente.");
-                case SituacaoDevolucao.NaoAlterarFinanceiro:
+                case SituacaoDevolucao.NaoAlterarfinanceiro:
                     throw new DomainLayerException("Forma de crédito escolhida: Não alterar o financeiro.");
                 default:
                     if (notaFiscal?.ContasReceber == null || !notaFiscal.ContasReceber.Any())
@@ -349,7 +349,7 @@ namespace GalraRo.Fiscal.Servicos
             notaFiscalEntrada.Filial = filial;
             notaFiscalEntrada.TipoOperacao = tpo;
             notaFiscalEntrada.Modelo = "01";
-            notaFiscalEntrada.Tipo = TipoNotaFiscal.Nacional;
+            notaFiscalEntrada.Tipo = TipoNotaFiscal.NotaFiscal;
             notaFiscalEntrada.Serie = serieString;
             notaFiscalEntrada.DataEmissao = DateTime.Today;
             notaFiscalEntrada.DataChegada = DateTime.Today;
@@ -364,7 +364,7 @@ namespace GalraRo.Fiscal.Servicos
 
             notaFiscalEntrada.TipoNF = 13;
             notaFiscalEntrada.Confirmada = true;
-            notaFiscalEntrada.IntegracaoComEstoque = EstoqueNotaLogOperacaoEntradaSaida.Sim;
+            notaFiscalEntrada.IntegracaoComEstoque = EstoqueNotaLogOperacaoEntradaSaida.AtualizaQuantidadeItemFilEst;
             notaFiscalEntrada.Integrado = true;
             notaFiscalEntrada.IntegraContabilidade = (DomainBaseRepository<TipoOperacao, ITipoOperacaoRepository>.Repository.ObterIntegracao(tpo.Oid, 8987).ToUpper() == "S");
             notaFiscalEntrada.IntegraLivroFiscal = false;
@@ -393,7 +393,7 @@ namespace GalraRo.Fiscal.Servicos
                 if (string.IsNullOrEmpty(itemGerar.Unidade)) throw new ArgumentException("Unidade do Item não foi informada!");
                 if (itemGerar.Quantidade <= 0) throw new ArgumentException("Quantidade inválida!");
 
-                var produto = DomainBase<Produto, IProdutoRepository, IProdutoRules>.Repository.Obter(itemGerar.CodigoProduto, true);
+                var produto = DomainBase<Entidades.Produto.Produto, IProdutoRepository, IProdutoRules>.Repository.Obter(itemGerar.CodigoProduto, true);
                 if (produto == null) throw new ArgumentException("Produto [" + itemGerar.CodigoProduto + "] inválido!");
 
                 // Units are compared after trimming the product's units, but the input unit is not
@@ -548,7 +548,7 @@ namespace GalraRo.Fiscal.Servicos
             if (string.IsNullOrWhiteSpace(deposito) || DomainBaseNoRules<Deposito, IDepositoRepository>.Repository.Obter(deposito, true) == null)
                 throw new ServiceLayerException("Nota Fiscal [" + nota.NumeroESerie + "] não movimenta estoque para um depósito.");
 
-            if (nota.IntegracaoComEstoque == EstoqueNotaLogOperacaoEntradaSaida.Nao)
+            if (nota.IntegracaoComEstoque == EstoqueNotaLogOperacaoEntradaSaida.NaoAtualizaEstoque)
                 throw new ServiceLayerException("Nota Fiscal [" + nota.NumeroESerie + "] não integra com estoque.");
 
             // Only items not yet applied are processed, so calling this again for the same note

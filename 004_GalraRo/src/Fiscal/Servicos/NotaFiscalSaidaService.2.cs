@@ -79,7 +79,7 @@ namespace GalraRo.Fiscal.Servicos
 
                 // The stock write-off is done by passing the negated quantity. For example, 200
                 // units is sent as -200.
-                DomainBaseRepository<EstoqueProdutoFilial, IEstoqueProdutoFilialRepository>.Repository.AtualizarEstoque(item.Filial.Codigo, item.Produto.Codigo, false, item.Quantidade * -1);
+                DomainBaseRepository<EstoqueProdutoFilial, IEstoqueProdutoFilialRepository>.Repository.AtualizarEstoque(item.Filial.Codigo, item.Produto.Codigo, false, (double)item.Quantidade * -1, 0);
             }
 
             foreach (ItemNotaFiscalSaida item in itens)
@@ -90,7 +90,7 @@ namespace GalraRo.Fiscal.Servicos
                     // This adds to what is already delivered, so partial invoices for one order
                     // item accumulate. For example, 50 already delivered plus 30 invoiced gives
                     // 80.
-                    itemPedido.QuantidadeEntregue += item.Quantidade;
+                    itemPedido.QuantidadeEntregue += (double)item.Quantidade;
                     DomainBaseRepository<ItemPedido, IItemPedidoRepository>.Repository.SaveOrUpdate(itemPedido);
                 }
 
@@ -102,7 +102,7 @@ namespace GalraRo.Fiscal.Servicos
                 {
                     // The reserved quantity is floored at zero. For example, 5 reserved and 8
                     // invoiced leaves 0, not -3.
-                    estoqueProdutoFilial.QuantidadeReservada = estoqueProdutoFilial.QuantidadeReservada - item.Quantidade < 0 ? 0 : estoqueProdutoFilial.QuantidadeReservada - item.Quantidade;
+                    estoqueProdutoFilial.QuantidadeReservada = estoqueProdutoFilial.QuantidadeReservada - (double)item.Quantidade < 0 ? 0 : estoqueProdutoFilial.QuantidadeReservada - (double)item.Quantidade;
                     DomainBaseRepository<EstoqueProdutoFilial, IEstoqueProdutoFilialRepository>.Repository.SaveOrUpdate(estoqueProdutoFilial);
                 }
 
@@ -135,8 +135,8 @@ namespace GalraRo.Fiscal.Servicos
                         var produtoPromocao = DomainBaseRepository<ProdutoPromocao, IProdutoPromocaoRepository>.Repository.Get(itemPedido.ItemOferta.Value, item.Produto.Codigo);
                         if (produtoPromocao == null)
                             throw new NullReferenceException("Produto [" + item.Produto.Codigo + "] da promoção [" + itemPedido.ItemOferta.Value.ToString() + "] não encontrado.");
-                        produtoPromocao.QuantidadeReserva = produtoPromocao.QuantidadeReserva - item.Quantidade;
-                        produtoPromocao.QuantidadeVendida = produtoPromocao.QuantidadeVendida + item.Quantidade;
+                        produtoPromocao.QuantidadeReserva = produtoPromocao.QuantidadeReserva - (double)item.Quantidade;
+                        produtoPromocao.QuantidadeVendida = produtoPromocao.QuantidadeVendida + (double)item.Quantidade;
                         DomainBaseRepository<ProdutoPromocao, IProdutoPromocaoRepository>.Repository.SaveOrUpdate(produtoPromocao);
                     }
                     else
@@ -149,8 +149,8 @@ namespace GalraRo.Fiscal.Servicos
                             var lotePromocao = DomainBaseRepository<Oferta, IOfertaRepository>.Repository.ObterOfertaPorProdutoEItemOferta(int.Parse(item.Produto.Codigo), itemPedido.ItemOferta.Value);
                             if (lotePromocao == null)
                                 throw new NullReferenceException("Oferta do produto [" + item.Produto.Codigo + "] por item da oferta [" + itemPedido.ItemOferta.Value.ToString() + "] não encontrado.");
-                            lotePromocao.QuantidadeVendida = lotePromocao.QuantidadeVendida + item.Quantidade;
-                            lotePromocao.QuantidadeReserva = lotePromocao.QuantidadeReserva - item.Quantidade;
+                            lotePromocao.QuantidadeVendida = lotePromocao.QuantidadeVendida + (double)item.Quantidade;
+                            lotePromocao.QuantidadeReserva = lotePromocao.QuantidadeReserva - (double)item.Quantidade;
                             DomainBaseRepository<Oferta, IOfertaRepository>.Repository.SaveOrUpdate(lotePromocao);
                         }
 

@@ -1,20 +1,13 @@
 using GalraRo.Core;
 using GalraRo.Core.Exceptions;
 using GalraRo.Entidades.Comum;
-using GalraRo.Entidades.Estrutura;
 using GalraRo.Entidades.Fiscal.NotaFiscal.Saida;
-using GalraRo.Entidades.Fiscal.NotaFiscal.Saida.Cupom;
 using GalraRo.Entidades.Produto.Estoque;
 using GalraRo.Fiscal.Contratos;
 using GalraRo.Fiscal.Contratos.NotaFiscal;
-using GalraRo.Fiscal.Interfaces.Servicos;
-using GalraRo.Fiscal.Relatorios.Impressao.CupomNaoFiscal.Exceptions;
 using GalraRo.Fiscal.Servicos;
 using GalraRo.Integracao;
-using GalraRo.Logging;
-using GalraRo.Produto.Interfaces.Servicos;
 using GalraRo.Repositorios.Fiscal.NotaFiscal.Saida;
-using GalraRo.Repositorios.Fiscal.NotaFiscal.Saida.Cupom;
 using GalraRo.Repositorios.Produto.Estoque;
 using GalraRo.Repositorios.Transporte;
 using GalraRo.Repositorios.Venda.Orcamento;
@@ -22,8 +15,6 @@ using GalraRo.Security;
 using GalraRo.Spring.Data;
 using GalraRo.Transporte;
 using GalraRo.Web;
-using GalraRo.Web.Http.Integration;
-using GalraRo.Web.Http.Integration.ECommerce.Models.Pedido;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -34,10 +25,7 @@ using GalraRo.Domain.Orcamento.Entities.Fiscal.NotaFiscal;
 using GalraRo.Domain.Orcamento.Interfaces.Repositories.Fiscal.NotaFiscal;
 using GalraRo.Dominio.Servicos;
 using GalraRo.Domain.Orcamento.Contracts.Comum;
-using GalraRo.Domain.Orcamento.Entities.Fiscal.NotaFiscal.Exceptions;
 using GalraRo.Entidades.Transporte;
-using GalraRo.Domain.Orcamento.Entities.Fiscal.SpedContabil.NotaFiscal;
-using GalraRo.Domain.Orcamento.Interfaces.Repositories.Fiscal.SpedContabil.NotaFiscal.Saida;
 
 namespace GalraRo.Fiscal.Servicos
 {
@@ -58,25 +46,25 @@ namespace GalraRo.Fiscal.Servicos
             var versao = Parametro.Obter("VERSAO_SISTEMA_UTILIZADA");
             if (versaoEletro)
             {
-                if (versao.ToInt32() != (int)TipoVersaoSistema.LJSystemSQLServerEletro) throw new DomainLayerException("Registro de Entrega Mercadoria não está preparado para essa versão - somente versão eletro");
+                if (versao.ToInt32() != (int)GalraRo.Comum.VersaoSistema.Eletro) throw new DomainLayerException("Registro de Entrega Mercadoria não está preparado para essa versão - somente versão eletro");
             }
             else
             {
-                if (versao.ToInt32() != (int)TipoVersaoSistema.LJSystemSQLServerHCU) throw new DomainLayerException("A confirmação de entrega expedicao está disponível somente para a versão HCU.");
+                if (versao.ToInt32() != (int)GalraRo.Comum.VersaoSistema.HCU) throw new DomainLayerException("A confirmação de entrega expedicao está disponível somente para a versão HCU.");
             }
 
-            var notaFiscalSaida = Repositorios.Fiscal.NotaFiscal.Saida.NotaFiscalSaidaRepository.Repository.Get(parametros.NumOrdNotaSaida);
+            var notaFiscalSaida = NotaFiscalSaida.Repository.Get(parametros.NumOrdNotaSaida);
             if (notaFiscalSaida == null) throw new DomainLayerException("Não foi possível obter Nota Fiscal Saída [NumOrd=" + parametros.NumOrdNotaSaida + "]");
             // Both 0 and 7 in NumeroPedido are treated as "no order". The same two values are
             // excluded again for the order and order items further down.
             if (notaFiscalSaida.NumeroPedido == 0 || notaFiscalSaida.NumeroPedido == 7) throw new DomainLayerException("Nota Fiscal Saída não tem orçamento associado [NumOrd=" + parametros.NumOrdNotaSaida + "]");
             if (notaFiscalSaida.Transportadora.Codigo != parametros.CodigoTransportadora) throw new DomainLayerException("Nota Fiscal Saída possui transportadora difente do esperado [NumOrd=" + parametros.NumOrdNotaSaida + "]");
 
-            Expedicao expedicao = Repositorios.Transporte.ExpedicaoRepository.Repository.Get(parametros.NumOrdNotaSaida);
-            // Only a shipment still in the Expedidas state can be marked delivered. Running this
+            Expedicao expedicao = Expedicao.Repository.Get(parametros.NumOrdNotaSaida);
+            // Only a shipment still in the EmPoderDaTransportadora state can be marked delivered. Running this
             // again on a delivered shipment therefore throws instead of adding a second history,
             // freight row and stock decrement.
-            if (expedicao == null || expedicao.TipoHistorico != SituacaoHistoricoExpedicao.Expedidas)
+            if (expedicao == null || expedicao.TipoHistorico != SituacaoHistoricoExpedicao.EmPoderDaTransportadora)
             {
                 throw new DomainLayerException(string.Format("Expedição não está no tipo esperado [NumOrd = {0}]", parametros.NumOrdNotaSaida));
             }                        
@@ -84,7 +72,7 @@ namespace GalraRo.Fiscal.Servicos
             // DateTime.MinValue means no forecast date was recorded. In that case the caller's
             // delivery date is used. This one date is then written to the shipment, history,
             // freight, sale, order, invoice and order items.
-            DateTime dataPrevisaoEntrega = HistoricoExpedicaoRepository.Repository.ObterDataPrevisaoEntrega(parametros.NumOrdNotaSaida);
+            DateTime dataPrevisaoEntrega = HistoricoExpedicao.Repository.ObterDataPrevisaoEntrega(parametros.NumOrdNotaSaida);
             if (dataPrevisaoEntrega == DateTime.MinValue)
             {
                 dataPrevisaoEntrega = parametros.DataEntrega;
@@ -92,7 +80,7 @@ namespace GalraRo.Fiscal.Servicos
 
             if (expedicao != null)
             {
-                expedicao.TipoHistorico = SituacaoHistoricoExpedicao.Entregues;
+                expedicao.TipoHistorico = SituacaoHistoricoExpedicao.JaEntregue;
                 expedicao.DataEntrega = dataPrevisaoEntrega;
                 expedicao.SaveOrUpdate();
                 expedicao.Flush();
@@ -105,7 +93,7 @@ namespace GalraRo.Fiscal.Servicos
                 Data = DateTime.Now,
                 DataPrevisaoEntrega = dataPrevisaoEntrega,
                 Responsavel = (versaoEletro ? "Vtex" : "MonitorIntegracao"),
-                Situacao = SituacaoHistoricoExpedicao.Entregues,
+                Situacao = SituacaoHistoricoExpedicao.JaEntregue,
                 CodigoTransportadora = parametros.CodigoTransportadora,
                 Usuario = UsuarioLogado.Current.NomeUsuario,
                 NumeroNotaFiscal = notaFiscalSaida.Numero,
@@ -136,7 +124,7 @@ namespace GalraRo.Fiscal.Servicos
 
             // The sale is looked up by the invoice's NumOrd, not by a sale code. A missing sale is
             // skipped silently.
-            var venda = VendaRepository.Repository.Get(parametros.NumOrdNotaSaida);
+            var venda = Entidades.Venda.Venda.Repository.Get(parametros.NumOrdNotaSaida);
             if (venda != null)
             {
                 venda.CodigoTransportadora = parametros.CodigoTransportadora;
@@ -147,7 +135,7 @@ namespace GalraRo.Fiscal.Servicos
 
             // The order is updated only when its number is valid and equals the number on the
             // invoice's own Pedido reference.
-            var pedido = PedidoRepository.Repository.Get(notaFiscalSaida.NumeroPedido);
+            var pedido = Entidades.Venda.Pedido.Repository.Get(notaFiscalSaida.NumeroPedido);
             if (pedido.Numero > 0 && pedido.Numero != 7 && pedido.Numero == notaFiscalSaida.Pedido.Numero)
             {
                 pedido.PrevisaoEntrega = dataPrevisaoEntrega;
@@ -165,10 +153,10 @@ namespace GalraRo.Fiscal.Servicos
             // minus 3 minus 2 leaves 5.
             foreach (ItemNotaFiscalSaida item in notaFiscalSaida.Itens)
             {
-                var estoqueProdutoFilial = Repositorios.Produto.Estoque.EstoqueProdutoFilialRepository.Repository.Obter(item.CodProduto, item.Filial.Codigo);
+                var estoqueProdutoFilial = EstoqueProdutoFilial.Repository.Obter(item.CodProduto, item.Filial.Codigo);
                 if (estoqueProdutoFilial != null)
                 {
-                    estoqueProdutoFilial.QuantidadeNaoEntregueFutura = estoqueProdutoFilial.QuantidadeNaoEntregueFutura - item.Quantidade;
+                    estoqueProdutoFilial.QuantidadeNaoEntregueFutura = estoqueProdutoFilial.QuantidadeNaoEntregueFutura - (double)item.Quantidade;
                     estoqueProdutoFilial.SaveOrUpdate();
                     estoqueProdutoFilial.Flush();
                 }
@@ -177,7 +165,7 @@ namespace GalraRo.Fiscal.Servicos
                 // the invoice.
                 if (item.ItemPedido.Codigo > 0 && item.ItemPedido.Codigo != 7)
                 {
-                    var itemPedidoo = ItemPedidoRepository.Repository.Get(item.ItemPedido.Codigo);
+                    var itemPedidoo = Entidades.Venda.ItemPedido.Repository.Get(item.ItemPedido.Codigo);
                     itemPedidoo.DataPrevisaoEntrega = dataPrevisaoEntrega;
                     itemPedidoo.SaveOrUpdate();
                     itemPedidoo.Flush();
@@ -187,7 +175,7 @@ namespace GalraRo.Fiscal.Servicos
             // The shipment row is deleted only when the repository check allows it. This runs
             // after every dependent record above has been written and flushed. The in-memory
             // object is still read afterwards for NumeroOrdemNota.
-            if (ExpedicaoRepository.Repository.VerificarParaExclusaoRegistroEntregaVtexCook(parametros.NumOrdNotaSaida))
+            if (Expedicao.Repository.VerificarParaExclusaoRegistroEntregaVtexCook(parametros.NumOrdNotaSaida))
             {
                 expedicao.Delete();
                 expedicao.Flush();
@@ -243,7 +231,7 @@ namespace GalraRo.Fiscal.Servicos
                     if (!Enum.IsDefined(typeof(PlataformaIntegradorECommerce), oidPlataforma))
                         throw new ServiceLayerException($"Plataforma de integração ecommerce inexistente, desativada ou não integra produtos via API para o OidPlataforma [{oidPlataforma}] informado.");
 
-                var retornoValido = Repositorios.Fiscal.NotaFiscal.Saida.NotaFiscalSaidaRepository.Repository.ObterNotasPedidoECommerce(numeroPedidoErp, oidPlataforma);
+                var retornoValido = NotaFiscalSaida.Repository.ObterNotasPedidoECommerce(numeroPedidoErp, oidPlataforma);
 
                 return new Result<IList<NotasPedidoECommerceContract>>
                 {
@@ -368,7 +356,7 @@ namespace GalraRo.Fiscal.Servicos
                     if (!Enum.IsDefined(typeof(PlataformaIntegradorECommerce), oidPlataforma))
                         throw new ServiceLayerException($"Plataforma de integração ecommerce inexistente, desativada ou não integra produtos via API para o OidPlataforma [{oidPlataforma}] informado.");
 
-                var notas = Repositorios.Fiscal.NotaFiscal.Saida.NotaFiscalSaidaRepository.Repository
+                var notas = NotaFiscalSaida.Repository
                     .ObterNotasEntreguesPedidosECommerce(oidPlataforma);
 
                 return new Result<IList<NotasEntreguesPedidoECommerceContract>>
@@ -414,7 +402,7 @@ namespace GalraRo.Fiscal.Servicos
                 .Repository.ListarNotasPorNumeroPedido(dados.NumeroPedidoErp);
 
             // A missing e-commerce order aborts the call before either record is changed.
-            var pedido = PedidoECommerceRepository.Repository.Get(dados.NumeroPedidoErp);
+            var pedido = Entidades.Venda.Orcamento.PedidoECommerce.Repository.Get(dados.NumeroPedidoErp);
             if (pedido == null) throw new DomainLayerException($"Pedido numero {dados.NumeroPedidoErp} não encontrado.");
 
             if (controleIntegracoesPedido.Select(x => (x.StatusEntrega ?? 0) == 0 || (x.StatusEntregaSite ?? 0) == 0).Count() > 0)

@@ -257,9 +257,9 @@ namespace GalraRo.Fiscal.Servicos
 
             Core.Logging.LogHelper.Performance<NotaFiscalSaidaService>($"Ficha 404951 - AtualizarEstoqueDeposito  IntegracaoComEstoque = {notaFiscalSaida.IntegracaoComEstoque}", true);
 
-            // Notes marked SemAlteracao never touch stock. This check comes before the item query,
+            // Notes marked NaoAtualizaEstoque never touch stock. This check comes before the item query,
             // so such notes fail with this message rather than with the "no pending items" one.
-            if (notaFiscalSaida.IntegracaoComEstoque == EstoqueNotaLogOperacaoEntradaSaida.SemAlteracao)
+            if (notaFiscalSaida.IntegracaoComEstoque == EstoqueNotaLogOperacaoEntradaSaida.NaoAtualizaEstoque)
                 throw new ServiceLayerException("Nota Fiscal não integra com estoque.");
 
             //obter itens da nota fiscal que ainda não atualizaram estoque

@@ -118,7 +118,7 @@ namespace GalraRo.Fiscal.Servicos
                 if (!string.IsNullOrWhiteSpace(filial.EnderecoComercial.Cidade.Estado.Sigla) || !string.IsNullOrWhiteSpace(fornecedor.EnderecoComercial.Cidade.Estado.Sigla))
                     codigoCfop = (filial.EnderecoComercial.Cidade.Estado.Sigla == fornecedor.EnderecoComercial.Cidade.Estado.Sigla ? "5" : "6") + codigoCfop.Substring(codigoCfop.Length - 3, 3);
 
-                var cliente = Cliente.Repository.Get(notaEntrada.Fornecedor.Codigo);
+                var cliente = Entidades.Cliente.Cliente.Repository.Get(notaEntrada.Fornecedor.Codigo);
                 if (cliente == null)
                     throw new ServiceLayerException($"O Fornecedor da Nota de Compra ({notaEntrada.NumeroESerie}) não está classificado como cliente.");
 

@@ -4,95 +4,24 @@ using System.Linq;
 using System.ServiceModel;
 using System.Transactions;
 using GalraRo.Application.Orcamento;
-using GalraRo.Business.Faturamento;
-using GalraRo.Business.Fiscal;
-using GalraRo.Business.Orcamento;
-using GalraRo.Core.Extencoes;
 using GalraRo.Core.Logging;
-using GalraRo.Core.Utils;
-using GalraRo.Core.Utils.Cpf;
-using GalraRo.Domain.Orcamento.Classes.Orcamento;
-using GalraRo.Domain.Orcamento.Classes.Pessoas;
-using GalraRo.Domain.Orcamento.Classes.Pessoas.Contatos;
-using GalraRo.Domain.Orcamento.Interfaces.Repositories.Orcamento;
-using GalraRo.Entidades.Aprovacao;
-using GalraRo.Entidades.Aprovacao.Conteudo.Conteudo;
-using GalraRo.Entidades.Aprovacao.Conteudo.Conteudo.Orcamentos;
-using GalraRo.Entidades.Aprovacao.Orcamento;
 using GalraRo.Entidades.Comum;
-using GalraRo.Entidades.Contabil.Conta.Conta;
-using GalraRo.Entidades.Faturamento.Faturamento;
-using GalraRo.Entidades.Faturamento.Item;
-using GalraRo.Entidades.Faturamento.Reserva;
 using GalraRo.Entidades.Fiscal.NotaFiscal.Entrada;
 using GalraRo.Entidades.Fiscal.NotaFiscal.Saida;
-using GalraRo.Entidades.Filiais;
-using GalraRo.Entidades.Orcamento.Cliente;
-using GalraRo.Entidades.Orcamento.CondicaoPagamento;
-using GalraRo.Entidades.Orcamento.FormaPgto;
-using GalraRo.Entidades.Orcamento.Orcamento;
-using GalraRo.Entidades.Orcamento.Orcamento.Item;
-using GalraRo.Entidades.Orcamento.Orcamento.Parcela;
-using GalraRo.Entidades.Orcamento.OrcamentoParcela;
-using GalraRo.Entidades.Orcamento.OrcamentoVendaFilhote;
-using GalraRo.Entidades.Orcamento.OrcamentoVendaFilhote.Item;
-using GalraRo.Entidades.Orcamento.Vendedor;
 using GalraRo.Entidades.Produto.Lote;
-using GalraRo.Entidades.Produto.Produtos;
-using GalraRo.Entidades.Usuarios;
 using GalraRo.Fiscal.Contratos.NotaFiscal.Entrada;
 using GalraRo.Fiscal.Contratos.NotaFiscal.Saida;
-using GalraRo.Fiscal.Service.Comum;
-using GalraRo.Infrastructure.CC.Core.Contratos.Mensagens;
 using GalraRo.Repositorios.Comum;
-using GalraRo.Repositorios.Contabil.Conta;
-using GalraRo.Repositorios.Faturamento;
-using GalraRo.Repositorios.Faturamento.Item;
-using GalraRo.Repositorios.Faturamento.Reserva;
 using GalraRo.Repositorios.Fiscal.NotaFiscal.Entrada;
 using GalraRo.Repositorios.Fiscal.NotaFiscal.Saida;
-using GalraRo.Repositorios.Filiais;
-using GalraRo.Repositorios.Orcamento.Cliente;
-using GalraRo.Repositorios.Orcamento.Conteudo.Orcamentos;
-using GalraRo.Repositorios.Orcamento.CondicaoPagamento;
-using GalraRo.Repositorios.Orcamento.FormaPgto;
-using GalraRo.Repositorios.Orcamento.Orcamento;
-using GalraRo.Repositorios.Orcamento.Orcamento.Item;
-using GalraRo.Repositorios.Orcamento.Orcamento.Parcela;
-using GalraRo.Repositorios.Orcamento.OrcamentoParcela;
-using GalraRo.Repositorios.Orcamento.OrcamentoVendaFilhote;
-using GalraRo.Repositorios.Orcamento.OrcamentoVendaFilhote.Item;
-using GalraRo.Repositorios.Orcamento.Vendedor;
-using GalraRo.Repositorios.Produtos.ProdutoLote;
-using GalraRo.Repositorios.Produtos.Produto.Orcamento;
-using GalraRo.Repositorios.Usuarios;
-using GalraRo.Repositorios.Usuarios.Usuario;
 using GalraRo.Spring.Data;
-using GalraRo.Spring.Orcamento.Orcamento;
-using GalraRo.Transacao.Orcamento;
-using GalraRo.WCF.Client.Fenix.Orcamento;
 using Spring.Context;
 using Spring.Context.Support;
 using Spring.Transaction;
-using Empresa = GalraRo.Entidades.Comum.Empresa;
-using ItemOrcamentoVendaFilhote = GalraRo.Entidades.Orcamento.OrcamentoVendaFilhote.Item.ItemOrcamentoVendaFilhote;
-using OrigemReservaFaturamento = GalraRo.Entidades.Faturamento.Reserva.OrigemReservaFaturamento;
-using ParcelaPagamento = GalraRo.Entidades.Orcamento.FormaPgto.ParcelaPagamento;
-using PCO = GalraRo.Entidades.Orcamento.CondicaoPagamento.Parcela;
-using ProdutoServico = GalraRo.Entidades.Produto.Produtos.ProdutoServico;
-using Usuario = GalraRo.Entidades.Usuarios.Usuario;
-using GalraRo.Entidades.Orcamento.CondicaoPagamento.Parcela;
-using GalraRo.Entidades.Orcamento.ProdutoFilial;
-using GalraRo.Entidades.Aprovacao.Conteudo;
-using GalraRo.Entidades.Aprovacao.Conteudo.Conteudo.Orcamentos.OrcamentoChecklist;
 using GalraRo.Repositorios;
-using GalraRo.Repositorios.Orcamento.Conteudo.Orcamentos.OrcamentoChecklist;
-using GalraRo.Repositorios.Apontador;
-using GalraRo.Infrastructure.Data.Integracao.Fenix.WebServices;
 using System.Net.Http;
 using Newtonsoft.Json;
 using GalraRo.Fiscal.Repositorios;
-using GalraRo.Fiscal.Opentech.Tools;
 
 namespace GalraRo.Fiscal.Servicos {
     public partial class NotaFiscalSaidaService : INotaFiscalSaidaService {
@@ -115,7 +44,7 @@ namespace GalraRo.Fiscal.Servicos {
                 Filial = notaEntrada.Filial,
                 TipoOperacao = tipoOperacao,
                 Modelo = "01",
-                Tipo = TipoNotaFiscal.MODELO22,
+                Tipo = TipoNotaFiscal.NotaFiscal,
                 Serie = serie,
                 DataEmissao = notaEntrada.DataChegada,
                 CodigoFilial = notaEntrada.Filial.Codigo,
@@ -126,7 +55,7 @@ namespace GalraRo.Fiscal.Servicos {
                 UnidadeFederativa = notaEntrada.UnidadeFederativa,
                 NumeroOrdemVinculado = notaEntrada.Codigo,
                 Confirmada = true,
-                IntegracaoComEstoque = EstoqueNotaLogOperacaoEntradaSaida.ATUALIZAR_ESTOQUE,
+                IntegracaoComEstoque = EstoqueNotaLogOperacaoEntradaSaida.AtualizaQuantidadeItemFilEst,
                 Integrado = true,
                 IntegraContabilidade = DomainBaseRepository<TipoOperacao, ITipoOperacaoRepository>.Repository.ObterIntegracao(tipoOperacao.Oid, 8987).ToUpper() == "S",
                 IntegraFaturamento = true,

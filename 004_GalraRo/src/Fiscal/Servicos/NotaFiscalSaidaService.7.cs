@@ -9,10 +9,7 @@ using GalraRo.Domain.Orcamento.Interfaces.Repositories.AgendamentoServico;
 using GalraRo.Entidades.Comum;
 using GalraRo.Entidades.Empresa;
 using GalraRo.Entidades.Fiscal.NotaFiscal.Saida;
-using GalraRo.Entidades.Produto.Categorias;
-using GalraRo.Entidades.Produto.Entradas.Remessa;
 using GalraRo.Entidades.Produto.Estoque;
-using GalraRo.Entidades.Produto.Pedidos;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Fiscal.Contratos.NotaFiscal;
 using GalraRo.Fiscal.Contratos.NotaFiscal.Saida;
@@ -22,7 +19,6 @@ using GalraRo.Repositorios.Comum;
 using GalraRo.Repositorios.Empresa;
 using GalraRo.Repositorios.Fiscal.NotaFiscal.Saida;
 using GalraRo.Repositorios.Produto;
-using GalraRo.Repositorios.Produto.Entradas.Remessa;
 using GalraRo.Repositorios.Produto.Estoque;
 using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Spring.Data;
@@ -64,22 +60,22 @@ namespace GalraRo.Fiscal.Servicos
             if (dados.Itens == null || dados.Itens.Count() == 0)
                 throw new ServiceLayerException("Lista de Itens não informado");
 
-            var TipoOperacao = DomainBaseRepository<TipoOperacao, ITipoOperacaoRepository>.Repository.SelectQuery(x => x.HierarquiaMascara == dados.TpoHierarquiaMascara).SingleOrDefault();
+            var TipoOperacao = DomainBaseRepository<TipoOperacao, ITipoOperacaoRepository>.Repository.SelectQuery<TipoOperacao>(x => x.HierarquiaMascara == dados.TpoHierarquiaMascara).SingleOrDefault();
             // Operation types with Oid 7 or lower are treated as not found, just like a missing
             // one; SingleOrDefault throws if more than one type shares the mask.
             if (TipoOperacao == null || TipoOperacao.Oid <= 7)
                 throw new ServiceLayerException("Não foi encontrado tipo operacao (TpO) com hieraquia máscarta \"" + dados.TpoHierarquiaMascara + "\".");
-            else if (DomainBaseRepository<TipoOperacao, ITipoOperacaoRepository>.Repository.ObterIntegracao(TipoOperacao.Oid, (int)FiltroIntegracaoTipoOperacao.NaoAtualizaEstoque).ToUpper() != "S")
+            else if (DomainBaseRepository<TipoOperacao, ITipoOperacaoRepository>.Repository.ObterIntegracao(TipoOperacao.Oid, (int)TipoIntegracaoTpO.AtualizaEstoque).ToUpper() != "S")
                 throw new ServiceLayerException("O TpO (" + dados.TpoHierarquiaMascara + ") não atualiza estoque.");
             //Integra com outro sistema ?Sim
-            else if (DomainBaseRepository<TipoOperacao, ITipoOperacaoRepository>.Repository.ObterIntegracao(TipoOperacao.Oid, (int)FiltroIntegracaoTipoOperacao.OutroSistema).ToUpper() == "S")
+            else if (DomainBaseRepository<TipoOperacao, ITipoOperacaoRepository>.Repository.ObterIntegracao(TipoOperacao.Oid, (int)TipoIntegracaoTpO.IntegraComLivrosFiscais).ToUpper() == "S")
                 throw new ServiceLayerException("O TpO (" + dados.TpoHierarquiaMascara + ") não pode Integrar com livros fiscais.");
             //Nota Fiscal ?Sim
-            else if (DomainBaseRepository<TipoOperacao, ITipoOperacaoRepository>.Repository.ObterIntegracao(TipoOperacao.Oid, (int)FiltroIntegracaoTipoOperacao.Faturamento).ToUpper() == "S")
+            else if (DomainBaseRepository<TipoOperacao, ITipoOperacaoRepository>.Repository.ObterIntegracao(TipoOperacao.Oid, (int)TipoIntegracaoTpO.IntegraComFaturamento).ToUpper() == "S")
                 throw new ServiceLayerException("O TpO (" + dados.TpoHierarquiaMascara + ") não pode integrar com Faturamento.");
             else
             {
-                var CfopSaida = DomainBaseRepository<TipoOperacao, ITipoOperacaoRepository>.Repository.ObterIntegracao(TipoOperacao.Oid, (int)FiltroCodigoIntegracaoTipoOperacao.CFOP);
+                var CfopSaida = DomainBaseRepository<TipoOperacao, ITipoOperacaoRepository>.Repository.ObterIntegracao(TipoOperacao.Oid, (int)TipoIntegracaoTpO.CFOP);
 
                 if (string.IsNullOrWhiteSpace(CfopSaida))
                     throw new ServiceLayerException("O TpO (" + dados.TpoHierarquiaMascara + ") não possui C.F.O.P. informado.");
@@ -97,17 +93,17 @@ namespace GalraRo.Fiscal.Servicos
 
                 // The invoice series is read per company of the branch and trimmed; a blank value
                 // stops the operation before any item is checked.
-                var SERIE_NOTA_DEPOSITO = DomainBase<Parametro, IParametroRepository, IParametroRules>.Repository.ObterParametro(nameof(Parametro.Tipo.SERIE_NOTA_DEPOSITO), filial.OidEmpresa).Trim();
+                var SERIE_NOTA_DEPOSITO = DomainBase<Parametro, IParametroRepository, IParametroRules>.Repository.ObterParametro("SERIE_NOTA_DEPOSITO", filial.OidEmpresa).Trim();
 
                 if (string.IsNullOrWhiteSpace(SERIE_NOTA_DEPOSITO))
                     throw new ServiceLayerException("O parâmetro \"Série para notas automáticas de depósitos\" não está informado.");
 
                 ObterParametro obterParam = new ObterParametro();
-                var session = new GetSession().ObterSessao();
+                var session = new GetSession()._();
                 // When this parameter is "S", shade and gauge names are checked against every
                 // descendant of their fixed category. For any other value, including empty, they
                 // are checked only against the categories tied to the product's supplier.
-                string DESVINCULAR_FORNECEDOR_TONALIDADE_BITOLA_CONTROLE_LOTE = obterParam._Obter(nameof(Parametro.Tipo.DESVINCULAR_FORNECEDOR_TONALIDADE_BITOLA_CONTROLE_LOTE), session);
+                string DESVINCULAR_FORNECEDOR_TONALIDADE_BITOLA_CONTROLE_LOTE = obterParam._Obter("DESVINCULAR_FORNECEDOR_TONALIDADE_BITOLA_CONTROLE_LOTE", session);
                 // Every item is fully validated before anything is written, so one bad item leaves
                 // no invoice and no stock change.
                 foreach (var item in dados.Itens)
@@ -149,7 +145,7 @@ namespace GalraRo.Fiscal.Servicos
                     //caso contrario ser valida pelo fornecedor. tambem pode ser pelo fornecedor do produto e o produto a bitola
                     else if (produtoControlaLote && DESVINCULAR_FORNECEDOR_TONALIDADE_BITOLA_CONTROLE_LOTE != "S")
                     {
-                        var produto = DomainBase<Produto, IProdutoRepository, IProdutoRules>.Repository.Get(item.CodigoProduto);
+                        var produto = DomainBase<Entidades.Produto.Produto, IProdutoRepository, IProdutoRules>.Repository.Get(item.CodigoProduto);
                         // The supplier-specific lookup is used for gauges as well, with the gauge
                         // category root passed in.
                         var tonalidades = DomainBaseRepository<Categoria, ICategoriaRepository>.Repository.ObterTonalidadePeloFornecedor((int)FixedCategories.TONALIDADE, produto.Fornecedor.Codigo);
@@ -177,7 +173,7 @@ namespace GalraRo.Fiscal.Servicos
                     //caso contrario ser valida pelo fornecedor. tambem pode ser pelo fornecedor do produto e o produto a bitola
                     else if (produtoControlaLote && DESVINCULAR_FORNECEDOR_TONALIDADE_BITOLA_CONTROLE_LOTE != "S")
                     {
-                        var produto = DomainBase<Produto, IProdutoRepository, IProdutoRules>.Repository.Get(item.CodigoProduto);
+                        var produto = DomainBase<Entidades.Produto.Produto, IProdutoRepository, IProdutoRules>.Repository.Get(item.CodigoProduto);
                         var bitolas = DomainBaseRepository<Categoria, ICategoriaRepository>.Repository.ObterTonalidadePeloFornecedor((int)FixedCategories.BITOLA, produto.Fornecedor.Codigo);
                         var tonalidade = item.Lote.Where(l => !bitolas.Any(d => d.Nome == l.descrBitola));
 

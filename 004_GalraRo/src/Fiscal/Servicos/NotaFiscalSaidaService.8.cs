@@ -8,52 +8,30 @@ namespace GalraRo.Fiscal.Servicos
 	using Contratos.NotaFiscal.Saida;
 	using Core;
 	using Core.Exceptions;
-	using Comum.Extensions;
 	using Data.Pagging;
 	using Domain.Orcamento.Interfaces.Repositories.Fiscal.NotaFiscal.Saida;
 	using Entidades.Comum;
-	using Entidades.Crosscutting.Enum;
 	using Entidades.Cliente;
 	using Entidades.Empresa;
 	using Entidades.Fiscal.NotaFiscal.Saida;
 	using Entidades.Fiscal.NotaFiscal.Entrada;
-	using Entidades.MapaSeparacao;
 	using Entidades.Produto.Lote;
-	using Retaguarda.Repositorios.Nfe.Cupom;
 	using Spring.Data;
 	using Utils;
-	using ServicosNfe;
 	using Comum = Comum;
-	using Entidades.NotaEletronica;
 	using Entidades.Produto;
-	using Repositorios.Cliente;
-	using Repositorios.Comum;
-	using Repositorios.Nfe;
-	using Repositorios.Produto.Lote;
+	using GalraRo.Repositorios.Cliente;
+	using GalraRo.Repositorios.Comum;
+	using GalraRo.Repositorios.Produto.Lote;
 	using Regras.Produto;
-	using Repositorios.Produto;
-	using AppContext = Comum.AppContext;
+	using GalraRo.Repositorios.Produto;
 	using ServiceBehavior = System.ServiceModel.ServiceBehaviorAttribute;
 	using AddressFilterMode = System.ServiceModel.AddressFilterMode;
 	using InstanceContextMode = System.ServiceModel.InstanceContextMode;
 	using Exceptions = Core.Exceptions;
-	using Repositorios.Fiscal.Regime;
-	using ServicoCFOP;
-	using UtilNFe;
-	using Comum.WCF;
-	using Repositorios.Comum.Integracao;
-	using Mappings.NotaFiscal;
 	using Newtonsoft.Json;
-	using Comum.Extensions;
-	using static Entidades.Fiscal.NotaFiscal.Entrada.NotaFiscalEntradaFiltros;
 
-	using Core.Context;
-	using GalraRo.Entidades.Produto.Produto;
 	using GalraRo.Entidades.Fiscal.NotaFiscal.Entrada;
-	using GalraRo.Domain.Orcamento.Entities.Fiscal.Regime;
-	using GalraRo.Core.Extensions;
-	using ServiceModel.Helpers;
-	using GalraRo.Domain.Orcamento.Regras.Orcamento.Orcamento;
 
 	public partial class NotaFiscalSaidaService
 	{
@@ -78,13 +56,13 @@ namespace GalraRo.Fiscal.Servicos
 			nfS.ValorDesconto = 0;
 			nfS.UfEntrega = filialParaCfop.EnderecoComercial.Cidade.Estado.Sigla;
 			nfS.UnidadeFederativa = filialParaCfop.EnderecoComercial.Cidade.Estado.Sigla;
-			nfS.Tipo = TipoNotaFiscal.Saida;
+			nfS.Tipo = TipoNotaFiscal.NotaFiscal;
 			nfS.ValorFrete = 0;
 			nfS.CodigoCFOP = codigoCfop;
 			nfS.NumeroOrdemVinculado = 0;
 			nfS.CodigoFilTransf = dados.CodigoDeposito;
 			nfS.TipoNF = 13;
-			nfS.IntegracaoComEstoque = EstoqueNotaLogOperacaoEntradaSaida.NOTALOG;
+			nfS.IntegracaoComEstoque = EstoqueNotaLogOperacaoEntradaSaida.AtualizaQuantidadeItemFilEst;
 			nfS.Integrado = true;
 			nfS.IntegraContabilidade = DomainBaseRepository<TipoOperacao, ITipoOperacaoRepository>.Repository.ObterIntegracao(tpo.Oid, 8987) == "S";
 			nfS.IntegraFaturamento = true;
@@ -162,7 +140,7 @@ namespace GalraRo.Fiscal.Servicos
 					var codFilial = itemNF.Filial?.Codigo ?? itemNF.CodigoFilial;
 					// First() throws when no batch with a balance matches this lot, gauge and
 					// tone, so one missing batch aborts the whole invoice.
-					var loteProduto = DomainBaseNoRules<LoteProduto, ILoteProdutoRepository>.Repository.ObterLotePorTonalidadeBitola(lote.lote, codFilial, codProduto, DomainBaseRepository<Categoria, ICategoriaRepository>.Repository.ObterBitolaPelaDescricao(lote.descrBitola).Codigo, DomainBaseRepository<Categoria, ICategoriaRepository>.Repository.ObterTonalidadePelaDescricao(lote.descrTonalidade).Codigo, Comum.SituacaoLote.Saldo).First().LoteInterno;
+					var loteProduto = DomainBaseNoRules<LoteProduto, ILoteProdutoRepository>.Repository.ObterLotePorTonalidadeBitola(lote.lote, codFilial, codProduto, DomainBaseRepository<Categoria, ICategoriaRepository>.Repository.ObterBitolaPelaDescricao(lote.descrBitola).Codigo, DomainBaseRepository<Categoria, ICategoriaRepository>.Repository.ObterTonalidadePelaDescricao(lote.descrTonalidade).Codigo, Comum.SituacaoLote.Liberado).First().LoteInterno;
 
 					// Outgoing movement: quantity in base units, negated, with no storage
 					// location.

@@ -34,7 +34,7 @@ namespace GalraRo.Integracao.Servicos
                 throw new DomainLayerException("Tipo dado adicional integração inválido.");
             // Zero or lower means no integration type filter; higher values must exist in the
             // enum.
-            if (filtro.TipoIntegracao > 7 && !Enum.IsDefined(typeof(ClasseMasterEn), filtro.TipoIntegracao))
+            if (filtro.TipoIntegracao > 7 && !Enum.IsDefined(typeof(TipoIntegracaoSistema), filtro.TipoIntegracao))
                 throw new DomainLayerException("Tipo integração inválido.");
 
             //Valida o tipo de dado adicional passado como filtro buscando os mesmos do dicionário de códigos de integração.
@@ -43,7 +43,7 @@ namespace GalraRo.Integracao.Servicos
             // the whole listing.
             foreach (DadoAdicional dado in dadosAdicionais)
             {
-                if (dado.Restricao != (int)CampoDadoTipoRestricao.Unico) throw new DomainLayerException($"Dado adicional '{dado.Valor}' criado errado. Campo Restrição deve ser 'Único'.");
+                if (dado.Restricao != (int)EnumDadoAdicionalRestricao.Unico) throw new DomainLayerException($"Dado adicional '{dado.Valor}' criado errado. Campo Restrição deve ser 'Único'.");
                 if (dado.Maximo != 1) throw new DomainLayerException($"Dado adicional '{dado.Valor}' criado errado. Campo Máximo deve ser '1'.");
             }
 

@@ -21,6 +21,8 @@ using Spring.Transaction.Interceptor;
 
 namespace GalraRo.Integracao.Servicos
 {
+    using Produto = GalraRo.Entidades.Produto.Produto;
+
     /// <summary>
     /// WCF service that stores integration status records and appends a history entry on every
     /// call.
@@ -41,7 +43,7 @@ namespace GalraRo.Integracao.Servicos
             // Operacao Nova Tratamento = 38612
             // Operacao Nova Retorno = 38615
 
-            if (controleIntegracaoContract.OidIntegracao == (int)TipoIntegracaoSistema.EstoqueWMS
+            if (controleIntegracaoContract.OidIntegracao == (int)TipoIntegracaoSistema.WMS
                && (controleIntegracaoContract.OidOperacao == (int)OperacaoIntegracaoSistema.AtualizarEstoqueControleEstoque
                || controleIntegracaoContract.OidOperacao == (int)OperacaoIntegracaoSistema.TratarMovimentacaoEstoque
                || controleIntegracaoContract.OidOperacao == (int)OperacaoIntegracaoSistema.RetornarStatusMovimentacaoEstoque)
@@ -166,7 +168,7 @@ namespace GalraRo.Integracao.Servicos
             // For this operation under WMS the related key must be empty, even when numeric.
             if (contrato.OidOperacao == (int)OperacaoIntegracaoSistema.RetornarStatusMovimentoFaturadoLote)
             {
-                if (!string.IsNullOrEmpty(contrato.ChavePrimariaRelacionada) && contrato.OidIntegracao == (int)TipoIntegracaoSistema.EstoqueWMS)
+                if (!string.IsNullOrEmpty(contrato.ChavePrimariaRelacionada) && contrato.OidIntegracao == (int)TipoIntegracaoSistema.WMS)
                     throw new ArgumentException("Chave primária relacionada deve ser vazia para esta operação.");
             }
 

@@ -26,6 +26,8 @@ using Spring.Transaction.Interceptor;
 
 namespace GalraRo.Integracao.Servicos
 {
+    using Produto = GalraRo.Entidades.Produto.Produto;
+
     /// <summary>
     /// WCF service that takes stock data from external integrations; PerCall gives each request its
     /// own instance, so no state carries between calls.

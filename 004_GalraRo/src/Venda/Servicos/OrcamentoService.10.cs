@@ -91,7 +91,7 @@ namespace GalraRo.Venda.Servicos
 
             _SilenciarWarning = true;
 
-            var orcamento = Orcamento.Criar(orc.OidFilial, orc.CodigoVendedor, TiposOrcamento.Pedido, 0);
+            var orcamento = Orcamento.Criar(orc.OidFilial, orc.CodigoVendedor, TiposOrcamento.Venda, 0);
 
             if (orcamento == null)
                 return null;
@@ -117,7 +117,7 @@ namespace GalraRo.Venda.Servicos
 
             Pedido obj = new Pedido();
 
-            obj.Situacao = orc.Situacao.HasValue ? orc.Situacao.Value : SituacaoVenda.EmAberto;
+            obj.Situacao = orc.Situacao.HasValue ? orc.Situacao.Value : SituacaoVenda.AguardandoFaturamento;
             obj.DataCriacao = orc.DataCriacao.Value;
             obj.Filial = filial;
             obj.Vendedor = vendedor;

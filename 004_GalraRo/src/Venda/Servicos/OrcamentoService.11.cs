@@ -346,7 +346,7 @@ namespace GalraRo.Venda.Servicos
                 List<int> pedidos;
 
                 //Logo, somente quando for JetEntrega (aguardando conferencia por pedido) passar o controle com o numero do pedido
-                if (oidIntegracao == (int)TipoIntegracaoSistema.JetEntrega)
+                if (oidIntegracao == (int)TipoIntegracaoSistema.WmsDelage)
                     pedidos = carga.Itens.GroupBy(x => x.NumeroPedido).Select(x => x.Key).ToList();
                 else
                 {
@@ -366,8 +366,8 @@ namespace GalraRo.Venda.Servicos
                     ControleIntegracaoContract controleIntegracao = new ControleIntegracaoContract
                     {
                         OidIntegracao = oidIntegracao,
-                        OidOperacao = (int)OperacaoIntegracaoSistema.Conferir,
-                        OidStatus = (int)StatusIntegracaoSistema.Exportado,
+                        OidOperacao = (int)OperacaoIntegracaoSistema.ConferenciaPedidoVenda,
+                        OidStatus = (int)SituacaoIntegracaoSistema.PendenteEnvio,
                         ChavePrimaria = carga.NumeroCarga.ToString(),
                         ChavePrimariaRelacionada = numeroPedido,
                         Observacao = string.Empty

@@ -232,7 +232,7 @@ namespace GalraRo.Venda.Servicos
 
         public bool VerificarSeEstaAptoLiberacaoPendencia(Entidades.Venda.Orcamento.Orcamento orcamento)
         {
-            if ((orcamento.Situacao != SituacaoVenda.LiberacaoFaturamento) &&
+            if ((orcamento.Situacao != SituacaoVenda.AguardandoLiberacao) &&
                 (orcamento.Situacao != SituacaoVenda.LiberacaoFaturamentoProducaoTerceiro))
             {
                 throw new DomainLayerException($"O pedido {orcamento.Numero} não possui pendência a ser liberada!");

@@ -264,7 +264,7 @@ namespace GalraRo.Venda.Servicos
 
             // A null integration id is allowed; any other value than the event-communication type
             // is rejected.
-            if (oidIntegracao.HasValue && oidIntegracao != TipoIntegracaoSistema.COMUNICACAO_EVENTO.ToInt32())
+            if (oidIntegracao.HasValue && oidIntegracao != TipoIntegracaoSistema.Roteirizador.ToInt32())
                 throw new ServiceLayerException($"Parâmetro OidIntegracao [{oidIntegracao}] inválido");
 
             cargasAguardandoRoteirizacao = PedidoRepository.Repository.ObterCargasAguardandoRoteirizacao(Convert.ToInt32(numeroPagina), Convert.ToInt32(tamanhoPagina), oidIntegracao, dataInicial, dataFinal);

@@ -103,7 +103,7 @@ namespace GalraRo.Venda.Servicos
 
                 // OidTpo.Value cannot be null here, because the checks above already rejected a
                 // missing OidTpo.
-                var depositosPermitidos = TipoOperacao.Repository.ObterIntegracao(orc.OidTpo.Value, (DominioSistema)CamposPedidoIntegracao.DepositoPedido).Split(',').ToList();
+                var depositosPermitidos = TipoOperacao.Repository.ObterIntegracao(orc.OidTpo.Value, (int)CamposPedidoIntegracao.DepositoPedido).Split(',').ToList();
 
                 // Contains does a substring match, so a permitted entry only has to contain the
                 // origin warehouse code as a substring, not equal it.

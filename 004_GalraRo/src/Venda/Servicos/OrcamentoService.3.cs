@@ -60,7 +60,7 @@ namespace GalraRo.Venda.Servicos
                         var orcamento = LegadoOrcamento.Criar(
                             orcamentoContract.OidFilial,
                             orcamentoContract.CodigoVendedor,
-                            TiposOrcamento.OrcamentoDeHosp,
+                            TiposOrcamento.VendaRest,
                             orcamentoContract.OrigemPedido.GetValueOrDefault());
 
                         // A null from Criar returns null to the caller without an exception or a
@@ -226,10 +226,10 @@ namespace GalraRo.Venda.Servicos
                         if (orcamentoContract.ValorFrete != null)
                             orcamento.DefinirValorFrete((double)orcamentoContract.ValorFrete);
 
-                        // A missing Situacao becomes Aberto.
+                        // A missing Situacao becomes AguardandoFaturamento (open).
                         orcamento.Atualizar(new OrcamentoContract
                         {
-                            Situacao = (orcamentoContract.Situacao != null) ? orcamentoContract.Situacao : SituacaoVenda.Aberto
+                            Situacao = (orcamentoContract.Situacao != null) ? orcamentoContract.Situacao : SituacaoVenda.AguardandoFaturamento
                         });
 
                         if (!string.IsNullOrEmpty(orcamentoContract.Observacao) || !string.IsNullOrEmpty(orcamentoContract.ObservacaoNotaFiscal))

@@ -195,7 +195,7 @@ namespace GalraRo.Venda.Servicos
                 // Atualizar receives only these fields from the stored quote plus an open status,
                 // so notes, invoice text flag and customer purchase order keep their current
                 // values while the status is reset to open.
-                contractOrcamento.Situacao = SituacaoVenda.Aberto;
+                contractOrcamento.Situacao = SituacaoVenda.AguardandoFaturamento;
                 contractOrcamento.ObservacaoOrcamento = orcamento.ObservacaoOrcamento;
                 contractOrcamento.ObservacaoNF = orcamento.ObservacaoNF;
                 contractOrcamento.UsarObservacaoTextoLivreNF = orcamento.UsarObservacaoTextoLivreNF;

@@ -355,6 +355,8 @@ namespace GalraRo.Venda.Servicos
                 : null;
         }
 
+#if ORCAMENTO_SEMANA_FATURAMENTO // left out for good (see README): another version's method, in no contract and called by nothing;
+        // it needs Orcamento.DataPrevisaoFatItem/SemanaPadrao/ObterItem(codigoProduto, item) and DateTime.ObterSemanaFaturamento(), which this version lacks.
         public GalraRo.Venda.Contratos.Orcamento.Produto.ItemOrcamentoContract SubstituirDataPrevisaoFaturamentoItem(string identificadorOrcamento, GalraRo.Venda.Contratos.Orcamento.Produto.ItemOrcamentoContract contract, DateTime dataPrevisaoEntregaItem)
         {
             var orcamento = _ObterOrcamentoPeloIdentificador(identificadorOrcamento);
@@ -371,6 +373,7 @@ namespace GalraRo.Venda.Servicos
             // The item is looked up by product code and item number; a missing item throws here.
             return item.Transform<GalraRo.Venda.Contratos.Orcamento.Produto.ItemOrcamentoContract>();
         }
+#endif
 
         public IList<GalraRo.Venda.Contratos.Orcamento.Produto.ItemOrcamentoContract> ObterItensOrcamento(string identificadorOrcamento)
         {

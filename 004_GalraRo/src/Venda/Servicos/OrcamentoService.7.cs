@@ -180,7 +180,7 @@ namespace GalraRo.Venda.Servicos
             var orcamento = _ObterOrcamentoPeloIdentificador(identificadorOrcamento);
             // Authorization is removed only for orders. For any other type this call does nothing
             // and reports no error.
-            if (orcamento.TipoOrcamento == TiposOrcamento.Pedido)
+            if (orcamento.TipoOrcamento == TiposOrcamento.Venda)
                 orcamento.RemoverAutorizado();
         }
 

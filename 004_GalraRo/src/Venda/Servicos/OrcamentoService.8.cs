@@ -201,9 +201,9 @@ namespace GalraRo.Venda.Servicos
             // not carried over.
             orcamento.CalendarioCapacidadeCarga = false;
             ValidarOrcamentoContract validarOrcamento;
-            // Only quotes in Simulado or CalculoIncompleto are validated. Any other state returns
+            // Only quotes in ApenasOrcandoNaoFazReservaEstoque (simulation) or CalculoIncompleto are validated. Any other state returns
             // an empty contract, which still receives the situation list below.
-            if (orcamento.Situacao != SituacaoVenda.Simulado && orcamento.Situacao != SituacaoVenda.CalculoIncompleto)
+            if (orcamento.Situacao != SituacaoVenda.ApenasOrcandoNaoFazReservaEstoque && orcamento.Situacao != SituacaoVenda.CalculoIncompleto)
             {
                 validarOrcamento = new ValidarOrcamentoContract();
             }
@@ -235,10 +235,10 @@ namespace GalraRo.Venda.Servicos
                         using (var cargaService = new ServiceContext<GalraRo.Application.Orcamento.Interfaces.CapacidadeCarga.ICapacidadeCargaService>())
                         {
                             // Availability is asked only for items with delivery type "F" on a
-                            // quote in Simulado with a delivery route. For any other item,
+                            // quote in ApenasOrcandoNaoFazReservaEstoque with a delivery route. For any other item,
                             // resposta and the branch and date strings keep the values from the
                             // last item that was checked, and the branches below act on those.
-                            if (!string.IsNullOrEmpty(orcamento.Transportadora.CodigoRoteiroEntrega) && itensOrcamento.CodigoTipoEntrega == "F" && orcamento.Situacao == SituacaoVenda.Simulado)
+                            if (!string.IsNullOrEmpty(orcamento.Transportadora.CodigoRoteiroEntrega) && itensOrcamento.CodigoTipoEntrega == "F" && orcamento.Situacao == SituacaoVenda.ApenasOrcandoNaoFazReservaEstoque)
                             {
                                 Roteiro = orcamento.Transportadora.CodigoRoteiroEntrega;
                                 if (string.IsNullOrEmpty(itensOrcamento.CodigoFilialRetirada))

@@ -186,7 +186,7 @@ namespace GalraRo.Venda.Servicos
             if (confereSemLote != null && confereSemLote.Situacao.ToUpper().Equals("C"))
                 throw new System.ApplicationException(string.Format("Item pedido [{0}] com a situação aguardando retorno do coletor de dados. - Situação atual [{1}]", itemPedido.Codigo, confereSemLote.Situacao));
 
-            if (itemPedido.Pedido.Situacao != SituacaoVenda.Incluido && itemPedido.Pedido.Situacao != SituacaoVenda.Aprovado && itemPedido.Pedido.Situacao != SituacaoVenda.Carregado)
+            if (itemPedido.Pedido.Situacao != SituacaoVenda.Incluido && itemPedido.Pedido.Situacao != SituacaoVenda.AguardandoFaturamento && itemPedido.Pedido.Situacao != SituacaoVenda.Carregado)
                 throw new System.ApplicationException(string.Format("Pedido [{0}] com a situação da venda inválida[1]. - Situação atual [{1}]", itemPedido.Pedido.Numero, itemPedido.Pedido.Situacao));
 
             if (itemPedido.Pedido.SituacaoConferencia != (int)SituacaoConferencia.Ausente && itemPedido.Pedido.SituacaoConferencia != (int)SituacaoConferencia.ParcialmenteConferido && itemPedido.Pedido.SituacaoConferencia != (int)SituacaoConferencia.SemLotePendente)

@@ -89,10 +89,10 @@ namespace GalraRo.Venda.Servicos
             if ((itemPedido.Quantidade - confirmarSemLoteAuxiliar.QtdConferido) - quantidadeSeparadaProduto < 0)
                 throw new NullReferenceException("Quantidade a ser separada é superior a quantidade disponível do item.");
 
-            var lote = itemPedido.ReservaLote.SingleOrDefault(x => x.LoteProduto.LoteCliente == conferirItemLote);
+            var lote = itemPedido.ReservaLote.SingleOrDefault(x => x.LoteProduto.LoteInterno == conferirItemLote);
 
-            // A lot that was given must match a reservation by its client code, compared
-            // upper-cased. SingleOrDefault throws if two reservations share it.
+            // A lot that was given must match a reservation by its internal lot code,
+            // compared as given. SingleOrDefault throws if two reservations share it.
             if (lote == null && !string.IsNullOrEmpty(conferirItemLote))
                 throw new NullReferenceException("Lote interno [" + conferirItemLote + "] do produto [" + itemPedido.Produto.Codigo + "] não encontrado.");
 

@@ -8,5 +8,6 @@ namespace GalraRo.Integracao.Contratos
         public string IdentificadorItem { get; set; }
         public T Item { get; set; }
         public decimal Quantidade { get; set; }
+        public decimal QuantidadeLote { get; set; }
     }
 }

@@ -10,6 +10,10 @@ namespace GalraRo.Integracao.Contratos
     /// </summary>
     public class ItemNotaFiscalEntradaIntegracaoContract : ContractBase
     {
+        public int Id { get; set; }
+        public ProdutoItemNotaFiscalEntradaIntegracaoContract Produto { get; set; }
+        public string UnidadeMedida { get; set; }
+        public IList<LoteItemIntegracaoContract> Lotes { get; set; }
         public string Codigo { get; set; }
         public string CodigoProduto { get; set; }
         public decimal Quantidade { get; set; }

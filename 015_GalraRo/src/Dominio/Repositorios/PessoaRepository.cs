@@ -120,7 +120,7 @@ namespace GalraRo.Dominio.Repositorios
                 .JoinAlias(() => pessoaAlias.Item, () => itemAlias)
                 .JoinAlias(() => pessoaAlias.Classificacoes, () => classificacaoAlias)
                 .WhereRestrictionOn(() => itemAlias.Nome).IsInsensitiveLike(nome, MatchMode.Start)
-                .Where(() => classificacaoAlias.Categoria.Codigo == (int)CodigosCategoriaClassificacao.Vendedor)
+                .Where(() => classificacaoAlias.Categoria.Codigo == (int)ClassificacaoPessoa.Vendedor)
                 .OrderBy(() => itemAlias.Nome).Asc).List();
         }
 
@@ -137,7 +137,7 @@ namespace GalraRo.Dominio.Repositorios
                 endereco = (this.Session.QueryOver(() => enderecoAlias)
                 .JoinAlias(() => enderecoAlias.Item, () => itemAlias)
                 .JoinAlias(() => enderecoAlias.Classificacoes, () => classificacaoAlias)
-                .Where(() => classificacaoAlias.Categoria.Codigo == (int)CodigosCategoriaClassificacao.Endereco)
+                .Where(() => classificacaoAlias.Categoria.Codigo == (int)TipoClassificacaoEndereco.Comercial)
                 .Where(() => itemAlias.Codigo == codigo))
                 .Take(1).SingleOrDefault();
             }

@@ -31,7 +31,7 @@ namespace GalraRo.Financeiro.Repositorios
 
         public bool ValidarTabelaAlcada()
         {
-            var query = Session.CreateSQLQuery("SELECT COUNT(1) TOTAL FROM ALCADA A WHERE A.OID > 7 AND (A.VISTO+A.APROVACAO) > 0 AND A.RTIPO = " + Convert.ToString((int)TipoDeAlcada.PagarNota));
+            var query = Session.CreateSQLQuery("SELECT COUNT(1) TOTAL FROM ALCADA A WHERE A.OID > 7 AND (A.VISTO+A.APROVACAO) > 0 AND A.RTIPO = " + Convert.ToString((int)TipoDeAlcada.Aprovacao_DocumentoDeOrigemPagar));
             var retorno = query.UniqueResult<int>();
             return retorno > 0;
         }
@@ -169,14 +169,14 @@ namespace GalraRo.Financeiro.Repositorios
 
             // The sign-off role records the cost-centre sign-off act, not the plain sign-off type
             // stored in the parameter.
-            if (oidTipoAprovacao == (int)TipoDeAtoFinanceiro.VistoAutorizacaoPagamento)
+            if (oidTipoAprovacao == (int)PapelDoResponsavelNaAprovacao.Visto)
             {
-                TipoAto = TipoDeAtoFinanceiro.VistoAutorizacaoPagamentoCentroDeCusto;
-                oidTipoAtoIgnorar = (int)TipoDeAtoFinanceiro.AprovacaoAutorizacaoPagamento;
+                TipoAto = TipoDeAtoFinanceiro.PAGAR_Visto;
+                oidTipoAtoIgnorar = (int)TipoDeAtoFinanceiro.PAGAR_Autorizacao_de_Pagamento;
             }
             else
             {
-                TipoAto = TipoDeAtoFinanceiro.AprovacaoAutorizacaoPagamento;
+                TipoAto = TipoDeAtoFinanceiro.PAGAR_Autorizacao_de_Pagamento;
             }
         }
 
@@ -292,10 +292,10 @@ namespace GalraRo.Financeiro.Repositorios
             string sqlCamposBase =
                     @"doc.Oid, doc.Filial, e.nome Empresa, doc.Codigo, doc.Serie, fornec.Oid OidFornecedor, fornec.nome Fornecedor,  doc.ValorNaMoeda1, tpo.Nome as Tpo, doc.Emissao, doc.Chegada
                         , dbo.ObterVencimentoPrimeiraContaPagar( doc.oid) Vencimento 
-                        , dbo.ObterVistoAlcada( doc.rempresa," + Convert.ToString((int)TipoDeAlcada.PagarNota) + @",  doc.VALORNAMOEDA1 ) Visto_necessarios
-                        , dbo.ObterAprovacaoAlcada( doc.rempresa, " + Convert.ToString((int)TipoDeAlcada.PagarNota) + @",  doc.VALORNAMOEDA1 ) Aprovacao_necessarios 
-	                    , dbo.ObterQuantidadeAprovacaoAlcada(doc.oid, " + Convert.ToString((int)TipoDeAtoFinanceiro.VistoAutorizacaoPagamentoCentroDeCusto) + @") Quant_vistos
-	                    , dbo.ObterQuantidadeAprovacaoAlcada(doc.oid, " + Convert.ToString((int)TipoDeAtoFinanceiro.AprovacaoAutorizacaoPagamento) + @") Quant_aprov ";
+                        , dbo.ObterVistoAlcada( doc.rempresa," + Convert.ToString((int)TipoDeAlcada.Aprovacao_DocumentoDeOrigemPagar) + @",  doc.VALORNAMOEDA1 ) Visto_necessarios
+                        , dbo.ObterAprovacaoAlcada( doc.rempresa, " + Convert.ToString((int)TipoDeAlcada.Aprovacao_DocumentoDeOrigemPagar) + @",  doc.VALORNAMOEDA1 ) Aprovacao_necessarios 
+	                    , dbo.ObterQuantidadeAprovacaoAlcada(doc.oid, " + Convert.ToString((int)TipoDeAtoFinanceiro.PAGAR_Visto) + @") Quant_vistos
+	                    , dbo.ObterQuantidadeAprovacaoAlcada(doc.oid, " + Convert.ToString((int)TipoDeAtoFinanceiro.PAGAR_Autorizacao_de_Pagamento) + @") Quant_aprov ";
 
             if (!buscandoFornecedor)
             {
@@ -306,7 +306,7 @@ namespace GalraRo.Financeiro.Repositorios
                         @",  (SELECT top 1 CONT.NOME FROM MOVIMENTOGERENCIAL_R MG 
             JOIN FATOGERENCIAL FG  ON MG.OID = FG.RMOVIMENTOGERENCIAL 
             JOIN FILTRODERATEIO FR ON FG.OID = FR.RFATOGERENCIAL 
-            JOIN ADITIVO A1 ON FR.RCONTACONTABIL = A1.RITEM AND A1.NVALOR = :oidFuncionario AND A1.RDEFINICAO = " + Convert.ToString((int)TipoDeAditivo.RateioContaContabilJuridica) + @"
+            JOIN ADITIVO A1 ON FR.RCONTACONTABIL = A1.RITEM AND A1.NVALOR = :oidFuncionario AND A1.RDEFINICAO = " + Convert.ToString((int)GalraRo.Comum.CodigosAditivo.CodigoParaFuncionarioResponsavelParaAutorizacaoDoContasPagarPorCentroDeCusto) + @"
             JOIN CONTACONTABIL_R CONT ON CONT.OID = FR.RCONTACONTABIL 
             WHERE MG.RORIGEM = doc.OID   ) ContaContabil ";
                 }
@@ -326,7 +326,7 @@ namespace GalraRo.Financeiro.Repositorios
                             "    AND DO.OID IN (SELECT RDOCDEORIGEM FROM CONTAAPAGAR_R CP2 WHERE CP2.RSITUACAO = 2347 AND CP2.RTIPO NOT IN (14670, 15013))\r\n" +
                             "    AND DO.RTPO IN (SELECT RTPO FROM TPOINTERFERENCIA I WHERE RTPOINTEGRACAO = 37536 AND VALOR = 'S' ) \r\n" +
                             "    AND DO.OID NOT IN (SELECT CP3.RDOCDEORIGEM FROM CONTAAPAGAR_R CP3 WHERE CP3.SITUACAOPREVISAO = 2 AND CP3.RTIPO NOT IN (14670, 15013))\r\n" +
-                            "\tAND EXISTS (SELECT 1 FROM ALCADA WHERE ALCADA.RITEM = f.OIDEMPRESA AND do.VALORNAMOEDA1 <= ALCADA.VALOR AND ALCADA.RTIPO = " + Convert.ToString((int)TipoDeAlcada.PagarNota) + ")";
+                            "\tAND EXISTS (SELECT 1 FROM ALCADA WHERE ALCADA.RITEM = f.OIDEMPRESA AND do.VALORNAMOEDA1 <= ALCADA.VALOR AND ALCADA.RTIPO = " + Convert.ToString((int)TipoDeAlcada.Aprovacao_DocumentoDeOrigemPagar) + ")";
 
             if (filtro.OidFilial > OidsSistema.RegistroPadrao)
                 sqlSubBase += "\n AND do.RDESTINATARIO = :oidFilial ";
@@ -362,7 +362,7 @@ namespace GalraRo.Financeiro.Repositorios
                                                   join FATOGERENCIAL FG ON MG.OID = FG.RMOVIMENTOGERENCIAL
                                                   join FILTRODERATEIO FR ON FG.OID = FR.RFATOGERENCIAL
                                                   join aditivo adt on adt.RITEM = FR.RCONTACONTABIL
-                                         where mg.oid > 7 AND MG.RORIGEM = doc.oid AND adt.NVALOR = :oidFuncionario and adt.RDEFINICAO = " + Convert.ToString((int)TipoDeAditivo.RateioContaContabilJuridica) + ")";
+                                         where mg.oid > 7 AND MG.RORIGEM = doc.oid AND adt.NVALOR = :oidFuncionario and adt.RDEFINICAO = " + Convert.ToString((int)GalraRo.Comum.CodigosAditivo.CodigoParaFuncionarioResponsavelParaAutorizacaoDoContasPagarPorCentroDeCusto) + ")";
             }
 
             // Wrapping the query in "temp" lets the filters below use the computed columns, such
@@ -370,7 +370,7 @@ namespace GalraRo.Financeiro.Repositorios
             var sql = " * FROM( \nSELECT " + sqlCamposBase + " \nFROM " + sqlBase + " \nWHERE " + condicaoBase + " ) temp \n WHERE temp.oid > 7 \n";
 
             // Sign-off role: only documents with no approval yet that still need more sign-offs.
-            if (oidTipoAprovacao == (int)TipoDeAtoFinanceiro.VistoAutorizacaoPagamento)
+            if (oidTipoAprovacao == (int)PapelDoResponsavelNaAprovacao.Visto)
                sql += " AND temp.quant_aprov <= 0 AND temp.visto_necessarios > temp.quant_vistos ";
 
             if (filtro.VencimentoInicial.HasValue)
@@ -402,7 +402,7 @@ namespace GalraRo.Financeiro.Repositorios
                         .UniqueResult<int>();
 
             // The limit is checked before anything is saved, so a rejected call writes no act.
-            if (tipoAto == TipoDeAtoFinanceiro.VistoAutorizacaoPagamentoCentroDeCusto)
+            if (tipoAto == TipoDeAtoFinanceiro.PAGAR_Visto)
             {
                 if (totalAtosAprovado >= quantVistosNecessarios)
                     throw new DomainLayerException("Nota de Compra já atingiu limite necessário de visto");
@@ -412,7 +412,7 @@ namespace GalraRo.Financeiro.Repositorios
                 gerarAprovacao = (totalAtosAprovado + 1) >= quantVistosNecessarios && quantAprovacaoNecessarios <= 0;
             }
 
-            if (tipoAto == TipoDeAtoFinanceiro.AprovacaoAutorizacaoPagamento)
+            if (tipoAto == TipoDeAtoFinanceiro.PAGAR_Autorizacao_de_Pagamento)
             {
                 if (totalAtosAprovado >= quantAprovacaoNecessarios)
                     throw new DomainLayerException("Nota de Compra já atingiu limite necessário de aprovação");
@@ -482,8 +482,8 @@ namespace GalraRo.Financeiro.Repositorios
                         DateTime? datahoraAprovacaoOC = null;
                         var retornoAprovacao =
                          Session.CreateSQLQuery(@"SELECT U.NOME, A.RTIPO, A.DATA FROM ACOMPANHAMENTO A JOIN USUARIO_R U ON U.OID = A.RUSUARIO 
-                                    AND A.RTIPO IN (2158, " + (int)TipoDeAtoFinanceiro.ApprovarOrdemDeCompra + ", " +
-         (int)TipoDeAtoFinanceiro.ReprovarOrdemDeCompra + @") AND A.RITEM = :oidOC 
+                                    AND A.RTIPO IN (2158, " + (int)GalraRo.Comum.TipoAcompanhamento.Aprovar + ", " +
+         (int)GalraRo.Comum.TipoAcompanhamento.OrdemNaoAprovada + @") AND A.RITEM = :oidOC 
                                     ORDER BY A.RTIPO DESC, U.NOME")
                              .SetInt64("oidOC", OidOrdemDeCompra)
                              .List();
@@ -493,10 +493,10 @@ namespace GalraRo.Financeiro.Repositorios
                             // Once a reject row has been read, the approve rows that come after it
                             // in the query order are left out. Reject rows and other types are
                             // always listed.
-                            if (!flagAprovadoENaoReprovado && (int)registro[1] == (int)TipoDeAtoFinanceiro.ReprovarOrdemDeCompra)
+                            if (!flagAprovadoENaoReprovado && (int)registro[1] == (int)GalraRo.Comum.TipoAcompanhamento.OrdemNaoAprovada)
                                 flagAprovadoENaoReprovado = true;
 
-                            if ((int)registro[1] != (int)TipoDeAtoFinanceiro.ApprovarOrdemDeCompra || !flagAprovadoENaoReprovado)
+                            if ((int)registro[1] != (int)GalraRo.Comum.TipoAcompanhamento.Aprovar || !flagAprovadoENaoReprovado)
                             {
                                 if (item.AprovadorOC != string.Empty)
                                     item.AprovadorOC += ", ";

@@ -23,6 +23,7 @@ namespace GalraRo.Financeiro.Repositorios
     using GalraRo.Repositorios.Fiscal.NotaFiscal.Entrada;
     using Entidades.Comum;
     using Entidades.Fiscal.NotaFiscal.Entrada;
+    using Numero = GalraRo.Comum.Constantes.Numero;
 
     public class ContaPagarRepository : RepositoryBase<ContaPagar>, GalraRo.Repositorios.Financeiro.IContaPagarRepository
     {
@@ -30,7 +31,7 @@ namespace GalraRo.Financeiro.Repositorios
         {
             var query = Session
                 .QueryOver<ContaPagar>()
-                .Where(x => x.Oid > Comum.Constantes.Numero.SETE)
+                .Where(x => x.Oid > Numero.SETE)
                 .Where(x => x.Oid == oidContaPagar);
 
             if (somenteLeitura)
@@ -91,7 +92,7 @@ ORDER BY CP.CODIGO"
         [Transaction(IsolationLevel.ReadUncommitted, ReadOnly = true)]
         public PageMessage<InvoiceCapaAntecipaContract> ListarInvoicesAntecipa(int idComprador, DateTime dataInicialAlteracao, DateTime dataFinalAlteracao, string cpfCnpjFornecedor, int idFornecedor, int idDocumentoOrigemPagar, int pagina, int tamanhoPagina)
         {
-            var usaIntegracaoAntecipa = Parametro.Repository.ObterParametro(nameof(ParametrosApp.UTILIZA_INTEGRACAO_ANTECIPA), 1);
+            var usaIntegracaoAntecipa = Parametro.Repository.ObterParametro("UTILIZA_INTEGRACAO_ANTECIPA", 1);
             var tiposImpostos = new int[] { 10896, 14670, 15013, 20039, 20040, 26382, 38063 };
 
             var filtroAditivo = "";
@@ -344,7 +345,7 @@ ORDER BY RowNumber ";
                 var impostos = Session.QueryOver<ContaPagar>(() => contaPagarAlias)
                     .WhereRestrictionOn(() => contaPagarAlias.OidDocumentoOrigem).IsIn(oidsAto)
                     .WhereRestrictionOn(() => contaPagarAlias.CodigoTipo).IsIn((Array)tiposImpostos)
-                    .Where(() => contaPagarAlias.CodigoSituacaoPrevisao == (int)SituacaoPrevisao.Total)
+                    .Where(() => contaPagarAlias.CodigoSituacaoPrevisao == (int)SituacaoPrevisao.Confirmado)
                     .List();
 
                 foreach (var documento in docs)
@@ -388,7 +389,7 @@ ORDER BY RowNumber ";
                         // and the net of the first note both drop by the discount.
                         if (conta.OidDocumentoOrigem > Numero.NOVE)
                         {
-                            var encargo = Encargo.Repository.SelectQuery(e => e.OidItem == conta.Oid && e.OidTipo == 39987).Take(1).SingleOrDefault();
+                            var encargo = Encargo.Repository.SelectQuery<Encargo>(e => e.OidItem == conta.Oid && e.OidTipo == 39987).Take(1).SingleOrDefault();
                             conta.ValorDesconto += encargo?.Valor ?? 0;
                             conta.ValorLiquido -= conta.ValorDesconto;
 
@@ -476,7 +477,7 @@ ORDER BY RowNumber ";
                 .WhereRestrictionOn(() => cp.CodigoTipo).Not.IsIn((Array)tiposImpostos)
                 .Where(() => cp.Situacao.Codigo == 2347)
                 .Where(() => cp.OidGrupoDeBorderoAPagar <= 7)
-                .Where(() => (cp.CodigoSituacaoPrevisao == (int)SituacaoPrevisao.Parcial || cp.CodigoSituacaoPrevisao == (int)SituacaoPrevisao.Total))
+                .Where(() => (cp.CodigoSituacaoPrevisao == (int)SituacaoPrevisao.Consolidado || cp.CodigoSituacaoPrevisao == (int)SituacaoPrevisao.Confirmado))
                 .Where(() => cp.Valor > 0);
 
             // The id filter applies only when the id is not already one of the requested
@@ -512,13 +513,13 @@ ORDER BY RowNumber ";
             foreach (InvoicePagamentoAntecipaContract conta in cps)
             {
                 var contaRealPaga = conta;
-                if (conta.CodigoSituacaoPrevisao == int.Parse(EnumHelper.GetItemValue(SituacaoPrevisao.Parcial)))
+                if (conta.CodigoSituacaoPrevisao == int.Parse(EnumHelper.GetItemValue(SituacaoPrevisao.Consolidado)))
                 {
                     var cpAntecipacao = ObterContaPagarCriadoAntecipacao(conta.Oid);
 
                     if (cpAntecipacao != null)
                     {
-                        var encargo = Encargo.Repository.SelectQuery(e => e.OidItem == cpAntecipacao.Oid && e.OidTipo == 39987).Take(1).SingleOrDefault();
+                        var encargo = Encargo.Repository.SelectQuery<Encargo>(e => e.OidItem == cpAntecipacao.Oid && e.OidTipo == 39987).Take(1).SingleOrDefault();
                         // The advance-created payable takes the original installment's Oid and
                         // origin, so the caller matches and numbers it as if it were that
                         // installment.
@@ -543,7 +544,7 @@ ORDER BY RowNumber ";
                         .JoinAlias(() => cp.TipoDocumento, () => tipoDocAlias)
                         .WhereRestrictionOn(() => cp.Oid).IsIn(oidContaConsolidacao)
                         .Where(() => cp.Situacao.Codigo == 2347)
-                        .Where(() => cp.CodigoSituacaoPrevisao == (int)SituacaoPrevisao.Total)
+                        .Where(() => cp.CodigoSituacaoPrevisao == (int)SituacaoPrevisao.Confirmado)
                         .Where(() => cp.OidGrupoDeBorderoAPagar <= 7)
                         .Where(() => cp.Valor > 0)
                         .WhereRestrictionOn(() => cp.CodigoTipo).Not.IsIn(tiposImpostos)
@@ -630,7 +631,7 @@ ORDER BY RowNumber ";
                     .TransformUsing(new AliasToBeanResultTransformer(typeof(InvoicePagamentoAntecipaContract)))
                     .ReadOnly()
                     .Take(1)
-                    .SingleOrDefault();
+                    .SingleOrDefault<InvoicePagamentoAntecipaContract>();
 
                 if (cpAntecipacao != null)
                     return cpAntecipacao;

@@ -105,9 +105,9 @@ namespace GalraRo.Fiscal.Repositorios
                 consulta.JoinAlias(() => notaFiscalSaidaAlias.Filial, () => filialAlias)
                     .JoinAlias(() => filialAlias.Pessoa, () => pessoaAlias)
                     .JoinAlias(() => pessoaAlias.Aditivos, () => aditivoAlias)
-                    .WhereRestrictionOn(() => aditivoAlias.DadoAdicional).IsIn(GalraRo.Spring.Data.DomainBaseRepository<DadoAdicional, IDadoAdicionalRepository>.Repository.ObterDadosAdicionaisPeloTipo(TipoDadoAdicional.IndicaNotaFiscalManualVendasNoWMS).Select(x => x.Codigo).ToList()); // 38588 - Indica Nota Fiscal Manual no WMS
+                    .WhereRestrictionOn(() => aditivoAlias.DadoAdicional).IsIn(GalraRo.Spring.Data.DomainBaseRepository<DadoAdicional, IDadoAdicionalRepository>.Repository.ObterDadosAdicionaisPeloTipo(TipoDadoAdicional.WmsCodigoIntegracao).Select(x => x.Codigo).ToList()); // 38588 - Indica Nota Fiscal Manual no WMS
 
-                consulta.WhereExists(
+                consulta.WithSubquery.WhereExists(
                         QueryOver.Of<ItemNotaFiscalSaida>()
                              .Where(x => x.NotaFiscal.Codigo == notaFiscalSaidaAlias.Codigo)
                              .Where(x => x.AtualizaEstoque == false)
@@ -118,12 +118,12 @@ namespace GalraRo.Fiscal.Repositorios
                 // Besides not-integrated notes, this excludes order numbers up to 7; model 55 is
                 // accepted only when rejected, and other models only when not represented and
                 // under an operation starting with 9.
-                consulta.Where(() => notaFiscalSaidaAlias.IntegracaoComEstoque != TipoIntegracaoSistema.NaoIntegra) //38587 Integração sem estoque                    
+                consulta.Where(() => notaFiscalSaidaAlias.IntegracaoComEstoque != EstoqueNotaLogOperacaoEntradaSaida.NaoAtualizaEstoque) //38587 Integração sem estoque                    
                     .Where(() => notaFiscalSaidaAlias.NumeroPedido > 7)
                     .And(
                         Restrictions.Or(
-                                Restrictions.Where(() => notaFiscalSaidaAlias.SituacaoNFe == FlagSituacaoNFe.Rejeitada && notaFiscalSaidaAlias.Modelo == "55")
-                                , Restrictions.Where(() => notaFiscalSaidaAlias.SituacaoNFe == FlagSituacaoNFe.NaoRepresentada && notaFiscalSaidaAlias.Modelo != "55" && notaFiscalSaidaAlias.TipoOperacao.HierarquiaNumero.IsLike("9%"))
+                                Restrictions.Where(() => notaFiscalSaidaAlias.SituacaoNFe == SituacaoNFe.EnvioComRejeicao && notaFiscalSaidaAlias.Modelo == "55")
+                                , Restrictions.Where(() => notaFiscalSaidaAlias.SituacaoNFe == SituacaoNFe.SemSituacao && notaFiscalSaidaAlias.Modelo != "55" && notaFiscalSaidaAlias.TipoOperacao.HierarquiaNumero.IsLike("9%"))
                         ));
             }
             else if (filtros.OidIntegracao != null)
@@ -137,10 +137,10 @@ namespace GalraRo.Fiscal.Repositorios
             // Autorizada filter; only 38604 keeps the rejected and unrepresented statuses let in
             // by the WMS branch.
             if (filtros.OidIntegracao != 38604) // 38604 = sistema de integração WMS
-                consulta.Where(() => notaFiscalSaidaAlias.SituacaoNFe == FlagSituacaoNFe.Autorizada);
+                consulta.Where(() => notaFiscalSaidaAlias.SituacaoNFe == SituacaoNFe.EnvioProcessadoComSucesso);
 
             consulta.Where(() => notaFiscalSaidaAlias.Confirmada == true)
-                .Where(() => notaFiscalSaidaAlias.NotaFiscalEmitida == Eletronica.NotaEmitidaNaSefaz)
+                .Where(() => notaFiscalSaidaAlias.NotaFiscalEmitida == 1)
                 .Where(() => notaFiscalSaidaAlias.DataCancelamento == null);
 
             // When the validator rejects the range and only one bound is set, no exception is
@@ -202,14 +202,14 @@ namespace GalraRo.Fiscal.Repositorios
                 // Join para validar integração, operação e status da NF-e
                 consulta.JoinAlias(() => notaFiscalSaidaAlias.ControleIntegracao, () => controleIntegracaoAlias);
                 consulta.Where(() => controleIntegracaoAlias.OidIntegracao == (int)TipoIntegracaoSistema.WMS); // WMS
-                consulta.Where(() => controleIntegracaoAlias.OidOperacao == (int)TipoOperacaoIntegracao.EventoNotaVenda); // Eventos de NF de venda
-                consulta.Where(() => controleIntegracaoAlias.OidStatus == (int)StatusIntegracaoSistema.Processado); // processado com erro tb
+                consulta.Where(() => controleIntegracaoAlias.OidOperacao == (int)OperacaoIntegracaoSistema.EventoNotaVenda); // Eventos de NF de venda
+                consulta.Where(() => controleIntegracaoAlias.OidStatus == (int)SituacaoIntegracaoSistema.PendenteEnvio); // processado com erro tb
             }
 
             consulta.Where(() => notaFiscalSaidaAlias.Confirmada == false)
-                    .Where(() => notaFiscalSaidaAlias.NotaFiscalEmitida == Eletronica.NotaEmitidaNaSefaz)
+                    .Where(() => notaFiscalSaidaAlias.NotaFiscalEmitida == 1)
                     .Where(() => notaFiscalSaidaAlias.DataCancelamento != null)
-                    .Where(() => notaFiscalSaidaAlias.SituacaoNFe == FlagSituacaoNFe.Cancelada);
+                    .Where(() => notaFiscalSaidaAlias.SituacaoNFe == SituacaoNFe.CancelamentoProcessadoComSucesso);
 
             if (DateValidator.ValidarDataInicialDataFinal(filtros.DataInicial, filtros.DataFinal, ""))
             {
@@ -257,8 +257,8 @@ namespace GalraRo.Fiscal.Repositorios
                 // Join para validar integração, operação e status da NF-e
                 consulta.JoinAlias(() => notaFiscalSaidaAlias.ControleIntegracao, () => controleIntegracaoAlias);
                 consulta.Where(() => controleIntegracaoAlias.OidIntegracao == (int)TipoIntegracaoSistema.WMS); // WMS
-                consulta.Where(() => controleIntegracaoAlias.OidOperacao == (int)TipoOperacaoIntegracao.NotaVenda); // Notas de venda
-                consulta.Where(() => controleIntegracaoAlias.OidStatus == (int)StatusIntegracaoSistema.Processado); // processado com erro tb
+                consulta.Where(() => controleIntegracaoAlias.OidOperacao == (int)OperacaoIntegracaoSistema.RetornoNotaVenda); // Notas de venda
+                consulta.Where(() => controleIntegracaoAlias.OidStatus == (int)SituacaoIntegracaoSistema.PendenteEnvio); // processado com erro tb
             }
             else
             {

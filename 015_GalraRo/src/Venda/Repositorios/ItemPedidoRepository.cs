@@ -93,7 +93,7 @@ namespace GalraRo.Venda.Repositorios
                                     .Left.JoinAlias(() => loteProdutoSaidaAlias.Tonalidade, () => tonalidadeLoteSaidaAlias)
                                     .Left.JoinAlias(() => loteProdutoSaidaAlias.Bitola, () => bitolaLoteSaidaAlias)
                                     .Where(() => pedidoAlias.Cliente.Codigo == filtros.CodigoCliente)
-                                    .Where(() => pedidoAlias.Situacao == Entidades.Comum.SituacaoPedido.Conhecimento)
+                                    .Where(() => pedidoAlias.Situacao == GalraRo.Comum.SituacaoVenda.AguardandoFaturamento)
                                     .Where(() => pedidoAlias.VendaEspecial != 1 || pedidoAlias.VendaEspecial == null)
                                     .OrderBy(() => vendaAlias.Data).Desc
                                     .OrderBy(() => pedidoAlias.Numero).Asc;
@@ -243,8 +243,8 @@ namespace GalraRo.Venda.Repositorios
                 .JoinAlias(() => ip.Pedido, () => p)
                 .JoinAlias(() => p.TipoOperacao, () => tpo)
                 .JoinAlias(() => ip.Produto, () => prod)
-                .Where(() => ip.SituacaoFaturamento == Entidades.Generico.ECategorias.EConsultaFaturamento.EPedidoAberto)
-                .Where(() => p.Situacao == Entidades.Comum.SituacaoPedido.Conhecimento)
+                .Where(() => ip.SituacaoFaturamento == GalraRo.Comum.SituacaoDeFaturamentoItemPedido.NaoFaturado)
+                .Where(() => p.Situacao == GalraRo.Comum.SituacaoVenda.AguardandoFaturamento)
                 .WhereRestrictionOn(() => tpo.HierarquiaNumero).IsInsensitiveLike("2", MatchMode.Start)
                 .Where(() => p.Cliente.Codigo == codigoCliente)
                 .WhereRestrictionOn(() => ip.Produto.Codigo).IsInG(codigosProdutos)

@@ -84,7 +84,7 @@ namespace GalraRo.Venda.Repositorios
             .Where((Expression<Func<bool>>)(() => pedidoAlias.Vendedor.Codigo != codigoVendedor))
             .Where((Expression<Func<bool>>)(() => pedidoAlias.DataCriacao >= dataInicial))
             .WhereRestrictionOn((Expression<Func<object>>)(() => pedidoAlias.Situacao)).Not
-            .IsInG<SituacaoVenda>(new List<SituacaoVenda>() { SituacaoVenda.Faturado, SituacaoVenda.Mesclado, SituacaoVenda.Cancelado })
+            .IsInG<SituacaoVenda>(new List<SituacaoVenda>() { SituacaoVenda.Faturado, SituacaoVenda.ConfirmacaoMontagemOrcamentoInterno, SituacaoVenda.Cancelado })
             .WithSubquery.WhereExists<ItemPedido>(QueryOver.Of<ItemPedido>((Expression<Func<ItemPedido>>)(() => itemPedidoAlias))
                 .Where((Expression<Func<bool>>)(() => itemPedidoAlias.Pedido.Numero == pedidoAlias.Numero))
                 .Where((Expression<Func<bool>>)(() => itemPedidoAlias.QuantidadeRestanteEntrega > 0.0))
@@ -168,7 +168,7 @@ namespace GalraRo.Venda.Repositorios
             ItemPedido itemPedidoAlias = (ItemPedido)null;
             IQueryOver<Pedido, Pedido> queryOver = this.Session.QueryOver<Pedido>((Expression<Func<Pedido>>)(() => pedidoAlias))
             .WhereRestrictionOn((Expression<Func<object>>)(() => pedidoAlias.Situacao)).Not
-            .IsInG<SituacaoVenda>(new List<SituacaoVenda>() { SituacaoVenda.Faturado, SituacaoVenda.Mesclado })
+            .IsInG<SituacaoVenda>(new List<SituacaoVenda>() { SituacaoVenda.Faturado, SituacaoVenda.ConfirmacaoMontagemOrcamentoInterno })
             .WithSubquery.WhereExists<ItemPedido>(QueryOver.Of<ItemPedido>((Expression<Func<ItemPedido>>)(() => itemPedidoAlias))
                 .Where((Expression<Func<bool>>)(() => itemPedidoAlias.Pedido.Numero == pedidoAlias.Numero))
                 .Where((Expression<Func<bool>>)(() => itemPedidoAlias.QuantidadeRestanteEntrega > 0.0))
@@ -204,7 +204,7 @@ namespace GalraRo.Venda.Repositorios
         {
             Pedido pedidoAlias = (Pedido)null;
             // Take(1) keeps SingleOrDefault from failing if more than one row matched the number.
-            IQueryOver<Pedido, Pedido> queryOver = ((IQueryOver<Pedido, Pedido>)this.Session.QueryOver<Pedido>((Expression<Func<Pedido>>)(() => pedidoAlias)).Where((Expression<Func<bool>>)(() => pedidoAlias.Numero == numeroPedido)))
+            IQueryOver<Pedido, Pedido> queryOver = (IQueryOver<Pedido, Pedido>)((IQueryOver<Pedido, Pedido>)this.Session.QueryOver<Pedido>((Expression<Func<Pedido>>)(() => pedidoAlias)).Where((Expression<Func<bool>>)(() => pedidoAlias.Numero == numeroPedido)))
             .Take(1);
             // Read-only entities are not dirty-checked, so changes made to the returned Pedido are
             // not saved by a flush unless somenteLeitura is false.
@@ -829,11 +829,11 @@ namespace GalraRo.Venda.Repositorios
                     // uses the point. Other delivery types get no address.
                     if (roteirizacaoContract.Tpo.Substring(0, 1).Equals("9"))
                         roteirizacaoContract.DadosEntrega = this.ObterEnderecoEntregaTransferenciaOuRetiradaLoja(roteirizacaoContract.CodigoFilialDestino, roteirizacaoContract.OidCliente);
-                    else if (roteirizacaoContract.ModalidadeEntrega == ModalidadeEntrega.RetiradaNaLojaTransferencia.ToString())
+                    else if (roteirizacaoContract.ModalidadeEntrega == ModalidadeEntrega.MODALIDADE_ENTREGA_RETIRADA_LOJA.ToString())
                         roteirizacaoContract.DadosEntrega = this.ObterEnderecoEntregaTransferenciaOuRetiradaLoja(roteirizacaoContract.CodigoFilialEmissaoNF, roteirizacaoContract.OidCliente);
-                    else if (roteirizacaoContract.ModalidadeEntrega == ModalidadeEntrega.EntregaOrcamento.ToString())
+                    else if (roteirizacaoContract.ModalidadeEntrega == ModalidadeEntrega.MODALIDADE_ENTREGA_AO_CLIENTE.ToString())
                         roteirizacaoContract.DadosEntrega = this.ObterEnderecoEntregaCliente(roteirizacaoContract.OidCliente, roteirizacaoContract.OidEnderecoEntrega);
-                    else if (roteirizacaoContract.ModalidadeEntrega == ModalidadeEntrega.RetiradaNaLojaPonto.ToString())
+                    else if (roteirizacaoContract.ModalidadeEntrega == ModalidadeEntrega.MODALIDADE_ENTREGA_RETIRADA_PONTO_RETIRADA.ToString())
                         roteirizacaoContract.DadosEntrega = DomainBaseRepository<PontoRetiradaMercadoria, IPontoRetiradaMercadoriaRepository>.Repository.ObterEnderecoEntregaPontoRetirada(roteirizacaoContract.IdPontoRetirada, roteirizacaoContract.OidCliente);
 
                     // OidEnderecoEntrega is replaced by the address actually resolved, which can
@@ -926,7 +926,7 @@ namespace GalraRo.Venda.Repositorios
 
             var itemsLocalPayPickUpExpedicao = NHibernate.Criterion.QueryOver.Of<ItemPedido>()
                 .Where(item => item.Pedido.Numero == pedidoAlias.Numero &&
-                               ((int)item.TipoEntrega == (int)TipoEntrega.RetiradaNaLoja &&
+                               ((int)item.TipoEntrega == (int)TipoEntrega.Expedicao &&
                                    (item.CodigoFilialRetirada == "" || item.CodigoFilialRetirada == pedidoAlias.Filial.Codigo)))
                 .Select(item => 1);
 
@@ -947,13 +947,13 @@ namespace GalraRo.Venda.Repositorios
 
             var transacaoAppleCieloCredito = QueryOver.Of<ParcelaPedidoVenda>(() => parcelaCartaoAlias)
                                      .Where(() => parcelaCartaoAlias.NumeroPedido == pedidoAlias.Numero)
-                                     .Where(() => parcelaCartaoAlias.OidTipoDeDocumento == (int)TipoDeDocumento.CartaoCredito)
+                                     .Where(() => parcelaCartaoAlias.OidTipoDeDocumento == (int)CodigosTipoCompromisso.CartoDeCredito)
                                      .WhereRestrictionOn(() => parcelaCartaoAlias.OidCliente).IsIn(codigosTransacoesCieloLio)
                                      .Select(parcela => 1);
 
             var parcelaPedidoAppleQuery = NHibernate.Criterion.QueryOver.Of<ParcelaPedidoVenda>()
                     .Where(parcela => parcela.NumeroPedido == pedidoAlias.Numero)
-                               .Where(parcela => parcela.OidCliente <= 7 || parcela.OidTipoDeDocumento != (int)TipoDeDocumento.CartaoCredito)
+                               .Where(parcela => parcela.OidCliente <= 7 || parcela.OidTipoDeDocumento != (int)CodigosTipoCompromisso.CartoDeCredito)
                            .Select(parcela => 1);
 
             var transacaoAppleCieloCreditoNaoFinalizada = QueryOver.Of<GalraRo.Entidades.Comum.Aditivo>()
@@ -962,7 +962,7 @@ namespace GalraRo.Venda.Repositorios
 
             var queryQuitarParcelaPerdidaPOI = QueryOver.Of<ParcelaPedidoVenda>(() => parcelaAlias)
                 .Where(() => parcelaAlias.NumeroPedido == pedidoAlias.Numero)
-                .Where(() => parcelaAlias.OidCliente > 7 && parcelaAlias.OidTipoDeDocumento == (int)TipoDeDocumento.CartaoCredito)
+                .Where(() => parcelaAlias.OidCliente > 7 && parcelaAlias.OidTipoDeDocumento == (int)CodigosTipoCompromisso.CartoDeCredito)
                 .WithSubquery.WhereNotExists(transacaoAppleCieloCreditoNaoFinalizada)
                 .Select(parcela => 1);
 

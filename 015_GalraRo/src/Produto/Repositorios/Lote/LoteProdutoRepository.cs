@@ -100,7 +100,7 @@ namespace GalraRo.Produto.Repositorios.Lote
                 .JoinAlias(() => itemPedidoAlias.Filial, () => filialItemPedidoAlias)
                 .JoinAlias(() => itemPedidoAlias.FilialRetirada, () => filialRetiradaItemPedidoAlias, JoinType.LeftOuterJoin)
                 .JoinAlias(() => itemPedidoAlias.FilialTransferencia, () => filialTransferenciaItemPedidoAlias, JoinType.LeftOuterJoin)
-                .Where(() => itemPedidoAlias.SituacaoFaturamento == SituacaoFaturamento.ARetirar)
+                .Where(() => itemPedidoAlias.SituacaoFaturamento == SituacaoDeFaturamentoItemPedido.NaoFaturado)
                 .WithSubquery
                 .WhereExists(
                     QueryOver.Of<SaidaLoteProduto>(() => saidaLoteProdutoAlias)
@@ -216,7 +216,7 @@ namespace GalraRo.Produto.Repositorios.Lote
                 .JoinAlias(() => itemPedidoAlias.Filial, () => filialItemPedidoAlias)
                 .JoinAlias(() => itemPedidoAlias.FilialRetirada, () => filialRetiradaItemPedidoAlias, JoinType.LeftOuterJoin)
                 .JoinAlias(() => itemPedidoAlias.FilialTransferencia, () => filialTransferenciaItemPedidoAlias, JoinType.LeftOuterJoin)
-                .Where(() => itemPedidoAlias.SituacaoFaturamento == SituacaoFaturamento.ARetirar)
+                .Where(() => itemPedidoAlias.SituacaoFaturamento == SituacaoDeFaturamentoItemPedido.NaoFaturado)
                 .WithSubquery
                 .WhereExists(
                     QueryOver.Of<SaidaLoteProduto>(() => saidaLoteProdutoAlias)
@@ -251,7 +251,7 @@ namespace GalraRo.Produto.Repositorios.Lote
                 .JoinAlias(() => loteProdutoAlias.Filial, () => filialAlias)
                 .JoinAlias(() => loteProdutoAlias.Saidas, () => saidaAlias)
                 .Where(() => saidaAlias.Atualizado == 1)
-                .Where(() => loteProdutoAlias.Situacao == SituacaoLote.Finalizado);
+                .Where(() => loteProdutoAlias.Situacao == SituacaoLote.Bloqueado);
 
             if (!string.IsNullOrEmpty(filtros.Filial))
                 query.Where(() => filialAlias.Codigo == filtros.Filial);
@@ -292,7 +292,7 @@ namespace GalraRo.Produto.Repositorios.Lote
                 .JoinAlias(() => itemPedidoAlias.Filial, () => filialItemPedidoAlias)
                 .JoinAlias(() => itemPedidoAlias.FilialRetirada, () => filialRetiradaItemPedidoAlias, JoinType.LeftOuterJoin)
                 .JoinAlias(() => itemPedidoAlias.FilialTransferencia, () => filialTransferenciaItemPedidoAlias, JoinType.LeftOuterJoin)
-                .Where(() => itemPedidoAlias.SituacaoFaturamento == SituacaoFaturamento.ARetirar);
+                .Where(() => itemPedidoAlias.SituacaoFaturamento == SituacaoDeFaturamentoItemPedido.NaoFaturado);
 
             if (!string.IsNullOrEmpty(filtros.Filial))
                 query.Where(() => filialAlias.Codigo == filtros.Filial);
@@ -328,7 +328,7 @@ namespace GalraRo.Produto.Repositorios.Lote
             var query = Session.QueryOver<LoteProduto>(() => loteProdutoAlias)
                 .JoinAlias(() => loteProdutoAlias.Filial, () => filialAlias)
                 .JoinAlias(() => loteProdutoAlias.Reservas, () => reservaAlias)
-                .Where(() => loteProdutoAlias.Situacao == SituacaoLote.Ativo);
+                .Where(() => loteProdutoAlias.Situacao == SituacaoLote.Liberado);
 
             if (!string.IsNullOrEmpty(filtros.Filial))
                 query.Where(() => filialAlias.Codigo == filtros.Filial);
@@ -366,7 +366,7 @@ namespace GalraRo.Produto.Repositorios.Lote
                 .JoinAlias(() => itemPedidoAlias.Filial, () => filialItemPedidoAlias)
                 .JoinAlias(() => itemPedidoAlias.FilialRetirada, () => filialRetiradaItemPedidoAlias, JoinType.LeftOuterJoin)
                 .JoinAlias(() => itemPedidoAlias.FilialTransferencia, () => filialTransferenciaItemPedidoAlias, JoinType.LeftOuterJoin)
-                .Where(() => itemPedidoAlias.SituacaoFaturamento == SituacaoFaturamento.ARetirar);
+                .Where(() => itemPedidoAlias.SituacaoFaturamento == SituacaoDeFaturamentoItemPedido.NaoFaturado);
 
             if (!string.IsNullOrEmpty(filtros.Filial))
                 query.Where(() => filialAlias.Codigo == filtros.Filial);
@@ -430,7 +430,7 @@ namespace GalraRo.Produto.Repositorios.Lote
                 .JoinAlias(() => loteProdutoAlias.Saidas, () => saidaLoteProdutoAlias)
                 .JoinAlias(() => itemPedidoAlias.FilialRetirada, () => filialRetiradaItemPedidoAlias, JoinType.LeftOuterJoin)
                 .JoinAlias(() => itemPedidoAlias.FilialTransferencia, () => filialTransferenciaItemPedidoAlias, JoinType.LeftOuterJoin)
-                .Where(() => itemPedidoAlias.SituacaoFaturamento == SituacaoFaturamento.ARetirar);
+                .Where(() => itemPedidoAlias.SituacaoFaturamento == SituacaoDeFaturamentoItemPedido.NaoFaturado);
 
             if (!string.IsNullOrEmpty(filtros.Filial))
                 query.Where(() => filialAlias.Codigo == filtros.Filial);
@@ -479,7 +479,7 @@ namespace GalraRo.Produto.Repositorios.Lote
                 .JoinAlias(() => itemPedidoAlias.Filial, () => filialItemPedidoAlias)
                 .JoinAlias(() => itemPedidoAlias.FilialRetirada, () => filialRetiradaItemPedidoAlias, JoinType.LeftOuterJoin)
                 .JoinAlias(() => itemPedidoAlias.FilialTransferencia, () => filialTransferenciaItemPedidoAlias, JoinType.LeftOuterJoin)
-                .Where(() => itemPedidoAlias.SituacaoFaturamento == SituacaoFaturamento.ARetirar)
+                .Where(() => itemPedidoAlias.SituacaoFaturamento == SituacaoDeFaturamentoItemPedido.NaoFaturado)
                 .WithSubquery
                 .WhereExists(
                     QueryOver.Of<SaidaLoteProduto>(() => saidaLoteProdutoAlias)

@@ -1,3 +1,4 @@
+extern alias GalraRoTemplate;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using GalraRo.Comum;
@@ -14,7 +15,7 @@ using GalraRo.Repositorios.Comum;
 using GalraRo.Repositorios.Financeiro;
 using GalraRo.Spring;
 using GalraRo.Spring.Data;
-using GalraRo.Template.NVelocity;
+using GalraRoTemplate::GalraRo.Template.NVelocity;
 using GalraRo.Web;
 
 namespace GalraRo.Financeiro.Dominio.Regras.Fenix

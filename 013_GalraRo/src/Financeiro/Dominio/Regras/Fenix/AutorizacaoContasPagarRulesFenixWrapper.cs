@@ -1,3 +1,4 @@
+extern alias GalraRoTemplate;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Mail;
@@ -8,7 +9,7 @@ using GalraRo.Financeiro.Dominio.MotorRegras;
 using GalraRo.Financeiro.Dominio.Repositorios;
 using GalraRo.Spring;
 using GalraRo.Spring.Data;
-using GalraRo.Template.NVelocity;
+using GalraRoTemplate::GalraRo.Template.NVelocity;
 using GalraRo.Web;
 using GalraRo.Integracao.Fenix;
 using AditivoRepository = GalraRo.Spring.Data.DomainBaseRepository<GalraRo.Entidades.Comum.Aditivo, GalraRo.Repositorios.Comum.IAditivoRepository>;
