@@ -87,12 +87,11 @@ namespace GalraRo.Venda.Orcamento.Host.Manager
             if (IsListening(host.WcfPort))
                 return host.UpdateAddresses();
 
-            // The executable's path is taken from the application's folder, where the host reads its objects XML.
+            // A relative path of the executable is taken from the application's folder.
             var executavel = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Config["executable"]);
             var processo = Process.Start(new ProcessStartInfo(executavel, $"{sessionId} {host.WcfPort} {host.WcfMexPort}")
             {
-                UseShellExecute = false,
-                WorkingDirectory = System.IO.Path.GetDirectoryName(executavel)
+                UseShellExecute = false
             });
             host.ProcessId = processo.Id;
 

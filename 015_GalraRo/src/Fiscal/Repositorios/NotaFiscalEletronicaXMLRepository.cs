@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using GalraRo.Core;
 using GalraRo.Entidades.Fiscal.NotaFiscal;
@@ -21,10 +22,9 @@ namespace GalraRo.Fiscal.Repositorios
                 .Where(() => notaEletronicaXMLAlias.Codigo == codigo)
                 .Where(() => notaEletronicaXMLAlias.TipoOperacao == 1)
                 .Where(() => notaEletronicaXMLAlias.TipoXml == 1 || notaEletronicaXMLAlias.TipoXml == 2)
-                .List<NotaFiscalEletronicaXML>();
+                .List<NotaFiscalEletronicaXML>().FirstOrDefault();
 
-            // Several matching rows are handed to Transform as a whole list, and the shown code
-            // does not pick one first.
+            // The first matching row is the one transformed.
             return notaEletronicaXML != null ? notaEletronicaXML.Transform<NotaFiscalEletronicaXMLContract>() : null;
         }
     }
