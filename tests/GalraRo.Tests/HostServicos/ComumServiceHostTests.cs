@@ -1,4 +1,5 @@
 using System.Linq;
+using GalraRo.Comum.Contratos;
 using GalraRo.Comum.Servicos;
 using Xunit;
 
@@ -19,6 +20,13 @@ namespace GalraRo.Tests.HostServicos
 
             Assert.Equal("True", HostFixture.Chamar<IComumService>(s => s.EstouVivo().ToString()));
             Assert.Equal("SP", HostFixture.Chamar<IComumService>(s => string.Join(",", s.ListarEstados().Select(e => e.Sigla))));
+        }
+
+        [Fact]
+        public void ObterCepPorEnderecoRefusesAnEmptyAddress()
+        {
+            Assert.Equal("DomainLayerException: Não há informações suficientes para busca do CEP. Informe mais dados do endereço.",
+                HostFixture.Chamar<IComumService>(s => s.ObterCepPorEndereco(new PesquisaCepContract()).RowsCount.ToString()));
         }
     }
 }

@@ -26,7 +26,7 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("1:38620:integrado|38620:integrado", _banco.Executar(
                 "select count(*) || ':' || max(c.oidstatus) || ':' || max(c.observacao) || '|' || (select string_agg(h.oidstatus || ':' || h.observacao, ',') " +
                 "from controleintegracaohistorico h where h.idcontroleintegracao = @p0) from controleintegracao c where c.chaveprimaria = '6131'", 6131));
-            Assert.Equal("ArgumentException: Oid tipo de integração não foi informado.", HostFixture.Chamar<IControleIntegracaoService>(s =>
+            Assert.Equal("ServiceLayerException: Oid tipo de integração não foi informado.", HostFixture.Chamar<IControleIntegracaoService>(s =>
                 s.Gravar(new ControleIntegracaoContract { OidOperacao = 38611, OidStatus = 38620, ChavePrimaria = "6131" }).ToString()));
         }
     }

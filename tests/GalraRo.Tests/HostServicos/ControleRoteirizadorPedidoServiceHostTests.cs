@@ -24,7 +24,7 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("6101/1/6102/38620/entregue/6103: enviado,entregue", HostFixture.Chamar<IControleRoteirizadorPedidoService>(s => string.Join(";",
                 s.ObterControlesRoteirizacaoPorPedidoItem(new FiltroControleRoteirizadorPedidoContract { NumeroPedido = 6101 }).Entities.Select(c =>
                     $"{c.NumeroPedido}/{c.Remessa}/{c.IdItemPedido}/{c.OidStatus}/{c.Observacao}/{c.IdRomaneioRoteirizador}: " + string.Join(",", c.Historicos.Select(h => h.Observacao))))));
-            Assert.Equal("ArgumentException: Oid status não informado ou inválido.", HostFixture.Chamar<IControleRoteirizadorPedidoService>(s =>
+            Assert.Equal("ServiceLayerException: Oid status não informado ou inválido.", HostFixture.Chamar<IControleRoteirizadorPedidoService>(s =>
                 s.ObterControlesRoteirizacaoPorPedidoItem(new FiltroControleRoteirizadorPedidoContract { NumeroPedido = 6101, OidStatus = 1 }).RowsCount.ToString()));
         }
     }

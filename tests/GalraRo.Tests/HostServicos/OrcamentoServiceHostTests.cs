@@ -1,9 +1,12 @@
-using GalraRo.Venda;
+using GalraRo.Venda.Contratos.Orcamento;
 using GalraRo.Venda.Servicos;
 using Xunit;
 
 namespace GalraRo.Tests.HostServicos
 {
+    // Every step of a quotation's life (IniciarOrcamento, AtualizaClienteOrcamento, AdicionarItens,
+    // DefinirQuantidadeItemOrcamento, totals, payment plan and form, cancelling) runs on the quotation object of the Fenix
+    // component (OrcamentoRules/OrcamentoRepository through InvokeContext), which cannot be made here: see the report.
     [Collection(nameof(HostCollection))]
     public class OrcamentoServiceHostTests
     {
@@ -12,19 +15,21 @@ namespace GalraRo.Tests.HostServicos
         public OrcamentoServiceHostTests(HostFixture banco) => _banco = banco;
 
         [Fact]
-        public void IniciarOrcamentoCreatesTheQuotationForTheBranchAndSeller()
+        public void ClienteTrabalhaComComissaoDescontoWhenACommissionBandIsRegistered()
         {
-            Assert.Equal("", HostFixture.Chamar<IOrcamentoService>(s =>
-            {
-                var o = s.IniciarOrcamento(2101, "2101", TiposOrcamento.Venda);
-                return o.IdentificadorOrcamento + "|" + o.CodigoFilialOrcamento + "|" + o.Vendedor?.Codigo;
-            }));
+            Assert.Equal("False", HostFixture.Chamar<IOrcamentoService>(s => s.ClienteTrabalhaComComissaoDesconto().ToString()));
+
+            _banco.Executar("insert into comissaodesconto (percdescontoinicial, percdescontofinal, clasprod, percdesconto, perccomissao) " +
+                            "values (@p0, @p1, @p2, @p3, @p4)", 0d, 10d, "2101", 5d, 2d);
+
+            Assert.Equal("True", HostFixture.Chamar<IOrcamentoService>(s => s.ClienteTrabalhaComComissaoDesconto().ToString()));
         }
 
         [Fact]
-        public void AnUnknownQuotationIdentifierGivesTheServicesOwnError()
+        public void CriarWithoutTheCustomerGivesTheServicesOwnError()
         {
-            Assert.Equal("", HostFixture.Chamar<IOrcamentoService>(s => s.ObterOrcamento("2199").IdentificadorOrcamento));
+            Assert.EndsWith("Json inválido - Não foi informado o cliente ou o CPF/CNPJ do cliente.",
+                HostFixture.Chamar<IOrcamentoService>(s => s.Criar(new CriarOrcamentoContract()).Numero.ToString()));
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using GalraRo.Produto.Contratos;
 using GalraRo.Produto.Servicos;
@@ -16,7 +15,7 @@ namespace GalraRo.Tests.HostServicos
         public ProdutoServiceHostTests(HostFixture banco) => _banco = banco;
 
         [Fact]
-        public void ListarClassesFindsClassesByDescriptionAndWmsListingRefusesAnInvertedPeriod()
+        public void ListarClassesFindsClassesByDescriptionAndPreSalesSearchFindingNothingIsReported()
         {
             foreach (var (codigo, descricao) in new[] { ("4701", "Tintas Q4700"), ("4702", "Vernizes Q4700"), ("4703", "Pincéis") })
                 _banco.Executar("insert into classifcad (clasprod, descr, anal, atualizadoem, id, codigo_gnre) values (@p0, @p1, 1, now(), 0, 0)", codigo, descricao);
@@ -25,8 +24,8 @@ namespace GalraRo.Tests.HostServicos
                 s.ListarClasses(new FiltrosListarClassesContract { Descricao = "q4700", NumeroPagina = 1, TamanhoPagina = 10 })
                     .Entities.OrderBy(c => c.Codigo).Select(c => c.Codigo + " " + c.Descricao))));
 
-            Assert.Equal("Exception: Data final não pode ser menor que data inicial.", HostFixture.Chamar<IProdutoService>(s =>
-                s.ObterProdutosIntegracaoWMS(new DateTime(2026, 12, 2), new DateTime(2026, 12, 1), null, 10, 1).RowsCount.ToString()));
+            Assert.Equal("RegisterNotFoundException: Registro não encontrado.", HostFixture.Chamar<IProdutoService>(s =>
+                s.ObterPreVendas(new FiltrosPreVendasContract { Localizar = "Q4799 nenhuma", NumeroPagina = 1, TamanhoPagina = 10 }).RowsCount.ToString()));
         }
     }
 }

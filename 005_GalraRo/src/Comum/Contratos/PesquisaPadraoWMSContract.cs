@@ -1,7 +1,9 @@
+using System;
 using GalraRo.Core;
 
 namespace GalraRo.Comum.Contratos
 {
+    [Serializable]
     public class PesquisaPadraoWMSContract : PesquisaPadraoContract
     {
     }

@@ -1,0 +1,27 @@
+using System.Linq;
+using GalraRo.Empresa.Servicos;
+using Xunit;
+
+namespace GalraRo.Tests.HostServicos
+{
+    [Collection(nameof(HostCollection))]
+    public class FilialServiceHostTests
+    {
+        private readonly HostFixture _banco;
+
+        public FilialServiceHostTests(HostFixture banco) => _banco = banco;
+
+        // The branches the logged-in user may use (UTILIZACAO): the test's credential carries no OidUsuario/OidEmpresa,
+        // so the user and company are 0; a branch without a UTILIZACAO row is left out.
+        [Fact]
+        public void ListarFiliaisDadosBasicosListsTheBranchesOfTheUser()
+        {
+            _banco.Executar("insert into filialcad (oid, filial, nome, cgc, oidempresa) values (@p0, @p1, @p2, @p3, 0), (@p4, @p5, @p6, @p3, 0)",
+                7401, "F7401", "Filial 7401", "11222333000181", 7402, "F7402", "Filial 7402");
+            _banco.Executar("insert into utilizacao (oid, rutilizado, ritem) values (@p0, @p1, 0)", 7401, 7401);
+
+            Assert.Equal("7401:F7401:Filial 7401:11222333000181", HostFixture.Chamar<IFilialService>(s =>
+                string.Join(",", s.ListarFiliaisDadosBasicos().Where(f => f.Oid / 100 == 74).Select(f => f.Oid + ":" + f.Codigo + ":" + f.Nome + ":" + f.Identificador))));
+        }
+    }
+}
