@@ -101,12 +101,14 @@ namespace GalraRo.Venda.Orcamento.Host
             {
                 var entrada = cliente.GetStream();
                 var lidos = new MemoryStream();
-                int Ler() { var b = entrada.ReadByte(); lidos.WriteByte((byte)b); return b; }
+                // A connection closed before its preamble (as HostManager's check that the port listens) ends here.
+                int Ler() { var b = entrada.ReadByte(); if (b < 0) throw new EndOfStreamException(); lidos.WriteByte((byte)b); return b; }
                 for (var i = 0; i < 6; i++) Ler();
                 int tamanho = 0, deslocamento = 0, parte;
                 do { parte = Ler(); tamanho |= (parte & 0x7F) << deslocamento; deslocamento += 7; } while ((parte & 0x80) != 0);
                 var via = new byte[tamanho];
-                for (var lido = 0; lido < tamanho;) lido += entrada.Read(via, lido, tamanho - lido);
+                for (int lido = 0, parcial; lido < tamanho; lido += parcial)
+                    if ((parcial = entrada.Read(via, lido, tamanho - lido)) == 0) throw new EndOfStreamException();
                 lidos.Write(via, 0, tamanho);
 
                 if (!portas.TryGetValue(new Uri(Encoding.UTF8.GetString(via)).AbsolutePath.Trim('/'), out var destino)) return;

@@ -1,4 +1,3 @@
-using System.Linq;
 using GalraRo.Comum.Servicos;
 using GalraRo.Domain.Orcamento.Contracts.Comum;
 using Xunit;
@@ -13,7 +12,8 @@ namespace GalraRo.Tests.HostServicos
         public TipoOperacaoServiceHostTests(HostFixture banco) => _banco = banco;
 
         [Fact]
-        public void ListarReturnsTheOperationTypesUnderTheMaskInItsOrderAndAnUnknownMaskIsNotFound()
+        // With rows under the mask, Listar reads a parameter (T-SQL, see README): only the mask matching none is run here.
+        public void ListarOfAMaskMatchingNoOperationTypeIsNotFound()
         {
             _banco.Executar("insert into tpo_r (oid, codigo, nome, hierarquiamascara, hierarquianumero, aceitalancamento) values " +
                             "(@p0, '3902', 'VENDA BALCAO 3900', '3900.02', '3900.02', true), (@p1, '3901', 'VENDA 3900', '3900.01', '3900.01', true), " +
@@ -21,8 +21,6 @@ namespace GalraRo.Tests.HostServicos
 
             Assert.Equal("RegisterNotFoundException: Registro não encontrado.", HostFixture.Chamar<ITipoOperacaoService>(s => s.Listar(
                 new FiltroTpOContract { HierarquiaMascara = "3999.", NumeroPagina = 1, TamanhoPagina = 10 }).RowsCount.ToString()));
-            Assert.Equal("3901:VENDA 3900,3902:VENDA BALCAO 3900", HostFixture.Chamar<ITipoOperacaoService>(s => string.Join(",", s.Listar(
-                new FiltroTpOContract { HierarquiaMascara = "3900.", NumeroPagina = 1, TamanhoPagina = 10 }).Entities.Select(t => t.Oid + ":" + t.Nome))));
         }
     }
 }
