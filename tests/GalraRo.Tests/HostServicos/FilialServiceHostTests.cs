@@ -23,5 +23,18 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("7401:F7401:Filial 7401:11222333000181", HostFixture.Chamar<IFilialService>(s =>
                 string.Join(",", s.ListarFiliaisDadosBasicos().Where(f => f.Oid / 100 == 74).Select(f => f.Oid + ":" + f.Codigo + ":" + f.Nome + ":" + f.Identificador))));
         }
+
+        // The logo's address comes from the container's IStorageGateway (none outside a web request).
+        [Fact]
+        public void ObterConfiguracaoGivesTheColourOfTheBranch()
+        {
+            _banco.Executar("insert into web.configuracaofilial (codigofilial, cor, extensaologo) values (@p0, @p1, @p2)", "F7403", "#123456", "png");
+
+            Assert.Equal("#123456:", HostFixture.Chamar<IFilialService>(s =>
+            {
+                var configuracao = s.ObterConfiguracao("F7403");
+                return configuracao.Cor + ":" + configuracao.LogoUrl;
+            }));
+        }
     }
 }
