@@ -118,12 +118,13 @@ namespace GalraRo.Venda.Orcamento.Host.Manager
             }
         }
 
+        // A refused port answers at once; the wait is for a busy machine, whose thread pool completes the connect late.
         private static bool IsListening(int port)
         {
             try
             {
                 using (var client = new TcpClient())
-                    return client.ConnectAsync("localhost", port).Wait(1000) && client.Connected;
+                    return client.ConnectAsync("localhost", port).Wait(5000) && client.Connected;
             }
             catch (AggregateException)
             {
