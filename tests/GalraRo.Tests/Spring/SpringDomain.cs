@@ -20,7 +20,9 @@ namespace GalraRo.Tests.Spring
         /// <summary>The call's result, or the name of the exception it threw; config is relative to the test project folder.</summary>
         public static string Run(Func<string> call, string config = "Spring/spring-test.config")
         {
-            var domain = Domains.GetOrAdd(config, c => new Lazy<AppDomain>(() => AppDomain.CreateDomain(c, null, new AppDomainSetup
+            AppDomain domain;
+            lock (Domains) // one domain made at a time: suspected in a stall seen under Mono with parallel collections
+                domain = Domains.GetOrAdd(config, c => new Lazy<AppDomain>(() => AppDomain.CreateDomain(c, null, new AppDomainSetup
             {
                 ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
                 ConfigurationFile = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../..", c))
