@@ -45,6 +45,8 @@ namespace GalraRo.Tests.Fenix
             {
                 FenixWrapperManager.StopFenixWrapperProcess(id);
             }
+            // Kill returns before the process has gone: a probe that reaches it then waits for an answer forever.
+            System.Threading.Thread.Sleep(1000);
             Assert.False(FenixWrapperManager._NamedPipeIsAlive(id, 500));
         }
 
