@@ -16,7 +16,7 @@ namespace GalraRo.Venda.Servicos
             var entidade = new HistoricoPedido
             {
                 CodigoFilial = historico.CodigoFilial,
-                CodigoSenha = historico.CodigoFilial,
+                CodigoSenha = historico.CodigoLiberacao,
                 CodigoVendedor = historico.CodigoVendedor,
                 Historico = historico.Historico,
                 NumeroPedido = historico.NumeroPedido,
