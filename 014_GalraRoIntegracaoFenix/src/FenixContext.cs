@@ -87,10 +87,9 @@ namespace GalraRo.Integracao.Fenix
                 if (_configuracaoFenix != null)
                     return _configuracaoFenix;
 
-                // The COM class is created from its CLSID on first access and then reused; the
-                // getter never creates a second instance for the same context.
-                var type = Type.GetTypeFromCLSID(new Guid("32B272AE-E082-4AA2-8EC4-E1284EA9B107"));
-                _configuracaoFenix = (fenix.ConfiguracaoFenix)Activator.CreateInstance(type);
+                // The COM class (CLSID 32B272AE-E082-4AA2-8EC4-E1284EA9B107) is created through its interop type
+                // on first access and then reused; the getter never creates a second instance for the same context.
+                _configuracaoFenix = new fenix.ConfiguracaoFenix();
                 return _configuracaoFenix;
             }
         }
@@ -126,8 +125,8 @@ namespace GalraRo.Integracao.Fenix
                 // object even before AbrirConexao has run.
                 if (_sistemaFenixInstance == null)
                 {
-                    var type = Type.GetTypeFromCLSID(new Guid("99BAD851-9B21-4FBE-9A30-D3BEA77AAD37"));
-                    _sistemaFenixInstance = (fenix.SistemaFenix)Activator.CreateInstance(type);
+                    // CLSID 99BAD851-9B21-4FBE-9A30-D3BEA77AAD37, created through its interop type.
+                    _sistemaFenixInstance = new fenix.SistemaFenix();
                 }
                 return _sistemaFenixInstance;
             }
