@@ -16,14 +16,13 @@ namespace GalraRo.Tests.HostServicos
     public class HostFixture : SchemaExportFixture, IDisposable
     {
         // The foreign keys that SchemaExport draws from the mappings are dropped, so that a test puts in only the rows its
-        // service reads; ItemMap's filter names the column EXCLUIDO that no mapping holds. The schema is "public", where
-        // the host's connection string looks, unless GALRARO_TESTS_SCHEMA names another.
+        // service reads. The schema is "public", where the host's connection string looks, unless GALRARO_TESTS_SCHEMA
+        // names another.
         public HostFixture() : base(Environment.GetEnvironmentVariable("GALRARO_TESTS_SCHEMA") ?? "public")
         {
             var chaves = Executar("select string_agg(format('alter table %s drop constraint %I', conrelid::regclass, conname), ';') from pg_constraint " +
                                   "where contype = 'f' and connamespace in (current_schema()::regnamespace, 'web'::regnamespace)");
             if (chaves is string sql) Executar(sql);
-            Executar("alter table item add column excluido int not null default 0");
         }
 
         /// <summary>The call's result as text, or the name and message of the exception it ends in.</summary>

@@ -48,6 +48,8 @@ namespace GalraRo.Tests.Mappings
                 var tabela = Regex.Match(sql, @"^\s*create table (\S+)");
                 if (tabela.Success) TabelasCriadas.Add(tabela.Groups[1].Value);
             }, true);
+            // ItemMap's filter names the column EXCLUIDO that no mapping holds.
+            Executar("alter table item add column excluido int not null default 0");
         }
 
         public object Executar(string sql, params object[] valores)

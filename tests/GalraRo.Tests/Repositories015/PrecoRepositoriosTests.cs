@@ -9,8 +9,7 @@ using Xunit;
 namespace GalraRo.Tests.Repositories015
 {
     // The offer and promotion repositories on the mappings' fixture (PostgreSQL). Their mappings read a formula with
-    // isnull (stubs/sql/tsql-functions.sql, not in the fixture's schema) and an Item, whose filter names the column
-    // EXCLUIDO that no mapping makes.
+    // isnull (stubs/sql/tsql-functions.sql, not in the fixture's schema).
     [Collection(nameof(SchemaExportCollection))]
     public class PrecoRepositoriosTests
     {
@@ -22,7 +21,6 @@ namespace GalraRo.Tests.Repositories015
         {
             _banco = banco;
             _banco.Executar("create or replace function isnull(anycompatible, anycompatible) returns anycompatible language sql immutable as 'select coalesce($1, $2)'");
-            _banco.Executar("alter table ITEM add column if not exists EXCLUIDO int not null default 0");
         }
 
         private ISessionFactory Sessoes => (ISessionFactory)_banco.SessionFactoryObject.GetObject();
