@@ -37,9 +37,8 @@ namespace GalraRo.Venda.Orcamento.Host.Manager
                 var httpClient = GalraRo.Infrastructure.CC.Core.Net.HttpClientServiceCollectionSingleton.getClient();
                 var strOidSessaoAplicativo = oidSessaoAplicativo.ToString();
 
-                // BaseAddress is set on every call to the client returned by getClient().
-                httpClient.BaseAddress = new System.Uri(GalraRo.Core.Security.AuthConfig.RestApiBaseAddress);
-                var requestSessionTerminado = httpClient.GetAsync("api/sessaoAplicativo?oidSessaoAplicativo=" + System.Web.HttpUtility.UrlEncode(strOidSessaoAplicativo)).Result;
+                // The shared client's BaseAddress cannot change once it has sent a request, so the address is made whole here.
+                var requestSessionTerminado = httpClient.GetAsync(new System.Uri(new System.Uri(GalraRo.Core.Security.AuthConfig.RestApiBaseAddress), "api/sessaoAplicativo?oidSessaoAplicativo=" + System.Web.HttpUtility.UrlEncode(strOidSessaoAplicativo))).Result;
 
                 // A failed status or null response leaves jsonSessionTerminado null, so the
                 // session is treated as still active rather than ended.

@@ -48,6 +48,8 @@ namespace GalraRo.Web.Example
         public override string GetHttpVerbName() => _context.Request.HttpMethod;
         public override string GetRawUrl() => _context.Request.RawUrl;
         public override string GetRemoteAddress() => _context.Request.RemoteEndPoint.Address.ToString();
+        public override string GetServerName() => _context.Request.Url.Host;
+        public override int GetLocalPort() => _context.Request.Url.Port;
         public override string GetKnownRequestHeader(int index) => _context.Request.Headers[GetKnownRequestHeaderName(index)];
         public override string GetUnknownRequestHeader(string name) => _context.Request.Headers[name];
 

@@ -9,7 +9,14 @@ namespace GalraRo.Web.Example.Controllers
     {
         public ActionResult Index()
         {
-            return Content("GalraRo.Web example: /Home/Orcamento, /Home/Validar?quantidade=0, /Comum/BrowserNaoSuportado, /api/valores");
+            return Content("GalraRo.Web example: /Home/Orcamento, /Home/Validar?quantidade=0, /Comum/BrowserNaoSuportado, /api/valores, /Home/Conta, /api/usuario?token=");
+        }
+
+        /// <summary>Behind GalraRo.Web's OAuth authorisation: signs in at the AuthorizationEndpoint and comes back with the user's data.</summary>
+        [Authorize]
+        public ActionResult Conta()
+        {
+            return Content("Conectado como " + UsuarioLogado.Login);
         }
 
         /// <summary>GalraRo.Web's JsonResult: indented, ISO dates.</summary>
