@@ -25,3 +25,59 @@ CREATE OR REPLACE FUNCTION len(text) RETURNS integer
 
 CREATE OR REPLACE FUNCTION db_name() RETURNS text
     LANGUAGE sql STABLE AS $$ SELECT current_database()::text $$;
+
+-- ISNULL's second value takes the first one's type, as SQL Server converts it: a blank text for a number is 0.
+CREATE OR REPLACE FUNCTION isnull(integer, text) RETURNS integer
+    LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, CASE WHEN trim($2) = '' THEN 0 ELSE $2::integer END) $$;
+
+-- SQL Server's datetime minus a number of days (GETDATE() - 2).
+CREATE OR REPLACE FUNCTION tsql_datetime_minus_days(timestamp, integer) RETURNS timestamp
+    LANGUAGE sql IMMUTABLE AS $$ SELECT $1 - $2 * interval '1 day' $$;
+
+-- A bit compared with a number (ATUALIZ = 1): true is 1, false is 0.
+CREATE OR REPLACE FUNCTION tsql_bit_eq(boolean, integer) RETURNS boolean
+    LANGUAGE sql IMMUTABLE AS $$ SELECT $1 = ($2 <> 0) $$;
+CREATE OR REPLACE FUNCTION tsql_bit_ne(boolean, integer) RETURNS boolean
+    LANGUAGE sql IMMUTABLE AS $$ SELECT $1 <> ($2 <> 0) $$;
+
+-- Text compared with a number (RTIPO = 1075, CHAVEPRIMARIA = NUMORD): SQL Server compares the text's number;
+-- a text that is no number matches nothing.
+CREATE OR REPLACE FUNCTION tsql_text_eq(text, numeric) RETURNS boolean
+    LANGUAGE sql IMMUTABLE AS $$ SELECT CASE WHEN isnumeric($1) = 1 THEN trim($1)::numeric = $2 END $$;
+CREATE OR REPLACE FUNCTION tsql_text_ne(text, numeric) RETURNS boolean
+    LANGUAGE sql IMMUTABLE AS $$ SELECT NOT tsql_text_eq($1, $2) $$;
+CREATE OR REPLACE FUNCTION tsql_eq_text(numeric, text) RETURNS boolean
+    LANGUAGE sql IMMUTABLE AS $$ SELECT tsql_text_eq($2, $1) $$;
+CREATE OR REPLACE FUNCTION tsql_ne_text(numeric, text) RETURNS boolean
+    LANGUAGE sql IMMUTABLE AS $$ SELECT NOT tsql_text_eq($2, $1) $$;
+
+-- The operators over those, and + joining strings. The text side is declared text and the number side numeric,
+-- so that any string type meets any number type, and a literal such as 'A' still compares as text.
+DO $$
+BEGIN
+    BEGIN
+        CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat);
+    EXCEPTION WHEN duplicate_function THEN NULL;
+    END;
+    BEGIN
+        CREATE OPERATOR - (LEFTARG = timestamp, RIGHTARG = integer, FUNCTION = tsql_datetime_minus_days);
+    EXCEPTION WHEN duplicate_function THEN NULL;
+    END;
+    BEGIN
+        CREATE OPERATOR = (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = tsql_bit_eq, NEGATOR = <>);
+        CREATE OPERATOR <> (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = tsql_bit_ne, NEGATOR = =);
+    EXCEPTION WHEN duplicate_function THEN NULL;
+    END;
+    BEGIN
+        CREATE OPERATOR = (LEFTARG = text, RIGHTARG = numeric, FUNCTION = tsql_text_eq, COMMUTATOR = =, NEGATOR = <>);
+        CREATE OPERATOR <> (LEFTARG = text, RIGHTARG = numeric, FUNCTION = tsql_text_ne, COMMUTATOR = <>, NEGATOR = =);
+        CREATE OPERATOR = (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql_eq_text, COMMUTATOR = =, NEGATOR = <>);
+        CREATE OPERATOR <> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql_ne_text, COMMUTATOR = <>, NEGATOR = =);
+    EXCEPTION WHEN duplicate_function THEN NULL;
+    END;
+END $$;
+
+-- SQL Server's catalog of sequences (SYS.SEQUENCES), with the names in capitals as the program writes them.
+CREATE SCHEMA IF NOT EXISTS sys;
+CREATE OR REPLACE VIEW sys.sequences AS
+    SELECT upper(sequencename)::varchar AS name FROM pg_sequences WHERE schemaname = ANY (current_schemas(false));

@@ -37,7 +37,7 @@ namespace GalraRo.Tests.Mappings
                 HibernateProperties = new Dictionary<string, string>
                 {
                     ["dialect"] = "NHibernate.Dialect.PostgreSQL83Dialect",
-                    ["connection.driver_class"] = "NHibernate.Driver.NpgsqlDriver",
+                    ["connection.driver_class"] = "TSqlDriver.TSqlNpgsqlDriver, TSqlDriver",
                     ["connection.connection_string"] = Conexao + ";Search Path=" + Schema,
                 },
                 FluentNHibernateMappingAssemblies = new[] { "GalraRo" },

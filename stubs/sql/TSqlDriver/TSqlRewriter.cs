@@ -1,0 +1,367 @@
+// Stands in for SQL Server's T-SQL: turns the T-SQL forms that the program's given SQL uses into PostgreSQL.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace TSqlDriver
+{
+    /// <summary>
+    /// Rewrites the T-SQL forms of one command into PostgreSQL: table hints <c>(NOLOCK)</c> and <c>WITH (NOLOCK)</c>,
+    /// <c>SELECT TOP n</c>, <c>CONVERT(type, x[, style])</c>, SQL Server type names in <c>CAST</c>,
+    /// <c>DATEADD(part, n, date)</c>, quoted column aliases (<c>AS 'RowNumber'</c>), <c>NEXT VALUE FOR</c>,
+    /// <c>OPTION (...)</c> query hints and <c>DELETE table</c> without FROM. The text is split into tokens (string
+    /// literals, quoted names, comments and parameters are kept whole) and parentheses into groups, so a form is
+    /// found wherever it stands and nothing inside a literal is touched. The functions and operators that T-SQL has
+    /// and PostgreSQL lacks (ISNULL, ISNUMERIC, GETDATE, <c>+</c> on strings, ...) are database objects of the
+    /// stand-in's script (stubs/sql/tsql-functions.sql), not rewrites.
+    /// </summary>
+    public static class TSqlRewriter
+    {
+        private enum Kind { Space, Comment, Word, QuotedName, Text, Number, Parameter, Symbol, Group, Raw }
+
+        private sealed class Token
+        {
+            public Kind Kind;
+            public string Text;
+            public List<Token> Items;
+
+            public Token(Kind kind, string text, List<Token> items = null)
+            {
+                Kind = kind;
+                Text = text;
+                Items = items;
+            }
+
+            public bool Significant => Kind != Kind.Space && Kind != Kind.Comment;
+
+            public bool Is(string word) => Kind == Kind.Word && string.Equals(Text, word, StringComparison.OrdinalIgnoreCase);
+
+            public bool IsSymbol(string symbol) => Kind == Kind.Symbol && Text == symbol;
+        }
+
+        // SQL Server type names that PostgreSQL spells otherwise.
+        private static readonly Dictionary<string, string> Types = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            ["datetime"] = "timestamp", ["smalldatetime"] = "timestamp", ["datetime2"] = "timestamp",
+            ["nvarchar"] = "varchar", ["nchar"] = "char",
+        };
+
+        // CONVERT's date styles, as PostgreSQL's to_char/to_timestamp patterns.
+        private static readonly Dictionary<int, string> DateStyles = new Dictionary<int, string>
+        {
+            [103] = "DD/MM/YYYY",
+        };
+
+        // DATEADD's date parts (names and abbreviations) as interval units.
+        private static readonly Dictionary<string, string> DateParts = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            ["year"] = "year", ["yy"] = "year", ["yyyy"] = "year",
+            ["month"] = "month", ["mm"] = "month", ["m"] = "month",
+            ["week"] = "week", ["wk"] = "week", ["ww"] = "week",
+            ["day"] = "day", ["dd"] = "day", ["d"] = "day",
+            ["hour"] = "hour", ["hh"] = "hour",
+            ["minute"] = "minute", ["mi"] = "minute", ["n"] = "minute",
+            ["second"] = "second", ["ss"] = "second", ["s"] = "second",
+        };
+
+        // Names that PostgreSQL reserves and T-SQL does not, used by the given SQL as aliases (DETALHEORDEM AS DO).
+        private static readonly HashSet<string> ReservedNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "DO" };
+
+        private static readonly Regex PlainName = new Regex("^[A-Za-z_][A-Za-z0-9_]*$");
+
+        public static string Rewrite(string sql)
+        {
+            if (string.IsNullOrEmpty(sql))
+                return sql;
+            var position = 0;
+            var tokens = Parse(sql, ref position, false);
+            RewriteList(tokens);
+            var text = new StringBuilder(sql.Length + 16);
+            Render(tokens, text);
+            return text.ToString();
+        }
+
+        #region Tokens
+
+        private static List<Token> Parse(string sql, ref int i, bool inGroup)
+        {
+            var tokens = new List<Token>();
+            while (i < sql.Length)
+            {
+                var c = sql[i];
+                var start = i;
+                if (char.IsWhiteSpace(c))
+                {
+                    while (i < sql.Length && char.IsWhiteSpace(sql[i])) i++;
+                    tokens.Add(new Token(Kind.Space, sql.Substring(start, i - start)));
+                }
+                else if (c == '-' && At(sql, i + 1) == '-')
+                {
+                    while (i < sql.Length && sql[i] != '\n') i++;
+                    tokens.Add(new Token(Kind.Comment, sql.Substring(start, i - start)));
+                }
+                else if (c == '/' && At(sql, i + 1) == '*')
+                {
+                    var end = sql.IndexOf("*/", i + 2, StringComparison.Ordinal);
+                    i = end < 0 ? sql.Length : end + 2;
+                    tokens.Add(new Token(Kind.Comment, sql.Substring(start, i - start)));
+                }
+                else if (c == '\'' || ((c == 'N' || c == 'n') && At(sql, i + 1) == '\'' && !WordBefore(sql, i)))
+                {
+                    // N'...' (national literal) becomes a plain literal.
+                    if (c != '\'') start = ++i;
+                    i++;
+                    while (i < sql.Length)
+                    {
+                        if (sql[i] == '\'' && At(sql, i + 1) == '\'') i += 2;
+                        else if (sql[i++] == '\'') break;
+                    }
+                    tokens.Add(new Token(Kind.Text, sql.Substring(start, i - start)));
+                }
+                else if (c == '"')
+                {
+                    i = sql.IndexOf('"', i + 1);
+                    i = i < 0 ? sql.Length : i + 1;
+                    tokens.Add(new Token(Kind.QuotedName, sql.Substring(start, i - start)));
+                }
+                else if (char.IsLetter(c) || c == '_' || c == '@' || c == '#')
+                {
+                    while (i < sql.Length && (char.IsLetterOrDigit(sql[i]) || sql[i] == '_' || sql[i] == '@' || sql[i] == '#' || sql[i] == '$')) i++;
+                    tokens.Add(new Token(Kind.Word, sql.Substring(start, i - start)));
+                }
+                else if (char.IsDigit(c) || (c == '.' && char.IsDigit(At(sql, i + 1))))
+                {
+                    while (i < sql.Length && (char.IsDigit(sql[i]) || sql[i] == '.')) i++;
+                    if ((At(sql, i) == 'e' || At(sql, i) == 'E') && (char.IsDigit(At(sql, i + 1)) || ((At(sql, i + 1) == '-' || At(sql, i + 1) == '+') && char.IsDigit(At(sql, i + 2)))))
+                        for (i += 2; i < sql.Length && char.IsDigit(sql[i]); i++) { }
+                    tokens.Add(new Token(Kind.Number, sql.Substring(start, i - start)));
+                }
+                else if ((c == ':' && (char.IsLetter(At(sql, i + 1)) || At(sql, i + 1) == '_')) || c == '?')
+                {
+                    for (i++; c == ':' && i < sql.Length && (char.IsLetterOrDigit(sql[i]) || sql[i] == '_'); i++) { }
+                    tokens.Add(new Token(Kind.Parameter, sql.Substring(start, i - start)));
+                }
+                else if (c == '(')
+                {
+                    i++;
+                    tokens.Add(new Token(Kind.Group, "(", Parse(sql, ref i, true)));
+                }
+                else if (c == ')' && inGroup)
+                {
+                    i++;
+                    return tokens;
+                }
+                else
+                {
+                    var two = i + 1 < sql.Length ? sql.Substring(i, 2) : null;
+                    i += two == "<>" || two == "!=" || two == "<=" || two == ">=" || two == "||" || two == "::" ? 2 : 1;
+                    tokens.Add(new Token(Kind.Symbol, sql.Substring(start, i - start)));
+                }
+            }
+            return tokens;
+        }
+
+        private static char At(string sql, int i) => i < sql.Length ? sql[i] : '\0';
+
+        private static bool WordBefore(string sql, int i) => i > 0 && (char.IsLetterOrDigit(sql[i - 1]) || sql[i - 1] == '_');
+
+        private static void Render(List<Token> tokens, StringBuilder text)
+        {
+            foreach (var token in tokens)
+            {
+                if (token.Kind != Kind.Group)
+                {
+                    text.Append(token.Text);
+                    continue;
+                }
+                text.Append('(');
+                Render(token.Items, text);
+                text.Append(')');
+            }
+        }
+
+        private static string Render(IEnumerable<Token> tokens)
+        {
+            var text = new StringBuilder();
+            Render(tokens.ToList(), text);
+            return text.ToString().Trim();
+        }
+
+        private static int Next(List<Token> tokens, int i)
+        {
+            for (i++; i < tokens.Count; i++)
+                if (tokens[i].Significant) return i;
+            return -1;
+        }
+
+        private static int Previous(List<Token> tokens, int i)
+        {
+            for (i--; i >= 0; i--)
+                if (tokens[i].Significant) return i;
+            return -1;
+        }
+
+        private static Token At(List<Token> tokens, int i) => i >= 0 && i < tokens.Count ? tokens[i] : null;
+
+        // The items of a group split at its own commas.
+        private static List<List<Token>> Arguments(Token group)
+        {
+            var arguments = new List<List<Token>> { new List<Token>() };
+            foreach (var token in group.Items)
+                if (token.IsSymbol(",")) arguments.Add(new List<Token>());
+                else arguments[arguments.Count - 1].Add(token);
+            return arguments;
+        }
+
+        private static void Replace(List<Token> tokens, int from, int to, string text) =>
+            Replace(tokens, from, to, new Token(Kind.Raw, text));
+
+        private static void Replace(List<Token> tokens, int from, int to, Token token)
+        {
+            tokens.RemoveRange(from, to - from + 1);
+            tokens.Insert(from, token);
+        }
+
+        #endregion
+
+        private static void RewriteList(List<Token> tokens)
+        {
+            foreach (var token in tokens)
+                if (token.Kind == Kind.Group) RewriteList(token.Items);
+            for (var i = 0; i < tokens.Count; i++)
+            {
+                var token = tokens[i];
+                var next = Next(tokens, i);
+                if (token.Kind == Kind.Group && IsNolock(token))
+                    i = RemoveNolock(tokens, i) - 1;
+                else if (token.Kind != Kind.Word)
+                    continue;
+                else if (ReservedNames.Contains(token.Text))
+                    tokens[i] = new Token(Kind.QuotedName, "\"" + token.Text.ToLowerInvariant() + "\"");
+                else if (At(tokens, next)?.Kind == Kind.Group && (token.Is("CONVERT") || token.Is("CAST") || token.Is("DATEADD") || token.Is("OPTION")))
+                    RewriteFunction(tokens, i, next);
+                else if (token.Is("AS") && At(tokens, next)?.Kind == Kind.Text)
+                    tokens[next] = Alias(tokens[next].Text);
+                else if (token.Is("NEXT"))
+                    RewriteNextValue(tokens, i);
+                else if (token.Is("SELECT"))
+                    RewriteTop(tokens, i);
+                else if (token.Is("DELETE") && At(tokens, next)?.Kind == Kind.Word && !tokens[next].Is("FROM")
+                         && (Previous(tokens, i) < 0 || tokens[Previous(tokens, i)].IsSymbol(";")))
+                    tokens.Insert(next, new Token(Kind.Raw, "FROM "));
+            }
+        }
+
+        // (NOLOCK) after a table, alone or in WITH (NOLOCK): PostgreSQL readers never block, so the hint goes.
+        private static bool IsNolock(Token group)
+        {
+            var items = group.Items.Where(t => t.Significant).ToList();
+            return items.Count == 1 && items[0].Is("NOLOCK");
+        }
+
+        private static int RemoveNolock(List<Token> tokens, int i)
+        {
+            tokens.RemoveAt(i);
+            var with = Previous(tokens, i);
+            if (with < 0 || !tokens[with].Is("WITH"))
+                return i;
+            tokens.RemoveAt(with);
+            return with;
+        }
+
+        private static void RewriteFunction(List<Token> tokens, int name, int group)
+        {
+            var function = tokens[name];
+            var arguments = Arguments(tokens[group]);
+            if (function.Is("OPTION"))
+            {
+                // A query hint such as OPTION(RECOMPILE): PostgreSQL plans every statement anew.
+                tokens.RemoveRange(name, group - name + 1);
+            }
+            else if (function.Is("CAST"))
+            {
+                // CAST(x AS datetime): the type named as PostgreSQL names it.
+                var items = tokens[group].Items;
+                var type = Next(items, items.FindLastIndex(t => t.Is("AS")));
+                if (type >= 0 && items[type].Kind == Kind.Word && Types.TryGetValue(items[type].Text, out var pgType))
+                    items[type] = new Token(Kind.Word, pgType);
+            }
+            else if (function.Is("CONVERT") && (arguments.Count == 2 || arguments.Count == 3))
+            {
+                var type = MapType(Render(arguments[0]));
+                var value = Render(arguments[1]);
+                if (arguments.Count == 2)
+                    Replace(tokens, name, group, $"CAST({value} AS {type})");
+                else if (int.TryParse(Render(arguments[2]), NumberStyles.Integer, CultureInfo.InvariantCulture, out var style)
+                         && DateStyles.TryGetValue(style, out var pattern))
+                    // With a date style: a date written as text, or text read as a date, in that style.
+                    Replace(tokens, name, group, type.StartsWith("timestamp", StringComparison.OrdinalIgnoreCase)
+                        ? $"CAST(to_timestamp({value}, '{pattern}') AS timestamp)"
+                        : $"CAST(to_char({value}, '{pattern}') AS {type})");
+            }
+            else if (function.Is("DATEADD") && arguments.Count == 3 && DateParts.TryGetValue(Render(arguments[0]), out var unit))
+            {
+                // DATEADD(part, n, date): the date plus n intervals of the part.
+                Replace(tokens, name, group, $"({Render(arguments[2])} + ({Render(arguments[1])}) * interval '1 {unit}')");
+            }
+        }
+
+        private static string MapType(string type)
+        {
+            var name = type.Split('(')[0].Trim();
+            return Types.TryGetValue(name, out var pgType) ? pgType + type.Substring(name.Length) : type;
+        }
+
+        // A column alias written as a string ('RowNumber') is a name: unquoted when it is a plain one, so that
+        // references written without quotes find it, as in SQL Server where names do not depend on case.
+        private static Token Alias(string literal)
+        {
+            var name = literal.Substring(1, literal.Length - 2).Replace("''", "'");
+            return PlainName.IsMatch(name)
+                ? new Token(Kind.Word, name)
+                : new Token(Kind.QuotedName, "\"" + name.Replace("\"", "\"\"") + "\"");
+        }
+
+        // NEXT VALUE FOR sequence: nextval('sequence').
+        private static void RewriteNextValue(List<Token> tokens, int i)
+        {
+            var value = Next(tokens, i);
+            var @for = Next(tokens, value);
+            var name = Next(tokens, @for);
+            if (!(At(tokens, value)?.Is("VALUE") == true && At(tokens, @for)?.Is("FOR") == true && At(tokens, name)?.Kind == Kind.Word))
+                return;
+            var end = name;
+            while (At(tokens, end + 1)?.IsSymbol(".") == true && At(tokens, end + 2)?.Kind == Kind.Word)
+                end += 2;
+            Replace(tokens, i, end, $"nextval('{Render(tokens.GetRange(name, end - name + 1))}')");
+        }
+
+        // SELECT [DISTINCT] TOP n ...: the same select with LIMIT n at its end (before a set operator, a ';' or the
+        // end of its parenthesis).
+        private static void RewriteTop(List<Token> tokens, int select)
+        {
+            var top = Next(tokens, select);
+            if (At(tokens, top)?.Is("DISTINCT") == true || At(tokens, top)?.Is("ALL") == true)
+                top = Next(tokens, top);
+            // In a map's formula NHibernate takes TOP for a column of the entity and qualifies it: "this_.top 1".
+            var keyword = At(tokens, top)?.Kind == Kind.Word && At(tokens, top + 1)?.IsSymbol(".") == true ? top + 2 : top;
+            var count = Next(tokens, keyword);
+            if (At(tokens, keyword)?.Is("TOP") != true || At(tokens, count) == null)
+                return;
+            var limit = tokens[count];
+            if (limit.Kind == Kind.Group && limit.Items.Count(t => t.Significant) == 1)
+                limit = limit.Items.First(t => t.Significant);
+            if (limit.Kind != Kind.Number && limit.Kind != Kind.Parameter)
+                return;
+            tokens.RemoveRange(top, count - top + 1);
+            var end = top;
+            while (end < tokens.Count && !(tokens[end].IsSymbol(";") || tokens[end].Is("UNION") || tokens[end].Is("EXCEPT") || tokens[end].Is("INTERSECT")))
+                end++;
+            var last = Previous(tokens, end);
+            tokens.Insert(last + 1, new Token(Kind.Raw, " LIMIT " + limit.Text));
+        }
+    }
+}
