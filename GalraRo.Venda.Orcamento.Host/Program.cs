@@ -14,6 +14,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using GalraRo.Spring;
 using GalraRo.Venda.Orcamento.Host.Manager;
+using NHibernate;
+using NHibernate.Tool.hbm2ddl;
+using Spring.Data.NHibernate;
 
 namespace GalraRo.Venda.Orcamento.Host
 {
@@ -23,12 +26,18 @@ namespace GalraRo.Venda.Orcamento.Host
     /// wcfMexPort, until it is stopped. HostManager starts it as "sessionId wcfPort wcfMexPort".
     /// Mono's net.tcp transport binds one socket per listener and has no port sharing, so each ServiceHost
     /// listens on a loopback port of its own and the two public ports hand each connection on to the service
-    /// that the Via of its net.tcp preamble names.
+    /// that the Via of its net.tcp preamble names. With the argument "criarbanco" it makes the database instead.
     /// </summary>
     public static class Program
     {
         public static void Main(string[] args)
         {
+            if (args.FirstOrDefault() == "criarbanco")
+            {
+                CriarBanco((LocalSessionFactoryObject)ObjectFactory.GetObject("&SessionFactory"));
+                return;
+            }
+
             var host = new Manager.Host
             {
                 Address = "net.tcp://localhost/",
@@ -68,6 +77,22 @@ namespace GalraRo.Venda.Orcamento.Host
             Rotear(host.WcfPort, portas);
             Rotear(host.WcfMexPort, portas);
             return abertos;
+        }
+
+        /// <summary>
+        /// Makes the database anew on the session factory's connection: the tables of the mappings (SchemaExport,
+        /// each script line handed to comandos), then schema.sql beside the program, with the tables, columns and
+        /// functions that given SQL reads and no mapping makes.
+        /// </summary>
+        public static void CriarBanco(LocalSessionFactoryObject fabrica, Action<string> comandos = null)
+        {
+            new SchemaExport(fabrica.Configuration).Create(comandos ?? (_ => { }), true);
+            using (var sessao = ((ISessionFactory)fabrica.GetObject()).OpenSession())
+            using (var comando = sessao.Connection.CreateCommand())
+            {
+                comando.CommandText = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "schema.sql"));
+                comando.ExecuteNonQuery();
+            }
         }
 
         private static Uri Interno(Dictionary<string, int> portas, string caminho)

@@ -6,16 +6,16 @@ using GalraRo.Entidades.Empresa;
 using GalraRo.Entidades.Fiscal;
 using GalraRo.Fiscal;
 using GalraRo.Spring.Data.NHibernate;
+using GalraRo.Venda.Orcamento.Host;
 using NHibernate;
-using NHibernate.Tool.hbm2ddl;
 using Npgsql;
 using Xunit;
 
 namespace GalraRo.Tests.Mappings
 {
     // The session factory object of the program (011) over all mappings of the GalraRo assembly, on the PostgreSQL
-    // stand-in (stubs/sql/setup-db.sh), with the tables made once by SchemaExport. The tables go into a schema of
-    // their own (search path), apart from the schema "web" that mappings name.
+    // stand-in (stubs/sql/setup-db.sh), with the database made once by the host's own CriarBanco (SchemaExport, then
+    // schema.sql). The tables go into a schema of their own (search path), apart from the schema "web" that mappings name.
     public class SchemaExportFixture
     {
         private const string Conexao = "Host=localhost;Database=galraro;Username=galraro;Password=galraro";
@@ -43,13 +43,11 @@ namespace GalraRo.Tests.Mappings
                 FluentNHibernateMappingAssemblies = new[] { "GalraRo" },
             };
             SessionFactoryObject.AfterPropertiesSet();
-            new SchemaExport(SessionFactoryObject.Configuration).Create(sql =>
+            Program.CriarBanco(SessionFactoryObject, sql =>
             {
                 var tabela = Regex.Match(sql, @"^\s*create table (\S+)");
                 if (tabela.Success) TabelasCriadas.Add(tabela.Groups[1].Value);
-            }, true);
-            // ItemMap's filter names the column EXCLUIDO that no mapping holds.
-            Executar("alter table item add column excluido int not null default 0");
+            });
         }
 
         public object Executar(string sql, params object[] valores)
