@@ -9,6 +9,18 @@
 
 SET client_min_messages = warning;
 
+-- The foreign keys that SchemaExport draws from the mappings' references are not rules of the data (ITEM.OID
+-- "references" DOCDEORIGEM_VIEW, ITEM.RESCOPO USUARIO ...): with them an ITEM row could only be written beside a
+-- DOCDEORIGEM_VIEW row of its OID, so they go.
+DO $$
+DECLARE chave record;
+BEGIN
+    FOR chave IN SELECT conrelid::regclass AS tabela, conname FROM pg_constraint
+                 WHERE contype = 'f' AND connamespace IN (current_schema()::regnamespace, 'web'::regnamespace) LOOP
+        EXECUTE format('ALTER TABLE %s DROP CONSTRAINT %I', chave.tabela, chave.conname);
+    END LOOP;
+END $$;
+
 -- Columns of mapped tables.
 
 -- ItemMap's filter "OID > 7 AND EXCLUIDO = 0".

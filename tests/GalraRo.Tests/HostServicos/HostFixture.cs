@@ -10,8 +10,8 @@ using Xunit;
 
 namespace GalraRo.Tests.HostServicos
 {
-    // The host's database (schema public of the PostgreSQL stand-in) made anew by SchemaExport; each test puts its
-    // rows in with Executar and calls a service as a client does: ServiceContext with WCF on, HostManager starting
+    // The host's database (schema public of the PostgreSQL stand-in) made anew by the host's CriarBanco; each test puts
+    // its rows in with Executar and calls a service as a client does: ServiceContext with WCF on, HostManager starting
     // the Orcamento host program for the session. The host is stopped when the tests end.
     public class HostFixture : SchemaExportFixture, IDisposable
     {
