@@ -1,5 +1,6 @@
--- Stand-in for SQL Server built-in functions that the program's given SQL calls, created on the
--- PostgreSQL stand-in server (loaded by setup-db.sh). Idempotent.
+-- Stands in for SQL Server's T-SQL: the built-in functions, operators and views that the program's given SQL uses,
+-- created on the PostgreSQL stand-in server (loaded by setup-db.sh) beside the driver's rewrites
+-- (stubs/sql/TSqlDriver). Idempotent.
 
 SET client_min_messages = warning;
 
@@ -25,6 +26,10 @@ CREATE OR REPLACE FUNCTION len(text) RETURNS integer
 
 CREATE OR REPLACE FUNCTION db_name() RETURNS text
     LANGUAGE sql STABLE AS $$ SELECT current_database()::text $$;
+
+-- @@SERVERNAME (the driver writes it "@@servername"()): the server's cluster name, as an instance name.
+CREATE OR REPLACE FUNCTION "@@servername"() RETURNS text
+    LANGUAGE sql STABLE AS $$ SELECT coalesce(nullif(current_setting('cluster_name'), ''), 'postgresql') $$;
 
 -- ISNULL's second value takes the first one's type, as SQL Server converts it: a blank text for a number is 0.
 CREATE OR REPLACE FUNCTION isnull(integer, text) RETURNS integer

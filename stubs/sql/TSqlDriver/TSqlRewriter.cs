@@ -78,7 +78,7 @@ namespace TSqlDriver
                 return sql;
             var position = 0;
             var tokens = Parse(sql, ref position, false);
-            RewriteList(tokens);
+            RewriteList(tokens, true);
             var text = new StringBuilder(sql.Length + 16);
             Render(tokens, text);
             return text.ToString();
@@ -227,10 +227,12 @@ namespace TSqlDriver
 
         #endregion
 
-        private static void RewriteList(List<Token> tokens)
+        private static void RewriteList(List<Token> tokens, bool batch = false)
         {
             foreach (var token in tokens)
                 if (token.Kind == Kind.Group) RewriteList(token.Items);
+            if (batch)
+                SeparateStatements(tokens);
             for (var i = 0; i < tokens.Count; i++)
             {
                 var token = tokens[i];
@@ -241,6 +243,12 @@ namespace TSqlDriver
                     continue;
                 else if (ReservedNames.Contains(token.Text))
                     tokens[i] = new Token(Kind.QuotedName, "\"" + token.Text.ToLowerInvariant() + "\"");
+                else if (token.Is("dbo") && At(tokens, i + 1)?.IsSymbol(".") == true)
+                    // dbo, SQL Server's default schema: the stand-in's is the connection's search path.
+                    tokens.RemoveRange(i--, 2);
+                else if (token.Text.StartsWith("@@", StringComparison.Ordinal))
+                    // A global such as @@SERVERNAME: the stand-in's function of that name.
+                    tokens[i] = new Token(Kind.Raw, "\"" + token.Text.ToLowerInvariant() + "\"()");
                 else if (At(tokens, next)?.Kind == Kind.Group && (token.Is("CONVERT") || token.Is("CAST") || token.Is("DATEADD") || token.Is("OPTION")))
                     RewriteFunction(tokens, i, next);
                 else if (token.Is("AS") && At(tokens, next)?.Kind == Kind.Text)
@@ -249,10 +257,71 @@ namespace TSqlDriver
                     RewriteNextValue(tokens, i);
                 else if (token.Is("SELECT"))
                     RewriteTop(tokens, i);
+                else if (token.Is("UPDATE") && IsStatementStart(tokens, i))
+                    QuoteAssignedNumbers(tokens, i);
+                else if (token.Is("ORDER"))
+                    UnqualifyOrderOfSetOperation(tokens, i);
                 else if (token.Is("DELETE") && At(tokens, next)?.Kind == Kind.Word && !tokens[next].Is("FROM")
-                         && (Previous(tokens, i) < 0 || tokens[Previous(tokens, i)].IsSymbol(";")))
+                         && IsStatementStart(tokens, i))
                     tokens.Insert(next, new Token(Kind.Raw, "FROM "));
             }
+        }
+
+        // T-SQL runs a batch's statements written one after another ("DELETE ... DELETE ... UPDATE ..."); PostgreSQL
+        // needs a ';' between them. A DELETE, UPDATE or INSERT of the batch's own level starts a statement, unless it
+        // follows FOR or ON (FOR UPDATE, ON DELETE) or the WITH clause of its statement.
+        private static void SeparateStatements(List<Token> tokens)
+        {
+            var statement = Next(tokens, -1);
+            for (var i = 0; i < tokens.Count; i++)
+            {
+                if (tokens[i].IsSymbol(";"))
+                    statement = Next(tokens, i);
+                if (!(tokens[i].Is("DELETE") || tokens[i].Is("UPDATE") || tokens[i].Is("INSERT")) || i == statement)
+                    continue;
+                var previous = At(tokens, Previous(tokens, i));
+                if (previous == null || previous.Is("FOR") || previous.Is("ON")
+                    || (previous.Kind == Kind.Group && At(tokens, statement)?.Is("WITH") == true))
+                    continue;
+                tokens.Insert(Previous(tokens, i) + 1, new Token(Kind.Symbol, ";"));
+                statement = Next(tokens, i);
+            }
+        }
+
+        private static bool IsStatementStart(List<Token> tokens, int i) =>
+            Previous(tokens, i) < 0 || tokens[Previous(tokens, i)].IsSymbol(";");
+
+        private static bool IsSetOperator(Token token) => token.Is("UNION") || token.Is("EXCEPT") || token.Is("INTERSECT");
+
+        // UPDATE ... SET column = 1: SQL Server converts the number to the column's type (a bit among them);
+        // PostgreSQL has no such assignment from integer to boolean, so the number goes as a literal of the
+        // column's type.
+        private static void QuoteAssignedNumbers(List<Token> tokens, int update)
+        {
+            var i = update;
+            while (i >= 0 && i < tokens.Count && !tokens[i].Is("SET") && !tokens[i].IsSymbol(";"))
+                i = Next(tokens, i);
+            for (; i >= 0 && i < tokens.Count && !tokens[i].Is("WHERE") && !tokens[i].Is("FROM") && !tokens[i].IsSymbol(";"); i = Next(tokens, i))
+            {
+                var value = Next(tokens, i);
+                var end = Next(tokens, value);
+                if (tokens[i].IsSymbol("=") && At(tokens, value)?.Kind == Kind.Number && tokens[value].Text.All(char.IsDigit)
+                    && (end < 0 || tokens[end].IsSymbol(",") || tokens[end].Is("WHERE") || tokens[end].Is("FROM") || tokens[end].IsSymbol(";")))
+                    tokens[value] = new Token(Kind.Text, "'" + tokens[value].Text + "'");
+            }
+        }
+
+        // SELECT a.X ... UNION SELECT ... ORDER BY a.X: SQL Server orders the result by the first select's column;
+        // PostgreSQL knows only the result's column names there.
+        private static void UnqualifyOrderOfSetOperation(List<Token> tokens, int order)
+        {
+            var by = Next(tokens, order);
+            if (At(tokens, by)?.Is("BY") != true || !tokens.Take(order).Any(IsSetOperator))
+                return;
+            for (var i = by + 1; i + 2 < tokens.Count && !tokens[i].IsSymbol(";") && !IsSetOperator(tokens[i]); i++)
+                if ((tokens[i].Kind == Kind.Word || tokens[i].Kind == Kind.QuotedName) && tokens[i + 1].IsSymbol(".")
+                    && (tokens[i + 2].Kind == Kind.Word || tokens[i + 2].Kind == Kind.QuotedName))
+                    tokens.RemoveRange(i, 2);
         }
 
         // (NOLOCK) after a table, alone or in WITH (NOLOCK): PostgreSQL readers never block, so the hint goes.
