@@ -20,4 +20,6 @@ psql_admin() { as_postgres psql -v ON_ERROR_STOP=1 -qtAc "$1"; }
     || psql_admin "CREATE DATABASE \"$name\" OWNER \"$user\""
 
 PGPASSWORD="$password" psql -v ON_ERROR_STOP=1 -q -h localhost -U "$user" -d "$name" -f "$here/tsql-functions.sql"
+# Once more as the superuser, for what only a superuser makes (a cast); the user's objects stay as they are.
+as_postgres psql -v ON_ERROR_STOP=1 -q -d "$name" < "$here/tsql-functions.sql"
 echo "PostgreSQL ready: Host=localhost;Database=$name;Username=$user;Password=$password"

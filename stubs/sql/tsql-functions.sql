@@ -56,6 +56,19 @@ CREATE OR REPLACE FUNCTION tsql_eq_text(numeric, text) RETURNS boolean
 CREATE OR REPLACE FUNCTION tsql_ne_text(numeric, text) RETURNS boolean
     LANGUAGE sql IMMUTABLE AS $$ SELECT NOT tsql_text_eq($2, $1) $$;
 
+-- datetime minus datetime is a datetime in SQL Server, and CAST(PAGAMENTO-VENCIMENTO AS INT) its days; PostgreSQL's
+-- difference is an interval: cast to integer here as its days, rounded as SQL Server rounds a datetime to int. A cast
+-- belongs to no schema and only a superuser may make one, so setup-db.sh runs this file once more as the superuser.
+CREATE OR REPLACE FUNCTION tsql_interval_days(interval) RETURNS integer
+    LANGUAGE sql IMMUTABLE AS $$ SELECT round(extract(epoch FROM $1) / 86400)::integer $$;
+DO $$
+BEGIN
+    IF (SELECT rolsuper FROM pg_roles WHERE rolname = current_user)
+       AND NOT EXISTS (SELECT 1 FROM pg_cast WHERE castsource = 'interval'::regtype AND casttarget = 'integer'::regtype) THEN
+        CREATE CAST (interval AS integer) WITH FUNCTION tsql_interval_days(interval);
+    END IF;
+END $$;
+
 -- The operators over those, and + joining strings. The text side is declared text and the number side numeric,
 -- so that any string type meets any number type, and a literal such as 'A' still compares as text.
 DO $$

@@ -118,5 +118,19 @@ namespace GalraRo.Tests.Sql
                 Assert.Equal(new object[] { "25/12/2026", 1234.50m, new DateTime(1900, 1, 1) }, linha);
             }
         }
+
+        // As given in ClienteRepository.ListarDocumentosQuitados, on the receivables' table: "CASE WHEN
+        // PAGAMENTO>VENCIMENTO THEN CAST(PAGAMENTO-VENCIMENTO AS INT) ELSE 0 END as DiasAtraso", the days a payment
+        // came late (datetime minus datetime cast to int: the cast setup-db.sh makes as the server's superuser).
+        [Fact]
+        public void DaysLateAreADatetimeDifferenceCastToInt()
+        {
+            _banco.Inserir("CONTAARECEBER", ("OID", _n), ("VENCIMENTO", new DateTime(2026, 1, 3)), ("PAGAMENTO", new DateTime(2026, 1, 10)));
+            _banco.Inserir("CONTAARECEBER", ("OID", _n + 1), ("VENCIMENTO", new DateTime(2026, 1, 10)), ("PAGAMENTO", new DateTime(2026, 1, 3)));
+
+            using (var sessao = _sessoes.OpenSession())
+                Assert.Equal(new[] { 7, 0 }, sessao.CreateSQLQuery("SELECT CASE WHEN PAGAMENTO>VENCIMENTO THEN CAST(PAGAMENTO-VENCIMENTO AS INT) ELSE 0 END as DiasAtraso " +
+                    "FROM CONTAARECEBER C (NOLOCK) WHERE C.OID IN (:oid, :outro) ORDER BY C.OID").SetInt32("oid", _n).SetInt32("outro", _n + 1).List<int>());
+        }
     }
 }
