@@ -40,6 +40,10 @@ ALTER TABLE ordemdecompra ADD COLUMN IF NOT EXISTS rfornecedor int, ADD COLUMN I
 -- (the purchase order's number).
 ALTER TABLE nfentracad ADD COLUMN IF NOT EXISTS obs varchar, ADD COLUMN IF NOT EXISTS numped int,
     ADD COLUMN IF NOT EXISTS ordemdecompra varchar;
+-- NotaFiscalEntradaRepository.ListarNotaFiscalDevolucaoPedido reads ATUALIZ as a decimal
+-- (NotaFiscalDevolucaoPedidoContract.Confirmada): a number, as in SQL Server, where SchemaExport makes a boolean of the
+-- mapping's bool (the mapping writes it through the stand-in's bit-to-number cast, tsql-functions.sql).
+ALTER TABLE nfentracad ALTER COLUMN atualiz TYPE numeric USING atualiz::int;
 -- ItemPedidoMap's ItemFoiFaturado and NotaFiscalEntradaRepository: the returned item; ProdutoRepository: its tax.
 ALTER TABLE itnfentcad ADD COLUMN IF NOT EXISTS itemdev varchar, ADD COLUMN IF NOT EXISTS valsubstri numeric;
 -- ItemNotaFiscalEntradaMap's filter on the purchase order items.
@@ -47,6 +51,10 @@ ALTER TABLE itemforcad ADD COLUMN IF NOT EXISTS numeropedido int;
 -- EstoqueProdutoFilialRepository.ObterEstoqueECommerce.
 ALTER TABLE itemfilest ADD COLUMN IF NOT EXISTS quantmostruario float8,
     ADD COLUMN IF NOT EXISTS dataultimaatualizacaoestoque timestamp;
+-- EstoqueProdutoFilialRepository.ObterEstoqueIntegracao reads the branch's stock less the depot's as a decimal
+-- (UniqueResult<decimal>): numbers, as in SQL Server, where SchemaExport makes double precision of the mappings' double.
+ALTER TABLE itemfilest ALTER COLUMN quant TYPE numeric;
+ALTER TABLE itemdepest ALTER COLUMN quant TYPE numeric;
 -- ProdutoRepository.ObterListaCodigoEanProduto orders the references by ID.
 ALTER TABLE prodrefcad ADD COLUMN IF NOT EXISTS id int;
 -- ExpedicaoRepository.VerificarParaExclusaoRegistroEntregaVtexCook.
