@@ -69,6 +69,18 @@ BEGIN
     END IF;
 END $$;
 
+-- A bit written to a number column (NFENTRACAD.ATUALIZ, a number for the given SQL that reads it as a decimal):
+-- SQL Server converts it, 1 or 0; here an assignment cast, made by the superuser as the one above.
+CREATE OR REPLACE FUNCTION tsql_bit_numeric(boolean) RETURNS numeric
+    LANGUAGE sql IMMUTABLE AS $$ SELECT CASE WHEN $1 THEN 1 ELSE 0 END::numeric $$;
+DO $$
+BEGIN
+    IF (SELECT rolsuper FROM pg_roles WHERE rolname = current_user)
+       AND NOT EXISTS (SELECT 1 FROM pg_cast WHERE castsource = 'boolean'::regtype AND casttarget = 'numeric'::regtype) THEN
+        CREATE CAST (boolean AS numeric) WITH FUNCTION tsql_bit_numeric(boolean) AS ASSIGNMENT;
+    END IF;
+END $$;
+
 -- The operators over those, and + joining strings. The text side is declared text and the number side numeric,
 -- so that any string type meets any number type, and a literal such as 'A' still compares as text.
 DO $$
