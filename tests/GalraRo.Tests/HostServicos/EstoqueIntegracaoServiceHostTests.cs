@@ -1,3 +1,4 @@
+using System;
 using GalraRo.Integracao.Contratos;
 using GalraRo.Integracao.Servicos;
 using Xunit;
@@ -7,15 +8,33 @@ namespace GalraRo.Tests.HostServicos
     [Collection(nameof(HostCollection))]
     public class EstoqueIntegracaoServiceHostTests
     {
-        // Past its checks, Gravar loads the branch (FilialOrcamentoMap's formulas are T-SQL: top 1) and the product
-        // (ProdutoMap's TextoTecnico joins strings with +) and checks the depot with (NOLOCK); InserirInventario loads the
-        // same branch and product. On PostgreSQL the job runs through the host as far as the contract's checks.
+        private readonly HostFixture _banco;
+
+        public EstoqueIntegracaoServiceHostTests(HostFixture banco) => _banco = banco;
+
+        // Gravar loads the branch (FilialOrcamentoMap's formulas) and the product (ProdutoMap's TextoTecnico), checks the
+        // depot ((NOLOCK)) and writes the external quantity beside the internal one: the branch's stock less what the depot
+        // holds. InserirInventario loads the same branch, product and its stock at the branch; the count line it writes
+        // names the logged user (Inventario.Usuario, by the credential's OidUsuario), which the tests' client has not.
         [Fact]
-        public void RefusesAStockRecordWithoutItsDepot()
+        public void GravarWritesTheExternalAndInternalStockAndInserirInventarioNeedsALoggedUser()
         {
-            Assert.Equal("ServiceLayerException: Código depósito não foi informado.", HostFixture.Chamar<IEstoqueIntegracaoService>(s => s.Gravar(new EstoqueIntegracaoContract
+            _banco.Executar("insert into filialcad (oid, filial, nome) values (@p0, '866', 'Filial 866')", 86601);
+            _banco.Executar("insert into produtocad (codpro, descr, qtultcomp, icmultcomp) values ('86602', 'Tinta 866', 0, 0)");
+            _banco.Executar("insert into depfechcad (deposito, nome) values ('D6', 'Depósito 866')");
+            _banco.Inserir("itemfilest", "id, codpro, filial, quant", 86603, "86602", "866", 10.0);
+            _banco.Inserir("itemdepest", "id, codpro, filial, deposito, quant", 86604, "86602", "866", "D6", 3.0);
+
+            Assert.Equal("True", HostFixture.Chamar<IEstoqueIntegracaoService>(s => s.Gravar(new EstoqueIntegracaoContract
             {
-                OidTipoIntegracao = 38604, OidFilial = 6201, CodigoProduto = "62020", QuantidadeExterna = 5
+                OidTipoIntegracao = 38604, OidFilial = 86601, CodigoDeposito = "D6", CodigoProduto = "86602", QuantidadeExterna = 5, DataAtualizacao = new DateTime(2026, 4, 7)
+            }).ToString()));
+            Assert.Equal("38604 5.000 7.000 2026-04-07", _banco.Executar("select oidtipointegracao || ' ' || quantidadeexterna || ' ' || quantidadeinterna || ' ' || dataatualizacaoexterna::date " +
+                                                                 "from estoqueintegracao where oidfilial = @p0 and codigodeposito = 'D6' and codigoproduto = '86602'", 86601));
+
+            Assert.Equal("ServiceLayerException: Usuário não foi localizado.", HostFixture.Chamar<IEstoqueIntegracaoService>(s => s.InserirInventario(new InventarioIntegracaoContract
+            {
+                OidFilial = 86601, CodigoProduto = "86602", QuantidadeConferida = 9, DataInventario = new DateTime(2026, 4, 8)
             }).ToString()));
         }
     }

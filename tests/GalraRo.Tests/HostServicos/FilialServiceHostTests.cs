@@ -24,6 +24,19 @@ namespace GalraRo.Tests.HostServicos
                 string.Join(",", s.ListarFiliaisDadosBasicos().Where(f => f.Oid / 100 == 74).Select(f => f.Oid + ":" + f.Codigo + ":" + f.Nome + ":" + f.Identificador))));
         }
 
+        // ObterFilial reads the branch with its company's name (FilialOrcamentoMap's RazaoSocial formula: SELECT TOP 1 on
+        // PESSOA_R, ISNULL); an unknown branch gives nothing.
+        [Fact]
+        public void ObterFilialGivesTheBranchWithItsCompanyName()
+        {
+            _banco.Executar("insert into filialcad (oid, filial, nome, cgc) values (@p0, '868', 'Filial 868', '11222333000262')", 86801);
+            _banco.Executar("insert into pessoa (oid, razaosocial) values (@p0, 'Tintas 868 Ltda')", 86801);
+
+            Assert.Equal("86801:868:Filial 868:11222333000262:Tintas 868 Ltda", HostFixture.Chamar<IFilialService>(s =>
+                s.ObterFilial(86801) is var f ? $"{f.Oid}:{f.Codigo}:{f.Nome}:{f.Identificador}:{f.RazaoSocial}" : null));
+            Assert.Equal("True", HostFixture.Chamar<IFilialService>(s => (s.ObterFilial(86809) == null).ToString()));
+        }
+
         // The logo's address comes from the container's IStorageGateway (none outside a web request).
         [Fact]
         public void ObterConfiguracaoGivesTheColourOfTheBranch()

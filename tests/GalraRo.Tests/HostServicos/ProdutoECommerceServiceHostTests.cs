@@ -1,16 +1,40 @@
+using System.Linq;
 using GalraRo.Application.Orcamento.Interfaces.Produto;
 using GalraRo.Domain.Orcamento.Contracts.Produto;
 using Xunit;
 
 namespace GalraRo.Tests.HostServicos
 {
-    // Listar loads PLATAFORMA_ECOMMERCE, whose mapping's formulas are T-SQL (SELECT TOP 1); the update runs here.
+    // Listar loads the platform (PlataformaECommerceMap's formulas, SELECT TOP 1) and pages its products with their SKU
+    // (ProdutoSkuECommerceMap's formulas), the EAN among the product's codes (dbo.valida_ean and a GTIN prefix), the name
+    // of the first variation's characteristic and the variations; the update sets the integrator's code.
     [Collection(nameof(HostCollection))]
     public class ProdutoECommerceServiceHostTests
     {
         private readonly HostFixture _banco;
 
         public ProdutoECommerceServiceHostTests(HostFixture banco) => _banco = banco;
+
+        [Fact]
+        public void ListarGivesThePlatformsProductsWithTheirSkuEanAndVariations()
+        {
+            _banco.Executar("insert into plataforma_ecommerce (oid, integraprodutos, desativado) values (@p0, true, false)", 38731);
+            _banco.Executar("insert into caracteristica_ecommerce (id, rplataforma, codigo, nome) values (@p0, @p1, 1, 'Cor')", 86304, 38731);
+            _banco.Executar("insert into produto_ecommerce (id, rplataforma, codigo, nome, referencia, desativado, possuivariacao, rskuecommerce, rcaracteristicavariacao1) " +
+                            "values (@p0, @p1, 86305, 'Tinta 863', 'REF863', 0, true, @p2, @p3)", 86301, 38731, 86302, 86304);
+            _banco.Executar("insert into sku_produto_ecommerce (id, codpro, rplataforma, codigo, referencia, rprodutoecommerce, pesokg, variacao1) " +
+                            "values (@p0, 'P863A', @p2, 86306, 'SKU863A', @p3, 3.6, 'Azul'), (@p1, 'P863B', @p2, 86307, 'SKU863B', @p3, 3.6, 'Verde')", 86302, 86303, 38731, 86301);
+            _banco.Executar("insert into produtocad (codpro, codinterno, descr, qtultcomp, icmultcomp) values ('P863A', '7891000100202', 'Tinta 863 azul', 0, 0)");
+            _banco.Executar("insert into gtin_prefixo (prefixoinicial, prefixofinal) values ('789', '790')");
+
+            Assert.Equal("1: 86305 REF863 86301 P863A 3.60000 7891000100202 Cor [P863A 86306 SKU863A Azul, P863B 86307 SKU863B Verde]", HostFixture.Chamar<IProdutoECommerceService>(s =>
+            {
+                var r = s.Listar(38731, 0, 86301, null, null, null, 10, 1);
+                return r.HasError ? r.Error.UserMessage : r.Data.RowsCount + ": " + string.Join(",", r.Data.Entities.Select(p => System.FormattableString.Invariant(
+                    $"{p.IdProdutoIntegrador} {p.CodigoProdutoIntegrador} {p.IdProdutoErp} {p.CodigoProdutoErp} {p.PesoParaFreteKg} {p.Ean} {p.TipoVariacao} [") +
+                    string.Join(", ", p.Variacoes.OrderBy(v => v.IdProdutoErp).Select(v => $"{v.CodigoProdutoErp} {v.IdCodigoProdutoIntegrador} {v.CodigoProdutoIntegrador} {v.ValorVariacao}")) + "]"));
+            }));
+        }
 
         [Fact]
         public void AtualizarIntegracaoSetsTheIntegratorsCodeAndRefusesAnUnknownProduct()

@@ -1,22 +1,45 @@
+using System;
+using System.Linq;
 using GalraRo.Application.Orcamento.Interfaces.Produto;
 using Xunit;
 
 namespace GalraRo.Tests.HostServicos
 {
-    // ListarProdutosIntegracaoCatalogo runs T-SQL (NOLOCK hints) and BuscarProdutoECommerceOuVariacao loads mappings
-    // with T-SQL formulas (SELECT TOP 1); what runs before them is the check of the platform.
+    // BuscarProdutoECommerceOuVariacao loads the platform and the SKU with its product (ProdutoSkuECommerceMap's formulas:
+    // GETDATE() and the price from PRODUTOCAD by SELECT TOP 1) and takes the first of the product's codes that is an EAN
+    // (dbo.valida_ean) with a registered GTIN prefix; ListarProdutosIntegracaoCatalogo pages the platform's catalogue
+    // with (NOLOCK) and a 'RowNumber' alias.
     [Collection(nameof(HostCollection))]
     public class ProdutoSkuECommerceServiceHostTests
     {
+        private readonly HostFixture _banco;
+
+        public ProdutoSkuECommerceServiceHostTests(HostFixture banco) => _banco = banco;
+
         [Fact]
-        public void ListarProdutosIntegracaoCatalogoRefusesAnUnknownPlatform()
+        public void GivesTheSkuOfAProductWithItsPriceAndEanAndListsItInTheCatalogue()
         {
-            Assert.Equal("True: Plataforma de integração e-commerce inexistente, desativada ou não integra produtos via API para o OidPlataforma [4601] informado.",
-                HostFixture.Chamar<IProdutoSkuECommerceService>(s =>
-                {
-                    var r = s.ListarProdutosIntegracaoCatalogo(4601, 0, "P4601", 0, 10, 1);
-                    return r.HasError + ": " + r.Error.UserMessage;
-                }));
+            _banco.Executar("insert into plataforma_ecommerce (oid, integraprodutos, desativado) values (@p0, true, false)", 38730);
+            _banco.Executar("insert into item (oid, nome) values (@p0, 'Publicado 862')", 86204);
+            _banco.Executar("insert into produto_ecommerce (id, rplataforma, codigo, nome, referencia, desativado, rskuecommerce, oidstatuscatalogo, codigocatalogo) " +
+                            "values (@p0, @p1, 86205, 'Tinta 862', 'REF862', 0, @p2, @p3, 862)", 86201, 38730, 86202, 86204);
+            _banco.Executar("insert into sku_produto_ecommerce (id, codpro, rplataforma, codigo, nome, referencia, rprodutoecommerce, pesokg, produtosemvariacao, oidstatuscatalogo, codigocatalogo) " +
+                            "values (@p0, 'P862', @p1, 86203, 'Tinta 862 18L', 'SKU862', @p2, 18.5, true, @p3, 862)", 86202, 38730, 86201, 86204);
+            _banco.Executar("insert into produtocad (codpro, codinterno, descr, precoven, qtultcomp, icmultcomp) values ('P862', '7891000100103', 'Tinta 862', 99.9, 0, 0)");
+            _banco.Executar("insert into gtin_prefixo (prefixoinicial, prefixofinal) values ('789', '790')");
+
+            Assert.Equal("86203 SKU862 86202 P862 Tinta 862 18L 18.50000 99.9 7891000100103", HostFixture.Chamar<IProdutoSkuECommerceService>(s =>
+            {
+                var r = s.BuscarProdutoECommerceOuVariacao(38730, "P862", null);
+                var p = r.Data;
+                return r.HasError ? r.Error.UserMessage : FormattableString.Invariant($"{p.IdProdutoIntegrador} {p.CodigoProdutoIntegrador} {p.IdProdutoErp} {p.CodigoProdutoErp} {p.Descricao} {p.PesoParaFreteKg} {p.PrecoVenda} {p.Ean}");
+            }));
+            Assert.Equal("1: P862 86201 86205 Tinta 862 REF862 Publicado 862", HostFixture.Chamar<IProdutoSkuECommerceService>(s =>
+            {
+                var r = s.ListarProdutosIntegracaoCatalogo(38730, 0, "P862", 0, 10, 1);
+                return r.HasError ? r.Error.UserMessage : r.Data.RowsCount + ": " + string.Join(",", r.Data.Entities.Select(p =>
+                    $"{p.CodigoProdutoErp} {p.IdProdutoErp} {p.IdCodigoProdutoIntegrador} {p.Nome} {p.CodigoProdutoIntegrador} {p.NomeStatusCatalogo}"));
+            }));
         }
     }
 }

@@ -1,0 +1,46 @@
+using System;
+using System.Linq;
+using GalraRo.Fiscal.Servicos;
+using Xunit;
+
+namespace GalraRo.Tests.HostServicos
+{
+    // ListarNotaFiscalDevolucaoPedido finds the return note of an order's item (SELECT TOP 1 ... (NOLOCK)) and reads it
+    // with its branch, operation type and customer (+ on strings, ISNULL); ListarItens loads the note (with its Cliente,
+    // ClienteMap's formulas) and its items with their products (ProdutoMap's TextoTecnico) and returned notes.
+    [Collection(nameof(HostCollection))]
+    public class NotaFiscalEntradaServiceHostTests
+    {
+        private readonly HostFixture _banco;
+
+        public NotaFiscalEntradaServiceHostTests(HostFixture banco) => _banco = banco;
+
+        [Fact]
+        public void ListsTheReturnNoteOfAnOrderAndItsItems()
+        {
+            _banco.Executar("insert into filialcad (oid, filial, nome) values (@p0, 'E864', 'Filial 864')", 86405);
+            _banco.Executar("insert into pessoa (oid, identificador) values (@p0, '12345678909')", 86404);
+            _banco.Executar("insert into item (oid, nome) values (@p0, 'Cliente 864')", 86404);
+            _banco.Executar("insert into tpo_r (oid, hierarquianumero, hierarquiamascara, nome) values (@p0, '1.864', '1.864', 'Devolução')", 86406);
+            _banco.Inserir("itemclicad", "numped, item, codpro", 86401, 1, "P864");
+            _banco.Executar("insert into nfsaidacad (numord, oiddocdeorigem, filial, numnota, serie) values (@p0, @p0, 'E864', ' 000777 ', '1')", 86402);
+            _banco.Executar("insert into itnfsaicad (numord, item, itempedido, codpro) values (@p0, '001', 1, 'P864')", 86402);
+            _banco.Executar("insert into nfentracad (numord, oiddocdeorigem, filial, numnota, serie, tpo, codfor, espdoc, valcontab, atualiz, dtemis) " +
+                            "values (@p0, @p0, 'E864', '000864', '1', '1.864', @p1, 'NF', 150.5, 1, @p2)", 86403, 86404, new DateTime(2026, 2, 3));
+            _banco.Executar("insert into complementonfentra (numord, chavedeacessonfe, situacaonfe) values (@p0, 'CH864', 'A')", 86403);
+            _banco.Executar("insert into itnfentcad (numord, item, codpro, quant, preco, filial, numorddev, itemdev) values (@p0, '001', 'P864', 2, 75.25, 'E864', @p1, '001')", 86403, 86402);
+            _banco.Executar("insert into produtocad (codpro, descr, qtultcomp, icmultcomp) values ('P864', 'Tinta 864', 0, 0)");
+            // The general parameter that says whether a product moves by its code (C) or its reference (R).
+            _banco.Executar("insert into categoria_r (oid, nome, nomeinterno, rsuper) values (@p0, 'Chave de movimentação', 'CHAVE_MOVIMENTACAO_ORCAMENTO', 2023)", 86410);
+            _banco.Executar("insert into descendencia (oid, rsuper, rsub) values (@p0, 2020, 2023)", 86411);
+            _banco.Executar("insert into dadoadicional (oid, rtipo) values (@p0, @p1)", 86412, 86410);
+            _banco.Executar("insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p0, 1, @p1, 'C', '')", 86413, 86412);
+
+            Assert.Equal("86403 E864-Filial 864 000864-1 1.864 - Devolução 150.5 Cliente 864 12345678909 CH864 Envio-Falha de Comunicação Nota Fiscal E864/000777-1",
+                HostFixture.Chamar<INotaFiscalEntradaService>(s => string.Join(",", s.ListarNotaFiscalDevolucaoPedido(86401).Select(n => FormattableString.Invariant(
+                    $"{n.Codigo} {n.DescricaoFilial} {n.Numero}-{n.Serie} {n.DescricaoTpo} {n.ValorTotal} {n.NomeCliente} {n.CpfCnpj} {n.ChaveNFe} {n.SituacaoNFeDescricao} {n.TipoNFDescricao} {n.NotaFiscalSaidaDescricao}")))));
+            Assert.Equal("001 P864 Tinta 864 2 75.25 000777-1", HostFixture.Chamar<INotaFiscalEntradaService>(s => string.Join(",", s.ListarItens(86403).Select(i => FormattableString.Invariant(
+                $"{i.Codigo} {i.CodigoProduto} {i.DescricaoProduto} {i.Quantidade} {i.Preco} {i.NotaDevolvida?.Numero?.Trim()}-{i.NotaDevolvida?.Serie}")))));
+        }
+    }
+}
