@@ -84,7 +84,8 @@ namespace GalraRo.Tests.Sql
         }
 
         // NotaFiscalEntradaRepository.GravarComoConfirmada: "Update nfentracad set atualiz = 1 WHERE atualiz != 1", a bit
-        // column (boolean here) set and compared with numbers.
+        // column set and compared with numbers (a number here, as ListarNotaFiscalDevolucaoPedido reads it as a decimal;
+        // the mapping's bool goes in through the bit-to-number cast).
         [Fact]
         public void ConfirmingAnIncomingInvoiceSetsItsBit()
         {
@@ -92,7 +93,7 @@ namespace GalraRo.Tests.Sql
 
             new NotaFiscalEntradaRepository { SessionFactory = _sessoes }.GravarComoConfirmada(_n);
 
-            Assert.Equal(true, _banco.Executar("select atualiz from nfentracad where numord = @p0", _n));
+            Assert.Equal(1m, _banco.Executar("select atualiz from nfentracad where numord = @p0", _n));
         }
 
         // ControlaOIDRepository.ObterNovoOID: the probe "SELECT CAST('2003-12-31' AS datetime)", the classes with a
