@@ -1,5 +1,6 @@
--- Stand-in for SQL Server built-in functions that the program's given SQL calls, created on the
--- PostgreSQL stand-in server (loaded by setup-db.sh). Idempotent.
+-- Stands in for SQL Server's T-SQL: the built-in functions, operators and views that the program's given SQL uses,
+-- created on the PostgreSQL stand-in server (loaded by setup-db.sh) beside the driver's rewrites
+-- (stubs/sql/TSqlDriver). Idempotent.
 
 SET client_min_messages = warning;
 
@@ -25,3 +26,88 @@ CREATE OR REPLACE FUNCTION len(text) RETURNS integer
 
 CREATE OR REPLACE FUNCTION db_name() RETURNS text
     LANGUAGE sql STABLE AS $$ SELECT current_database()::text $$;
+
+-- @@SERVERNAME (the driver writes it "@@servername"()): the server's cluster name, as an instance name.
+CREATE OR REPLACE FUNCTION "@@servername"() RETURNS text
+    LANGUAGE sql STABLE AS $$ SELECT coalesce(nullif(current_setting('cluster_name'), ''), 'postgresql') $$;
+
+-- ISNULL's second value takes the first one's type, as SQL Server converts it: a blank text for a number is 0.
+CREATE OR REPLACE FUNCTION isnull(integer, text) RETURNS integer
+    LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, CASE WHEN trim($2) = '' THEN 0 ELSE $2::integer END) $$;
+
+-- SQL Server's datetime minus a number of days (GETDATE() - 2).
+CREATE OR REPLACE FUNCTION tsql_datetime_minus_days(timestamp, integer) RETURNS timestamp
+    LANGUAGE sql IMMUTABLE AS $$ SELECT $1 - $2 * interval '1 day' $$;
+
+-- A bit compared with a number (ATUALIZ = 1): true is 1, false is 0.
+CREATE OR REPLACE FUNCTION tsql_bit_eq(boolean, integer) RETURNS boolean
+    LANGUAGE sql IMMUTABLE AS $$ SELECT $1 = ($2 <> 0) $$;
+CREATE OR REPLACE FUNCTION tsql_bit_ne(boolean, integer) RETURNS boolean
+    LANGUAGE sql IMMUTABLE AS $$ SELECT $1 <> ($2 <> 0) $$;
+
+-- Text compared with a number (RTIPO = 1075, CHAVEPRIMARIA = NUMORD): SQL Server compares the text's number;
+-- a text that is no number matches nothing.
+CREATE OR REPLACE FUNCTION tsql_text_eq(text, numeric) RETURNS boolean
+    LANGUAGE sql IMMUTABLE AS $$ SELECT CASE WHEN isnumeric($1) = 1 THEN trim($1)::numeric = $2 END $$;
+CREATE OR REPLACE FUNCTION tsql_text_ne(text, numeric) RETURNS boolean
+    LANGUAGE sql IMMUTABLE AS $$ SELECT NOT tsql_text_eq($1, $2) $$;
+CREATE OR REPLACE FUNCTION tsql_eq_text(numeric, text) RETURNS boolean
+    LANGUAGE sql IMMUTABLE AS $$ SELECT tsql_text_eq($2, $1) $$;
+CREATE OR REPLACE FUNCTION tsql_ne_text(numeric, text) RETURNS boolean
+    LANGUAGE sql IMMUTABLE AS $$ SELECT NOT tsql_text_eq($2, $1) $$;
+
+-- datetime minus datetime is a datetime in SQL Server, and CAST(PAGAMENTO-VENCIMENTO AS INT) its days; PostgreSQL's
+-- difference is an interval: cast to integer here as its days, rounded as SQL Server rounds a datetime to int. A cast
+-- belongs to no schema and only a superuser may make one, so setup-db.sh runs this file once more as the superuser.
+CREATE OR REPLACE FUNCTION tsql_interval_days(interval) RETURNS integer
+    LANGUAGE sql IMMUTABLE AS $$ SELECT round(extract(epoch FROM $1) / 86400)::integer $$;
+DO $$
+BEGIN
+    IF (SELECT rolsuper FROM pg_roles WHERE rolname = current_user)
+       AND NOT EXISTS (SELECT 1 FROM pg_cast WHERE castsource = 'interval'::regtype AND casttarget = 'integer'::regtype) THEN
+        CREATE CAST (interval AS integer) WITH FUNCTION tsql_interval_days(interval);
+    END IF;
+END $$;
+
+-- A bit written to a number column (NFENTRACAD.ATUALIZ, a number for the given SQL that reads it as a decimal):
+-- SQL Server converts it, 1 or 0; here an assignment cast, made by the superuser as the one above.
+CREATE OR REPLACE FUNCTION tsql_bit_numeric(boolean) RETURNS numeric
+    LANGUAGE sql IMMUTABLE AS $$ SELECT CASE WHEN $1 THEN 1 ELSE 0 END::numeric $$;
+DO $$
+BEGIN
+    IF (SELECT rolsuper FROM pg_roles WHERE rolname = current_user)
+       AND NOT EXISTS (SELECT 1 FROM pg_cast WHERE castsource = 'boolean'::regtype AND casttarget = 'numeric'::regtype) THEN
+        CREATE CAST (boolean AS numeric) WITH FUNCTION tsql_bit_numeric(boolean) AS ASSIGNMENT;
+    END IF;
+END $$;
+
+-- The operators over those, and + joining strings. The text side is declared text and the number side numeric,
+-- so that any string type meets any number type, and a literal such as 'A' still compares as text.
+DO $$
+BEGIN
+    BEGIN
+        CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat);
+    EXCEPTION WHEN duplicate_function THEN NULL;
+    END;
+    BEGIN
+        CREATE OPERATOR - (LEFTARG = timestamp, RIGHTARG = integer, FUNCTION = tsql_datetime_minus_days);
+    EXCEPTION WHEN duplicate_function THEN NULL;
+    END;
+    BEGIN
+        CREATE OPERATOR = (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = tsql_bit_eq, NEGATOR = <>);
+        CREATE OPERATOR <> (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = tsql_bit_ne, NEGATOR = =);
+    EXCEPTION WHEN duplicate_function THEN NULL;
+    END;
+    BEGIN
+        CREATE OPERATOR = (LEFTARG = text, RIGHTARG = numeric, FUNCTION = tsql_text_eq, COMMUTATOR = =, NEGATOR = <>);
+        CREATE OPERATOR <> (LEFTARG = text, RIGHTARG = numeric, FUNCTION = tsql_text_ne, COMMUTATOR = <>, NEGATOR = =);
+        CREATE OPERATOR = (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql_eq_text, COMMUTATOR = =, NEGATOR = <>);
+        CREATE OPERATOR <> (LEFTARG = numeric, RIGHTARG = text, FUNCTION = tsql_ne_text, COMMUTATOR = <>, NEGATOR = =);
+    EXCEPTION WHEN duplicate_function THEN NULL;
+    END;
+END $$;
+
+-- SQL Server's catalog of sequences (SYS.SEQUENCES), with the names in capitals as the program writes them.
+CREATE SCHEMA IF NOT EXISTS sys;
+CREATE OR REPLACE VIEW sys.sequences AS
+    SELECT upper(sequencename)::varchar AS name FROM pg_sequences WHERE schemaname = ANY (current_schemas(false));
