@@ -12,9 +12,9 @@ namespace TSqlDriver
     /// Rewrites the T-SQL forms of one command into PostgreSQL: table hints <c>(NOLOCK)</c> and <c>WITH (NOLOCK)</c>,
     /// <c>SELECT TOP n</c>, <c>CONVERT(type, x[, style])</c>, SQL Server type names in <c>CAST</c>,
     /// <c>DATEADD(part, n, date)</c>, quoted column aliases (<c>AS 'RowNumber'</c>), <c>NEXT VALUE FOR</c>,
-    /// <c>OPTION (...)</c> query hints and <c>DELETE table</c> without FROM. The text is split into tokens (string
-    /// literals, quoted names, comments and parameters are kept whole) and parentheses into groups, so a form is
-    /// found wherever it stands and nothing inside a literal is touched. The functions and operators that T-SQL has
+    /// <c>OPTION (...)</c> query hints, <c>DELETE table</c> without FROM and <c>COUNT</c> as an int. The text is
+    /// split into tokens (string literals, quoted names, comments and parameters are kept whole) and parentheses into
+    /// groups, so a form is found wherever it stands and nothing inside a literal is touched. The functions and operators that T-SQL has
     /// and PostgreSQL lacks (ISNULL, ISNUMERIC, GETDATE, <c>+</c> on strings, ...) are database objects of the
     /// stand-in's script (stubs/sql/tsql-functions.sql), not rewrites.
     /// </summary>
@@ -239,6 +239,10 @@ namespace TSqlDriver
                 var next = Next(tokens, i);
                 if (token.Kind == Kind.Group && IsNolock(token))
                     i = RemoveNolock(tokens, i) - 1;
+                else if (token.Kind == Kind.Number && At(tokens, i + 1)?.Kind == Kind.Word)
+                    // A number written against the next word ("A.RPLATAFORMA = 38729AND"): T-SQL reads them apart,
+                    // PostgreSQL 15 refuses the number's "trailing junk".
+                    tokens.Insert(i + 1, new Token(Kind.Space, " "));
                 else if (token.Kind != Kind.Word)
                     continue;
                 else if (ReservedNames.Contains(token.Text))
@@ -251,6 +255,8 @@ namespace TSqlDriver
                     tokens[i] = new Token(Kind.Raw, "\"" + token.Text.ToLowerInvariant() + "\"()");
                 else if (At(tokens, next)?.Kind == Kind.Group && (token.Is("CONVERT") || token.Is("CAST") || token.Is("DATEADD") || token.Is("OPTION")))
                     RewriteFunction(tokens, i, next);
+                else if (token.Is("COUNT") && At(tokens, next)?.Kind == Kind.Group && At(tokens, i - 1)?.IsSymbol(".") != true)
+                    RewriteCount(tokens, i, next);
                 else if (token.Is("AS") && At(tokens, next)?.Kind == Kind.Text)
                     tokens[next] = Alias(tokens[next].Text);
                 else if (token.Is("NEXT"))
@@ -376,6 +382,17 @@ namespace TSqlDriver
                 // DATEADD(part, n, date): the date plus n intervals of the part.
                 Replace(tokens, name, group, $"({Render(arguments[2])} + ({Render(arguments[1])}) * interval '1 {unit}')");
             }
+        }
+
+        // COUNT(x) [OVER (...)]: an int in T-SQL (COUNT_BIG is the bigint one), a bigint in PostgreSQL; the given SQL
+        // reads it as an int ((int) casts of the result, int properties filled by AliasToBean).
+        private static void RewriteCount(List<Token> tokens, int name, int group)
+        {
+            var end = group;
+            var over = Next(tokens, group);
+            if (At(tokens, over)?.Is("OVER") == true && At(tokens, Next(tokens, over))?.Kind == Kind.Group)
+                end = Next(tokens, over);
+            Replace(tokens, name, end, "CAST(" + Render(tokens.GetRange(name, end - name + 1)) + " AS int)");
         }
 
         private static string MapType(string type)

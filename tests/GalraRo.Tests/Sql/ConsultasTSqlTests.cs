@@ -3,6 +3,7 @@ using System.Linq;
 using GalraRo.Comum;
 using GalraRo.Infrastructure.Data.NH.Orcamento.Repositories.Fiscal;
 using GalraRo.Infrastructure.Data.NH.Orcamento.Repositories.Produto;
+using GalraRo.Produto.Repositorios.Estoque;
 using GalraRo.Tests.Mappings;
 using GalraRo.Transporte.Repositorios;
 using NHibernate;
@@ -117,6 +118,30 @@ namespace GalraRo.Tests.Sql
 
                 Assert.Equal(new object[] { "25/12/2026", 1234.50m, new DateTime(1900, 1, 1) }, linha);
             }
+        }
+
+        // ItemNotaFiscalEntradaRepository.ObterDadosConferenciaEntrada: "(SELECT COUNT(1) FROM ITNFENTCAD ITENS (NOLOCK)
+        // WHERE ITENS.NUMORD = IT.NUMORD AND ITENS.ID <> IT.ID) QuantidadeItensConferencia" into an int? property: COUNT
+        // gives an int, as in T-SQL.
+        [Fact]
+        public void CountGivesAnInt()
+        {
+            foreach (var (item, id) in new[] { ("001", _n), ("002", _n + 1) })
+                _banco.Inserir("ITNFENTCAD", ("NUMORD", _n), ("ITEM", item), ("ID", id), ("QUANT", 1m), ("NUMPED", 0), ("FACONV", 1.0));
+
+            var itemNota = new ItemNotaFiscalEntradaRepository { SessionFactory = _sessoes }.ObterDadosConferenciaEntrada(_n);
+
+            Assert.Equal((1, 0), (itemNota.QuantidadeItensConferencia, itemNota.QuantidadeConferencia));
+        }
+
+        // EstoqueProdutoFilialRepository.ObterEstoqueECommerce with a platform: "A.RPLATAFORMA = " + oidPlataforma + "AND
+        // A.DESATIVADO = 0" runs as "... = 38729AND ...", a number against the next word.
+        [Fact]
+        public void ANumberWrittenAgainstTheNextWordIsReadApart()
+        {
+            var pagina = new EstoqueProdutoFilialRepository { SessionFactory = _sessoes }.ObterEstoqueECommerce(_n, 0, 0, "", "", 10, 1);
+
+            Assert.Equal(0, pagina.RowsCount);
         }
 
         // As given in ClienteRepository.ListarDocumentosQuitados, on the receivables' table: "CASE WHEN
