@@ -1,6 +1,10 @@
 using System;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
 using GalraRo.Compra.Servicos;
+using GalraRo.Core.Security.Credentials;
 using GalraRo.Integracao.Contratos;
+using GalraRo.Tests.Sql;
 using Xunit;
 
 namespace GalraRo.Tests.HostServicos
@@ -12,8 +16,38 @@ namespace GalraRo.Tests.HostServicos
 
         public ConferenciaEntradaServiceHostTests(HostFixture banco) => _banco = banco;
 
-        // The check itself (ConferenciaEntrada) reads the note item with T-SQL (TOP, NOLOCK). A note whose latest
-        // entry log is "C" (OperacaoConfirmada) is not confirmed again.
+        // A logged user (OidUsuario in the credential) checks 4 of the 10 units of the first item of an entry note that
+        // awaits checking (latest log "1"): a new check list (CONFEREPEDIDO) holds the item's count and the note points at
+        // it; the note's other item is not checked yet, so the note is not confirmed.
+        [Fact]
+        public void ConferenciaEntradaRecordsTheCheckedQuantityOfTheItemOnANewCheckList()
+        {
+            _banco.Inserir("ITNFENTCAD", ("NUMORD", 5711), ("ITEM", "001"), ("ID", 5711), ("CODPRO", "P5711"), ("QUANT", 10m), ("FILIAL", "57"), ("NUMPED", 0), ("FACONV", 1.0));
+            _banco.Inserir("ITNFENTCAD", ("NUMORD", 5711), ("ITEM", "002"), ("ID", 5712), ("CODPRO", "P5712"), ("QUANT", 5m), ("FILIAL", "57"), ("NUMPED", 0), ("FACONV", 1.0));
+            _banco.Inserir("COMPLEMENTONFENTRA", ("NUMORD", 5711));
+            _banco.Inserir("LOGOPERACAOENTRADASAIDA", ("NUMOPERACAO", 5711), ("DATAHORA", new DateTime(2026, 2, 2, 8, 0, 0)), ("NUMORD", 5711), ("SITNOTA", "1"), ("TIPONF", "E"));
+            _banco.Inserir("PRODUTOCAD", ("CODPRO", "P5711"), ("DESCR", "Tinta 5711"));
+
+            var lista = HostFixture.Chamar<IConferenciaEntradaService>(s =>
+            {
+                Logar(5799);
+                return s.ConferenciaEntrada(new ConferenciaEntradaContract { OidTipoIntegracao = 38604, IdItemNota = 5711, CodigoProduto = "P5711", QuantidadeConferida = 4 }).ToString();
+            });
+            Assert.Equal(lista + ":57:0|4:7|" + lista, _banco.Executar(
+                "select p.numerolista || ':' || p.filial || ':' || p.emuso || '|' || i.quantconferida || ':' || i.ritemvolume || '|' || c.numerolistaconferencia " +
+                "from conferepedidoitem i join conferepedido p on p.numerolista = i.numerolista join complementonfentra c on c.numord = i.numord where i.numord = @p0 and i.item = '001'", 5711));
+        }
+
+        // The client's credential as a logged-in user's, with its OidUsuario.
+        private static void Logar(int oidUsuario)
+        {
+            var credencial = new UserCredential { Id = 1, Login = "teste", Name = "teste", SessionId = 1 };
+            credencial.AddData("OidUsuario", oidUsuario);
+            OperationContext.Current.OutgoingMessageHeaders.RemoveAll("UserCredential", "ns");
+            OperationContext.Current.OutgoingMessageHeaders.Add(MessageHeader.CreateHeader("UserCredential", "ns", credencial));
+        }
+
+        // A note whose latest entry log is "C" (OperacaoConfirmada) is not confirmed again.
         [Fact]
         public void LeavesAnAlreadyConfirmedNoteAsItIsAndRequiresALoggedUserToCheckAnItem()
         {

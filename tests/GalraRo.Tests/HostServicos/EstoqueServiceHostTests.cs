@@ -1,13 +1,15 @@
+using System;
 using System.Linq;
 using GalraRo.Integracao.Contratos;
 using GalraRo.Produto.Servicos;
+using GalraRo.Tests.Sql;
 using Xunit;
 
 namespace GalraRo.Tests.HostServicos
 {
     // Consultar, ConsultarEstoqueDeposito, ConsultarReservasProduto and ListarProdutosForaEstoque ask Fenix;
-    // ConsultarEstoqueECommerce runs T-SQL (NOLOCK, CONVERT(DATETIME, ..., 103)); Salvar loads the Produto entity,
-    // whose TextoTecnico formula is T-SQL. The stock listing for integration runs here.
+    // Salvar loads the Produto entity, whose TextoTecnico formula is T-SQL. The stock listings for integration and for
+    // e-commerce (given T-SQL with NOLOCK, 'RowNumber' and CONVERT(DATETIME, ..., 103)) run here.
     [Collection(nameof(HostCollection))]
     public class EstoqueServiceHostTests
     {
@@ -34,6 +36,35 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("48 P4801 Tinta acrílica 18L 18.5 5", HostFixture.Chamar<IEstoqueService>(s => string.Join(", ",
                 s.ConsultarProdutoFilialEstoqueIntegracao(new FiltroProdutoEstoqueIntegracaoContract { OidFilial = 4801, NumeroPagina = 1, TamanhoPagina = 10 })
                     .Entities.Select(e => $"{e.CodigoFilial} {e.CodigoProduto} {e.Descricao} {e.PesoLiquido.ToString(System.Globalization.CultureInfo.InvariantCulture)} {e.QuantidadeEstoqueMinimo}"))));
+        }
+
+        // A platform's e-commerce stock (warehouse 4851 of platform 38729, supplied by branch 49): a SKU's free stock of
+        // the branch (quantity less reserved and showroom) while it changed after its last send; a SKU never sent
+        // counts from 01/01/1900, a SKU sent after its last change is left out.
+        [Fact]
+        public void ConsultarEstoqueECommerceListsTheSkusWhoseStockChangedSinceTheirLastSend()
+        {
+            _banco.Inserir("ARMAZEM_ECOMMERCE", ("ID", 4851), ("CODIGO", "A48"), ("RPLATAFORMA", 38729), ("DESATIVADO", 0), ("PERCENTUALESTOQUE", 100m));
+            _banco.Inserir("ARMAZEM_FILIAL_ECOMMERCE", ("RARMAZEM", 4851), ("RFILIAL", 4851));
+            _banco.Inserir("FILIALCAD", ("OID", 4851), ("FILIAL", "49"));
+            _banco.Inserir("PRODUTO_ECOMMERCE", ("ID", 4851), ("CODIGO", 9001), ("NOME", "Tinta"), ("DESATIVADO", 0));
+            foreach (var (codigo, sku) in new[] { ("P4851", 4851), ("P4852", 4852) })
+            {
+                _banco.Inserir("PRODUTOCAD", ("CODPRO", codigo), ("DESCR", "Tinta " + codigo), ("CODINTERNO", "I" + sku));
+                _banco.Inserir("COMPLEMENTOPRODUTO", ("CODPRO", codigo));
+                _banco.Inserir("ITEMFILEST", ("CODPRO", codigo), ("FILIAL", "49"), ("ID", sku), ("QUANT", 20.0), ("QTDERESERV", 5.0), ("QUANTMOSTRUARIO", 1.0),
+                    ("DATAULTIMAATUALIZACAOESTOQUE", new DateTime(2026, 3, 2)));
+                _banco.Inserir("SKU_PRODUTO_ECOMMERCE", ("ID", sku), ("CODPRO", codigo), ("RPLATAFORMA", 38729), ("CODIGO", sku + 5000), ("NOME", "Tinta 18L " + codigo),
+                    ("REFERENCIA", "R" + sku), ("RPRODUTOECOMMERCE", 4851), ("MULTIPLICADORUNIDADE", 1m), ("ESTOQUEINFINITO", false), ("DESATIVADO", false), ("PRODUTOSEMVARIACAO", false));
+            }
+            _banco.Inserir("ESTOQUE_ARMAZEM_ECOMMERCE", ("ID", 4852), ("RARMAZEM", 4851), ("CODPRO", "P4852"), ("QUANTIDADE", 14m), ("DATAENVIO", new DateTime(2026, 3, 3)));
+
+            Assert.Equal("1: P4851 R4851 9851 9001 A48 14 5 14", HostFixture.Chamar<IEstoqueService>(s =>
+            {
+                var resultado = s.ConsultarEstoqueECommerce(38729, 0, 0, "", "", 10, 1);
+                return resultado.HasError ? resultado.Error.UserMessage : resultado.Data.RowsCount + ": " + string.Join(", ", resultado.Data.Entities.Select(e =>
+                    $"{e.CodigoProdutoErp} {e.CodigoProdutoIntegrador} {e.IdProdutoIntegrador} {e.IdProdutoPrincipalIntegrador} {e.CodigoArmazemIntegrador} {e.QuantidadeDisponivelErp:0} {e.QuantidadeReservadaErp:0} {e.QuantidadeDisponivelASerIntegrada}"));
+            }));
         }
     }
 }

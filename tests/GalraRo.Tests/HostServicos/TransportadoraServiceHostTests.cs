@@ -1,4 +1,7 @@
+using System;
 using System.Linq;
+using GalraRo.Comum;
+using GalraRo.Tests.Sql;
 using GalraRo.Transporte.Contratos;
 using GalraRo.Transporte.Servicos;
 using Xunit;
@@ -12,7 +15,20 @@ namespace GalraRo.Tests.HostServicos
 
         public TransportadoraServiceHostTests(HostFixture banco) => _banco = banco;
 
-        // ObterTransportadoras runs T-SQL (FROM TABTRANFAT (NOLOCK)); the mapping of carriers is taken instead.
+        // For the route planner (Roteirizador 39733): the carriers created since the date that no control record holds
+        // as sent (a status other than 38618, PendenteEnvio).
+        [Fact]
+        public void ObterTransportadorasListsTheNewCarriersThatTheRoutePlannerHasNotTakenYet()
+        {
+            foreach (var (codigo, criadoEm) in new[] { ("T7101", new DateTime(2026, 3, 2)), ("T7102", new DateTime(2026, 3, 2)), ("T7103", new DateTime(2026, 2, 27)) })
+                _banco.Inserir("TABTRANFAT", ("CODTRAN", codigo), ("NOME", "Transp " + codigo), ("CRIADOEM", criadoEm));
+            _banco.Executar("insert into controleroteirizadortransportadora (id, codigotransportadora, oidstatus) values (@p0, 'T7102', 38620)", 7101);
+
+            Assert.Equal("T7101:Transp T7101", HostFixture.Chamar<ITransportadoraService>(s => string.Join(",",
+                s.ObterTransportadoras(new FiltrosPesquisaTransportadoraContract { OidIntegracao = (int)TipoIntegracaoSistema.Roteirizador, CriadoEm = new DateTime(2026, 3, 1) })
+                    .Where(t => t.Codigo.StartsWith("T71")).Select(t => t.Codigo + ":" + t.Nome))));
+        }
+
         [Fact]
         public void ObterMapeamentoTransportadoraECommercePrefersTheBranchMappingAndAnUnknownPlatformIsAnError()
         {
