@@ -14,9 +14,9 @@ namespace TSqlDriver
     /// <c>DATEADD(part, n, date)</c>, quoted column aliases (<c>AS 'RowNumber'</c>), <c>NEXT VALUE FOR</c>,
     /// <c>OPTION (...)</c> query hints, <c>DELETE table</c> without FROM and <c>COUNT</c> as an int. The text is
     /// split into tokens (string literals, quoted names, comments and parameters are kept whole) and parentheses into
-    /// groups, so a form is found wherever it stands and nothing inside a literal is touched. The functions and operators that T-SQL has
-    /// and PostgreSQL lacks (ISNULL, ISNUMERIC, GETDATE, <c>+</c> on strings, ...) are database objects of the
-    /// stand-in's script (stubs/sql/tsql-functions.sql), not rewrites.
+    /// groups, so a form is found wherever it stands and nothing inside a literal is touched. The functions and
+    /// operators that T-SQL has and PostgreSQL lacks (ISNULL, ISNUMERIC, GETDATE, <c>+</c> on strings, ...) are
+    /// database objects of the stand-in's script (stubs/sql/tsql-functions.sql), not rewrites.
     /// </summary>
     public static class TSqlRewriter
     {
