@@ -10,13 +10,16 @@ namespace TSqlDriver
 {
     /// <summary>
     /// Rewrites the T-SQL forms of one command into PostgreSQL: table hints <c>(NOLOCK)</c> and <c>WITH (NOLOCK)</c>,
-    /// <c>SELECT TOP n</c>, <c>CONVERT(type, x[, style])</c>, SQL Server type names in <c>CAST</c>,
-    /// <c>DATEADD(part, n, date)</c>, quoted column aliases (<c>AS 'RowNumber'</c>), <c>NEXT VALUE FOR</c>,
-    /// <c>OPTION (...)</c> query hints and <c>DELETE table</c> without FROM. The text is split into tokens (string
-    /// literals, quoted names, comments and parameters are kept whole) and parentheses into groups, so a form is
-    /// found wherever it stands and nothing inside a literal is touched. The functions and operators that T-SQL has
-    /// and PostgreSQL lacks (ISNULL, ISNUMERIC, GETDATE, <c>+</c> on strings, ...) are database objects of the
-    /// stand-in's script (stubs/sql/tsql-functions.sql), not rewrites.
+    /// <c>SELECT TOP n</c> (also as NHibernate writes it in a map's formula, <c>this_.top n</c>),
+    /// <c>CONVERT(type, x[, style])</c>, SQL Server type names in <c>CAST</c>, <c>DATEADD(part, n, date)</c>, quoted
+    /// column aliases (<c>AS 'RowNumber'</c>), <c>NEXT VALUE FOR</c>, <c>OPTION (...)</c> query hints,
+    /// <c>DELETE table</c> without FROM, a batch's statements without ';', <c>ORDER BY a.X</c> after a UNION,
+    /// <c>UPDATE ... SET bit = 1</c>, the schema <c>dbo.</c>, <c>@@SERVERNAME</c> and the alias <c>DO</c>. The text is
+    /// split into tokens (string literals, quoted names, comments and parameters are kept whole) and parentheses into
+    /// groups, so a form is found wherever it stands and nothing inside a literal is touched. What T-SQL has and
+    /// PostgreSQL lacks as functions, operators, casts and views (ISNULL, ISNUMERIC, GETDATE, <c>+</c> on strings,
+    /// text or bit compared with a number, datetime minus days, SYS.SEQUENCES, ...) is in the stand-in's script
+    /// (stubs/sql/tsql-functions.sql), not rewritten.
     /// </summary>
     public static class TSqlRewriter
     {
@@ -45,8 +48,7 @@ namespace TSqlDriver
         // SQL Server type names that PostgreSQL spells otherwise.
         private static readonly Dictionary<string, string> Types = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
-            ["datetime"] = "timestamp", ["smalldatetime"] = "timestamp", ["datetime2"] = "timestamp",
-            ["nvarchar"] = "varchar", ["nchar"] = "char",
+            ["datetime"] = "timestamp",
         };
 
         // CONVERT's date styles, as PostgreSQL's to_char/to_timestamp patterns.
@@ -109,10 +111,8 @@ namespace TSqlDriver
                     i = end < 0 ? sql.Length : end + 2;
                     tokens.Add(new Token(Kind.Comment, sql.Substring(start, i - start)));
                 }
-                else if (c == '\'' || ((c == 'N' || c == 'n') && At(sql, i + 1) == '\'' && !WordBefore(sql, i)))
+                else if (c == '\'')
                 {
-                    // N'...' (national literal) becomes a plain literal.
-                    if (c != '\'') start = ++i;
                     i++;
                     while (i < sql.Length)
                     {
@@ -165,8 +165,6 @@ namespace TSqlDriver
         }
 
         private static char At(string sql, int i) => i < sql.Length ? sql[i] : '\0';
-
-        private static bool WordBefore(string sql, int i) => i > 0 && (char.IsLetterOrDigit(sql[i - 1]) || sql[i - 1] == '_');
 
         private static void Render(List<Token> tokens, StringBuilder text)
         {
