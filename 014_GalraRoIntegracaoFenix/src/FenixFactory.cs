@@ -45,7 +45,9 @@ namespace GalraRo.Integracao.Fenix
             {
                 if(instance != null) return instance;
 
-                Type type = Type.GetTypeFromProgID("fenix." + classe);
+                Type type;
+                // Mono cannot activate COM (NotImplementedException): as for an unregistered ProgID, ConstrutorFenix builds it
+                try { type = Type.GetTypeFromProgID("fenix." + classe); } catch (NotImplementedException) { type = null; }
 
                 if (type != null)
                 {

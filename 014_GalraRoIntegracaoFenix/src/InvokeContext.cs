@@ -96,7 +96,7 @@ namespace GalraRo.Integracao.Fenix
         {
             // A COM object that was passed in through the dynamic constructor is not owned here
             // and is never released.
-            if (HasCreatedInstance && DynamicInstance != null)
+            if (HasCreatedInstance && DynamicInstance != null && Marshal.IsComObject(DynamicInstance))
             {
                 Marshal.ReleaseComObject(DynamicInstance);
             }

@@ -7,11 +7,15 @@ namespace fenix
     {
         public string cStringConexao { get; set; }
 
-        /// <summary>Builds the object of class fenix.{classe} into instancia; an unknown class throws.</summary>
+        /// <summary>
+        /// Builds the object of class fenix.{classe} into instancia, a business class connected through cStringConexao;
+        /// an unknown class throws.
+        /// </summary>
         public void Cstr(ref object instancia, string classe)
         {
             var tipo = GetType().Assembly.GetType("fenix." + classe, true, true);
             instancia = Activator.CreateInstance(tipo);
+            (instancia as ClasseNegocio)?.DefinirStringConexao(cStringConexao);
         }
     }
 }

@@ -1,0 +1,97 @@
+// Stand-in for the members that the Fenix COM library's business classes share: session, connection, return type, logs, paging, filters.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace fenix
+{
+    public class ClasseNegocio
+    {
+        /// <summary>Filters added by AdicionarFiltro: the oEnum code and the value, in the order they came.</summary>
+        protected readonly List<KeyValuePair<string, object>> Filtros = new List<KeyValuePair<string, object>>();
+
+        public int IdSessao { get; private set; }
+        public string StringConexao { get; private set; }
+        public string TipoRetornoDados { get; private set; }
+
+        /// <summary>Messages for the user, warnings and errors of the last calls, until LimparLogErro.</summary>
+        public string LogUsuario { get; protected set; }
+        public string LogAviso { get; protected set; }
+        public string Log { get; protected set; }
+
+        /// <summary>The component's exception object: the stand-in reports through the logs only.</summary>
+        public object oExcecao => null;
+
+        public int nTamanhoDaPagina { get; set; }
+        public int nNumeroDaPagina { get; set; }
+
+        public EnumFenix oEnum { get; } = new EnumFenix();
+
+        public void Inicializar(int idSessao) => IdSessao = idSessao;
+
+        public void DefinirStringConexao(string stringConexao) => StringConexao = stringConexao;
+
+        /// <summary>Only JSON (also the default, when no type is given) is answered.</summary>
+        public void DefinirTipoRetornoDados(string tipo)
+        {
+            if (!string.IsNullOrEmpty(tipo) && !string.Equals(tipo, "JSON", StringComparison.OrdinalIgnoreCase))
+                Log = "Tipo de retorno de dados não suportado: " + tipo;
+            else
+                TipoRetornoDados = tipo;
+        }
+
+        public void LimparLogErro() => LogUsuario = LogAviso = Log = null;
+
+        public void LimparFiltro() => Filtros.Clear();
+
+        public void AdicionarFiltro(string filtro, object valor) => Filtros.Add(new KeyValuePair<string, object>(filtro, valor));
+
+        /// <summary>
+        /// The class's list: its query (ConsultaLista) with the condition of each filter added, one page of it
+        /// (nTamanhoDaPagina, nNumeroDaPagina), in JSON; empty when no row matches.
+        /// </summary>
+        public string BuscarLista()
+        {
+            var valores = new List<object>();
+            var condicoes = new List<string>();
+            foreach (var filtro in Filtros)
+            {
+                var condicao = CondicaoFiltro(filtro.Key) ?? throw new NotSupportedException($"{GetType().Name} não tem o filtro {filtro.Key}.");
+                condicoes.Add(string.Format(condicao, "@p" + valores.Count));
+                valores.Add(filtro.Value);
+            }
+            return Listar(ConsultaLista, string.Join(" and ", condicoes), OrdemLista, valores.ToArray());
+        }
+
+        /// <summary>The select of BuscarLista over the program's tables, its columns named after the result's properties.</summary>
+        protected virtual string ConsultaLista => throw new NotSupportedException(GetType().Name + " não tem lista.");
+
+        /// <summary>
+        /// The condition that a filter puts on the columns of ConsultaLista (q."Name"), {0} standing for its value; null for
+        /// a filter the class does not take.
+        /// </summary>
+        protected virtual string CondicaoFiltro(string filtro) => null;
+
+        protected virtual string OrdemLista => "1";
+
+        /// <summary>
+        /// One page of the rows of the query (q) that meet the condition, each with the total of rows (RowsCount), in JSON;
+        /// empty when none.
+        /// </summary>
+        protected string Listar(string consulta, string condicao, string ordem, params object[] valores)
+        {
+            var onde = string.IsNullOrEmpty(condicao) ? "" : " where " + condicao;
+            var pagina = nTamanhoDaPagina > 0 ? $" limit {nTamanhoDaPagina} offset {Math.Max(nNumeroDaPagina - 1, 0) * nTamanhoDaPagina}" : "";
+            var linhas = BancoFenix.Ler(StringConexao, $"select q.*, count(*) over () as \"RowsCount\" from ({consulta}) q{onde} order by {ordem}{pagina}", valores);
+            return linhas.Count == 0 ? "" : BancoFenix.Json(linhas);
+        }
+    }
+
+    /// <summary>
+    /// The codes of the component's filters and kinds (oEnum), each its member's name (nameof); each class's file adds
+    /// the ones it takes.
+    /// </summary>
+    public partial class EnumFenix
+    {
+    }
+}
