@@ -74,6 +74,13 @@ namespace fenix
 
         protected virtual string OrdemLista => "1";
 
+        /// <summary>The first row of the query as a JSON object; empty when there is none.</summary>
+        protected string LerObjeto(string consulta, params object[] valores)
+        {
+            var linhas = BancoFenix.Ler(StringConexao, consulta, valores);
+            return linhas.Count == 0 ? "" : BancoFenix.Objeto(linhas[0]).ToString(Newtonsoft.Json.Formatting.None);
+        }
+
         /// <summary>
         /// One page of the rows of the query (q) that meet the condition, each with the total of rows (RowsCount), in JSON;
         /// empty when none.

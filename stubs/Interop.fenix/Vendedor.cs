@@ -1,0 +1,47 @@
+// Stand-in for fenix.Vendedor, the Fenix system's seller class: the sellers of VENDEDOCAD by branch and manager, and a seller's login by password.
+namespace fenix
+{
+    public class Vendedor : ClasseNegocio
+    {
+        private const string Colunas = "select v.codvend as \"Codigo\", v.codvend as \"codigovendedor\", v.nome as \"nome\", v.filial as \"CodigoFilial\", " +
+                                       "v.rpessoa as \"OidFuncionarioAssociado\", v.rpessoa as \"Pessoa.Codigo\", v.codger as \"Codger\", " +
+                                       "v.ult_numped as \"UltimoNumeroPedido\" from vendedocad v";
+
+        /// <summary>The code of the seller logged in by EfetuarLogin.</summary>
+        public string cCodigoVendedor { get; private set; }
+
+        protected override string ConsultaLista => Colunas;
+
+        protected override string OrdemLista => "q.\"nome\", q.\"Codigo\"";
+
+        protected override string CondicaoFiltro(string filtro)
+        {
+            switch (filtro)
+            {
+                case nameof(EnumFenix.Enum_CodigoFilial): return "q.\"CodigoFilial\" = {0}";
+                case nameof(EnumFenix.Enum_CodigoVendedorGerente): return "q.\"Codger\" = {0}";
+                default: return null;
+            }
+        }
+
+        public void LimparPropriedades() => cCodigoVendedor = null;
+
+        /// <summary>The seller whose password this is; its code, or null (with the reason in LogUsuario) when none has it.</summary>
+        public object EfetuarLogin(string senha)
+        {
+            cCodigoVendedor = BancoFenix.Valor(StringConexao, "select codvend from vendedocad where senhaven = @p0 order by codvend limit 1", senha) as string;
+            if (cCodigoVendedor == null)
+                LogUsuario = "Senha de vendedor inválida.";
+            return cCodigoVendedor;
+        }
+
+        /// <summary>The logged seller in JSON; empty when no one is logged.</summary>
+        public string ObterVendedor() => cCodigoVendedor == null ? "" : LerObjeto(Colunas + " where v.codvend = @p0", cCodigoVendedor);
+    }
+
+    public partial class EnumFenix
+    {
+        public string Enum_CodigoFilial() => nameof(Enum_CodigoFilial);
+        public string Enum_CodigoVendedorGerente() => nameof(Enum_CodigoVendedorGerente);
+    }
+}
