@@ -27,24 +27,35 @@ namespace fenix
 
         public EnumFenix oEnum { get; } = new EnumFenix();
 
-        public void Inicializar(int idSessao) => IdSessao = idSessao;
+        // The methods answer a value, as the component's do: the program calls them inside lambdas that return one.
 
-        public void DefinirStringConexao(string stringConexao) => StringConexao = stringConexao;
+        public object Inicializar(int idSessao) => IdSessao = idSessao;
+
+        public object DefinirStringConexao(string stringConexao) => StringConexao = stringConexao;
 
         /// <summary>Only JSON (also the default, when no type is given) is answered.</summary>
-        public void DefinirTipoRetornoDados(string tipo)
+        public object DefinirTipoRetornoDados(string tipo)
         {
             if (!string.IsNullOrEmpty(tipo) && !string.Equals(tipo, "JSON", StringComparison.OrdinalIgnoreCase))
                 Log = "Tipo de retorno de dados não suportado: " + tipo;
             else
                 TipoRetornoDados = tipo;
+            return null;
         }
 
-        public void LimparLogErro() => LogUsuario = LogAviso = Log = null;
+        public object LimparLogErro() => LogUsuario = LogAviso = Log = null;
 
-        public void LimparFiltro() => Filtros.Clear();
+        public object LimparFiltro()
+        {
+            Filtros.Clear();
+            return null;
+        }
 
-        public void AdicionarFiltro(string filtro, object valor) => Filtros.Add(new KeyValuePair<string, object>(filtro, valor));
+        public object AdicionarFiltro(string filtro, object valor)
+        {
+            Filtros.Add(new KeyValuePair<string, object>(filtro, valor));
+            return null;
+        }
 
         /// <summary>
         /// The class's list: its query (ConsultaLista) with the condition of each filter added, one page of it

@@ -24,7 +24,7 @@ namespace fenix
             }
         }
 
-        public void LimparPropriedades() => cCodigoVendedor = null;
+        public object LimparPropriedades() => cCodigoVendedor = null;
 
         /// <summary>The seller whose password this is; its code, or null (with the reason in LogUsuario) when none has it.</summary>
         public object EfetuarLogin(string senha)
