@@ -1,6 +1,7 @@
 // Stand-in for the Fenix COM library's own database access: reads the program's tables (PostgreSQL, Npgsql) and writes the JSON the component answers with.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Npgsql;
@@ -43,7 +44,7 @@ namespace fenix
 
         /// <summary>
         /// The rows as a JSON array of objects; a column named "A.B" becomes property B of object A, dates are written
-        /// day/month/year as the component does.
+        /// day/month/year as the component does, and a null column is left out.
         /// </summary>
         public static string Json(IEnumerable<Dictionary<string, object>> linhas)
         {
@@ -56,14 +57,13 @@ namespace fenix
         public static JObject Objeto(Dictionary<string, object> linha)
         {
             var objeto = new JObject();
-            foreach (var coluna in linha)
+            foreach (var coluna in linha.Where(c => c.Value != null))
             {
                 var alvo = objeto;
                 var nomes = coluna.Key.Split('.');
                 for (var i = 0; i < nomes.Length - 1; i++)
                     alvo = (JObject)(alvo[nomes[i]] ?? (alvo[nomes[i]] = new JObject()));
-                alvo[nomes[nomes.Length - 1]] = coluna.Value == null ? JValue.CreateNull()
-                    : coluna.Value is DateTime data ? new JValue(data.ToString("dd/MM/yyyy")) : JToken.FromObject(coluna.Value);
+                alvo[nomes[nomes.Length - 1]] = coluna.Value is DateTime data ? new JValue(data.ToString("dd/MM/yyyy")) : JToken.FromObject(coluna.Value);
             }
             return objeto;
         }

@@ -85,6 +85,9 @@ namespace fenix
 
         protected virtual string OrdemLista => "1";
 
+        /// <summary>All the rows of the query as a JSON array (empty array when none), for the calls read whole.</summary>
+        protected string LerLista(string consulta, params object[] valores) => BancoFenix.Json(BancoFenix.Ler(StringConexao, consulta, valores));
+
         /// <summary>The first row of the query as a JSON object; empty when there is none.</summary>
         protected string LerObjeto(string consulta, params object[] valores)
         {

@@ -14,8 +14,7 @@ namespace GalraRo.Tests.HostServicos
 
         public ClienteServiceHostTests(HostFixture banco) => _banco = banco;
 
-        // Getting and searching clients go to the Fenix system (InvokeContext), whose stand-in holds no clients: the
-        // client's credit limit history is the listing that reads the database.
+        // The client's credit limit history is read from the database by the program itself.
         [Fact]
         public void ListsTheCreditLimitHistoryOfAClientNewestFirst()
         {
@@ -30,6 +29,38 @@ namespace GalraRo.Tests.HostServicos
                     .Select(h => $"{h.Codigo}:{h.Limite}:{h.DescricaoTipo}:{h.Observacao}:{h.Usuario}:{h.SenhaLiberacao}"))));
             Assert.Equal("ServiceLayerException: O campo Cpf/Cnpj é obrigatório.", HostFixture.Chamar<IClienteService>(s =>
                 s.CadastroSimplificado(new CadastroClienteSimplificadoContract { Nome = "Sem documento" }).ToString()));
+        }
+
+        // The Fenix component's enquiry classes read the customer's follow-ups (ACOMPANHAMENTO), receivables
+        // (CONTAARECEBER with DOCDEORIGEM) and credit limits (FICHADECREDITO); a customer with nothing open to be paid is
+        // the program's "not found".
+        [Fact]
+        public void ReadsTheFollowUpsOpenDocumentsAndFinancialSummaryOfACustomer()
+        {
+            _banco.Executar("insert into item (oid, nome) values (@p0, 'Usuária 9211')", 9211);
+            _banco.Executar("insert into categoria_r (oid, nome) values (@p0, 'Telefonema'), (@p1, 'Duplicata')", 9212, 9213);
+            _banco.Executar("insert into acompanhamento (oid, data, observacao, rtipo, rusuario, ritem) values (@p0, @p1, 'pediu prazo', @p2, @p3, @p4)",
+                9214, new DateTime(2026, 3, 2), 9212, 9211, 9210);
+            _banco.Executar("insert into contaareceber (oid, vencimento, creditoacumulado) values (@p0, @p1, 40), (@p2, @p3, 0), (@p4, @p3, 100)",
+                9215, new DateTime(2026, 1, 10), 9216, DateTime.Today.AddDays(30), 9217);
+            _banco.Executar("insert into docdeorigem (oid, rdestinatario, valornamoeda1, emissao, rtipo) values (@p0, @p1, 100, @p2, @p3), (@p4, @p1, 250, @p2, @p3), (@p5, @p1, 100, @p2, @p3)",
+                9215, 9210, new DateTime(2026, 1, 1), 9213, 9216, 9217);
+            _banco.Executar("insert into item_r (oid, codigo) values (@p0, 'DUP9215'), (@p1, 'DUP9216'), (@p2, 'DUP9217')", 9215, 9216, 9217);
+            _banco.Executar("insert into fichadecredito (oid, limitedata, limitedecredito, limitemensal, tipodecredito, rpessoa) values (@p0, @p1, 800, 100, '1', @p2), (@p3, @p4, 1200, 150, '3', @p2)",
+                9218, new DateTime(2025, 6, 1), 9210, 9219, new DateTime(2026, 2, 1));
+
+            Assert.Equal("02/03/2026:pediu prazo:Telefonema:Usuária 9211", HostFixture.Chamar<IClienteService>(s => string.Join(",",
+                s.ConsultarAcompanhamento(new PesquisaClienteConsultasPadraoContract { CodigoCliente = 9210, NumeroPagina = 1, TamanhoPagina = 10 }).Entities
+                    .Select(a => $"{a.Data:dd/MM/yyyy}:{a.Observacao}:{a.NomeTipo}:{a.NomeUsuario}"))));
+            Assert.Equal("DUP9215:60:3,DUP9216:250:1 = 310", HostFixture.Chamar<IClienteService>(s =>
+                s.PesquisarDocumentos(new PesquisaClienteConsultasPadraoContract { CodigoCliente = 9210, NumeroPagina = 1, TamanhoPagina = 10 }) is var d
+                    ? string.Join(",", d.Documentos.Select(x => $"{x.Numero}:{x.ValorTotal}:{x.TipoDocumento}")) + " = " + d.TotalFinal : null));
+            Assert.Equal("1200:60:250", HostFixture.Chamar<IClienteService>(s =>
+                s.ConsultarFichaFinanceira(new PesquisaClienteConsultasPadraoContract { CodigoCliente = 9210 }) is var f ? $"{f.ValorLimiteCredito:0}:{f.ValorVencido:0}:{f.ValorAVencer:0}" : null));
+            Assert.Equal("800:Normal", HostFixture.Chamar<IClienteService>(s =>
+                s.ConsultarLimiteCredito(new PesquisaClienteConsultasPadraoContract { CodigoCliente = 9210, DataReferencia = new DateTime(2025, 12, 31) }) is var l ? $"{l.Limite}:{l.TipoCredito}" : null));
+            Assert.Equal("RegisterNotFoundException: Registro não encontrado.", HostFixture.Chamar<IClienteService>(s =>
+                s.PesquisarDocumentos(new PesquisaClienteConsultasPadraoContract { CodigoCliente = 9219, NumeroPagina = 1, TamanhoPagina = 10 }).TotalFinal.ToString()));
         }
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using GalraRo.Produto.Contratos;
 using GalraRo.Integracao.Contratos;
 using GalraRo.Produto.Servicos;
 using Xunit;
@@ -34,6 +36,26 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("48 P4801 Tinta acrílica 18L 18.5 5", HostFixture.Chamar<IEstoqueService>(s => string.Join(", ",
                 s.ConsultarProdutoFilialEstoqueIntegracao(new FiltroProdutoEstoqueIntegracaoContract { OidFilial = 4801, NumeroPagina = 1, TamanhoPagina = 10 })
                     .Entities.Select(e => $"{e.CodigoFilial} {e.CodigoProduto} {e.Descricao} {e.PesoLiquido.ToString(System.Globalization.CultureInfo.InvariantCulture)} {e.QuantidadeEstoqueMinimo}"))));
+        }
+
+        // The Fenix component's stock classes: a product's stock in a branch's depots (ITEMDEPEST) and the order items
+        // that reserve it there (ITEMCLICAD, RESERVA 'S', what is still to be delivered); a product reserved nowhere is
+        // the program's "not found".
+        [Fact]
+        public void ConsultarReservasProdutoListsTheOrdersReservingAProductWithItsDepotStock()
+        {
+            _banco.Executar("insert into itemdepest (codpro, filial, deposito, id, quant) values ('P4901', '49', 'D1', @p0, 5), ('P4901', '49', 'D2', @p1, 6), ('P4901', '50', 'D1', @p2, 9)", 4901, 4902, 4903);
+            _banco.Executar("insert into cliente_r (oid, nome) values (@p0, 'Cliente 4904')", 4904);
+            _banco.Inserir("pediclicad", "numped, dtpedido, sitven, codclie", 4905, new DateTime(2026, 1, 5), "A", 4904);
+            _banco.Inserir("itemclicad", "item, numped, codpro, quant, quantent, filial, reserva", 4906, 4905, "P4901", 3.0, 1.0, "49", "S");
+            _banco.Inserir("itemclicad", "item, numped, codpro, quant, quantent, filial, reserva", 4907, 4905, "P4901", 8.0, 0.0, "49", "N");
+
+            Assert.Equal("11", HostFixture.Chamar<IEstoqueService>(s => s.ConsultarEstoqueDeposito("P4901", "49").ToString()));
+            Assert.Equal("4905:Cliente 4904:2:11", HostFixture.Chamar<IEstoqueService>(s => string.Join(",",
+                s.ConsultarReservasProduto(new FiltrosListarProdutosContract { Codigo = "P4901", CodigoFilial = "49", NumeroPagina = 1, TamanhoPagina = 10 }).Entities
+                    .Select(r => $"{r.NumeroPedido}:{r.NomeCliente}:{r.QuantidadeReservada}:{r.QuantidadeDeposito}"))));
+            Assert.Equal("RegisterNotFoundException: Registro não encontrado.", HostFixture.Chamar<IEstoqueService>(s =>
+                s.ConsultarReservasProduto(new FiltrosListarProdutosContract { Codigo = "P4901", CodigoFilial = "50", NumeroPagina = 1, TamanhoPagina = 10 }).RowsCount.ToString()));
         }
     }
 }

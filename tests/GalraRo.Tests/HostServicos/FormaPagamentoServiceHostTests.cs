@@ -1,3 +1,4 @@
+using System.Linq;
 using GalraRo.Financeiro.Contratos;
 using GalraRo.Financeiro.Servicos;
 using Xunit;
@@ -7,8 +8,21 @@ namespace GalraRo.Tests.HostServicos
     [Collection(nameof(HostCollection))]
     public class FormaPagamentoServiceHostTests
     {
-        // Listar and the document type lookups go to the Fenix system; the e-commerce mapping query is T-SQL (NOLOCK).
-        // What runs here is the mapping's own check of the platform.
+        private readonly HostFixture _banco;
+
+        public FormaPagamentoServiceHostTests(HostFixture banco) => _banco = banco;
+
+        // The Fenix component's payment form class lists FORMADEPAGAR_R by name.
+        [Fact]
+        public void ListarGivesThePaymentFormsByName()
+        {
+            _banco.Executar("insert into formadepagar_r (oid, nome) values (@p0, 'Boleto 9501'), (@p1, 'A vista 9502')", 9501, 9502);
+
+            Assert.Equal("9502:A vista 9502,9501:Boleto 9501", HostFixture.Chamar<IFormaPagamentoService>(s =>
+                string.Join(",", s.Listar().Where(f => f.Codigo / 100 == 95).Select(f => f.Codigo + ":" + f.Nome))));
+        }
+
+        // The e-commerce mapping's own check of the platform.
         [Fact]
         public void RejectsAnUnknownECommercePlatformInTheMapping()
         {

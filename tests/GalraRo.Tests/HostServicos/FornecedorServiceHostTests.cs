@@ -1,3 +1,5 @@
+using System.Linq;
+using GalraRo.Fornecedor.Contratos;
 using GalraRo.Fornecedor.Servicos;
 using Xunit;
 
@@ -10,8 +12,7 @@ namespace GalraRo.Tests.HostServicos
 
         public FornecedorServiceHostTests(HostFixture banco) => _banco = banco;
 
-        // Searching suppliers goes to the Fenix system (InvokeContext), whose stand-in holds none: getting a supplier by
-        // its code is the reading that goes to the database.
+        // Getting a supplier by its code reads the database through the program's own mappings.
         [Fact]
         public void GivesASupplierByItsCodeAndNothingForAnUnknownCode()
         {
@@ -21,6 +22,23 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("6191:Fornecedor 6191:Fornecedor Ltda:12345678000190", HostFixture.Chamar<IFornecedorService>(s =>
                 s.Obter(6191) is var f ? $"{f.Codigo}:{f.Nome}:{f.RazaoSocial}:{f.CpfCnpj}" : null));
             Assert.Equal("nenhum", HostFixture.Chamar<IFornecedorService>(s => s.Obter(6199)?.Nome ?? "nenhum"));
+        }
+
+        // The Fenix component's supplier search reads FORNECEDOR_R by the filters given (the document by its digits, the
+        // name in part); a search that finds none is the program's "not found".
+        [Fact]
+        public void PesquisarFornecedorFindsSuppliersByDocumentAndName()
+        {
+            _banco.Executar("insert into fornecedor_r (oid, nome, identificador, razaosocial) values (@p0, 'Tintas Sul 9401', '12.345.678/0001-90', 'Tintas Sul Ltda'), " +
+                            "(@p1, 'Tintas Norte 9402', '98.765.432/0001-10', 'Tintas Norte Ltda')", 9401, 9402);
+
+            Assert.Equal("9401:Tintas Sul Ltda:12.345.678/0001-90", HostFixture.Chamar<IFornecedorService>(s => string.Join(",",
+                s.PesquisarFornecedor(new PesquisaFornecedorContract { CnpjCpf = "12345678000190", NumeroPagina = 1, TamanhoPagina = 10 }).Entities
+                    .Select(f => $"{f.CodigoInterno}:{f.RazaoSocial}:{f.CnpjCpf}"))));
+            Assert.Equal("9402,9401", HostFixture.Chamar<IFornecedorService>(s => string.Join(",",
+                s.PesquisarFornecedor(new PesquisaFornecedorContract { Nome = "tintas", NumeroPagina = 1, TamanhoPagina = 10 }).Entities.Select(f => f.CodigoInterno))));
+            Assert.Equal("RegisterNotFoundException: Registro não encontrado.", HostFixture.Chamar<IFornecedorService>(s =>
+                s.PesquisarFornecedor(new PesquisaFornecedorContract { Nome = "nenhum 9409", NumeroPagina = 1, TamanhoPagina = 10 }).RowsCount.ToString()));
         }
     }
 }
