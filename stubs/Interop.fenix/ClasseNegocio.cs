@@ -19,8 +19,8 @@ namespace fenix
         public string LogAviso { get; protected set; }
         public string Log { get; protected set; }
 
-        /// <summary>The component's exception object: the stand-in reports through the logs only.</summary>
-        public object oExcecao => null;
+        /// <summary>The exception of the last call the object refused (Recusar), until LimparLogErro.</summary>
+        public ExcecaoFenix oExcecao { get; private set; }
 
         public int nTamanhoDaPagina { get; set; }
         public int nNumeroDaPagina { get; set; }
@@ -43,7 +43,21 @@ namespace fenix
             return null;
         }
 
-        public object LimparLogErro() => LogUsuario = LogAviso = Log = null;
+        public object LimparLogErro()
+        {
+            oExcecao = null;
+            return LogUsuario = LogAviso = Log = null;
+        }
+
+        /// <summary>
+        /// Refuses the call as the component does: its exception object of the kind given (4000-5000 a message for the
+        /// user, 501 a wrong password, 6000-7000 an error), to be thrown.
+        /// </summary>
+        protected Exception Recusar(double tipo, string mensagem, [System.Runtime.CompilerServices.CallerMemberName] string metodo = null)
+        {
+            oExcecao = new ExcecaoFenix { nTipoExcecao = tipo, cMensagem = mensagem, cMetodo = GetType().Name + "." + metodo };
+            return new InvalidOperationException(mensagem);
+        }
 
         public object LimparFiltro()
         {
@@ -106,6 +120,17 @@ namespace fenix
             var linhas = BancoFenix.Ler(StringConexao, $"select q.*, count(*) over () as \"RowsCount\" from ({consulta}) q{onde} order by {ordem}{pagina}", valores);
             return linhas.Count == 0 ? "" : BancoFenix.Json(linhas);
         }
+    }
+
+    /// <summary>The component's exception object, as the program reads it.</summary>
+    public class ExcecaoFenix
+    {
+        public double nTipoExcecao { get; set; }
+        public string cMensagem { get; set; }
+        public string cListaChamadas { get; set; }
+        public double nNumeroLinha { get; set; }
+        public string cComando { get; set; }
+        public string cMetodo { get; set; }
     }
 
     /// <summary>

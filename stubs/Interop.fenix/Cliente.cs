@@ -32,15 +32,12 @@ namespace fenix
 
         public object DefinirValor(int codigo) => nOid = codigo;
 
-        /// <summary>The chosen customer with its addresses (and their classifications) in JSON; empty when there is none.</summary>
+        /// <summary>The chosen customer with its addresses (and their classifications) in JSON; an unknown one is refused.</summary>
         public string ObterCliente()
         {
             var linhas = BancoFenix.Ler(StringConexao, Colunas + " where c.oid = @p0", nOid);
             if (linhas.Count == 0)
-            {
-                LogUsuario = $"Cliente {nOid} não encontrado.";
-                return "";
-            }
+                throw Recusar(4001, $"Cliente {nOid} não encontrado.");
             var cliente = BancoFenix.Objeto(linhas[0]);
             var enderecos = new JArray();
             foreach (var endereco in BancoFenix.Ler(StringConexao,

@@ -26,13 +26,11 @@ namespace fenix
 
         public object LimparPropriedades() => cCodigoVendedor = null;
 
-        /// <summary>The seller whose password this is; its code, or null (with the reason in LogUsuario) when none has it.</summary>
+        /// <summary>The seller whose password this is: its code; a password no seller has is refused as a wrong password.</summary>
         public object EfetuarLogin(string senha)
         {
             cCodigoVendedor = BancoFenix.Valor(StringConexao, "select codvend from vendedocad where senhaven = @p0 order by codvend limit 1", senha) as string;
-            if (cCodigoVendedor == null)
-                LogUsuario = "Senha de vendedor inválida.";
-            return cCodigoVendedor;
+            return cCodigoVendedor ?? throw Recusar(501, "Senha de vendedor inválida.");
         }
 
         /// <summary>The logged seller in JSON; empty when no one is logged.</summary>

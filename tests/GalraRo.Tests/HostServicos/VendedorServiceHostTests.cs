@@ -1,4 +1,5 @@
 using System.Linq;
+using GalraRo.Vendedor.Contratos;
 using GalraRo.Vendedor.Servicos;
 using Xunit;
 
@@ -33,6 +34,22 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("V9102,V9103", HostFixture.Chamar<IVendedorService>(s => string.Join(",", s.ListarSubordinadosVendedor("V9101").Select(v => v.Codigo))));
             Assert.Equal("V9102", HostFixture.Chamar<IVendedorService>(s => string.Join(",", s.ListarSubordinadosVendedorPorFilial("V9101", "91").Select(v => v.Codigo))));
             Assert.Equal("RegisterNotFoundException: Registro não encontrado.", HostFixture.Chamar<IVendedorService>(s => s.ListarPorFilial("99").Count.ToString()));
+        }
+
+        // The seller class logs a seller in by the password (VENDEDOCAD.SENHAVEN); with no password change required
+        // (NUMERO_DIAS_TROCA_SENHA_VENDEDOR 0) the service gives the seller and its branch; a password no seller has is
+        // refused as a wrong password.
+        [Fact]
+        public void AutenticarLogsASellerInByPasswordAndRefusesAWrongOne()
+        {
+            _banco.InserirParametro(9111, "NUMERO_DIAS_TROCA_SENHA_VENDEDOR", "0");
+            _banco.Executar("insert into filialcad (oid, filial, nome) values (@p0, @p1, 'Filial 93')", 9112, "93");
+            _banco.Inserir("vendedocad", "codvend, nome, filial, senhaven", "V9113", "Dora 9113", "93", "s9113");
+
+            Assert.Equal("V9113:Dora 9113:9112:Filial 93", HostFixture.Chamar<IVendedorService>(s =>
+                s.Autenticar(new VendedorContract { SenhaVendedor = "s9113" }, null) is var v ? $"{v.Codigo}:{v.Nome}:{v.OidFilial}:{v.Filial}" : null));
+            Assert.Equal("DomainLayerException: Senha de vendedor inválida.", HostFixture.Chamar<IVendedorService>(s =>
+                s.Autenticar(new VendedorContract { SenhaVendedor = "x9113" }, null).Codigo));
         }
     }
 }
