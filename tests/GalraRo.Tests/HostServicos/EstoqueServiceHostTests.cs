@@ -7,9 +7,10 @@ using Xunit;
 
 namespace GalraRo.Tests.HostServicos
 {
-    // Consultar, ConsultarEstoqueDeposito, ConsultarReservasProduto and ListarProdutosForaEstoque ask Fenix;
-    // ConsultarEstoqueECommerce runs T-SQL (NOLOCK, CONVERT(DATETIME, ..., 103)); Salvar loads the Produto entity,
-    // whose TextoTecnico formula is T-SQL. The stock listing for integration runs here.
+    // Consultar gets the stock rows from Fenix and then each row's product (ProdutoService.ObterProduto, which reads the
+    // product's parameters and its offer, price and stock repositories); ListarProdutosForaEstoque asks Fenix too;
+    // ConsultarEstoqueECommerce runs T-SQL (NOLOCK, CONVERT(DATETIME, ..., 103)); Salvar loads the Produto entity.
+    // The stock listing for integration, the depots' stock and the reservations run here.
     [Collection(nameof(HostCollection))]
     public class EstoqueServiceHostTests
     {

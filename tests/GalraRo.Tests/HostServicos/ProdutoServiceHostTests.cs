@@ -5,8 +5,7 @@ using Xunit;
 
 namespace GalraRo.Tests.HostServicos
 {
-    // Every operation that loads the Produto entity fails on PostgreSQL: ProdutoMap's TextoTecnico formula joins
-    // strings with + (T-SQL) over PRODGESCAD columns no mapping holds. The classes' listing runs here.
+    // The classes' listing (the program's own mappings) and the product enquiries of the Fenix component run here.
     [Collection(nameof(HostCollection))]
     public class ProdutoServiceHostTests
     {
