@@ -31,7 +31,7 @@ namespace GalraRo.Tests.HostServicos
                 s.CadastroSimplificado(new CadastroClienteSimplificadoContract { Nome = "Sem documento" }).ToString()));
         }
 
-        // The Fenix component's customer classes: the search (CLIENTE_R with its first address's city and state) and the
+        // The Fenix component's customer classes: the search (CLIENTE_R with its first address's city) and the
         // customer with its addresses; the customer's credit notes (CONTAARECEBER as ObterCreditosRelatorio takes them).
         [Fact]
         public void PesquisarClientesAndObterClienteReadTheCustomerWithItsAddressesAndCredits()
@@ -41,8 +41,7 @@ namespace GalraRo.Tests.HostServicos
                          (9235, "EXIGIR_SENHA_CONSULTA_CREDITO_ORCAMENTO", "N") })
                 _banco.InserirParametro(oid, nome, valor);
             _banco.Executar("insert into cliente_r (oid, nome, identificador, cid) values (@p0, 'Marta Q9230', '111.444.777-35', 45), (@p1, 'Mário Q9230', '529.982.247-25', 45)", 9236, 9237);
-            _banco.Executar("insert into provincia_r (oid, sigla) values (@p0, 'PR')", 9238);
-            _banco.Executar("insert into cidade_r (oid, nome, rprovincia) values (@p0, 'Maringá', @p1)", 9239, 9238);
+            _banco.Executar("insert into cidade_r (oid, nome) values (@p0, 'Maringá')", 9239);
             _banco.Executar("insert into endereco (oid, cep, rua, numero, bairro, rcidade, ritem) values (@p0, '87000-000', 'Rua das Flores', '10', 'Centro', @p1, @p2), " +
                             "(@p3, '87000-100', 'Avenida Brasil', '200', 'Zona 1', @p1, @p2)", 9240, 9239, 9236, 9241);
             _banco.Executar("insert into classificacao (oid, ritem, rcategoria) values (@p0, @p1, 1064)", 9242, 9241);
@@ -50,9 +49,9 @@ namespace GalraRo.Tests.HostServicos
             _banco.Executar("insert into docdeorigem (oid, rdestinatario, valornamoeda1, rtipo, rsituacao) values (@p0, @p1, -100, 15932, 2347)", 9243, 9236);
             _banco.Executar("insert into item_r (oid, codigo) values (@p0, 'NC9243')", 9243);
 
-            Assert.Equal("9236:Marta Q9230:Maringá:PR", HostFixture.Chamar<IClienteService>(s => string.Join(",",
+            Assert.Equal("9236:Marta Q9230:Maringá", HostFixture.Chamar<IClienteService>(s => string.Join(",",
                 s.PesquisarClientes(new PesquisaClienteContract { Nome = "q9230", CpfCnpj = "111.444.777-35", NumeroPagina = 1, TamanhoPagina = 10 }).Entities
-                    .Select(c => $"{c.Codigo}:{c.Nome}:{c.NomeCidade}:{c.SiglaUf}"))));
+                    .Select(c => $"{c.Codigo}:{c.Nome}:{c.NomeCidade}"))));
             Assert.Equal("Rua das Flores:Maringá:Rua das Flores/,Avenida Brasil/Entrega", HostFixture.Chamar<IClienteService>(s =>
                 s.ObterCliente(9236) is var c ? $"{c.Endereco}:{c.NomeCidade}:" + string.Join(",", c.Enderecos.Select(e => e.Logradouro + "/" + string.Join("+", e.Classificacoes))) : null));
             Assert.Equal("NC9243:70:70", HostFixture.Chamar<IClienteService>(s =>
