@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using GalraRo.Produto.Contratos;
 using GalraRo.Integracao.Contratos;
 using GalraRo.Produto.Servicos;
 using GalraRo.Tests.Sql;
@@ -7,9 +8,10 @@ using Xunit;
 
 namespace GalraRo.Tests.HostServicos
 {
-    // Consultar, ConsultarEstoqueDeposito, ConsultarReservasProduto and ListarProdutosForaEstoque ask Fenix;
-    // Salvar loads the Produto entity, whose TextoTecnico formula is T-SQL. The stock listings for integration and for
-    // e-commerce (given T-SQL with NOLOCK, 'RowNumber' and CONVERT(DATETIME, ..., 103)) run here.
+    // Consultar gets the stock rows from Fenix and then each row's product (ProdutoService.ObterProduto, which reads the
+    // product's parameters and its offer, price and stock repositories); ListarProdutosForaEstoque asks Fenix too;
+    // Salvar loads the Produto entity. The stock listings for integration and for e-commerce (given T-SQL with NOLOCK,
+    // 'RowNumber' and CONVERT(DATETIME, ..., 103)), the depots' stock and the reservations run here.
     [Collection(nameof(HostCollection))]
     public class EstoqueServiceHostTests
     {
@@ -65,6 +67,26 @@ namespace GalraRo.Tests.HostServicos
                 return resultado.HasError ? resultado.Error.UserMessage : resultado.Data.RowsCount + ": " + string.Join(", ", resultado.Data.Entities.Select(e =>
                     $"{e.CodigoProdutoErp} {e.CodigoProdutoIntegrador} {e.IdProdutoIntegrador} {e.IdProdutoPrincipalIntegrador} {e.CodigoArmazemIntegrador} {e.QuantidadeDisponivelErp:0} {e.QuantidadeReservadaErp:0} {e.QuantidadeDisponivelASerIntegrada}"));
             }));
+        }
+
+        // The Fenix component's stock classes: a product's stock in a branch's depots (ITEMDEPEST) and the order items
+        // that reserve it there (ITEMCLICAD, RESERVA 'S', what is still to be delivered); a product reserved nowhere is
+        // the program's "not found".
+        [Fact]
+        public void ConsultarReservasProdutoListsTheOrdersReservingAProductWithItsDepotStock()
+        {
+            _banco.Executar("insert into itemdepest (codpro, filial, deposito, id, quant) values ('P4901', '49', 'D1', @p0, 5), ('P4901', '49', 'D2', @p1, 6), ('P4901', '50', 'D1', @p2, 9)", 4901, 4902, 4903);
+            _banco.Executar("insert into cliente_r (oid, nome) values (@p0, 'Cliente 4904')", 4904);
+            _banco.Inserir("pediclicad", "numped, dtpedido, sitven, codclie", 4905, new DateTime(2026, 1, 5), "A", 4904);
+            _banco.Inserir("itemclicad", "item, numped, codpro, quant, quantent, filial, reserva", 4906, 4905, "P4901", 3.0, 1.0, "49", "S");
+            _banco.Inserir("itemclicad", "item, numped, codpro, quant, quantent, filial, reserva", 4907, 4905, "P4901", 8.0, 0.0, "49", "N");
+
+            Assert.Equal("11", HostFixture.Chamar<IEstoqueService>(s => s.ConsultarEstoqueDeposito("P4901", "49").ToString()));
+            Assert.Equal("4905:Cliente 4904:2:11", HostFixture.Chamar<IEstoqueService>(s => string.Join(",",
+                s.ConsultarReservasProduto(new FiltrosListarProdutosContract { Codigo = "P4901", CodigoFilial = "49", NumeroPagina = 1, TamanhoPagina = 10 }).Entities
+                    .Select(r => $"{r.NumeroPedido}:{r.NomeCliente}:{r.QuantidadeReservada}:{r.QuantidadeDeposito}"))));
+            Assert.Equal("RegisterNotFoundException: Registro não encontrado.", HostFixture.Chamar<IEstoqueService>(s =>
+                s.ConsultarReservasProduto(new FiltrosListarProdutosContract { Codigo = "P4901", CodigoFilial = "50", NumeroPagina = 1, TamanhoPagina = 10 }).RowsCount.ToString()));
         }
     }
 }
