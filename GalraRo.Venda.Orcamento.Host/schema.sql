@@ -67,6 +67,10 @@ ALTER TABLE tabrotecad ADD COLUMN IF NOT EXISTS filialtransbordo varchar;
 ALTER TABLE complementonfsaida ADD COLUMN IF NOT EXISTS dhemissao timestamp;
 ALTER TABLE dadosnotanfe ADD COLUMN IF NOT EXISTS demi timestamp;
 ALTER TABLE tabtranfat ADD COLUMN IF NOT EXISTS enviacodigorastreio int;
+-- Mapped columns that the given SQL reads or fills as another type: EstoqueProdutoFilialRepository.VerificaProdutoControlaLote
+-- reads MIN(CONTROLEVALIDADE) as a decimal; ListarProdutosQuery.GravarHistorico keeps a search's filters (JSON) in FILTRO.
+ALTER TABLE itemfilest ALTER COLUMN controlevalidade TYPE numeric;
+ALTER TABLE web.historicopesquisa ALTER COLUMN filtro TYPE text;
 
 -- Views of mapped tables.
 
