@@ -11,15 +11,15 @@ namespace GalraRo.Tests.HostServicos
 
         public ConcorrenteServiceHostTests(HostFixture banco) => _banco = banco;
 
-        // The listing filters by the parameter UTILIZAR_CONCORRENTE_POR_CLASSIFICACAO, whose value is read by T-SQL
-        // (NOLOCK, table CATEGORIA) that PostgreSQL cannot run: with the parameter not set up, the service's own error.
+        // The competitors listed are those whose flag matches the parameter UTILIZAR_CONCORRENTE_POR_CLASSIFICACAO.
         [Fact]
-        public void ListarConcorrentesWithoutItsParameterGivesTheParameterError()
+        public void ListarConcorrentesListsTheCompetitorsOfTheParametersKind()
         {
-            _banco.Executar("insert into concorrente_v (oid, nome, utilizar_concorrente_por_classificacao) values (@p0, @p1, @p2)", 7201, "Concorrente 7201", "N");
+            _banco.Parametro(72010, "UTILIZAR_CONCORRENTE_POR_CLASSIFICACAO", "S");
+            _banco.Executar("insert into concorrente_v (oid, nome, utilizar_concorrente_por_classificacao) values (@p0, @p1, 'N'), (@p2, @p3, 'S')",
+                7201, "Concorrente 7201", 7202, "Concorrente 7202");
 
-            Assert.Equal("DomainLayerException: Erro ao obter parâmetro UTILIZAR_CONCORRENTE_POR_CLASSIFICACAO - Parâmetro não encontrado.",
-                HostFixture.Chamar<IConcorrenteService>(s => string.Join(",", s.ListarConcorrentes().Select(c => c.Nome))));
+            Assert.Equal("Concorrente 7202", HostFixture.Chamar<IConcorrenteService>(s => string.Join(",", s.ListarConcorrentes().Select(c => c.Nome))));
         }
     }
 }

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using GalraRo.Produto.Contratos.Preco;
 using GalraRo.Produto.Servicos;
 using Xunit;
@@ -7,17 +9,26 @@ namespace GalraRo.Tests.HostServicos
     [Collection(nameof(HostCollection))]
     public class OfertaServiceHostTests
     {
-        public OfertaServiceHostTests(HostFixture banco)
-        {
-        }
+        private readonly HostFixture _banco;
 
-        // The listing first reads the parameter GRUPO_OFERTAS (offers or promotions), whose value is read by T-SQL
-        // (NOLOCK, ISNUMERIC) that PostgreSQL cannot run: with the parameter not set up, the parameter's own error.
+        public OfertaServiceHostTests(HostFixture banco) => _banco = banco;
+
+        // With GRUPO_OFERTAS off the listing takes the product's offers (OFERTASEST), the active ones by default,
+        // each with the product's own price and the quantity still available.
         [Fact]
-        public void ListarOfertasProdutoWithoutItsParameterGivesTheParameterError()
+        public void ListarOfertasProdutoListsTheProductsActiveOffersWithTheProductsPrice()
         {
-            Assert.Equal("DomainLayerException: Erro ao obter parâmetro GRUPO_OFERTAS - Parâmetro não encontrado.",
-                HostFixture.Chamar<IOfertaService>(s => s.ListarOfertasProduto(new FiltrosListarOfertasProdutoContract { NumeroPagina = 1, TamanhoPagina = 10 }).RowsCount.ToString()));
+            _banco.Parametro(83510, "GRUPO_OFERTAS", "N");
+            _banco.Executar("insert into produtocad (codpro, descr, precoven, qtultcomp, icmultcomp) values (@p0, 'Tinta 835', 20, 0, 0)", "83501");
+            const string oferta = "insert into ofertasest (id, item, codpro, dtvalidini, dtvalidfin, precounit, quantofer, quantvendidaoferta) values (@p0, @p0, 83501, @p1, @p2, @p3, 10, 3)";
+            _banco.Executar(oferta, 83511, DateTime.Today.AddDays(-1), DateTime.Today.AddDays(1), 15d);
+            _banco.Executar(oferta, 83512, DateTime.Today.AddDays(-9), DateTime.Today.AddDays(-1), 12d);
+
+            Assert.Equal("1: 83511 15 20 7", HostFixture.Chamar<IOfertaService>(s =>
+            {
+                var pagina = s.ListarOfertasProduto(new FiltrosListarOfertasProdutoContract { CodigoProduto = "83501", NumeroPagina = 1, TamanhoPagina = 10 });
+                return pagina.RowsCount + ": " + string.Join(", ", pagina.Entities.Select(o => $"{o.Codigo} {o.Preco} {o.PrecoProduto} {o.QuantidadeDisponivel}"));
+            }));
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using GalraRo.Comum.Servicos;
 using GalraRo.Domain.Orcamento.Contracts.Comum;
 using Xunit;
@@ -11,16 +12,21 @@ namespace GalraRo.Tests.HostServicos
 
         public TipoOperacaoServiceHostTests(HostFixture banco) => _banco = banco;
 
+        // The operation types under the mask, in the mask's order, described by their short code first when the
+        // parameter TPO_POR_CODIGO_REDUZIDO is set.
         [Fact]
-        // With rows under the mask, Listar reads a parameter (T-SQL, see README): only the mask matching none is run here.
-        public void ListarOfAMaskMatchingNoOperationTypeIsNotFound()
+        public void ListarListsTheOperationTypesUnderTheMaskDescribedByTheirShortCode()
         {
+            _banco.Parametro(83710, "TPO_POR_CODIGO_REDUZIDO", "S");
             _banco.Executar("insert into tpo_r (oid, codigo, nome, hierarquiamascara, hierarquianumero, aceitalancamento) values " +
                             "(@p0, '3902', 'VENDA BALCAO 3900', '3900.02', '3900.02', true), (@p1, '3901', 'VENDA 3900', '3900.01', '3900.01', true), " +
                             "(@p2, '3903', 'COMPRA 3900', '3901.01', '3901.01', true)", 3902, 3901, 3903);
 
-            Assert.Equal("RegisterNotFoundException: Registro não encontrado.", HostFixture.Chamar<ITipoOperacaoService>(s => s.Listar(
-                new FiltroTpOContract { HierarquiaMascara = "3999.", NumeroPagina = 1, TamanhoPagina = 10 }).RowsCount.ToString()));
+            Assert.Equal("2: 3901 - VENDA 3900 - 3900.01, 3902 - VENDA BALCAO 3900 - 3900.02", HostFixture.Chamar<ITipoOperacaoService>(s =>
+            {
+                var pagina = s.Listar(new FiltroTpOContract { HierarquiaMascara = "3900.", NumeroPagina = 1, TamanhoPagina = 10 });
+                return pagina.RowsCount + ": " + string.Join(", ", pagina.Entities.Select(t => t.Descricao));
+            }));
         }
     }
 }

@@ -1,11 +1,11 @@
+using GalraRo.Comum;
 using GalraRo.Venda.Servicos;
 using Xunit;
 
 namespace GalraRo.Tests.HostServicos
 {
-    // With a term table (rows in VENDAPRAZOMEDIO) the check goes on to ParametroRepository's count of the parameter
-    // FORMADEPAGAR_PRAZO_MEDIO, and PendenciaPrazoMedioEntrega reads that parameter first: both are T-SQL ((NOLOCK),
-    // table CATEGORIA) that PostgreSQL cannot run (see README). Without a term table the check ends before that.
+    // The average term of a payment form (parameter FORMADEPAGAR_PRAZO_MEDIO set for the form) against the term
+    // table (VENDAPRAZOMEDIO) by the sale's value.
     [Collection(nameof(HostCollection))]
     public class VendaPrazoMedioServiceHostTests
     {
@@ -14,10 +14,13 @@ namespace GalraRo.Tests.HostServicos
         public VendaPrazoMedioServiceHostTests(HostFixture banco) => _banco = banco;
 
         [Fact]
-        public void ExisteVendaPrazoMedioEFormaDepagamentoIsFalseWithoutATermTable()
+        public void APaymentFormsTermAboveTheTablesTermForTheValueIsPending()
         {
-            Assert.Equal(0L, _banco.Executar("select count(*) from vendaprazomedio"));
-            Assert.Equal("False", HostFixture.Chamar<IVendaPrazoMedioService>(s => s.ExisteVendaPrazoMedioEFormaDepagamento().ToString()));
+            _banco.Executar("insert into vendaprazomedio (valorveninicial, valorvenfinal, prazomedio) values (0, 999.99, 60), (1000, 5000, 30)");
+            _banco.Parametro(83210, "FORMADEPAGAR_PRAZO_MEDIO", "45", 83201, TipoParametro.FormaPagamento);
+
+            Assert.Equal("True True False", HostFixture.Chamar<IVendaPrazoMedioService>(s =>
+                $"{s.ExisteVendaPrazoMedioEFormaDepagamento()} {s.PendenciaPrazoMedioEntrega(83201, 1500)} {s.PendenciaPrazoMedioEntrega(83201, 500)}"));
         }
     }
 }

@@ -1,0 +1,43 @@
+using System;
+using System.Linq;
+using GalraRo.Produto.Contratos.Lote;
+using GalraRo.Produto.Servicos;
+using Xunit;
+
+namespace GalraRo.Tests.HostServicos
+{
+    // The lots of the branches the logged user may use (UTILIZACAO), as the credential's OidUsuario names the user.
+    [Collection(nameof(HostCollection))]
+    public class LoteServiceHostTests
+    {
+        private readonly HostFixture _banco;
+
+        public LoteServiceHostTests(HostFixture banco) => _banco = banco;
+
+        // With CONTROLE_VALIDADE_PRODUTOS on and a product whose validity a branch controls, the lots soonest to expire
+        // come first; each with what has left it (SAIDALOTE) and what is reserved (RESERVALOTE).
+        [Fact]
+        public void ListarLotesProdutoListsTheLotsOfTheUsersBranchesSoonestExpiringFirst()
+        {
+            _banco.Executar("insert into usuario (oid) values (@p0)", 83801);
+            _banco.Executar("insert into empresacad (oid, codigo, nome) values (@p0, '838', 'Empresa 838')", 83800);
+            _banco.Executar("insert into filialcad (oid, filial, nome, oidempresa) values (@p0, 'F838', 'Filial 838', @p1), (@p2, 'G838', 'Filial G838', @p1)", 83802, 83800, 83803);
+            _banco.Executar("insert into utilizacao (oid, runidade, rutilizado, ritem) values (@p0, 10449, @p1, @p2)", 83804, 83802, 83801);
+            _banco.Parametro(83810, "CONTROLE_VALIDADE_PRODUTOS", "S");
+            _banco.Executar("insert into itemfilest (codpro, filial, id, controlevalidade, qtultrec, qtmincompr) values ('83805', 'F838', 83806, 1, 0, 0)");
+            const string lote = "insert into lote (filial, codpro, loteinterno, id, lote, validade, situacao) values (@p0, '83805', @p1, @p2, @p3, @p4, '0')";
+            _banco.Executar(lote, "F838", "0001", 83811, "L1", DateTime.Today.AddDays(60));
+            _banco.Executar(lote, "F838", "0002", 83812, "L2", DateTime.Today.AddDays(30));
+            _banco.Executar(lote, "G838", "0003", 83813, "L3", DateTime.Today.AddDays(10));
+            _banco.Executar("insert into saidalote (quant, atualizado, loteinterno, codpro, filial) values (10, 1, '0001', '83805', 'F838'), (4, 1, '0002', '83805', 'F838')");
+            _banco.Executar("insert into reservalote (filial, codpro, loteinterno, quant) values ('F838', '83805', '0001', 3)");
+
+            Assert.Equal("F838 L2 4 0 4, F838 L1 10 3 7 | 14 3", ClienteUsuario.Chamar<ILoteService>(83801, s =>
+            {
+                var lotes = s.ListarLotesProduto(new FiltrosListarLotesProdutoConsultaContract { CodigoProduto = "83805", NumeroPagina = 1, TamanhoPagina = 10 });
+                return string.Join(", ", lotes.Lotes.Entities.Select(l => $"{l.CodigoFilial} {l.Lote} {l.QuantidadeSaidaLote} {l.QuantidadeReservaLote} {l.QuantidadeDisponivelVenda}")) +
+                       $" | {lotes.Totais.QuantidadeSaidaLote} {lotes.Totais.QuantidadeReservaLote}";
+            }));
+        }
+    }
+}
