@@ -39,5 +39,31 @@ namespace GalraRo.Tests.HostServicos
                        $" | {lotes.Totais.QuantidadeSaidaLote} {lotes.Totais.QuantidadeReservaLote}";
             }));
         }
+
+        // The reservations (RESERVALOTE) of the not yet invoiced order items of lots that have left the user's branches,
+        // with the order, its seller and the boxes (what left over the branch's minimum sale quantity).
+        [Fact]
+        public void ListarLotesReservadosListsTheOrderItemsReservationsOfTheUsersLots()
+        {
+            _banco.Executar("insert into usuario (oid) values (@p0)", 83821);
+            _banco.Executar("insert into filialcad (oid, filial, nome, oidempresa) values (@p0, 'F882', 'Filial 882', @p1)", 83822, 83820);
+            _banco.Executar("insert into utilizacao (oid, runidade, rutilizado, ritem) values (@p0, 10449, @p1, @p2)", 83823, 83822, 83821);
+            _banco.Executar("insert into lote (filial, codpro, loteinterno, id, lote, situacao) values ('F882', '83825', '0001', @p0, 'L5', '0')", 83824);
+            _banco.Executar("insert into saidalote (quant, atualizado, loteinterno, codpro, filial) values (12, 1, '0001', '83825', 'F882')");
+            _banco.Executar("insert into reservalote (filial, codpro, loteinterno, ritem, quant) values ('F882', '83825', '0001', @p0, 4)", 83826);
+            _banco.Executar("insert into produtocad (codpro, descr, qtultcomp, icmultcomp) values ('83825', 'Piso 882', 0, 0)");
+            _banco.Inserir("itemfilest", "codpro, filial, id, vendaminima", "83825", "F882", 83828, 4d);
+            _banco.Inserir("itemclicad", "item, numped, codpro, filial, sitfat", 83826, 83827, "83825", "F882", "0");
+            _banco.Inserir("pediclicad", "numped, codvend, sitven", 83827, "V882", "1");
+            _banco.Inserir("pediclicomplemento", "numped", 83827);
+            _banco.Inserir("vendedocad", "codvend, nome", "V882", "Vendedor 882");
+
+            Assert.Equal("83827 F882 L5 12 4 Vendedor 882 3 | 1 1", ClienteUsuario.Chamar<ILoteService>(83821, s =>
+            {
+                var lotes = s.ListarLotesReservados(new FiltrosListarLotesProdutoConsultaContract { CodigoProduto = "83825", NumeroPagina = 1, TamanhoPagina = 10 });
+                return string.Join(", ", lotes.Lotes.Entities.Select(l => $"{l.Pedido} {l.Filial} {l.Lote} {(double)l.Quantidade} {l.Reservado} {l.Vendedor} {l.Caixas}")) +
+                       $" | {lotes.QuantidadeLotesPagina} {lotes.Totais.QuantidadeLotes}";
+            }));
+        }
     }
 }
