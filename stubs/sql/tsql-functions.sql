@@ -1,5 +1,6 @@
--- Stand-in for SQL Server built-in functions that the program's given SQL calls, created on the
--- PostgreSQL stand-in server (loaded by setup-db.sh). Idempotent.
+-- Stands in for SQL Server's T-SQL: the built-in functions, operators and views that the program's given SQL uses,
+-- created on the PostgreSQL stand-in server (loaded by setup-db.sh) beside the driver's rewrites
+-- (stubs/sql/TSqlDriver). Idempotent.
 
 SET client_min_messages = warning;
 
@@ -26,6 +27,10 @@ CREATE OR REPLACE FUNCTION len(text) RETURNS integer
 CREATE OR REPLACE FUNCTION db_name() RETURNS text
     LANGUAGE sql STABLE AS $$ SELECT current_database()::text $$;
 
+-- @@SERVERNAME (the driver writes it "@@servername"()): the server's cluster name, as an instance name.
+CREATE OR REPLACE FUNCTION "@@servername"() RETURNS text
+    LANGUAGE sql STABLE AS $$ SELECT coalesce(nullif(current_setting('cluster_name'), ''), 'postgresql') $$;
+
 -- ISNULL's second value takes the first one's type, as SQL Server converts it: a blank text for a number is 0.
 CREATE OR REPLACE FUNCTION isnull(integer, text) RETURNS integer
     LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, CASE WHEN trim($2) = '' THEN 0 ELSE $2::integer END) $$;
@@ -50,6 +55,19 @@ CREATE OR REPLACE FUNCTION tsql_eq_text(numeric, text) RETURNS boolean
     LANGUAGE sql IMMUTABLE AS $$ SELECT tsql_text_eq($2, $1) $$;
 CREATE OR REPLACE FUNCTION tsql_ne_text(numeric, text) RETURNS boolean
     LANGUAGE sql IMMUTABLE AS $$ SELECT NOT tsql_text_eq($2, $1) $$;
+
+-- datetime minus datetime is a datetime in SQL Server, and CAST(PAGAMENTO-VENCIMENTO AS INT) its days; PostgreSQL's
+-- difference is an interval: cast to integer here as its days, rounded as SQL Server rounds a datetime to int. A cast
+-- belongs to no schema and only a superuser may make one, so setup-db.sh runs this file once more as the superuser.
+CREATE OR REPLACE FUNCTION tsql_interval_days(interval) RETURNS integer
+    LANGUAGE sql IMMUTABLE AS $$ SELECT round(extract(epoch FROM $1) / 86400)::integer $$;
+DO $$
+BEGIN
+    IF (SELECT rolsuper FROM pg_roles WHERE rolname = current_user)
+       AND NOT EXISTS (SELECT 1 FROM pg_cast WHERE castsource = 'interval'::regtype AND casttarget = 'integer'::regtype) THEN
+        CREATE CAST (interval AS integer) WITH FUNCTION tsql_interval_days(interval);
+    END IF;
+END $$;
 
 -- The operators over those, and + joining strings. The text side is declared text and the number side numeric,
 -- so that any string type meets any number type, and a literal such as 'A' still compares as text.
