@@ -61,10 +61,10 @@ namespace FenixWrapper
                     case Action.CREATE_STATEFUL_INSTANCE:
                     case Action.CREATE_STATEFUL_INSTANCE_REPLACE_EXISTING:
                         if (request.Action == Action.CREATE_STATEFUL_INSTANCE_REPLACE_EXISTING || !instanciasStateful.ContainsKey(nome))
-                            instanciasStateful[nome] = Criar(nome);
+                            instanciasStateful[nome] = Criar(request);
                         return FenixWrapperMessageResponse.Success(true);
                     case Action.CREATE_SESSION_INSTANCE:
-                        return FenixWrapperMessageResponse.Success(GuardarNaSessao(Criar(nome)));
+                        return FenixWrapperMessageResponse.Success(GuardarNaSessao(Criar(request)));
                     case Action.CALL_INSTANCE_METHOD:
                         return Resultado(request, Chamar(Alvo(request), request.MethodOrPropertyName, BindingFlags.InvokeMethod, request.Parameters));
                     case Action.SET_PROPERTY:
@@ -93,10 +93,11 @@ namespace FenixWrapper
             }
         }
 
-        static object Criar(string classe)
+        /// <summary>The object of the class the request names, connected to the database it names when it asks for that (DefinirStringConexao).</summary>
+        static object Criar(FenixWrapperMessageRequest request)
         {
             object instancia = null;
-            new fenix.ConstrutorFenix().Cstr(ref instancia, classe);
+            new fenix.ConstrutorFenix { cStringConexao = request.DefinirStringConexao ? request.ConnectionString : null }.Cstr(ref instancia, request.ClassNameOrUUIDReference);
             return instancia;
         }
 
