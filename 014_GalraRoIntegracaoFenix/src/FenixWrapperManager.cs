@@ -32,7 +32,8 @@ namespace GalraRo.Integracao.Fenix
                 {
                     ProcessStartInfo startInfo = new ProcessStartInfo()
                     {
-                        FileName = FenixConfig.FenixWrapperExePath,
+                        // A relative path is taken from the application's folder.
+                        FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FenixConfig.FenixWrapperExePath),
                         Arguments = string.Format("{0}", fenixWrapperId),
                         CreateNoWindow = true,
                         UseShellExecute = false

@@ -30,15 +30,15 @@ namespace GalraRo.Tests.HostServicos
             SpringDomain.Run(new Cliente<T> { Chamada = chamada }.Executar,
                 Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "host-test.config"));
 
-        // Stops the hosts that HostManager started from this folder.
+        // Stops the hosts that HostManager started from this folder, and the Fenix wrapper processes they started.
         public void Dispose()
         {
-            var executavel = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GalraRo.Venda.Orcamento.Host.exe");
+            var executaveis = new[] { "GalraRo.Venda.Orcamento.Host.exe", "FenixWrapper.exe" }.Select(e => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, e)).ToArray();
             foreach (var processo in Directory.GetDirectories("/proc").Select(Path.GetFileName).Where(p => p.All(char.IsDigit)))
             {
                 try
                 {
-                    if (File.ReadAllText($"/proc/{processo}/cmdline").Contains(executavel))
+                    if (executaveis.Any(File.ReadAllText($"/proc/{processo}/cmdline").Contains))
                         Process.GetProcessById(int.Parse(processo)).Kill();
                 }
                 catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is ArgumentException || e is InvalidOperationException)

@@ -14,7 +14,8 @@ namespace GalraRo.Core.Reflection
     /// Fills a new object of the target type from a source object, property by property: the
     /// value comes from the path its [Map] names (the one whose OriginTypeName is the source's
     /// type, else the one without), else from the source property of the same name, else from
-    /// the source property whose [Map] names the target property. Nested objects and lists are
+    /// the source property whose [Map] names the target property (or the path that the target's
+    /// [Map] names, when the source has no such path). Nested objects and lists are
     /// transformed the same way; enums, nullables and numbers are converted.
     /// </summary>
     public static class Transformer
@@ -76,12 +77,12 @@ namespace GalraRo.Core.Reflection
                       ?? maps.FirstOrDefault(m => m.OriginTypeName == null);
 
             var value = ReadPath(source, map?.Path ?? property.Name);
-            if (value == NoValue && map == null)
+            if (value == NoValue)
             {
-                // Contract to domain object: the source property that maps from this name.
+                // Contract to domain object: the source property that maps from this name, or from the same path.
                 var reverse = WritableProperties(source.GetType())
                     .FirstOrDefault(p => Maps(p)
-                        .Any(m => m.Path == property.Name && (m.OriginTypeName == null || IsOfTypeName(property.DeclaringType, m.OriginTypeName))));
+                        .Any(m => m.Path == (map?.Path ?? property.Name) && (m.OriginTypeName == null || IsOfTypeName(property.DeclaringType, m.OriginTypeName))));
                 if (reverse != null && reverse.CanRead) value = reverse.GetValue(source);
             }
 
