@@ -14,6 +14,17 @@ namespace GalraRo.Tests.HostServicos
             SpringDomain.Run(new Cliente<T> { OidUsuario = oidUsuario, Chamada = chamada }.Executar,
                 Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "host-test.config"));
 
+        /// <summary>
+        /// Puts in a user who works in a branch of a company, as the host loads the logged user: the user (USUARIO), the
+        /// branch (FILIALCAD) and the user's use of it (UTILIZACAO, unit 10449).
+        /// </summary>
+        public static void UsuarioNaFilial(this HostFixture banco, int oidUsuario, int oidFilial, string codigoFilial, int oidEmpresa)
+        {
+            banco.Executar("insert into usuario (oid) values (@p0)", oidUsuario);
+            banco.Executar("insert into filialcad (oid, filial, nome, oidempresa) values (@p0, @p1, 'Filial ' || @p1, @p2)", oidFilial, codigoFilial, oidEmpresa);
+            banco.Executar("insert into utilizacao (oid, runidade, rutilizado, ritem) select greatest(max(oid), 900000) + 1, 10449, @p0, @p1 from utilizacao", oidFilial, oidUsuario);
+        }
+
         [Serializable]
         private class Cliente<T>
         {

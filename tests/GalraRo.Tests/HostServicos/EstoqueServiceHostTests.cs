@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using GalraRo.Comum.Contratos;
 using GalraRo.Produto.Contratos;
 using GalraRo.Integracao.Contratos;
 using GalraRo.Produto.Servicos;
@@ -8,16 +9,34 @@ using Xunit;
 
 namespace GalraRo.Tests.HostServicos
 {
-    // Consultar gets the stock rows from Fenix and then each row's product (ProdutoService.ObterProduto, which reads the
-    // product's parameters and its offer, price and stock repositories); ListarProdutosForaEstoque asks Fenix too;
-    // Salvar loads the Produto entity. The stock listings for integration and for e-commerce (given T-SQL with NOLOCK,
-    // 'RowNumber' and CONVERT(DATETIME, ..., 103)), the depots' stock and the reservations run here.
+    // Consultar (the stock rows from Fenix, then each row's product through ProdutoService.ObterProduto), the stock
+    // listings for integration and for e-commerce (given T-SQL with NOLOCK, 'RowNumber' and CONVERT(DATETIME, ..., 103)),
+    // the depots' stock and the reservations run here.
     [Collection(nameof(HostCollection))]
     public class EstoqueServiceHostTests
     {
         private readonly HostFixture _banco;
 
         public EstoqueServiceHostTests(HostFixture banco) => _banco = banco;
+
+        // The Fenix component's stock class gives the product's stock in the branch (ITEMFILEST: quantity, reserved and
+        // free); each row's description is then the product's own, as ProdutoService.ObterProduto loads it (its long
+        // description with UTILIZAR_DESCRICAO_LONGA_PRODUTOS).
+        [Fact]
+        public void ConsultarGivesTheStockOfTheBranchWithTheProductsDescription()
+        {
+            _banco.ParametrosProduto(4920, ("UTILIZAR_DESCRICAO_LONGA_PRODUTOS", "S"));
+            _banco.Executar("insert into produtocad (codpro, descr, precoven, qtultcomp, icmultcomp) values ('P4931', 'Tinta 4931', 30, 0, 0)");
+            _banco.Executar("insert into complementoproduto (codpro, descricaolonga) values ('P4931', 'Tinta esmalte 4931 3,6L')");
+            _banco.Inserir("itemfilest", "codpro, filial, id, quant, qtdereserv", "P4931", "49", 4932, 12d, 5d);
+            _banco.Inserir("itemfilest", "codpro, filial, id, quant, qtdereserv", "P4931", "50", 4933, 8d, 0d);
+
+            Assert.Equal("1: P4931 49 Tinta esmalte 4931 3,6L 12 7", HostFixture.Chamar<IEstoqueService>(s =>
+            {
+                var pagina = s.Consultar(new FiltrosConsultarEstoqueContract { Codigo = "P4931", CodigoFilial = "49", NumeroPagina = 1, TamanhoPagina = 10 });
+                return pagina.RowsCount + ": " + string.Join(", ", pagina.Entities.Select(e => $"{e.Codigo} {e.Filial} {e.Descricao} {e.Quantidade:0} {e.QuantidadeDisponivel:0}"));
+            }));
+        }
 
         // A branch's stock is listed for integration when the branch holds a stock-group datum (TipoDadoAdicional.GrupoEstoque).
         [Fact]

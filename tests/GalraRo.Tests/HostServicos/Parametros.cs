@@ -1,3 +1,4 @@
+using System.Linq;
 using GalraRo.Comum;
 
 namespace GalraRo.Tests.HostServicos
@@ -16,6 +17,17 @@ namespace GalraRo.Tests.HostServicos
             banco.Executar("insert into dadoadicional (oid, rtipo) select oid, oid from categoria_r c where nomeinterno = @p0 and not exists (select 1 from dadoadicional where rtipo = c.oid)", nomeInterno);
             banco.Executar("delete from aditivo where ritem = @p0 and rdefinicao = (select oid from categoria_r where nomeinterno = @p1)", item, nomeInterno);
             banco.Executar("insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) select @p0, @p1, oid, @p2, '' from categoria_r where nomeinterno = @p3", oid, item, valor, nomeInterno);
+        }
+
+        // The parameters that a product's load reads (Produto: its description, offer price, price in cash, stock of other
+        // branches, code), each "N" unless given, and products moved by their code (CHAVE_MOVIMENTACAO_ORCAMENTO "C"); OIDs
+        // from oid on.
+        public static void ParametrosProduto(this HostFixture banco, int oid, params (string Nome, string Valor)[] valores)
+        {
+            foreach (var nome in new[] { "UTILIZAR_DESCRICAO_LONGA_PRODUTOS", "GRUPO_OFERTAS", "PRECO_LISTA_OFERTA", "CONFERE_ESTOQUE_OFERTA", "LISTA_OFERTAS_POR_FILIAL",
+                         "LISTA_OFERTA_POR_CONDICAO_PAGAMENTO", "OFERTA_SELETIVA", "EXIBIR_PRECO_COMISSAO_NA_CONSULTA_PRODUTOS", "EXIBIR_ESTOQUE_OUTRAS_FILIAIS" })
+                banco.Parametro(oid++, nome, valores.Where(v => v.Nome == nome).Select(v => v.Valor).FirstOrDefault() ?? "N");
+            banco.Parametro(oid, "CHAVE_MOVIMENTACAO_ORCAMENTO", "C");
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using GalraRo.Produto.Contratos;
 using GalraRo.Produto.Servicos;
@@ -5,7 +6,8 @@ using Xunit;
 
 namespace GalraRo.Tests.HostServicos
 {
-    // The classes' listing (the program's own mappings) and the product enquiries of the Fenix component run here.
+    // The classes' listing and the product's loads (the program's own mappings), and the product enquiries and taxes of
+    // the Fenix component run here.
     [Collection(nameof(HostCollection))]
     public class ProdutoServiceHostTests
     {
@@ -25,6 +27,45 @@ namespace GalraRo.Tests.HostServicos
 
             Assert.Equal("RegisterNotFoundException: Registro não encontrado.", HostFixture.Chamar<IProdutoService>(s =>
                 s.ObterPreVendas(new FiltrosPreVendasContract { Localizar = "Q4799 nenhuma", NumeroPagina = 1, TamanhoPagina = 10 }).RowsCount.ToString()));
+        }
+
+        // A product loads with its complement (COMPLEMENTOPRODUTO): shown by its long description
+        // (UTILIZAR_DESCRICAO_LONGA_PRODUTOS), its reference taken from its other references when it has none, priced by
+        // its active offer (PRECO_LISTA_OFERTA, OFERTASEST) less the maker's discount, the price without offer beside it;
+        // and with its stock in each branch (ITEMFILEST).
+        [Fact]
+        public void ObterProdutoAndListarFiliaisProdutoLoadTheProductWithItsOfferPriceAndBranchStock()
+        {
+            _banco.ParametrosProduto(4720, ("UTILIZAR_DESCRICAO_LONGA_PRODUTOS", "S"), ("PRECO_LISTA_OFERTA", "S"));
+            _banco.Executar("insert into produtocad (codpro, descr, precoven, qtultcomp, icmultcomp) values ('4721', 'Tinta 4721', 50, 0, 0)");
+            _banco.Executar("insert into complementoproduto (codpro, descricaolonga, descfabricante) values ('4721', 'Tinta acrílica fosca 4721 18L', 10)");
+            _banco.Executar("insert into prodrefcad (codpro, referencia) values ('4721', '98')");
+            _banco.Executar("insert into filialcad (oid, filial, nome) values (@p0, '471', 'Filial 471'), (@p1, '472', 'Filial 472')", 4723, 4724);
+            _banco.Executar("insert into itemfilest (codpro, filial, id, quant, qtdereserv, qtultrec, qtmincompr) values ('4721', '471', @p0, 12, 5, 0, 0), ('4721', '472', @p1, 3, 0, 0, 0)", 4725, 4726);
+            _banco.Executar("insert into ofertasest (id, item, codpro, dtvalidini, dtvalidfin, precounit, quantofer, quantvendidaoferta) values (@p0, @p0, 4721, @p1, @p2, 40, 10, 0)",
+                4722, DateTime.Today.AddDays(-1), DateTime.Today.AddDays(1));
+
+            Assert.Equal("4721 98 Tinta acrílica fosca 4721 18L 36 45", HostFixture.Chamar<IProdutoService>(s =>
+                s.ObterProduto("4721") is var p ? FormattableString.Invariant($"{p.Codigo} {p.Referencia} {p.Descricao} {p.Preco} {p.PrecoSemOferta}") : null));
+            Assert.Equal("Tinta acrílica fosca 4721 18L: 471 12 5 7, 472 3 0 3", HostFixture.Chamar<IProdutoService>(s => s.ListarFiliaisProduto("4721") is var p
+                ? p.Descricao + ": " + string.Join(", ", p.Estoques.OrderBy(e => e.CodigoFilial).Select(e => $"{e.CodigoFilial} {e.Quantidade} {e.QuantidadeReservada} {e.QuantidadeDisponivel}"))
+                : null));
+        }
+
+        // With a logged user (the credential's OidUsuario) the product's taxes are asked of the Fenix component for the
+        // user's branch: the fiscal class with its IPI rate and tax substitution, the ICMS rate, the message.
+        [Fact]
+        public void ConsultarTributacaoGivesTheProductsTaxesForTheLoggedUsersBranch()
+        {
+            _banco.UsuarioNaFilial(4731, 4732, "F473", 4730);
+            _banco.Executar("insert into clafisccad (cf, clasfiscal, percipi, substrib, cm) values ('T4', '3208.10.10', 5, 1, 'M4')");
+            _banco.Executar("insert into tabmenscad (cm, discrmens) values ('M4', 'ICMS retido por substituição')");
+            _banco.Inserir("produtocad", "codpro, descr, cf, aliqicms", "P4734", "Verniz 4734", "T4", 18d);
+
+            Assert.Equal("3208.10.10 18 5 S M4 ICMS retido por substituição", ClienteUsuario.Chamar<IProdutoService>(4731, s =>
+                s.ConsultarTributacao(new FiltrosTributacaoProdutoContract { CodigoProduto = "P4734" }) is var t
+                    ? $"{t.ClassificaoFiscal} {t.AliquotaIcmsContribuinte} {t.AliquotaIpi} {t.TemSubstituicaoTributariaSaida} {t.CodigoMensagemContribuinte} {t.DescricaoMensagemContribuinte}"
+                    : null));
         }
 
         // The Fenix component's product enquiries: the purchase availabilities (categories DISPONIBILIDADE_DE_COMPRA_...),

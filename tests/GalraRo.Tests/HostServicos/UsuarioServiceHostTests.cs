@@ -23,6 +23,34 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("16", HostFixture.Chamar<IUsuarioService>(s => s.ObterTamanhoFonteGrid(7601, "gridItens7601", "").ToString()));
         }
 
+        // An application session's renewal: the first one puts it among the active sessions for three minutes
+        // (SESSAOAPLICATIVOATIVAS, dateadd(minute, +3, GETDATE())), each later one gives it one minute from then.
+        [Fact]
+        public void RenovarSessaoAplicativoKeepsTheSessionActiveThreeMinutesThenOneMinuteFromEachRenewal()
+        {
+            const string minutos = "select string_agg(round(extract(epoch from dataexpiracao - now()) / 60)::text, ',') from sessaoaplicativoativas where codigosessaoaplicativo = @p0";
+
+            Assert.Equal("True", HostFixture.Chamar<IUsuarioService>(s => s.RenovarSessaoAplicativo(7631).ToString()));
+            Assert.Equal("3", _banco.Executar(minutos, 7631));
+            Assert.Equal("True", HostFixture.Chamar<IUsuarioService>(s => s.RenovarSessaoAplicativo(7631).ToString()));
+            Assert.Equal("1", _banco.Executar(minutos, 7631));
+        }
+
+        // A user's token gives the company (EMPRESACAD) and the document of the branch (FILIAL_R) the user works in
+        // (UTILIZACAO); a token no user has gives none.
+        [Fact]
+        public void ObterDadosFilialPorTokenUsuarioGivesTheCompanyAndBranchDocumentOfTheTokensUser()
+        {
+            _banco.Executar("insert into empresacad (oid, codigo, nome) values (@p0, '764', 'Empresa 764 Ltda')", 7641);
+            _banco.Executar("insert into filial_r (oid, rescopo, identificador) values (@p0, @p1, '12.345.678/0001-95')", 7642, 7641);
+            _banco.Executar("insert into utilizacao (oid, runidade, rutilizado, ritem) values (@p0, 10449, @p1, @p2)", 7643, 7642, 7644);
+            _banco.Executar("insert into web.\"TokenUsuario\" (hash, codigousuario) values ('token7644', @p0)", 7644);
+
+            Assert.Equal("Empresa 764 Ltda 12.345.678/0001-95", HostFixture.Chamar<IUsuarioService>(s =>
+                s.ObterDadosFilialPorTokenUsuario("token7644") is var d ? d.RazaoSocial + " " + d.CNPJ : null));
+            Assert.Equal("True", HostFixture.Chamar<IUsuarioService>(s => (s.ObterDadosFilialPorTokenUsuario("token7645") == null).ToString()));
+        }
+
         // Login (UsuarioRules.FazerLoginUsuario): the user and password pass, then the application's licence counts the
         // open sessions of use: a station without one of its own is refused at the limit; a wrong password before that.
         [Fact]

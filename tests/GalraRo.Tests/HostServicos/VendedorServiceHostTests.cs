@@ -1,4 +1,5 @@
 using System.Linq;
+using GalraRo.Core.Security.Cryptography;
 using GalraRo.Vendedor.Contratos;
 using GalraRo.Vendedor.Servicos;
 using Xunit;
@@ -36,13 +37,58 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("RegisterNotFoundException: Registro não encontrado.", HostFixture.Chamar<IVendedorService>(s => s.ListarPorFilial("99").Count.ToString()));
         }
 
+        // The sellers load through the program's own mapping (VENDEDOCAD): a branch's sellers by name, each with the branch
+        // of its latest order (VendedorMap's TOP 1 formula); sellers whose name, or whose person's name (ITEM), starts with
+        // a text.
+        [Fact]
+        public void ObterAndListarPorNomeLoadTheSellersWithTheBranchOfTheirLatestOrder()
+        {
+            _banco.Executar("insert into filialcad (oid, filial, nome) values (@p0, @p1, 'Filial 94')", 9121, "94");
+            foreach (var (codigo, nome, filial, pessoa) in new[] { ("V9121", "Olga 9121", "94", 9121), ("V9122", "Nair 9122", "94", 9122), ("V9123", "Olinda 9123", "95", 9123) })
+            {
+                _banco.Inserir("vendedocad", "codvend, nome, filial, rpessoa", codigo, nome, filial, pessoa);
+                _banco.Executar("insert into pessoa (oid) values (@p0)", pessoa);
+            }
+            _banco.Executar("insert into item (oid, nome) values (@p0, 'Orlanda 9122')", 9122);
+            _banco.Inserir("pediclicad", "numped, codvend, filial", 9125, "V9121", "94");
+            _banco.Inserir("pediclicad", "numped, codvend, filial", 9126, "V9121", "96");
+
+            Assert.Equal("V9122:Nair 9122:94:, V9121:Olga 9121:94:96", HostFixture.Chamar<IVendedorService>(s =>
+                string.Join(", ", s.Obter("94").Select(v => $"{v.Codigo}:{v.Nome}:{v.CodigoFilial}:{v.FilialUltimoPedido}"))));
+            Assert.Equal("V9121,V9123", HostFixture.Chamar<IVendedorService>(s => string.Join(",", s.ListarPorNome("ol").Select(v => v.Codigo).OrderBy(c => c))));
+            Assert.Equal("V9122:9122", HostFixture.Chamar<IVendedorService>(s => string.Join(",", s.ListarPorNomePessoa("orlanda").Select(v => v.Codigo + ":" + v.Oid))));
+        }
+
+        // A seller changes the password: the new one is kept and recorded in its history (CONTROLESENHAVENDEDOR), and a
+        // password already in the history is refused.
+        [Fact]
+        public void AlterarSenhaKeepsTheNewPasswordInTheHistoryAndRefusesOneUsedBefore()
+        {
+            _banco.Parametro(9131, "PERMITE_INFORMAR_SENHA_UTILIZADA_TROCA_SENHA_VENDEDOR", "N");
+            _banco.Inserir("vendedocad", "codvend, nome, senhaven", "V9131", "Paula 9131", "a9131");
+            _banco.Executar("insert into controlesenhavendedor (codvend, senhaven, datatroca) values ('V9131', @p0, now())", MUCryptor.Crypt("u9131", 11));
+
+            Assert.Equal("DomainLayerException: Senha informada deve ser diferente das senhas já utilizadas", HostFixture.Chamar<IVendedorService>(s =>
+            {
+                s.AlterarSenha("a9131", "u9131");
+                return "";
+            }));
+            Assert.Equal("", HostFixture.Chamar<IVendedorService>(s =>
+            {
+                s.AlterarSenha("a9131", "b9131");
+                return "";
+            }));
+            Assert.Equal("b9131:1", _banco.Executar("select senhaven || ':' || (select count(*) from controlesenhavendedor where codvend = v.codvend and senhaven = @p0) " +
+                                                   "from vendedocad v where codvend = 'V9131'", MUCryptor.Crypt("b9131", 11)));
+        }
+
         // The seller class logs a seller in by the password (VENDEDOCAD.SENHAVEN); with no password change required
         // (NUMERO_DIAS_TROCA_SENHA_VENDEDOR 0) the service gives the seller and its branch; a password no seller has is
         // refused as a wrong password.
         [Fact]
         public void AutenticarLogsASellerInByPasswordAndRefusesAWrongOne()
         {
-            _banco.InserirParametro(9111, "NUMERO_DIAS_TROCA_SENHA_VENDEDOR", "0");
+            _banco.Parametro(9111, "NUMERO_DIAS_TROCA_SENHA_VENDEDOR", "0");
             _banco.Executar("insert into filialcad (oid, filial, nome) values (@p0, @p1, 'Filial 93')", 9112, "93");
             _banco.Inserir("vendedocad", "codvend, nome, filial, senhaven", "V9113", "Dora 9113", "93", "s9113");
 
