@@ -39,7 +39,7 @@ namespace GalraRo.Tests.HostServicos
             foreach (var (oid, nome, valor) in new[] { (9231, "PADRAO_INCLUSAO_DE_TELEFONE_DE_CLIENTE", "0"), (9232, "BLOQ_END_COB_ORCAMENTO", "N"),
                          (9233, "ENDERECO_TELEFONE_SEGMENTO_OBRIGATORIOS_CADASTRO_DE_CLIENTE", "N"), (9234, "PADRAO_INCLUSAO_DE_EMAIL_DE_CLIENTE", "0"),
                          (9235, "EXIGIR_SENHA_CONSULTA_CREDITO_ORCAMENTO", "N") })
-                _banco.InserirParametro(oid, nome, valor);
+                _banco.Parametro(oid, nome, valor);
             _banco.Executar("insert into cliente_r (oid, nome, identificador, cid) values (@p0, 'Marta Q9230', '111.444.777-35', 45), (@p1, 'Mário Q9230', '529.982.247-25', 45)", 9236, 9237);
             _banco.Executar("insert into cidade_r (oid, nome) values (@p0, 'Maringá')", 9239);
             _banco.Executar("insert into endereco (oid, cep, rua, numero, bairro, rcidade, ritem) values (@p0, '87000-000', 'Rua das Flores', '10', 'Centro', @p1, @p2), " +

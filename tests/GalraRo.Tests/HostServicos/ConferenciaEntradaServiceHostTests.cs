@@ -1,8 +1,5 @@
 using System;
-using System.ServiceModel;
-using System.ServiceModel.Channels;
 using GalraRo.Compra.Servicos;
-using GalraRo.Core.Security.Credentials;
 using GalraRo.Integracao.Contratos;
 using GalraRo.Tests.Sql;
 using Xunit;
@@ -28,23 +25,11 @@ namespace GalraRo.Tests.HostServicos
             _banco.Inserir("LOGOPERACAOENTRADASAIDA", ("NUMOPERACAO", 5711), ("DATAHORA", new DateTime(2026, 2, 2, 8, 0, 0)), ("NUMORD", 5711), ("SITNOTA", "1"), ("TIPONF", "E"));
             _banco.Inserir("PRODUTOCAD", ("CODPRO", "P5711"), ("DESCR", "Tinta 5711"));
 
-            var lista = HostFixture.Chamar<IConferenciaEntradaService>(s =>
-            {
-                Logar(5799);
-                return s.ConferenciaEntrada(new ConferenciaEntradaContract { OidTipoIntegracao = 38604, IdItemNota = 5711, CodigoProduto = "P5711", QuantidadeConferida = 4 }).ToString();
-            });
+            var lista = ClienteUsuario.Chamar<IConferenciaEntradaService>(5799, s =>
+                s.ConferenciaEntrada(new ConferenciaEntradaContract { OidTipoIntegracao = 38604, IdItemNota = 5711, CodigoProduto = "P5711", QuantidadeConferida = 4 }).ToString());
             Assert.Equal(lista + ":57:0|4:7|" + lista, _banco.Executar(
                 "select p.numerolista || ':' || p.filial || ':' || p.emuso || '|' || i.quantconferida || ':' || i.ritemvolume || '|' || c.numerolistaconferencia " +
                 "from conferepedidoitem i join conferepedido p on p.numerolista = i.numerolista join complementonfentra c on c.numord = i.numord where i.numord = @p0 and i.item = '001'", 5711));
-        }
-
-        // The client's credential as a logged-in user's, with its OidUsuario.
-        private static void Logar(int oidUsuario)
-        {
-            var credencial = new UserCredential { Id = 1, Login = "teste", Name = "teste", SessionId = 1 };
-            credencial.AddData("OidUsuario", oidUsuario);
-            OperationContext.Current.OutgoingMessageHeaders.RemoveAll("UserCredential", "ns");
-            OperationContext.Current.OutgoingMessageHeaders.Add(MessageHeader.CreateHeader("UserCredential", "ns", credencial));
         }
 
         // A note whose latest entry log is "C" (OperacaoConfirmada) is not confirmed again.

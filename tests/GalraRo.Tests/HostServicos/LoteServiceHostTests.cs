@@ -19,10 +19,9 @@ namespace GalraRo.Tests.HostServicos
         [Fact]
         public void ListarLotesProdutoListsTheLotsOfTheUsersBranchesSoonestExpiringFirst()
         {
-            _banco.Executar("insert into usuario (oid) values (@p0)", 83801);
+            _banco.UsuarioNaFilial(83801, 83802, "F838", 83800);
             _banco.Executar("insert into empresacad (oid, codigo, nome) values (@p0, '838', 'Empresa 838')", 83800);
-            _banco.Executar("insert into filialcad (oid, filial, nome, oidempresa) values (@p0, 'F838', 'Filial 838', @p1), (@p2, 'G838', 'Filial G838', @p1)", 83802, 83800, 83803);
-            _banco.Executar("insert into utilizacao (oid, runidade, rutilizado, ritem) values (@p0, 10449, @p1, @p2)", 83804, 83802, 83801);
+            _banco.Executar("insert into filialcad (oid, filial, nome, oidempresa) values (@p0, 'G838', 'Filial G838', @p1)", 83803, 83800);
             _banco.Parametro(83810, "CONTROLE_VALIDADE_PRODUTOS", "S");
             _banco.Executar("insert into itemfilest (codpro, filial, id, controlevalidade, qtultrec, qtmincompr) values ('83805', 'F838', 83806, 1, 0, 0)");
             const string lote = "insert into lote (filial, codpro, loteinterno, id, lote, validade, situacao) values (@p0, '83805', @p1, @p2, @p3, @p4, '0')";
@@ -45,9 +44,7 @@ namespace GalraRo.Tests.HostServicos
         [Fact]
         public void ListarLotesReservadosListsTheOrderItemsReservationsOfTheUsersLots()
         {
-            _banco.Executar("insert into usuario (oid) values (@p0)", 83821);
-            _banco.Executar("insert into filialcad (oid, filial, nome, oidempresa) values (@p0, 'F882', 'Filial 882', @p1)", 83822, 83820);
-            _banco.Executar("insert into utilizacao (oid, runidade, rutilizado, ritem) values (@p0, 10449, @p1, @p2)", 83823, 83822, 83821);
+            _banco.UsuarioNaFilial(83821, 83822, "F882", 83820);
             _banco.Executar("insert into lote (filial, codpro, loteinterno, id, lote, situacao) values ('F882', '83825', '0001', @p0, 'L5', '0')", 83824);
             _banco.Executar("insert into saidalote (quant, atualizado, loteinterno, codpro, filial) values (12, 1, '0001', '83825', 'F882')");
             _banco.Executar("insert into reservalote (filial, codpro, loteinterno, ritem, quant) values ('F882', '83825', '0001', @p0, 4)", 83826);

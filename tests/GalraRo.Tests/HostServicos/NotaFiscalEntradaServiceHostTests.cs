@@ -31,10 +31,7 @@ namespace GalraRo.Tests.HostServicos
             _banco.Executar("insert into itnfentcad (numord, item, codpro, quant, preco, filial, numorddev, itemdev) values (@p0, '001', 'P864', 2, 75.25, 'E864', @p1, '001')", 86403, 86402);
             _banco.Executar("insert into produtocad (codpro, descr, qtultcomp, icmultcomp) values ('P864', 'Tinta 864', 0, 0)");
             // The general parameter that says whether a product moves by its code (C) or its reference (R).
-            _banco.Executar("insert into categoria_r (oid, nome, nomeinterno, rsuper) values (@p0, 'Chave de movimentação', 'CHAVE_MOVIMENTACAO_ORCAMENTO', 2023)", 86410);
-            _banco.Executar("insert into descendencia (oid, rsuper, rsub) values (@p0, 2020, 2023)", 86411);
-            _banco.Executar("insert into dadoadicional (oid, rtipo) values (@p0, @p1)", 86412, 86410);
-            _banco.Executar("insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p0, 1, @p1, 'C', '')", 86413, 86412);
+            _banco.Parametro(86410, "CHAVE_MOVIMENTACAO_ORCAMENTO", "C");
 
             Assert.Equal("86403 E864-Filial 864 000864-1 1.864 - Devolução 150.5 Cliente 864 12345678909 CH864 Envio-Falha de Comunicação Nota Fiscal E864/000777-1",
                 HostFixture.Chamar<INotaFiscalEntradaService>(s => string.Join(",", s.ListarNotaFiscalDevolucaoPedido(86401).Select(n => FormattableString.Invariant(
