@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using GalraRo.Venda.Contratos.Orcamento.Cancelamento;
 using GalraRo.Venda.Servicos;
 using Xunit;
 
@@ -24,6 +26,24 @@ namespace GalraRo.Tests.HostServicos
                 var comprovante = s.ObterComprovanteOrcamentoCancelado(1110);
                 return comprovante.NumeroPedido + " " + comprovante.TotalCancelado;
             }));
+        }
+
+        [Fact]
+        public void CancelarOrcamentoCancelsASavedQuotation()
+        {
+            var numero = OrcamentoNoHost.Salvo(_banco);
+            _banco.Inserir("motivoscad", "motivo, nome", "M16", "Desistiu");
+
+            Assert.Equal("P16A,P16B: Orcamento cancelado com sucesso!", OrcamentoNoHost.Chamar<ICancelamentoOrcamentoService>(numero.ToString(), (n, s) =>
+            {
+                var pedido = s.ObterPedido(int.Parse(n));
+                var cancelamento = new CancelarOrcamentoContract
+                {
+                    Itens = pedido.Itens, CodigoMotivo = "M16", Observacao = "Desistiu", SituacaoFinanceira = "n", SituacaoFiscal = "n"
+                };
+                return string.Join(",", pedido.Itens.Select(i => i.CodigoProduto)) + ": " + s.CancelarOrcamento(int.Parse(n), cancelamento, null).Mensagem;
+            }));
+            Assert.Equal("3", _banco.Executar("select sitven from pediclicad where numped = @p0", numero));
         }
     }
 }

@@ -1,21 +1,34 @@
+using System;
+using GalraRo.Financeiro.Contratos.Parcelamento;
 using GalraRo.Venda.Servicos;
 using Xunit;
 
 namespace GalraRo.Tests.HostServicos
 {
-    // Every operation works on a quotation opened in the session's Fenix context, looked up by its identifier (Orcamento.Obter); its instalments live in the Fenix component, which is not here (README).
+    // The installments of a quotation of the Fenix stand-in, kept as the program hands them in.
     [Collection(nameof(HostCollection))]
     public class FinanceiroOrcamentoServiceHostTests
     {
-        public FinanceiroOrcamentoServiceHostTests(HostFixture banco)
-        {
-        }
+        private readonly HostFixture _banco;
+
+        public FinanceiroOrcamentoServiceHostTests(HostFixture banco) => _banco = banco;
 
         [Fact]
-        public void ObterValorRestanteParcelaOfAnUnknownQuotationIsTheQuotationsOwnError()
+        public void AnInstallmentLeavesTheRestOfTheTotalAndOneAboveTheTotalGivesTheProgramsOwnMessage()
         {
-            Assert.Equal("DomainLayerException: O orçamento com identificador orc-fin-404 não foi encontrado.",
-                HostFixture.Chamar<IFinanceiroOrcamentoService>(s => s.ObterValorRestanteParcela("orc-fin-404").ToString()));
+            var identificador = OrcamentoNoHost.Iniciar(_banco);
+            OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) => s.AdicionarItens(id, new[]
+            {
+                new GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento.CriarItemOrcamentoContract { Codigo = OrcamentoNoHost.Parafuso, Quantidade = 4 }
+            }).ValorTotal.ToString());
+
+            Assert.Equal("4 2027-01-30, 6", OrcamentoNoHost.Chamar<IFinanceiroOrcamentoService>(identificador, (id, s) =>
+            {
+                var parcela = s.AtualizarParcela(id, new ParcelaContract { Valor = 4, Vencimento = new DateTime(2027, 1, 30) }).ParcelasFormaPagamento[0];
+                return $"{parcela.Valor} {parcela.Vencimento:yyyy-MM-dd}, {s.ObterValorRestanteParcela(id)}";
+            }));
+            Assert.Equal("DomainLayerException: Valor não pode ser maior que o valor do orçamento.", OrcamentoNoHost.Chamar<IFinanceiroOrcamentoService>(identificador, (id, s) =>
+                s.AtualizarParcela(id, new ParcelaContract { Valor = 11, Vencimento = new DateTime(2027, 1, 30) }).ParcelasFormaPagamento.Count.ToString()));
         }
     }
 }

@@ -1,21 +1,34 @@
+using System.Linq;
 using GalraRo.Venda.Servicos;
 using Xunit;
 
 namespace GalraRo.Tests.HostServicos
 {
-    // Every operation works on a quotation opened in the session's Fenix context, looked up by its identifier (Orcamento.Obter); the payment form itself lives in the Fenix component, which is not here (README).
+    // The payment forms of a quotation of the Fenix stand-in: those of FORMADEPAGAR_R, and the one the quotation keeps.
     [Collection(nameof(HostCollection))]
     public class FormaPagamentoOrcamentoServiceHostTests
     {
-        public FormaPagamentoOrcamentoServiceHostTests(HostFixture banco)
-        {
-        }
+        private readonly HostFixture _banco;
+
+        public FormaPagamentoOrcamentoServiceHostTests(HostFixture banco) => _banco = banco;
 
         [Fact]
-        public void ObterRecalcularVencimentoNoFaturamentoOfAnUnknownQuotationIsTheQuotationsOwnError()
+        public void ListsThePaymentFormsAndGivesTheOneTheQuotationKeeps()
         {
-            Assert.Equal("DomainLayerException: O orçamento com identificador orc-forma-404 não foi encontrado.",
-                HostFixture.Chamar<IFormaPagamentoOrcamentoService>(s => s.ObterRecalcularVencimentoNoFaturamento("orc-forma-404").ToString()));
+            var identificador = OrcamentoNoHost.Iniciar(_banco);
+
+            Assert.Equal("True, none", OrcamentoNoHost.Chamar<IFormaPagamentoOrcamentoService>(identificador, (id, s) =>
+                s.ListarFormasPagamento(id).Any(f => f.Codigo == OrcamentoNoHost.FormaPagamento && f.Nome == "A vista 16") + ", " +
+                (s.ObterFormaPagamento(id)?.Nome ?? "none")));
+
+            OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+                s.AtualizarFormaPagamentoOrcamento(id, OrcamentoNoHost.FormaPagamento, null, false).CodigoFormaPagamento.ToString());
+
+            Assert.Equal("1620 A vista 16", OrcamentoNoHost.Chamar<IFormaPagamentoOrcamentoService>(identificador, (id, s) =>
+            {
+                var forma = s.ObterFormaPagamento(id);
+                return forma.Codigo + " " + forma.Nome;
+            }));
         }
     }
 }

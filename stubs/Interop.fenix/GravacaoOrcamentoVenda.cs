@@ -1,0 +1,126 @@
+// Stand-in for the Fenix COM library's storing of a sales quotation in the program's tables (PEDICLICAD, PEDICLICOMPLEMENTO, ITEMCLICAD).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Npgsql;
+
+namespace fenix
+{
+    internal static class GravacaoOrcamentoVenda
+    {
+        /// <summary>
+        /// Stores the quotation: a new one takes the next order number, a stored one is written over (its items anew); one
+        /// transaction. Gives the number.
+        /// </summary>
+        public static int Gravar(string stringConexao, OrcamentoVenda orcamento)
+        {
+            using (var conexao = new NpgsqlConnection(stringConexao))
+            {
+                conexao.Open();
+                using (var transacao = conexao.BeginTransaction())
+                {
+                    var numero = orcamento.Numero;
+                    var pedido = new Dictionary<string, object>
+                    {
+                        ["valped"] = orcamento.ValorTotal,
+                        ["sitven"] = orcamento.cSituacaoOrcamento,
+                        ["codclie"] = orcamento.oCliente.Codigo == 0 ? (object)null : orcamento.oCliente.Codigo,
+                        ["razaocli"] = orcamento.oCliente.Dados?["Nome"],
+                        ["cgccli"] = orcamento.oCliente.Dados?["CpfCnpj"],
+                        ["codvend"] = orcamento.oVendedor.Codigo,
+                        ["filial"] = orcamento.oFilial.Codigo,
+                        ["filialvend"] = orcamento.oFilial.Codigo,
+                        ["rformadepagar"] = orcamento.oParcelamento.oFormaDePagamento.Codigo,
+                        ["obs"] = orcamento.cObservacaoOrcamento,
+                        ["tpo"] = orcamento.oTpo.HierarquiaNumero,
+                        ["dtvalidade"] = orcamento.dValidade,
+                        ["dataatu"] = DateTime.Now
+                    };
+                    if (numero == 0)
+                    {
+                        numero = Convert.ToInt32(Valor(conexao, "select coalesce(max(numped), 0) + 1 from pediclicad"));
+                        pedido["numped"] = numero;
+                        pedido["dtpedido"] = DateTime.Now;
+                        Inserir(stringConexao, conexao, "pediclicad", pedido);
+                        Inserir(stringConexao, conexao, "pediclicomplemento", new Dictionary<string, object> { ["numped"] = numero });
+                    }
+                    else
+                    {
+                        Executar(conexao, "update pediclicad set " + string.Join(", ", pedido.Keys.Select((c, i) => $"{c} = @p{i + 1}")) + " where numped = @p0",
+                            new object[] { numero }.Concat(pedido.Values).ToArray());
+                        Executar(conexao, "delete from itemclicad where numped = @p0", numero);
+                    }
+
+                    var proximo = Convert.ToInt32(Valor(conexao, "select coalesce(max(item), 0) + 1 from itemclicad"));
+                    foreach (var item in orcamento.oItens.Itens)
+                        Inserir(stringConexao, conexao, "itemclicad", new Dictionary<string, object>
+                        {
+                            ["item"] = proximo++,
+                            ["numped"] = numero,
+                            ["codpro"] = item.CodigoProduto,
+                            ["quant"] = item.nQuantidade,
+                            ["preco"] = item.nPreco,
+                            ["unid"] = item.Unidade,
+                            ["filial"] = orcamento.oFilial.Codigo,
+                            ["codvend"] = orcamento.oVendedor.Codigo
+                        });
+                    transacao.Commit();
+                    return numero;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes one row: the given columns take the given values, every other column that takes no null and has no
+        /// default its type's empty value.
+        /// </summary>
+        private static void Inserir(string stringConexao, NpgsqlConnection conexao, string tabela, Dictionary<string, object> valores)
+        {
+            var colunas = new Dictionary<string, object>(valores);
+            foreach (var coluna in BancoFenix.Ler(stringConexao,
+                         "select column_name, data_type from information_schema.columns where table_schema = current_schema() and table_name = @p0 " +
+                         "and is_nullable = 'NO' and column_default is null", tabela))
+            {
+                var nome = (string)coluna["column_name"];
+                if (!colunas.ContainsKey(nome))
+                    colunas[nome] = Vazio((string)coluna["data_type"]);
+            }
+            Executar(conexao, $"insert into {tabela} ({string.Join(", ", colunas.Keys)}) values ({string.Join(", ", colunas.Keys.Select((c, i) => "@p" + i))})",
+                colunas.Values.ToArray());
+        }
+
+        private static object Vazio(string tipo)
+        {
+            switch (tipo)
+            {
+                case "boolean": return false;
+                case "character varying":
+                case "character":
+                case "text": return "";
+                case "date":
+                case "timestamp without time zone": return DateTime.Today;
+                default: return 0;
+            }
+        }
+
+        private static object Valor(NpgsqlConnection conexao, string sql, params object[] valores)
+        {
+            using (var comando = Comando(conexao, sql, valores))
+                return comando.ExecuteScalar();
+        }
+
+        private static void Executar(NpgsqlConnection conexao, string sql, params object[] valores)
+        {
+            using (var comando = Comando(conexao, sql, valores))
+                comando.ExecuteNonQuery();
+        }
+
+        private static NpgsqlCommand Comando(NpgsqlConnection conexao, string sql, object[] valores)
+        {
+            var comando = new NpgsqlCommand(sql, conexao);
+            for (var i = 0; i < valores.Length; i++)
+                comando.Parameters.AddWithValue("p" + i, valores[i] ?? DBNull.Value);
+            return comando;
+        }
+    }
+}

@@ -1,0 +1,178 @@
+// Stand-in for the Fenix COM library's items of a sales quotation (OrcamentoVenda.oItens and each item): product, quantity, price.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace fenix
+{
+    /// <summary>The quotation's items, in the order they were added.</summary>
+    public class ItensOrcamentoVenda : ClasseNegocio
+    {
+        private readonly OrcamentoVenda _orcamento;
+
+        public ItensOrcamentoVenda(OrcamentoVenda orcamento) => _orcamento = orcamento;
+
+        internal List<ItemOrcamentoVenda> Itens { get; } = new List<ItemOrcamentoVenda>();
+
+        /// <summary>
+        /// A new item of the product of that code, at its sale price (PRODUTOCAD.PRECOVEN) and quantity 1; an unknown
+        /// product is refused in Log and gives null.
+        /// </summary>
+        public ItemOrcamentoVenda Adicionar(string codigoProduto)
+        {
+            var produto = BancoFenix.Ler(StringConexao, "select codpro, descr, unid1, precoven, pesounit from produtocad where codpro = @p0", codigoProduto)
+                .FirstOrDefault();
+            if (produto == null)
+            {
+                Log = $"Produto {codigoProduto} não cadastrado.";
+                return null;
+            }
+            var item = _orcamento.Ligar(new ItemOrcamentoVenda(produto, Itens.Count + 1));
+            Itens.Add(item);
+            return item;
+        }
+
+        /// <summary>A stored item of the quotation being opened, at its stored quantity and price.</summary>
+        internal void Abrir(string codigoProduto, double quantidade, double preco)
+        {
+            var item = Adicionar(codigoProduto);
+            if (item == null) return;
+            item.nQuantidade = quantidade;
+            item.nPreco = preco;
+        }
+
+        /// <summary>
+        /// Adds the products of the list "code;quantity;delivery type|..." (ambiente names where they go); the refusals of
+        /// the unknown ones gather in Log; true when all were added.
+        /// </summary>
+        public bool AdicionarVarios(string produtos, string ambiente)
+        {
+            var recusas = new List<string>();
+            foreach (var entrada in produtos.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var partes = entrada.Split(';');
+                var item = Adicionar(partes[0]);
+                if (item == null)
+                {
+                    recusas.Add(Log);
+                    continue;
+                }
+                if (partes.Length > 1 && double.TryParse(partes[1], NumberStyles.Float, CultureInfo.CurrentCulture, out var quantidade) && quantidade > 0)
+                    item.nQuantidade = quantidade;
+                if (partes.Length > 2 && partes[2].Length > 0)
+                    item.cTipoEntrega = partes[2];
+                item.Ambiente = string.IsNullOrEmpty(ambiente) ? null : ambiente;
+            }
+            Log = recusas.Count == 0 ? null : string.Join(Environment.NewLine, recusas);
+            return recusas.Count == 0;
+        }
+
+        public ItemOrcamentoVenda ObterPorId(int identificador) => Itens.FirstOrDefault(i => i.IdObjeto == identificador);
+
+        /// <summary>The items added or changed since the last time they were listed, as the program's ItemOrcamento.</summary>
+        public string ObterListaItensAlterados()
+        {
+            var alterados = Itens.Where(i => i.Alterado).ToList();
+            alterados.ForEach(i => i.Alterado = false);
+            return OrcamentoVenda.Json(alterados.Select(i => i.Dados()));
+        }
+
+        /// <summary>The items (only the one of that identifier when it is given), as the program's ItemOrcamento.</summary>
+        public string ObterListaItens(bool somenteAlterados, int identificador = 0) =>
+            OrcamentoVenda.Json(Itens.Where(i => (identificador == 0 || i.IdObjeto == identificador) && (!somenteAlterados || i.Alterado)).Select(i => i.Dados()));
+
+        /// <summary>All items, as the program's item grid reads them (filiais: the branches whose stock it shows).</summary>
+        public string ObterListaItensModal(string filiais) => OrcamentoVenda.Json(Itens.Select(i => i.Dados()));
+    }
+
+    /// <summary>One item of the quotation: its product, quantity and price.</summary>
+    public class ItemOrcamentoVenda : ClasseNegocio
+    {
+        private double _quantidade = 1;
+        private double _preco;
+        private string _tipoEntrega;
+
+        internal ItemOrcamentoVenda(Dictionary<string, object> produto, int ordem)
+        {
+            CodigoProduto = (string)produto["codpro"];
+            Descricao = (string)produto["descr"];
+            Unidade = (string)produto["unid1"];
+            _preco = Convert.ToDouble(produto["precoven"] ?? 0d);
+            PesoUnitario = Convert.ToDouble(produto["pesounit"] ?? 0d);
+            Ordem = ordem;
+        }
+
+        public int IdObjeto { get; } = OrcamentoVenda.NovoIdObjeto();
+        internal string CodigoProduto { get; }
+        internal string Descricao { get; }
+        internal string Unidade { get; }
+        internal double PesoUnitario { get; }
+        internal int Ordem { get; }
+        internal string Ambiente { get; set; }
+
+        /// <summary>Whether the item changed since the items were last listed.</summary>
+        internal bool Alterado { get; set; } = true;
+
+        /// <summary>The quantity; one not above zero is refused for the user and the item keeps its own.</summary>
+        public double nQuantidade
+        {
+            get => _quantidade;
+            set
+            {
+                if (value <= 0)
+                {
+                    LogUsuario = $"A quantidade do produto {CodigoProduto} deve ser maior que zero.";
+                    return;
+                }
+                _quantidade = value;
+                Alterado = true;
+            }
+        }
+
+        public double nPreco
+        {
+            get => _preco;
+            set
+            {
+                _preco = value;
+                Alterado = true;
+            }
+        }
+
+        public string cTipoEntrega
+        {
+            get => _tipoEntrega;
+            set
+            {
+                _tipoEntrega = value;
+                Alterado = true;
+            }
+        }
+
+        public int ObterIDObjeto() => IdObjeto;
+
+        public double ObterValorTotal() => Math.Round(_quantidade * _preco, 2);
+
+        /// <summary>Made to order: the stand-in keeps no stock, so no item is.</summary>
+        public int ObterEncomenda() => 0;
+
+        internal object Dados() => new
+        {
+            Identificador = IdObjeto,
+            Codigo = CodigoProduto,
+            CodigoProduto,
+            DescricaoProduto = Descricao,
+            Produto = new { Codigo = CodigoProduto, Descricao },
+            Unidade,
+            Quantidade = _quantidade,
+            PrecoProduto = _preco,
+            ValorTotal = ObterValorTotal(),
+            Peso = Math.Round(PesoUnitario * _quantidade, 3),
+            Classe = "ItemPedidoVenda",
+            OrdemItem = Ordem,
+            CodigoTipoEntrega = _tipoEntrega,
+            Ambiente
+        };
+    }
+}

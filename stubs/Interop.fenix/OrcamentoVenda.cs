@@ -1,0 +1,222 @@
+// Stand-in for fenix.OrcamentoVenda, the Fenix COM library's sales quotation: keeps what the program hands it, answers in JSON.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Newtonsoft.Json;
+
+namespace fenix
+{
+    public class OrcamentoVenda : ClasseNegocio
+    {
+        private static int _ultimoIdObjeto;
+
+        private readonly Dictionary<Type, ClasseNegocio> _partes = new Dictionary<Type, ClasseNegocio>();
+        private Dictionary<string, object> _cliente;
+
+        /// <summary>The identifier the component gives each object it makes in this process.</summary>
+        internal static int NovoIdObjeto() => Interlocked.Increment(ref _ultimoIdObjeto);
+
+        public int IdObjeto { get; } = NovoIdObjeto();
+
+        /// <summary>The quotation's number, given when it is saved; 0 before.</summary>
+        public int Numero { get; private set; }
+
+        /// <summary>The situation's stored code: a quotation being made only quotes and reserves no stock ("A").</summary>
+        public string cSituacaoOrcamento { get; set; } = "A";
+
+        /// <summary>Opened to be read only: it is not saved.</summary>
+        public bool SomenteLeitura { get; private set; }
+
+        /// <summary>How many times it was saved.</summary>
+        public int SequencialAlteracao { get; private set; }
+
+        public double nPrazoMedio { get; set; }
+
+        public string cTipoOrcamento { get; set; }
+        public string cObservacaoOrcamento { get; set; }
+        public string cObservacaoNF { get; set; }
+        public bool lUsaObservacaoTextoLivreNF { get; set; }
+        public string cNumeroPedidoCompraDoCliente { get; set; }
+        public DateTime? dValidade { get; set; }
+
+        /// <summary>What the goods are bought for (the sale's purpose code).</summary>
+        public string Finalidade { get; private set; }
+
+        public VendedorOrcamento oVendedor => Parte<VendedorOrcamento>();
+        public FilialOrcamentoVenda oFilial => Parte<FilialOrcamentoVenda>();
+        public AreaVendaOrcamentoVenda oAreaVenda => Parte<AreaVendaOrcamentoVenda>();
+        public ItensOrcamentoVenda oItens => Parte<ItensOrcamentoVenda>();
+        public ParcelamentoOrcamentoVenda oParcelamento => Parte<ParcelamentoOrcamentoVenda>();
+        public ProfissionaisOrcamentoVenda oProfissional => Parte<ProfissionaisOrcamentoVenda>();
+        public ClienteAutorizadoOrcamentoVenda oClienteAutorizado => Parte<ClienteAutorizadoOrcamentoVenda>();
+        public EnderecoOrcamentoVenda oEndereco => Parte<EnderecoOrcamentoVenda>();
+        public TransportadoraOrcamentoVenda oTransportadora => Parte<TransportadoraOrcamentoVenda>();
+        public TransportadoraRedespachoOrcamentoVenda oTransportadoraRedespacho => Parte<TransportadoraRedespachoOrcamentoVenda>();
+        public FreteOrcamentoVenda oFrete => Parte<FreteOrcamentoVenda>();
+        public TipoOperacaoOrcamentoVenda oTpo => Parte<TipoOperacaoOrcamentoVenda>();
+
+        public bool DefinirFinalidade(string finalidade)
+        {
+            Finalidade = finalidade;
+            return true;
+        }
+
+        public string ObterFinalidade() => Finalidade;
+
+        /// <summary>The deposit the goods leave from: a sales quotation's leave its branch's, it names none of its own.</summary>
+        public string ObterDepositoOrigem() => null;
+
+        /// <summary>Whether someone the customer authorised buys on the quotation.</summary>
+        public bool VerificarVendaComAutorizado() => oClienteAutorizado.Nome != null;
+
+        public ClienteOrcamentoVenda oCliente => Parte<ClienteOrcamentoVenda>();
+
+        /// <summary>Takes the customer of that code (true); an unknown one is refused in Log.</summary>
+        public bool DefinirCliente(int codigo, string senha, string senhaVendedorRelacionado)
+        {
+            if (oCliente.Definir(codigo)) return true;
+            Log = oCliente.Log;
+            return false;
+        }
+
+        /// <summary>The customer as the program's Cliente reads it; empty while there is none.</summary>
+        public string ObterCliente() => oCliente.Dados == null ? "" : BancoFenix.Objeto(oCliente.Dados).ToString(Formatting.None);
+
+        /// <summary>The customer's addresses (ENDERECO), the delivery one marked, as the program's EnderecoOrcamento reads them.</summary>
+        public string ObterListaEndereco(EnderecoOrcamentoVenda entrega) =>
+            BancoFenix.Json(BancoFenix.Ler(StringConexao,
+                "select oid as \"Codigo\", rua as \"Logradouro\", numero as \"Numero\", complemento as \"Complemento\", bairro as \"Bairro\", " +
+                "cep as \"Cep\", referencia as \"Referencia\", rcidade as oidcidade, oid = @p1 as \"SelecionadoEntrega\" from endereco where ritem = @p0 order by oid",
+                oCliente.Codigo, entrega.Codigo));
+
+        /// <summary>The quotation as the program's Orcamento reads it.</summary>
+        public string ObterOrcamento() => Json(new
+        {
+            IdObjeto,
+            Numero,
+            Situacao = cSituacaoOrcamento,
+            SomenteLeitura,
+            SequencialAlteracao,
+            TipoOrcamento = 0,
+            CodigoFormaPagamento = oParcelamento.oFormaDePagamento.Codigo,
+            CodigoTipoDocumento = oParcelamento.oTipoDeDocumento.Codigo,
+            UtilizaPlanoPagamento = oParcelamento.lUsarPlanoDePagamento,
+            ObservacaoOrcamento = cObservacaoOrcamento,
+            ObservacaoNF = cObservacaoNF,
+            UsarObservacaoTextoLivreNF = lUsaObservacaoTextoLivreNF,
+            PedidoCompraCliente = cNumeroPedidoCompraDoCliente,
+            FinalidadeVenda = Finalidade,
+            DataValidade = dValidade,
+            TPO = new { oTpo.Oid, oTpo.Codigo, oTpo.Nome, oTpo.HierarquiaMascara, oTpo.HierarquiaNumero },
+            Vendedor = oVendedor.Codigo == null ? null : new { oVendedor.Codigo, oVendedor.Nome },
+            Filial = oFilial.Oid == 0 ? null : new { oFilial.Oid, filial = oFilial.Codigo, oFilial.Nome, Identificador = oFilial.Cnpj }
+        });
+
+        /// <summary>
+        /// Stores the quotation in the program's tables (true): a new one takes its number. A quotation opened to be read
+        /// only, or one without items, is refused for the user (false).
+        /// </summary>
+        public bool Gravar(int sequencialAlteracao)
+        {
+            if (SomenteLeitura)
+                LogUsuario = $"O orçamento {Numero} foi aberto somente para leitura.";
+            else if (oItens.Itens.Count == 0)
+                LogUsuario = "O orçamento não tem itens.";
+            else
+            {
+                Numero = GravacaoOrcamentoVenda.Gravar(StringConexao, this);
+                SequencialAlteracao++;
+                return true;
+            }
+            return false;
+        }
+
+        public int ObterNumeroPedido() => Numero;
+
+        public int ObterSequencialAlteracao() => SequencialAlteracao;
+
+        /// <summary>The situation's description: the stand-in keeps only its code.</summary>
+        public string ObterDescricaoSituacao() => null;
+
+        /// <summary>Whether saving issues a DAV (the fiscal printer's sale document): the stand-in issues none.</summary>
+        public bool VerificarSeUtilizaDav() => false;
+
+        public string ObterNumeroDav() => null;
+
+        /// <summary>Lets go of the quotation: the object is empty again, ready for another one.</summary>
+        public bool LimparPropriedades()
+        {
+            _partes.Clear();
+            Numero = 0;
+            cSituacaoOrcamento = "A";
+            SomenteLeitura = false;
+            SequencialAlteracao = 0;
+            nPrazoMedio = 0;
+            cTipoOrcamento = cObservacaoOrcamento = cObservacaoNF = cNumeroPedidoCompraDoCliente = Finalidade = null;
+            lUsaObservacaoTextoLivreNF = false;
+            dValidade = null;
+            return true;
+        }
+
+        /// <summary>The type of the stored quotation of that number: this class makes sales quotations (0).</summary>
+        public int ObterTipoOrcamento(int numero) => 0;
+
+        /// <summary>
+        /// Opens the stored quotation of that number (true): its seller, branch, customer, payment form and items as the
+        /// program's tables hold them. An unknown number is refused in Log.
+        /// </summary>
+        public bool Abrir(int numero, bool somenteLeitura)
+        {
+            var pedido = BancoFenix.Ler(StringConexao,
+                "select numped, sitven, codclie, codvend, filial, rformadepagar, obs, tpo, dtvalidade from pediclicad where numped = @p0", numero).FirstOrDefault();
+            if (pedido == null)
+            {
+                Log = $"Orçamento {numero} não encontrado.";
+                return false;
+            }
+            LimparPropriedades();
+            if (pedido["codvend"] is string vendedor) oVendedor.DefinirValor(vendedor);
+            if (pedido["filial"] is string filial) oFilial.DefinirPorCodigo(filial);
+            if (pedido["codclie"] != null) oCliente.Definir(Convert.ToInt32(pedido["codclie"]));
+            if (pedido["tpo"] is string tpo) oTpo.DefinirPorHierarquia(tpo);
+            if (Convert.ToInt32(pedido["rformadepagar"] ?? 0) > 0) oParcelamento.oFormaDePagamento.DefinirValor(Convert.ToInt32(pedido["rformadepagar"]));
+            foreach (var item in BancoFenix.Ler(StringConexao, "select codpro, quant, preco from itemclicad where numped = @p0 order by item", numero))
+                oItens.Abrir((string)item["codpro"], Convert.ToDouble(item["quant"] ?? 0d), Convert.ToDouble(item["preco"] ?? 0d));
+            Numero = numero;
+            cSituacaoOrcamento = (string)pedido["sitven"];
+            cObservacaoOrcamento = (string)pedido["obs"];
+            dValidade = (DateTime?)pedido["dtvalidade"];
+            SomenteLeitura = somenteLeitura;
+            return true;
+        }
+
+        /// <summary>The totals of the items: each item's quantity times its price.</summary>
+        public string ObterTotais()
+        {
+            var mercadorias = ValorTotal;
+            return Json(new { ValorTotalMercadorias = mercadorias, SubTotal = mercadorias, ValorTotal = mercadorias });
+        }
+
+        internal double ValorTotal => oItens.Itens.Sum(i => i.ObterValorTotal());
+
+        /// <summary>The part of this quotation of that class, made on first use, reading the same database in the same session.</summary>
+        private T Parte<T>() where T : ClasseNegocio
+        {
+            if (!_partes.TryGetValue(typeof(T), out var parte))
+                _partes[typeof(T)] = parte = Ligar((T)Activator.CreateInstance(typeof(T), this));
+            return (T)parte;
+        }
+
+        /// <summary>An object of this quotation, reading the same database in the same session.</summary>
+        internal T Ligar<T>(T objeto) where T : ClasseNegocio
+        {
+            objeto.DefinirStringConexao(StringConexao);
+            objeto.Inicializar(IdSessao);
+            return objeto;
+        }
+
+        internal static string Json(object valor) =>
+            JsonConvert.SerializeObject(valor, new JsonSerializerSettings { DateFormatString = "dd/MM/yyyy" });
+    }
+}

@@ -1,0 +1,182 @@
+// Stand-in for the Fenix COM library's people of a sales quotation (OrcamentoVenda.oVendedor, .oFilial, .oAreaVenda, .oClienteAutorizado, .oProfissional).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace fenix
+{
+    /// <summary>The quotation's seller, read from VENDEDOCAD; the quotation takes the seller's branch.</summary>
+    public class VendedorOrcamento : ClasseNegocio
+    {
+        private readonly OrcamentoVenda _orcamento;
+
+        public VendedorOrcamento(OrcamentoVenda orcamento) => _orcamento = orcamento;
+
+        public string Codigo { get; private set; }
+        public string Nome { get; private set; }
+        internal int OidAreaVenda { get; private set; }
+
+        /// <summary>Takes the seller of that code (true); an unknown one is refused in Log.</summary>
+        public bool DefinirValor(string codigo)
+        {
+            var vendedor = BancoFenix.Ler(StringConexao, "select codvend, nome, filial, areavend from vendedocad where codvend = @p0", codigo)
+                .FirstOrDefault();
+            if (vendedor == null)
+            {
+                Log = $"Vendedor {codigo} não cadastrado.";
+                return false;
+            }
+            Codigo = (string)vendedor["codvend"];
+            Nome = (string)vendedor["nome"];
+            OidAreaVenda = Convert.ToInt32(vendedor["areavend"] ?? 0);
+            if (vendedor["filial"] is string filial)
+                _orcamento.oFilial.DefinirPorCodigo(filial);
+            return true;
+        }
+
+        /// <summary>The quotation's sellers as the program's Vendedor reads them; empty while it has none.</summary>
+        public new string BuscarLista() => Codigo == null ? "" : OrcamentoVenda.Json(new[] { new { Codigo, Nome } });
+    }
+
+    /// <summary>The quotation's branch, read from FILIALCAD.</summary>
+    public class FilialOrcamentoVenda : ClasseNegocio
+    {
+        public FilialOrcamentoVenda(OrcamentoVenda orcamento)
+        {
+        }
+
+        public int Oid { get; private set; }
+        public string Codigo { get; private set; }
+        public string Nome { get; private set; }
+        public string Cnpj { get; private set; }
+
+        public int ObterOID() => Oid;
+
+        /// <summary>Takes the branch of that oid (true); an unknown one is refused in Log.</summary>
+        public bool DefinirValor(int oid) => Definir("oid", oid);
+
+        internal bool DefinirPorCodigo(string codigo) => Definir("filial", codigo);
+
+        private bool Definir(string coluna, object valor)
+        {
+            var filial = BancoFenix.Ler(StringConexao, $"select oid, filial, nome, cgc from filialcad where {coluna} = @p0", valor).FirstOrDefault();
+            if (filial == null)
+            {
+                Log = $"Filial {valor} não cadastrada.";
+                return false;
+            }
+            Oid = Convert.ToInt32(filial["oid"]);
+            Codigo = (string)filial["filial"];
+            Nome = (string)filial["nome"];
+            Cnpj = (string)filial["cgc"];
+            return true;
+        }
+    }
+
+    /// <summary>The quotation's customer, read from CLIENTE_R.</summary>
+    public class ClienteOrcamentoVenda : ClasseNegocio
+    {
+        public ClienteOrcamentoVenda(OrcamentoVenda orcamento)
+        {
+        }
+
+        /// <summary>The customer's row, by the names of the program's Cliente; null while the quotation has none.</summary>
+        internal Dictionary<string, object> Dados { get; private set; }
+
+        internal int Codigo => Dados == null ? 0 : Convert.ToInt32(Dados["Codigo"]);
+
+        internal bool Definir(int codigo)
+        {
+            var cliente = BancoFenix.Ler(StringConexao,
+                "select oid as \"Codigo\", nome as \"Nome\", razaosocial as \"RazaoSocial\", identificador as \"CpfCnpj\", cid as \"CodigoTipoPessoa\" " +
+                "from cliente_r where oid = @p0", codigo).FirstOrDefault();
+            if (cliente == null)
+            {
+                Log = $"Cliente {codigo} não cadastrado.";
+                return false;
+            }
+            Dados = cliente;
+            return true;
+        }
+    }
+
+    /// <summary>The quotation's kind of operation (TPO_R), which the order keeps by its hierarchy number.</summary>
+    public class TipoOperacaoOrcamentoVenda : ClasseNegocio
+    {
+        public TipoOperacaoOrcamentoVenda(OrcamentoVenda orcamento)
+        {
+        }
+
+        public int Oid { get; private set; }
+        public string Codigo { get; private set; }
+        public string Nome { get; private set; }
+        public string HierarquiaMascara { get; private set; }
+        public string HierarquiaNumero { get; private set; }
+
+        public int ObterOID() => Oid;
+
+        public string ObterCodigo() => Codigo;
+
+        public string ObterNome() => Nome;
+
+        public string ObterHierarquiaMascara() => HierarquiaMascara;
+
+        public string ObterHierarquiaNumero() => HierarquiaNumero;
+
+        /// <summary>Takes the operation of that oid (true); an unknown one is refused in Log.</summary>
+        public bool DefinirValor(double oid) => Definir("oid", Convert.ToInt32(oid));
+
+        internal bool DefinirPorHierarquia(string hierarquiaNumero) => Definir("hierarquianumero", hierarquiaNumero);
+
+        private bool Definir(string coluna, object valor)
+        {
+            var tpo = BancoFenix.Ler(StringConexao, $"select oid, codigo, nome, hierarquiamascara, hierarquianumero from tpo_r where {coluna} = @p0", valor).FirstOrDefault();
+            if (tpo == null)
+            {
+                Log = $"Tipo de operação {valor} não cadastrado.";
+                return false;
+            }
+            Oid = Convert.ToInt32(tpo["oid"]);
+            Codigo = tpo["codigo"]?.ToString();
+            Nome = (string)tpo["nome"];
+            HierarquiaMascara = (string)tpo["hierarquiamascara"];
+            HierarquiaNumero = (string)tpo["hierarquianumero"];
+            return true;
+        }
+    }
+
+    /// <summary>The quotation's sale area: its seller's (VENDEDOCAD.AREAVEND).</summary>
+    public class AreaVendaOrcamentoVenda : ClasseNegocio
+    {
+        private readonly OrcamentoVenda _orcamento;
+
+        public AreaVendaOrcamentoVenda(OrcamentoVenda orcamento) => _orcamento = orcamento;
+
+        public int ObterOID() => _orcamento.oVendedor.OidAreaVenda;
+    }
+
+    /// <summary>The person the customer authorised to buy on the quotation; none until one is defined.</summary>
+    public class ClienteAutorizadoOrcamentoVenda : ClasseNegocio
+    {
+        public ClienteAutorizadoOrcamentoVenda(OrcamentoVenda orcamento)
+        {
+        }
+
+        public string Nome { get; private set; }
+        public string Observacao { get; private set; }
+
+        public string ObterNome() => Nome;
+
+        public string ObterObservacao() => Observacao;
+    }
+
+    /// <summary>The professionals (architects, fitters ...) named on the quotation; none until some are added.</summary>
+    public class ProfissionaisOrcamentoVenda : ClasseNegocio
+    {
+        public ProfissionaisOrcamentoVenda(OrcamentoVenda orcamento)
+        {
+        }
+
+        public new string BuscarLista() => "";
+    }
+}
