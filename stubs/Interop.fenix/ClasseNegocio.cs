@@ -19,32 +19,57 @@ namespace fenix
         public string LogAviso { get; protected set; }
         public string Log { get; protected set; }
 
-        /// <summary>The component's exception object: the stand-in reports through the logs only.</summary>
-        public object oExcecao => null;
+        /// <summary>The exception of the last call the object refused (Recusar), until LimparLogErro.</summary>
+        public ExcecaoFenix oExcecao { get; private set; }
 
         public int nTamanhoDaPagina { get; set; }
         public int nNumeroDaPagina { get; set; }
 
         public EnumFenix oEnum { get; } = new EnumFenix();
 
-        public void Inicializar(int idSessao) => IdSessao = idSessao;
+        // The methods answer a value, as the component's do: the program calls them inside lambdas that return one.
 
-        public void DefinirStringConexao(string stringConexao) => StringConexao = stringConexao;
+        public object Inicializar(int idSessao) => IdSessao = idSessao;
+
+        public object DefinirStringConexao(string stringConexao) => StringConexao = stringConexao;
 
         /// <summary>Only JSON (also the default, when no type is given) is answered.</summary>
-        public void DefinirTipoRetornoDados(string tipo)
+        public object DefinirTipoRetornoDados(string tipo)
         {
             if (!string.IsNullOrEmpty(tipo) && !string.Equals(tipo, "JSON", StringComparison.OrdinalIgnoreCase))
                 Log = "Tipo de retorno de dados não suportado: " + tipo;
             else
                 TipoRetornoDados = tipo;
+            return null;
         }
 
-        public void LimparLogErro() => LogUsuario = LogAviso = Log = null;
+        public object LimparLogErro()
+        {
+            oExcecao = null;
+            return LogUsuario = LogAviso = Log = null;
+        }
 
-        public void LimparFiltro() => Filtros.Clear();
+        /// <summary>
+        /// Refuses the call as the component does: its exception object of the kind given (4000-5000 a message for the
+        /// user, 501 a wrong password, 6000-7000 an error), to be thrown.
+        /// </summary>
+        protected Exception Recusar(double tipo, string mensagem, [System.Runtime.CompilerServices.CallerMemberName] string metodo = null)
+        {
+            oExcecao = new ExcecaoFenix { nTipoExcecao = tipo, cMensagem = mensagem, cMetodo = GetType().Name + "." + metodo };
+            return new InvalidOperationException(mensagem);
+        }
 
-        public void AdicionarFiltro(string filtro, object valor) => Filtros.Add(new KeyValuePair<string, object>(filtro, valor));
+        public object LimparFiltro()
+        {
+            Filtros.Clear();
+            return null;
+        }
+
+        public object AdicionarFiltro(string filtro, object valor)
+        {
+            Filtros.Add(new KeyValuePair<string, object>(filtro, valor));
+            return null;
+        }
 
         /// <summary>
         /// The class's list: its query (ConsultaLista) with the condition of each filter added, one page of it
@@ -74,6 +99,9 @@ namespace fenix
 
         protected virtual string OrdemLista => "1";
 
+        /// <summary>All the rows of the query as a JSON array (empty array when none), for the calls read whole.</summary>
+        protected string LerLista(string consulta, params object[] valores) => BancoFenix.Json(BancoFenix.Ler(StringConexao, consulta, valores));
+
         /// <summary>The first row of the query as a JSON object; empty when there is none.</summary>
         protected string LerObjeto(string consulta, params object[] valores)
         {
@@ -92,6 +120,17 @@ namespace fenix
             var linhas = BancoFenix.Ler(StringConexao, $"select q.*, count(*) over () as \"RowsCount\" from ({consulta}) q{onde} order by {ordem}{pagina}", valores);
             return linhas.Count == 0 ? "" : BancoFenix.Json(linhas);
         }
+    }
+
+    /// <summary>The component's exception object, as the program reads it.</summary>
+    public class ExcecaoFenix
+    {
+        public double nTipoExcecao { get; set; }
+        public string cMensagem { get; set; }
+        public string cListaChamadas { get; set; }
+        public double nNumeroLinha { get; set; }
+        public string cComando { get; set; }
+        public string cMetodo { get; set; }
     }
 
     /// <summary>
