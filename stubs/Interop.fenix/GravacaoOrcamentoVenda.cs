@@ -20,13 +20,15 @@ namespace fenix
                 using (var transacao = conexao.BeginTransaction())
                 {
                     var numero = orcamento.Numero;
+                    var cliente = orcamento.oCliente.nOid == 0 ? null
+                        : BancoFenix.Ler(stringConexao, "select nome, identificador from cliente_r where oid = @p0", orcamento.oCliente.nOid).FirstOrDefault();
                     var pedido = new Dictionary<string, object>
                     {
                         ["valped"] = orcamento.ValorTotal,
                         ["sitven"] = orcamento.cSituacaoOrcamento,
-                        ["codclie"] = orcamento.oCliente.Codigo == 0 ? (object)null : orcamento.oCliente.Codigo,
-                        ["razaocli"] = orcamento.oCliente.Dados?["Nome"],
-                        ["cgccli"] = orcamento.oCliente.Dados?["CpfCnpj"],
+                        ["codclie"] = cliente == null ? (object)null : orcamento.oCliente.nOid,
+                        ["razaocli"] = cliente?["nome"],
+                        ["cgccli"] = cliente?["identificador"],
                         ["codvend"] = orcamento.oVendedor.Codigo,
                         ["filial"] = orcamento.oFilial.Codigo,
                         ["filialvend"] = orcamento.oFilial.Codigo,

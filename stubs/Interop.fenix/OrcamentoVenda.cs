@@ -12,7 +12,7 @@ namespace fenix
         private static int _ultimoIdObjeto;
 
         private readonly Dictionary<Type, ClasseNegocio> _partes = new Dictionary<Type, ClasseNegocio>();
-        private Dictionary<string, object> _cliente;
+        private Cliente _cliente;
 
         /// <summary>The identifier the component gives each object it makes in this process.</summary>
         internal static int NovoIdObjeto() => Interlocked.Increment(ref _ultimoIdObjeto);
@@ -70,25 +70,30 @@ namespace fenix
         /// <summary>Whether someone the customer authorised buys on the quotation.</summary>
         public bool VerificarVendaComAutorizado() => oClienteAutorizado.Nome != null;
 
-        public ClienteOrcamentoVenda oCliente => Parte<ClienteOrcamentoVenda>();
+        /// <summary>The quotation's customer: the component's customer class, on the customer chosen (0 while none is).</summary>
+        public Cliente oCliente => _cliente ?? (_cliente = Ligar(new Cliente()));
 
-        /// <summary>Takes the customer of that code (true); an unknown one is refused in Log.</summary>
+        /// <summary>Takes the customer of that code (CLIENTE_R) (true); an unknown one is refused in Log.</summary>
         public bool DefinirCliente(int codigo, string senha, string senhaVendedorRelacionado)
         {
-            if (oCliente.Definir(codigo)) return true;
-            Log = oCliente.Log;
-            return false;
+            if (BancoFenix.Valor(StringConexao, "select oid from cliente_r where oid = @p0", codigo) == null)
+            {
+                Log = $"Cliente {codigo} não cadastrado.";
+                return false;
+            }
+            oCliente.DefinirValor(codigo);
+            return true;
         }
 
         /// <summary>The customer as the program's Cliente reads it; empty while there is none.</summary>
-        public string ObterCliente() => oCliente.Dados == null ? "" : BancoFenix.Objeto(oCliente.Dados).ToString(Formatting.None);
+        public string ObterCliente() => oCliente.nOid == 0 ? "" : oCliente.ObterCliente();
 
         /// <summary>The customer's addresses (ENDERECO), the delivery one marked, as the program's EnderecoOrcamento reads them.</summary>
         public string ObterListaEndereco(EnderecoOrcamentoVenda entrega) =>
             BancoFenix.Json(BancoFenix.Ler(StringConexao,
                 "select oid as \"Codigo\", rua as \"Logradouro\", numero as \"Numero\", complemento as \"Complemento\", bairro as \"Bairro\", " +
                 "cep as \"Cep\", referencia as \"Referencia\", rcidade as oidcidade, oid = @p1 as \"SelecionadoEntrega\" from endereco where ritem = @p0 order by oid",
-                oCliente.Codigo, entrega.Codigo));
+                oCliente.nOid, entrega.Codigo));
 
         /// <summary>The quotation as the program's Orcamento reads it.</summary>
         public string ObterOrcamento() => Json(new
@@ -148,6 +153,7 @@ namespace fenix
         public bool LimparPropriedades()
         {
             _partes.Clear();
+            _cliente = null;
             Numero = 0;
             cSituacaoOrcamento = "A";
             SomenteLeitura = false;
@@ -178,7 +184,7 @@ namespace fenix
             LimparPropriedades();
             if (pedido["codvend"] is string vendedor) oVendedor.DefinirValor(vendedor);
             if (pedido["filial"] is string filial) oFilial.DefinirPorCodigo(filial);
-            if (pedido["codclie"] != null) oCliente.Definir(Convert.ToInt32(pedido["codclie"]));
+            if (pedido["codclie"] != null) DefinirCliente(Convert.ToInt32(pedido["codclie"]), null, null);
             if (pedido["tpo"] is string tpo) oTpo.DefinirPorHierarquia(tpo);
             if (Convert.ToInt32(pedido["rformadepagar"] ?? 0) > 0) oParcelamento.oFormaDePagamento.DefinirValor(Convert.ToInt32(pedido["rformadepagar"]));
             foreach (var item in BancoFenix.Ler(StringConexao, "select codpro, quant, preco from itemclicad where numped = @p0 order by item", numero))

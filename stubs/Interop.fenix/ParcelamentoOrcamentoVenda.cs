@@ -53,7 +53,7 @@ namespace fenix
             var plano = oControlePlanodePagamento.oPlanoDePagamento;
             return OrcamentoVenda.Json(new
             {
-                CodigoPlanoPagamento = lUsarPlanoDePagamento && plano.Codigo > 0 ? plano.Codigo : (int?)null,
+                CodigoPlanoPagamento = lUsarPlanoDePagamento ? plano.Codigo : 0,
                 DescricaoPlanoPagamento = lUsarPlanoDePagamento ? plano.Nome : null,
                 ComEntrada = oControlePlanodePagamento.lTemEntrada,
                 ValorEntrada = oControlePlanodePagamento.nValorParcelaEntrada
@@ -61,8 +61,8 @@ namespace fenix
         }
     }
 
-    /// <summary>The quotation's payment form, read from FORMADEPAGAR_R.</summary>
-    public class FormaPagamentoOrcamentoVenda : ClasseNegocio
+    /// <summary>The quotation's payment form, one of those of the component's payment form class (FORMADEPAGAR_R).</summary>
+    public class FormaPagamentoOrcamentoVenda : FormaDePagamento
     {
         public int Codigo { get; private set; }
         public string Nome { get; private set; }
@@ -90,8 +90,6 @@ namespace fenix
 
         /// <summary>The quotation's payment form as the program's FormaPagamento reads it; empty while it has none.</summary>
         public string Ler() => Codigo == 0 ? "" : OrcamentoVenda.Json(new[] { new { oid = Codigo, nome = Nome } });
-
-        protected override string ConsultaLista => "select oid, nome from formadepagar_r";
     }
 
     /// <summary>The quotation's document type (TIPODEDOCUMENTO, named in CATEGORIA_R).</summary>

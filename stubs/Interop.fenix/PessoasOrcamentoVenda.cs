@@ -1,6 +1,5 @@
 // Stand-in for the Fenix COM library's people of a sales quotation (OrcamentoVenda.oVendedor, .oFilial, .oAreaVenda, .oClienteAutorizado, .oProfissional).
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace fenix
@@ -69,33 +68,6 @@ namespace fenix
             Codigo = (string)filial["filial"];
             Nome = (string)filial["nome"];
             Cnpj = (string)filial["cgc"];
-            return true;
-        }
-    }
-
-    /// <summary>The quotation's customer, read from CLIENTE_R.</summary>
-    public class ClienteOrcamentoVenda : ClasseNegocio
-    {
-        public ClienteOrcamentoVenda(OrcamentoVenda orcamento)
-        {
-        }
-
-        /// <summary>The customer's row, by the names of the program's Cliente; null while the quotation has none.</summary>
-        internal Dictionary<string, object> Dados { get; private set; }
-
-        internal int Codigo => Dados == null ? 0 : Convert.ToInt32(Dados["Codigo"]);
-
-        internal bool Definir(int codigo)
-        {
-            var cliente = BancoFenix.Ler(StringConexao,
-                "select oid as \"Codigo\", nome as \"Nome\", razaosocial as \"RazaoSocial\", identificador as \"CpfCnpj\", cid as \"CodigoTipoPessoa\" " +
-                "from cliente_r where oid = @p0", codigo).FirstOrDefault();
-            if (cliente == null)
-            {
-                Log = $"Cliente {codigo} não cadastrado.";
-                return false;
-            }
-            Dados = cliente;
             return true;
         }
     }

@@ -54,10 +54,8 @@ namespace GalraRo.Tests.HostServicos
 
         /// <summary>The value of one of the parameters for one item (a customer, a branch ...).</summary>
         public static void Parametro(HostFixture banco, string nome, int item, string valor) =>
-            banco.Inserir("aditivo", "oid, rdefinicao, ritem, svalor",
-                Convert.ToInt32(banco.Executar("select coalesce(max(oid), 0) + 1 from aditivo")),
-                Convert.ToInt32(banco.Executar("select d.oid from dadoadicional d join categoria_r c on c.oid = d.rtipo where c.nomeinterno = @p0", nome)),
-                item, valor);
+            banco.Executar("insert into aditivo (oid, rdefinicao, ritem, svalor, codigopessoa) " +
+                           "select 16500 + @p1, oid, @p1, @p2, '0' from categoria_r where nomeinterno = @p0", nome, item, valor);
 
         /// <summary>A call on the quotation of that identifier (a closure cannot cross to the client's domain, this can).</summary>
         public static string Chamar<T>(string identificador, Func<string, T, string> chamada) =>
@@ -76,14 +74,8 @@ namespace GalraRo.Tests.HostServicos
             banco.Inserir("formadepagar_r", "oid, nome", FormaPagamento, "A vista 16");
             banco.Inserir("tpo_r", "oid, codigo, nome, hierarquiamascara, hierarquianumero", TipoOperacao, "516", "Venda 16", "5.1.6", "516");
 
-            // A general parameter (category under 2023, "Gerais", a descendant of 2020) with its value for item 1.
-            banco.Inserir("descendencia", "oid, rsuper, rsub", 1690, 2020, 2023);
             for (var i = 0; i < Parametros.Length; i++)
-            {
-                banco.Inserir("categoria_r", "oid, nome, nomeinterno, rsuper", 16000 + i, Parametros[i], Parametros[i], 2023);
-                banco.Inserir("dadoadicional", "oid, rtipo", 16100 + i, 16000 + i);
-                banco.Inserir("aditivo", "oid, rdefinicao, ritem, svalor", 16200 + i, 16100 + i, 1, Parametros[i].StartsWith("CHAVE_") ? "C" : "N");
-            }
+                banco.InserirParametro(16000 + i, Parametros[i], Parametros[i].StartsWith("CHAVE_") ? "C" : "N");
         }
 
         [Serializable]

@@ -48,13 +48,13 @@ namespace GalraRo.Tests.HostServicos
             var identificador = OrcamentoNoHost.Iniciar(_banco);
 
             Assert.StartsWith("orcamento#", identificador);
-            Assert.Equal("V16 Vera 16, F16 Loja 16 16000000000116, 0", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            Assert.Equal("V16 Vera 16, F16 F16-Loja 16 16000000000116, 0", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
             {
                 var orcamento = s.ObterOrcamento(id);
                 return $"{orcamento.Vendedor.Codigo} {orcamento.Vendedor.Nome}, {orcamento.CodigoFilialOrcamento} {orcamento.FilialOrcamento} {orcamento.CnpjFilial}, {orcamento.Numero}";
             }));
-            Assert.Equal("Exception: Vendedor V99 não cadastrado.",
-                HostFixture.Chamar<IOrcamentoService>(s => s.IniciarOrcamento(OrcamentoNoHost.Filial, "V99", TiposOrcamento.Venda).IdentificadorOrcamento));
+            Assert.Equal("ServiceLayerException: Vendedor V99 não cadastrado.",
+                HostFixture.Chamar<IOrcamentoService>(s => s.IniciarOrcamento(OrcamentoNoHost.Filial, "V99", TiposOrcamento.Venda).IdentificadorOrcamento).TrimEnd());
         }
 
         [Fact]
@@ -79,7 +79,7 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("P16A:4x2.5,P16B:2x1.25 = 12.5", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
                 ItensETotal(s.AdicionarItens(id, Itens((OrcamentoNoHost.Parafuso, 4), (OrcamentoNoHost.Porca, 2))))));
             Assert.Equal("ServiceLayerException: Produto X16 não cadastrado.", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
-                ItensETotal(s.AdicionarItens(id, Itens(("X16", 1))))));
+                ItensETotal(s.AdicionarItens(id, Itens(("X16", 1))))).TrimEnd());
         }
 
         [Fact]
