@@ -43,8 +43,9 @@ namespace fenix
         }
 
         /// <summary>
-        /// Adds the products of the list "code;quantity;delivery type|..." (ambiente names where they go); the refusals of
-        /// the unknown ones gather in Log; true when all were added.
+        /// Adds the products of the list "code;quantity;delivery type|..." (ambiente names where they go); a quantity not
+        /// above zero leaves the item's 1, as the program's own single add does. The refusals of the unknown products
+        /// gather in Log; true when all were added.
         /// </summary>
         public bool AdicionarVarios(string produtos, string ambiente)
         {

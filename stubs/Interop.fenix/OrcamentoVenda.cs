@@ -64,7 +64,7 @@ namespace fenix
 
         public string ObterFinalidade() => Finalidade;
 
-        /// <summary>The deposit the goods leave from: a sales quotation's leave its branch's, it names none of its own.</summary>
+        /// <summary>The deposit the goods leave from: a sales quotation names none (they leave from its branch's).</summary>
         public string ObterDepositoOrigem() => null;
 
         /// <summary>Whether someone the customer authorised buys on the quotation.</summary>
