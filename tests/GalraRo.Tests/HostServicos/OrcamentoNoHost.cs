@@ -74,8 +74,10 @@ namespace GalraRo.Tests.HostServicos
             banco.Inserir("formadepagar_r", "oid, nome", FormaPagamento, "A vista 16");
             banco.Inserir("tpo_r", "oid, codigo, nome, hierarquiamascara, hierarquianumero", TipoOperacao, "516", "Venda 16", "5.1.6", "516");
 
+            // A parameter another test put in already is left as it is: two of one name make its reading fail.
             for (var i = 0; i < Parametros.Length; i++)
-                banco.InserirParametro(16000 + i, Parametros[i], Parametros[i].StartsWith("CHAVE_") ? "C" : "N");
+                if (Convert.ToInt32(banco.Executar("select count(*) from categoria_r where nomeinterno = @p0", Parametros[i])) == 0)
+                    banco.InserirParametro(16000 + i, Parametros[i], Parametros[i].StartsWith("CHAVE_") ? "C" : "N");
         }
 
         [Serializable]
