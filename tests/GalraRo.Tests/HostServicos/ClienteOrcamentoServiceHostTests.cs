@@ -1,9 +1,14 @@
+using System;
+using System.Linq;
+using GalraRo.Core.Exceptions;
+using GalraRo.Venda.Contratos.Orcamento;
 using GalraRo.Venda.Servicos;
 using Xunit;
 
 namespace GalraRo.Tests.HostServicos
 {
-    // The customer of a quotation of the Fenix stand-in, read from CLIENTE_R when the quotation takes it.
+    // The customer of a quotation of the Fenix stand-in, read from CLIENTE_R when the quotation takes it, and the
+    // customer's open quotations among those saved (PEDICLICAD).
     [Collection(nameof(HostCollection))]
     public class ClienteOrcamentoServiceHostTests
     {
@@ -25,6 +30,39 @@ namespace GalraRo.Tests.HostServicos
             {
                 var cliente = s.ObterClienteOrcamento(id);
                 return $"{cliente.Codigo} {cliente.Nome} {cliente.CpfCnpj}, {s.ObterPermissaoInformarLinhaPedidoCompra(id)}";
+            }));
+        }
+
+        [Fact]
+        public void ConsultarOrcamentosEmAbertoListsTheCustomersSavedQuotationUntilItIsCancelled()
+        {
+            var numero = OrcamentoNoHost.Salvo(_banco);
+
+            Assert.Equal("True: F16 V16 Vera 16 12.5", OrcamentoNoHost.Chamar<IClienteOrcamentoService>(numero.ToString(), (n, s) =>
+            {
+                var abertos = s.ConsultarOrcamentosEmAberto(new PesquisaOrcamentoAbertoContract
+                {
+                    Codigo = OrcamentoNoHost.Cliente, CodigoFilial = "F16", DataInicial = DateTime.Today, DataFinal = DateTime.Today, NumeroPagina = 1, TamanhoPagina = 50
+                }).Entities;
+                var aberto = abertos.Single(o => o.NumeroPedido == int.Parse(n));
+                return $"{aberto.DataPedido == DateTime.Today}: {aberto.Filial} {aberto.CodigoVendedor} {aberto.NomeVendedor} {aberto.ValorPedido}";
+            }));
+
+            // Cancelled, it is no longer open (with no other open one left, the list is the program's "not found").
+            _banco.Executar("update pediclicad set sitven = '3' where numped = @p0", numero);
+            Assert.Equal("False", OrcamentoNoHost.Chamar<IClienteOrcamentoService>(numero.ToString(), (n, s) =>
+            {
+                try
+                {
+                    return s.ConsultarOrcamentosEmAberto(new PesquisaOrcamentoAbertoContract
+                    {
+                        Codigo = OrcamentoNoHost.Cliente, CodigoFilial = "F16", DataInicial = DateTime.Today, DataFinal = DateTime.Today, NumeroPagina = 1, TamanhoPagina = 50
+                    }).Entities.Any(o => o.NumeroPedido == int.Parse(n)).ToString();
+                }
+                catch (RegisterNotFoundException)
+                {
+                    return "False";
+                }
             }));
         }
     }
