@@ -155,7 +155,7 @@ namespace fenix
 
         public double ObterValorTotal() => Math.Round(_quantidade * _preco, 2);
 
-        /// <summary>Made to order: the stand-in keeps no stock, so no item is.</summary>
+        /// <summary>Whether the item is made to order (above 0): the stand-in orders nothing, each item is sold from stock (0).</summary>
         public int ObterEncomenda() => 0;
 
         internal object Dados() => new
