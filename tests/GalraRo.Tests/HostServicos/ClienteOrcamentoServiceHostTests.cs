@@ -1,21 +1,69 @@
+using System;
+using System.Linq;
+using GalraRo.Core.Exceptions;
+using GalraRo.Venda.Contratos.Orcamento;
 using GalraRo.Venda.Servicos;
 using Xunit;
 
 namespace GalraRo.Tests.HostServicos
 {
-    // The quotation's customer operations look the quotation up in the session's Fenix context by its identifier (Orcamento.Obter); the customer on it lives in the Fenix component, which is not here (README).
+    // The customer of a quotation of the Fenix stand-in, read from CLIENTE_R when the quotation takes it, and the
+    // customer's open quotations among those saved (PEDICLICAD).
     [Collection(nameof(HostCollection))]
     public class ClienteOrcamentoServiceHostTests
     {
-        public ClienteOrcamentoServiceHostTests(HostFixture banco)
+        private readonly HostFixture _banco;
+
+        public ClienteOrcamentoServiceHostTests(HostFixture banco) => _banco = banco;
+
+        [Fact]
+        public void GivesTheQuotationsCustomerAndTheCustomersOwnParameter()
         {
+            var identificador = OrcamentoNoHost.Iniciar(_banco);
+
+            Assert.Equal("none", OrcamentoNoHost.Chamar<IClienteOrcamentoService>(identificador, (id, s) => s.ObterClienteOrcamento(id)?.Nome ?? "none"));
+
+            OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) => s.AtualizaClienteOrcamento(id, OrcamentoNoHost.Cliente, false).CodigoCliente.ToString());
+            OrcamentoNoHost.Parametro(_banco, "PERMITE_INFORMAR_LINHA_PEDIDO_COMPRA_ORCAMENTO", OrcamentoNoHost.Cliente, "S");
+
+            Assert.Equal("1600 Caio 16 16161616161, True", OrcamentoNoHost.Chamar<IClienteOrcamentoService>(identificador, (id, s) =>
+            {
+                var cliente = s.ObterClienteOrcamento(id);
+                return $"{cliente.Codigo} {cliente.Nome} {cliente.CpfCnpj}, {s.ObterPermissaoInformarLinhaPedidoCompra(id)}";
+            }));
         }
 
         [Fact]
-        public void ObterPermissaoInformarLinhaPedidoCompraOfAnUnknownQuotationIsTheQuotationsOwnError()
+        public void ConsultarOrcamentosEmAbertoListsTheCustomersSavedQuotationUntilItIsCancelled()
         {
-            Assert.Equal("DomainLayerException: O orçamento com identificador orc-cli-404 não foi encontrado.",
-                HostFixture.Chamar<IClienteOrcamentoService>(s => s.ObterPermissaoInformarLinhaPedidoCompra("orc-cli-404").ToString()));
+            var numero = OrcamentoNoHost.Salvo(_banco);
+
+            Assert.Equal("True: F16 V16 Vera 16 12.5", OrcamentoNoHost.Chamar<IClienteOrcamentoService>(numero.ToString(), (n, s) =>
+            {
+                var abertos = s.ConsultarOrcamentosEmAberto(new PesquisaOrcamentoAbertoContract
+                {
+                    Codigo = OrcamentoNoHost.Cliente, CodigoFilial = "F16", DataInicial = DateTime.Today, DataFinal = DateTime.Today, NumeroPagina = 1, TamanhoPagina = 50
+                }).Entities;
+                var aberto = abertos.Single(o => o.NumeroPedido == int.Parse(n));
+                return $"{aberto.DataPedido == DateTime.Today}: {aberto.Filial} {aberto.CodigoVendedor} {aberto.NomeVendedor} {aberto.ValorPedido}";
+            }));
+
+            // Cancelled, it is no longer open (with no other open one left, the list is the program's "not found").
+            _banco.Executar("update pediclicad set sitven = '3' where numped = @p0", numero);
+            Assert.Equal("False", OrcamentoNoHost.Chamar<IClienteOrcamentoService>(numero.ToString(), (n, s) =>
+            {
+                try
+                {
+                    return s.ConsultarOrcamentosEmAberto(new PesquisaOrcamentoAbertoContract
+                    {
+                        Codigo = OrcamentoNoHost.Cliente, CodigoFilial = "F16", DataInicial = DateTime.Today, DataFinal = DateTime.Today, NumeroPagina = 1, TamanhoPagina = 50
+                    }).Entities.Any(o => o.NumeroPedido == int.Parse(n)).ToString();
+                }
+                catch (RegisterNotFoundException)
+                {
+                    return "False";
+                }
+            }));
         }
     }
 }
