@@ -77,7 +77,7 @@ namespace GalraRo.Tests.HostServicos
             // A parameter another test put in already is left as it is: two of one name make its reading fail.
             for (var i = 0; i < Parametros.Length; i++)
                 if (Convert.ToInt32(banco.Executar("select count(*) from categoria_r where nomeinterno = @p0", Parametros[i])) == 0)
-                    banco.InserirParametro(16000 + i, Parametros[i], Parametros[i].StartsWith("CHAVE_") ? "C" : "N");
+                    banco.Parametro(16000 + i, Parametros[i], Parametros[i].StartsWith("CHAVE_") ? "C" : "N");
         }
 
         [Serializable]
