@@ -2,7 +2,7 @@
 namespace fenix
 {
     /// <summary>The quotation's delivery address and route; none until one is chosen.</summary>
-    public class EnderecoOrcamentoVenda : ClasseNegocio
+    public partial class EnderecoOrcamentoVenda : ClasseNegocio
     {
         public EnderecoOrcamentoVenda(OrcamentoVenda orcamento)
         {
@@ -16,7 +16,7 @@ namespace fenix
     }
 
     /// <summary>The quotation's carrier; none until one is defined.</summary>
-    public class TransportadoraOrcamentoVenda : ClasseNegocio
+    public partial class TransportadoraOrcamentoVenda : ClasseNegocio
     {
         public TransportadoraOrcamentoVenda(OrcamentoVenda orcamento)
         {
@@ -34,7 +34,7 @@ namespace fenix
     }
 
     /// <summary>The carrier that takes the goods on from the first one; none until one is defined.</summary>
-    public class TransportadoraRedespachoOrcamentoVenda : TransportadoraOrcamentoVenda
+    public partial class TransportadoraRedespachoOrcamentoVenda : TransportadoraOrcamentoVenda
     {
         public TransportadoraRedespachoOrcamentoVenda(OrcamentoVenda orcamento) : base(orcamento)
         {
@@ -42,7 +42,7 @@ namespace fenix
     }
 
     /// <summary>The quotation's freight: its kind, class and cost, none until a carrier is defined.</summary>
-    public class FreteOrcamentoVenda : ClasseNegocio
+    public partial class FreteOrcamentoVenda : ClasseNegocio
     {
         private readonly OrcamentoVenda _orcamento;
 

@@ -7,7 +7,7 @@ using System.Linq;
 namespace fenix
 {
     /// <summary>The quotation's items, in the order they were added.</summary>
-    public class ItensOrcamentoVenda : ClasseNegocio
+    public partial class ItensOrcamentoVenda : ClasseNegocio
     {
         private readonly OrcamentoVenda _orcamento;
 
@@ -88,7 +88,7 @@ namespace fenix
     }
 
     /// <summary>One item of the quotation: its product, quantity and price.</summary>
-    public class ItemOrcamentoVenda : ClasseNegocio
+    public partial class ItemOrcamentoVenda : ClasseNegocio
     {
         private double _quantidade = 1;
         private double _preco;

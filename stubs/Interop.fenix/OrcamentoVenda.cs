@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 
 namespace fenix
 {
-    public class OrcamentoVenda : ClasseNegocio
+    public partial class OrcamentoVenda : ClasseNegocio
     {
         private static int _ultimoIdObjeto;
 

@@ -7,7 +7,7 @@ using System.Linq;
 namespace fenix
 {
     /// <summary>How the quotation is paid: a payment form and document type with the installments handed in, or a payment plan.</summary>
-    public class ParcelamentoOrcamentoVenda : ClasseNegocio
+    public partial class ParcelamentoOrcamentoVenda : ClasseNegocio
     {
         private readonly OrcamentoVenda _orcamento;
         private FormaPagamentoOrcamentoVenda _forma;
@@ -62,7 +62,7 @@ namespace fenix
     }
 
     /// <summary>The quotation's payment form, one of those of the component's payment form class (FORMADEPAGAR_R).</summary>
-    public class FormaPagamentoOrcamentoVenda : FormaDePagamento
+    public partial class FormaPagamentoOrcamentoVenda : FormaDePagamento
     {
         public int Codigo { get; private set; }
         public string Nome { get; private set; }
@@ -93,7 +93,7 @@ namespace fenix
     }
 
     /// <summary>The quotation's document type (TIPODEDOCUMENTO, named in CATEGORIA_R).</summary>
-    public class TipoDocumentoOrcamentoVenda : ClasseNegocio
+    public partial class TipoDocumentoOrcamentoVenda : ClasseNegocio
     {
         public int Codigo { get; private set; }
         public string Nome { get; private set; }
@@ -125,7 +125,7 @@ namespace fenix
     }
 
     /// <summary>The installments handed in for the quotation.</summary>
-    public class ParcelasOrcamentoVenda : ClasseNegocio
+    public partial class ParcelasOrcamentoVenda : ClasseNegocio
     {
         internal List<ParcelaOrcamentoVenda> Parcelas { get; } = new List<ParcelaOrcamentoVenda>();
 
@@ -134,7 +134,7 @@ namespace fenix
     }
 
     /// <summary>One installment of the quotation.</summary>
-    public class ParcelaOrcamentoVenda : ClasseNegocio
+    public partial class ParcelaOrcamentoVenda : ClasseNegocio
     {
         public int IdObjeto { get; } = OrcamentoVenda.NovoIdObjeto();
         public DateTime? dDataVencimento { get; set; }
@@ -172,7 +172,7 @@ namespace fenix
     }
 
     /// <summary>The payment plan of the quotation: the plan chosen and its down payment.</summary>
-    public class ControlePlanoPagamentoOrcamentoVenda : ClasseNegocio
+    public partial class ControlePlanoPagamentoOrcamentoVenda : ClasseNegocio
     {
         private readonly OrcamentoVenda _orcamento;
         private PlanoPagamentoOrcamentoVenda _plano;
@@ -188,7 +188,7 @@ namespace fenix
     }
 
     /// <summary>The payment plans (PLANODEPAGAMENTO, named in ITEM) and the one chosen.</summary>
-    public class PlanoPagamentoOrcamentoVenda : ClasseNegocio
+    public partial class PlanoPagamentoOrcamentoVenda : ClasseNegocio
     {
         public int Codigo { get; private set; }
         public string Nome { get; private set; }
@@ -211,7 +211,7 @@ namespace fenix
     }
 
     /// <summary>The installment options of the payment plans (PARCELAPLANO), filtered by plan.</summary>
-    public class ParcelaPlanoOrcamentoVenda : ClasseNegocio
+    public partial class ParcelaPlanoOrcamentoVenda : ClasseNegocio
     {
         protected override string ConsultaLista => "select oid, rplanodepagamento, nome from parcelaplano";
 

@@ -5,7 +5,7 @@ using System.Linq;
 namespace fenix
 {
     /// <summary>The quotation's seller, read from VENDEDOCAD; the quotation takes the seller's branch.</summary>
-    public class VendedorOrcamento : ClasseNegocio
+    public partial class VendedorOrcamento : ClasseNegocio
     {
         private readonly OrcamentoVenda _orcamento;
 
@@ -38,7 +38,7 @@ namespace fenix
     }
 
     /// <summary>The quotation's branch, read from FILIALCAD.</summary>
-    public class FilialOrcamentoVenda : ClasseNegocio
+    public partial class FilialOrcamentoVenda : ClasseNegocio
     {
         public FilialOrcamentoVenda(OrcamentoVenda orcamento)
         {
@@ -73,7 +73,7 @@ namespace fenix
     }
 
     /// <summary>The quotation's kind of operation (TPO_R), which the order keeps by its hierarchy number.</summary>
-    public class TipoOperacaoOrcamentoVenda : ClasseNegocio
+    public partial class TipoOperacaoOrcamentoVenda : ClasseNegocio
     {
         public TipoOperacaoOrcamentoVenda(OrcamentoVenda orcamento)
         {
@@ -118,7 +118,7 @@ namespace fenix
     }
 
     /// <summary>The quotation's sale area: its seller's (VENDEDOCAD.AREAVEND).</summary>
-    public class AreaVendaOrcamentoVenda : ClasseNegocio
+    public partial class AreaVendaOrcamentoVenda : ClasseNegocio
     {
         private readonly OrcamentoVenda _orcamento;
 
@@ -128,7 +128,7 @@ namespace fenix
     }
 
     /// <summary>The person the customer authorised to buy on the quotation; none until one is defined.</summary>
-    public class ClienteAutorizadoOrcamentoVenda : ClasseNegocio
+    public partial class ClienteAutorizadoOrcamentoVenda : ClasseNegocio
     {
         public ClienteAutorizadoOrcamentoVenda(OrcamentoVenda orcamento)
         {
@@ -143,7 +143,7 @@ namespace fenix
     }
 
     /// <summary>The professionals (architects, fitters ...) named on the quotation; none until some are added.</summary>
-    public class ProfissionaisOrcamentoVenda : ClasseNegocio
+    public partial class ProfissionaisOrcamentoVenda : ClasseNegocio
     {
         public ProfissionaisOrcamentoVenda(OrcamentoVenda orcamento)
         {
