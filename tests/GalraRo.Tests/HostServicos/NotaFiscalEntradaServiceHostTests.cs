@@ -22,9 +22,9 @@ namespace GalraRo.Tests.HostServicos
             _banco.Executar("insert into pessoa (oid, identificador) values (@p0, '12345678909')", 86404);
             _banco.Executar("insert into item (oid, nome) values (@p0, 'Cliente 864')", 86404);
             _banco.Executar("insert into tpo_r (oid, hierarquianumero, hierarquiamascara, nome) values (@p0, '1.864', '1.864', 'Devolução')", 86406);
-            _banco.Inserir("itemclicad", "numped, item, codpro", 86401, 1, "P864");
+            _banco.Inserir("itemclicad", "numped, item, codpro", 86401, 86407, "P864");
             _banco.Executar("insert into nfsaidacad (numord, oiddocdeorigem, filial, numnota, serie) values (@p0, @p0, 'E864', ' 000777 ', '1')", 86402);
-            _banco.Executar("insert into itnfsaicad (numord, item, itempedido, codpro) values (@p0, '001', 1, 'P864')", 86402);
+            _banco.Executar("insert into itnfsaicad (numord, item, itempedido, codpro) values (@p0, '001', 86407, 'P864')", 86402);
             _banco.Executar("insert into nfentracad (numord, oiddocdeorigem, filial, numnota, serie, tpo, codfor, espdoc, valcontab, atualiz, dtemis) " +
                             "values (@p0, @p0, 'E864', '000864', '1', '1.864', @p1, 'NF', 150.5, 1, @p2)", 86403, 86404, new DateTime(2026, 2, 3));
             _banco.Executar("insert into complementonfentra (numord, chavedeacessonfe, situacaonfe) values (@p0, 'CH864', 'A')", 86403);
