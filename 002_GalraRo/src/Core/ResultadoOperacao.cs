@@ -56,14 +56,15 @@ namespace GalraRo.Core
         }
 
         /// <summary>
-        /// The value without raising: a failed operation gives default(T).
+        /// The value; a failed operation raises its exception here, so that its callers (which read the value at once)
+        /// surface the failure.
         /// </summary>
-        public T ResultadoSeguro(bool isDeserializar = false, bool usarOperacaoAtual = false) => Falhou ? default(T) : Valor;
+        public T ResultadoSeguro(bool isDeserializar = false, bool usarOperacaoAtual = false) => Resultado();
 
         /// <summary>
         /// The value; with useDefaultFor a failed operation gives default(T), else it raises.
         /// </summary>
-        public T _(bool useDefaultFor = true, bool usarOperacaoAtual = false) => useDefaultFor ? ResultadoSeguro() : Resultado();
+        public T _(bool useDefaultFor = true, bool usarOperacaoAtual = false) => useDefaultFor && Falhou ? default(T) : Resultado();
 
         public T Match() => Resultado();
 

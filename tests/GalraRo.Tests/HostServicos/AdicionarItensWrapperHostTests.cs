@@ -35,6 +35,9 @@ namespace GalraRo.Tests.HostServicos
                 }, SistemaMU.NENHUM, true);
                 return string.Join(",", itens.ItensOrcamento.Select(i => $"{i.CodigoProduto}:{i.Quantidade}x{i.PrecoProduto}")) + " = " + itens.ValorTotal;
             }));
+            // A refusal inside the use cases reaches the client with its message.
+            Assert.Contains("Produto X19 não cadastrado.", OrcamentoNoHost.Chamar<IAdicionarItensWrapper>(identificador, (id, s) =>
+                s.Executar(id, new[] { new CriarItemOrcamentoContract { Codigo = "X19", Quantidade = 1 } }, SistemaMU.NENHUM, true).ValorTotal.ToString()));
         }
     }
 }
