@@ -14,10 +14,10 @@ namespace GalraRo.Tests.HostServicos
 
         // Gravar loads the branch (FilialOrcamentoMap's formulas) and the product (ProdutoMap's TextoTecnico), checks the
         // depot ((NOLOCK)) and writes the external quantity beside the internal one: the branch's stock less what the depot
-        // holds. InserirInventario loads the same branch, product and its stock at the branch; the count line it writes
-        // names the logged user (Inventario.Usuario, by the credential's OidUsuario), which the tests' client has not.
+        // holds. InserirInventario loads the same branch, product and its stock at the branch and writes the count line
+        // of the logged user (Inventario.Usuario, by the credential's OidUsuario).
         [Fact]
-        public void GravarWritesTheExternalAndInternalStockAndInserirInventarioNeedsALoggedUser()
+        public void GravarWritesTheExternalAndInternalStockAndInserirInventarioTheUsersCount()
         {
             _banco.Executar("insert into filialcad (oid, filial, nome) values (@p0, '866', 'Filial 866')", 86601);
             _banco.Executar("insert into produtocad (codpro, descr, qtultcomp, icmultcomp) values ('86602', 'Tinta 866', 0, 0)");
@@ -32,10 +32,12 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("38604 5.000 7.000 2026-04-07", _banco.Executar("select oidtipointegracao || ' ' || quantidadeexterna || ' ' || quantidadeinterna || ' ' || dataatualizacaoexterna::date " +
                                                                  "from estoqueintegracao where oidfilial = @p0 and codigodeposito = 'D6' and codigoproduto = '86602'", 86601));
 
-            Assert.Equal("ServiceLayerException: Usuário não foi localizado.", HostFixture.Chamar<IEstoqueIntegracaoService>(s => s.InserirInventario(new InventarioIntegracaoContract
+            _banco.Executar("insert into usuario (oid) values (@p0)", 86605);
+            Assert.Equal("True", ClienteUsuario.Chamar<IEstoqueIntegracaoService>(86605, s => s.InserirInventario(new InventarioIntegracaoContract
             {
                 OidFilial = 86601, CodigoProduto = "86602", QuantidadeConferida = 9, DataInventario = new DateTime(2026, 4, 8)
             }).ToString()));
+            Assert.Equal("866 9", _banco.Executar("select filial || ' ' || quant::int from inventariocoletor where codpro = '86602'"));
         }
     }
 }
