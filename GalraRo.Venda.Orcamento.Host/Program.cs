@@ -118,6 +118,8 @@ namespace GalraRo.Venda.Orcamento.Host
             }) { IsBackground = true }.Start();
         }
 
+        private static int _origens;
+
         // The preamble starts with the version record (3 bytes), the mode record (2) and the via record: its type
         // byte, the via's length (7-bit encoded) and the via itself, all handed on to the service as read.
         private static async Task Encaminhar(TcpClient cliente, Dictionary<string, int> portas)
@@ -137,7 +139,11 @@ namespace GalraRo.Venda.Orcamento.Host
                 lidos.Write(via, 0, tamanho);
 
                 if (!portas.TryGetValue(new Uri(Encoding.UTF8.GetString(via)).AbsolutePath.Trim('/'), out var destino)) return;
-                using (var servico = new TcpClient())
+                // Mono's listener drops a connection whose remote end point equals that of a channel it still holds (a
+                // closed session's, once the port comes round again), so each connection comes from a loopback address
+                // of its own.
+                var origem = Interlocked.Increment(ref _origens) % 0xFFFFFE + 1;
+                using (var servico = new TcpClient(new IPEndPoint(new IPAddress(new byte[] { 127, (byte)(origem >> 16), (byte)(origem >> 8), (byte)origem }), 0)))
                 {
                     await servico.ConnectAsync(IPAddress.Loopback, destino);
                     var saida = servico.GetStream();

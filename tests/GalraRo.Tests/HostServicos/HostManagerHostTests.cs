@@ -42,7 +42,7 @@ namespace GalraRo.Tests.HostServicos
             }
             finally
             {
-                restApi.Kill();
+                if (!restApi.HasExited) restApi.Kill();
             }
         }
 
@@ -52,8 +52,10 @@ namespace GalraRo.Tests.HostServicos
                 ConfigurationUserLevel.None).AppSettings.Settings["RestApiBaseAddress"].Value;
             var net48 = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             var exe = Path.Combine(net48.Parent.Parent.Parent.Parent.Parent.FullName, "stubs/RestApi/bin", net48.Parent.Name, "net48/RestApi.exe");
-            var processo = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {url}") { UseShellExecute = false, RedirectStandardOutput = true });
-            processo.StandardOutput.ReadLine(); // "RestApi ouvindo em ...": it listens
+            var processo = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {url}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            var erros = processo.StandardError.ReadToEndAsync();
+            // "RestApi ouvindo em ...": it listens
+            Assert.True(processo.StandardOutput.ReadLine() != null, "RestApi: " + erros.Result);
             processo.StandardOutput.ReadToEndAsync();
             return processo;
         }
