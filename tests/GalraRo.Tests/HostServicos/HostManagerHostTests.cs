@@ -55,7 +55,8 @@ namespace GalraRo.Tests.HostServicos
             var processo = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {url}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
             var erros = processo.StandardError.ReadToEndAsync();
             // "RestApi ouvindo em ...": it listens
-            Assert.True(processo.StandardOutput.ReadLine() != null, "RestApi: " + erros.Result);
+            if (processo.StandardOutput.ReadLine() == null)
+                Assert.True(false, "RestApi: " + erros.Result);
             processo.StandardOutput.ReadToEndAsync();
             return processo;
         }
