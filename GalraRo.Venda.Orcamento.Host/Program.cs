@@ -72,6 +72,10 @@ namespace GalraRo.Venda.Orcamento.Host
                 servico.Description.Behaviors.Add(new ServiceMetadataBehavior());
                 servico.AddServiceEndpoint(typeof(IMetadataExchange), MetadataExchangeBindings.CreateMexTcpBinding(), new Uri(host.GetWcMexfFullAddress() + nome + "/mex"), Interno(portas, nome + "/mex"));
                 servico.Open();
+                // Mono's dispatcher stops accepting once it holds as many channels as its throttle allows (ten), and it
+                // keeps the channel of a connection that a client left unclosed: each service takes any number.
+                foreach (var despachante in servico.ChannelDispatchers.OfType<ChannelDispatcher>())
+                    despachante.ServiceThrottle.MaxConcurrentSessions = despachante.ServiceThrottle.MaxConcurrentCalls = int.MaxValue;
                 abertos.Add(servico);
             }
             Rotear(host.WcfPort, portas);
@@ -139,9 +143,8 @@ namespace GalraRo.Venda.Orcamento.Host
                 lidos.Write(via, 0, tamanho);
 
                 if (!portas.TryGetValue(new Uri(Encoding.UTF8.GetString(via)).AbsolutePath.Trim('/'), out var destino)) return;
-                // Mono's listener drops a connection whose remote end point equals that of a channel it still holds (a
-                // closed session's, once the port comes round again), so each connection comes from a loopback address
-                // of its own.
+                // Mono's listener passes over a connection whose remote end point equals that of a channel it still
+                // holds, so each connection comes from a loopback address of its own.
                 var origem = Interlocked.Increment(ref _origens) % 0xFFFFFE + 1;
                 using (var servico = new TcpClient(new IPEndPoint(new IPAddress(new byte[] { 127, (byte)(origem >> 16), (byte)(origem >> 8), (byte)origem }), 0)))
                 {

@@ -56,7 +56,7 @@ namespace GalraRo.Tests.HostServicos
             var erros = processo.StandardError.ReadToEndAsync();
             // "RestApi ouvindo em ...": it listens
             if (processo.StandardOutput.ReadLine() == null)
-                Assert.True(false, "RestApi: " + erros.Result);
+                Assert.Fail("RestApi: " + erros.Result);
             processo.StandardOutput.ReadToEndAsync();
             return processo;
         }
