@@ -1,4 +1,6 @@
-// Stand-in for the Fenix COM library's delivery of a sales quotation (OrcamentoVenda.oEndereco, .oTransportadora, .oTransportadoraRedespacho, .oFrete).
+// Stand-in for the Fenix COM library's delivery of a sales quotation (OrcamentoVenda.oEndereco, .oTransportadora, .oTransportadoraRedespacho, .oFrete, its dates).
+using System;
+
 namespace fenix
 {
     /// <summary>The quotation's delivery address and route; none until one is chosen.</summary>
@@ -63,5 +65,20 @@ namespace fenix
 
         /// <summary>A carrier without the freight's cost leaves it pending.</summary>
         public bool ObterCustoFretePendente() => _orcamento.oTransportadora.Codigo != null && ValorCusto == 0;
+    }
+
+    /// <summary>The quotation's delivery dates, shift, later delivery and express dispatch, as the quotation's members keep them.</summary>
+    public class DatasEntregaOrcamentoVenda : ClasseNegocio
+    {
+        public DatasEntregaOrcamentoVenda(OrcamentoVenda orcamento)
+        {
+        }
+
+        internal DateTime? Previsao { get; set; }
+        internal DateTime? Marcada { get; set; }
+        internal string Turno { get; set; }
+        internal int EntregaPosterior { get; set; }
+        internal int ExpedicaoExpressa { get; set; }
+        internal int ControleExpedicaoExpressa { get; set; }
     }
 }

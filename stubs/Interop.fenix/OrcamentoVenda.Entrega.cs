@@ -1,0 +1,75 @@
+// Stand-in for the Fenix COM library's delivery dates of a sales quotation and of its items, and the items' loads by delivery type.
+using System;
+using System.Linq;
+
+namespace fenix
+{
+    public partial class OrcamentoVenda
+    {
+        private DatasEntregaOrcamentoVenda Datas => Parte<DatasEntregaOrcamentoVenda>();
+
+        /// <summary>The delivery dates and shift ("M" morning, "T" afternoon) the quotation is given; none until then.</summary>
+        public DateTime? dPrevisaoEntrega { get => Datas.Previsao; set => Datas.Previsao = value; }
+        public DateTime? dEntregaMarcada { get => Datas.Marcada; set => Datas.Marcada = value; }
+        public string cTurnoEntrega { get => Datas.Turno; set => Datas.Turno = value; }
+
+        /// <summary>Whether the goods go out in an express dispatch (1), and whether that was asked (1).</summary>
+        public int nExpedicaoExpressa { get => Datas.ExpedicaoExpressa; set => Datas.ExpedicaoExpressa = value; }
+        public int nControleExpedicaoExpressa { get => Datas.ControleExpedicaoExpressa; set => Datas.ControleExpedicaoExpressa = value; }
+
+        public bool LimparPrevisaoEntrega()
+        {
+            dPrevisaoEntrega = null;
+            return true;
+        }
+
+        public bool LimparEntregaMarcada()
+        {
+            dEntregaMarcada = null;
+            return true;
+        }
+
+        /// <summary>Whether the goods are delivered later (1) or not (0).</summary>
+        public bool DefinirEntregaPosterior(int entregaPosterior, string senha)
+        {
+            Datas.EntregaPosterior = entregaPosterior;
+            return true;
+        }
+
+        public int ObterEntregaPosterior() => Datas.EntregaPosterior;
+
+        /// <summary>
+        /// The items with their delivery type, expedition option and load (one page of them: nTamanhoDaPagina,
+        /// nNumeroDaPagina), by delivery type and order, as the program's TipoEntregaOrcamento reads them; empty when there
+        /// are no items.
+        /// </summary>
+        public string ObterListaCargaPorTipoEntrega()
+        {
+            var itens = oItens.Itens.OrderBy(i => i.cTipoEntrega, StringComparer.Ordinal).ThenBy(i => i.Ordem).ToList();
+            var pagina = nTamanhoDaPagina > 0 ? itens.Skip(Math.Max(nNumeroDaPagina - 1, 0) * nTamanhoDaPagina).Take(nTamanhoDaPagina) : itens;
+            return itens.Count == 0 ? "" : Json(pagina.Select(i => new
+            {
+                carga = i.cCarga,
+                codigo = i.CodigoProduto,
+                idobjetoitem = i.IdObjeto,
+                descricao = i.Descricao,
+                tipoentrega = i.cTipoEntregaExpedicao,
+                pesototal = Math.Round(i.PesoUnitario * i.nQuantidade, 3),
+                quantidade = i.nQuantidade,
+                entrega = i.cTipoEntrega,
+                RowsCount = itens.Count
+            }));
+        }
+    }
+
+    public partial class ItemOrcamentoVenda
+    {
+        /// <summary>The item's own delivery dates; none until it is given some.</summary>
+        public DateTime? dPrevisaoEntrega { get; set; }
+        public DateTime? dEntregaMarcada { get; set; }
+
+        /// <summary>How the expedition delivers the item, and the load it goes in.</summary>
+        public string cTipoEntregaExpedicao { get; set; }
+        public string cCarga { get; set; }
+    }
+}
