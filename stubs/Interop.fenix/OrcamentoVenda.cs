@@ -197,11 +197,15 @@ namespace fenix
             return true;
         }
 
-        /// <summary>The totals of the items: each item's quantity times its price.</summary>
+        /// <summary>The totals of the items (each item's quantity times its price), less the discount.</summary>
         public string ObterTotais()
         {
             var mercadorias = ValorTotal;
-            return Json(new { ValorTotalMercadorias = mercadorias, SubTotal = mercadorias, ValorTotal = mercadorias });
+            return Json(new
+            {
+                ValorTotalMercadorias = mercadorias, SubTotal = mercadorias, PercentualDesconto = oDesconto.nPercentualDesconto.Value, ValorDesconto = oDesconto.nValorDesconto.Value,
+                ValorTotal = Math.Round(mercadorias - oDesconto.nValorDesconto.Value, 2)
+            });
         }
 
         internal double ValorTotal => oItens.Itens.Sum(i => i.ObterValorTotal());
