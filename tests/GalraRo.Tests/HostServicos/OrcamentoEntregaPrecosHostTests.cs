@@ -89,19 +89,23 @@ namespace GalraRo.Tests.HostServicos
             }));
         }
 
+        // A month to come: the calendar leaves out the days before today.
+        private static DateTime MesCalendario => new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(2);
+
         // The month of the date given, from today on: blue a day whose route has capacity left, red one whose route is full,
         // green one with no capacity registered for the branch and route.
         [Fact]
         public void CalendarioCapacidadeCargaColoursTheDaysOfTheMonthByTheRoutesCapacity()
         {
+            var mes = MesCalendario;
             foreach (var (id, dia, capacidade) in new[] { (19110, 10, 5), (19111, 11, 0) })
                 _banco.Executar("insert into capacidadecarga (id, filial, data, capacidade, encaixe) values (@p0, 'F16', @p1, @p2, 0); " +
-                                "insert into capacidadecarga_rota (rcapacidadecarga, codrote) values (@p0, 'R191')", id, new DateTime(2027, 3, dia), capacidade);
+                                "insert into capacidadecarga_rota (rcapacidadecarga, codrote) values (@p0, 'R191')", id, mes.AddDays(dia - 1), capacidade);
             var identificador = OrcamentoNoHost.Iniciar(_banco);
 
-            Assert.Equal("31 days: 10/03 blue, 11/03 red", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            Assert.Equal($"{DateTime.DaysInMonth(mes.Year, mes.Month)} days: 10/{mes:MM} blue, 11/{mes:MM} red", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
             {
-                var dias = s.CalendarioCapacidadeCarga(id, new DateTime(2027, 3, 20).ToShortDateString(), null, "F16", "R191");
+                var dias = s.CalendarioCapacidadeCarga(id, MesCalendario.AddDays(19).ToShortDateString(), null, "F16", "R191");
                 return dias.Count + " days: " + string.Join(", ", dias.Where(d => d.backgroundcolor != "green").Select(d => $"{DateTime.Parse(d.data):dd/MM} {d.backgroundcolor}"));
             }));
         }
