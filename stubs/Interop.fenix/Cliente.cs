@@ -58,7 +58,7 @@ namespace fenix
     }
 
     /// <summary>An indicator (ObterIndicador) is read as a customer is.</summary>
-    public class Representante : Cliente
+    public partial class Representante : Cliente
     {
     }
 
