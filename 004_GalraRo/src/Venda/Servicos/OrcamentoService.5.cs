@@ -377,8 +377,7 @@ namespace GalraRo.Venda.Servicos
         {
             var orcamento = _ObterOrcamentoPeloIdentificador(identificadorOrcamento);
             IList<TipoInconsistencia> response = orcamento.ListarInconsistencias();
-            // The inconsistencies are computed but this method always returns null.
-            return null;
+            return response?.SelectMany(t => t.Inconsistencias).TransformList<GalraRo.Venda.Contratos.Orcamento.InconsistenciaContract>();
         }
 
         public PageMessage<GalraRo.Venda.Contratos.Orcamento.Cliente.IndicadorContract> ListarIndicadores(GalraRo.Venda.Contratos.Orcamento.Cliente.FiltrosIndicadorContract filtros)

@@ -757,7 +757,7 @@ namespace GalraRo.Entidades.Venda
 
             orc.Numero = pedido.Numero;
             orc.ObservacaoNF = pedido.Observacao?.Trim().TrimNonAscii();
-            orc.ObservacaoOrcamento = pedido.Observervacao.TrimNonAscii();
+            orc.ObservacaoOrcamento = pedido.Observervacao?.TrimNonAscii();
             orc.ParcelasFormaPagamento = new List<ParcelaContract>();
             // One contract per stored installment. Index keeps the position so the printout lists
             // them in stored order. Parcelas must not be null here.
@@ -954,7 +954,7 @@ namespace GalraRo.Entidades.Venda
                 orc.ItensOrcamento[i].NomeCentroCusto = pedido.Itens[i].NomeCentroCusto ?? string.Empty;
                 // Stock location comes from the resolved branch's stock record. A missing record
                 // or location prints as an empty string.
-                orc.ItensOrcamento[i].LocalizacaoEstoque = pedido.Itens[i].Produto.ObterEstoqueFilial(orc.ItensOrcamento[i].CodigoFilial, false)?.LocalizacaoEstoque?.Trim() ?? string.Empty;
+                orc.ItensOrcamento[i].LocalizacaoEstoque = pedido.Itens[i].Produto.ObterEstoqueFilial(orc.ItensOrcamento[i].CodigoFilial, true)?.LocalizacaoEstoque?.Trim() ?? string.Empty;
                 orc.ItensOrcamento[i].CodigoProdutoTinta = orc.ItensOrcamento[i].CodigoProdutoTinta?.Trim();
                 // Uses the first character of the delivery type's enum name as its code; the full
                 // name goes to DescricaoTipoEntrega.
