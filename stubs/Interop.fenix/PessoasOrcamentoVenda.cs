@@ -1,5 +1,6 @@
-// Stand-in for the Fenix COM library's people of a sales quotation (OrcamentoVenda.oVendedor, .oFilial, .oAreaVenda, .oClienteAutorizado, .oProfissional).
+// Stand-in for the Fenix COM library's people of a sales quotation (OrcamentoVenda.oVendedor, .oFilial, .oAreaVenda, .oClienteAutorizado, .oIndicador, .oProfissional/.oProfissionalLista).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace fenix
@@ -142,13 +143,98 @@ namespace fenix
         public string ObterObservacao() => Observacao;
     }
 
-    /// <summary>The professionals (architects, fitters ...) named on the quotation; none until some are added.</summary>
-    public partial class ProfissionaisOrcamentoVenda : ClasseNegocio
+    /// <summary>
+    /// The indicator of the quotation: a person registered as an indicator (Representante: CLIENTE_R classified 2123),
+    /// who is paid a commission on the sale; none until one is defined.
+    /// </summary>
+    public partial class IndicadorOrcamentoVenda : ClasseNegocio
     {
-        public ProfissionaisOrcamentoVenda(OrcamentoVenda orcamento)
+        public IndicadorOrcamentoVenda(OrcamentoVenda orcamento)
         {
         }
 
-        public new string BuscarLista() => "";
+        public int Codigo { get; private set; }
+        public string Nome { get; private set; }
+        public string Identificador { get; private set; }
+
+        /// <summary>Takes the indicator of that code (true); a code of no indicator is refused in Log.</summary>
+        public bool DefinirValor(int codigo)
+        {
+            var indicador = BancoFenix.Ler(StringConexao, ProfissionalLista.Indicadores + " and c.oid = @p0", codigo).FirstOrDefault();
+            if (indicador == null)
+            {
+                Log = $"Indicador {codigo} não cadastrado.";
+                return false;
+            }
+            Codigo = codigo;
+            Nome = (string)indicador["nome"];
+            Identificador = (string)indicador["identificador"];
+            return true;
+        }
+
+        /// <summary>The indicator as the program's IndicadorOrcamento reads it; empty while there is none.</summary>
+        public string Ler() => Codigo == 0 ? "" : OrcamentoVenda.Json(new { Codigo, Nome, Identificador });
+    }
+
+    /// <summary>
+    /// The professionals (architects, fitters ...) named on the quotation, each as one who helped from inside the store or
+    /// from outside; none until some are added. The quotation reaches them both as oProfissional (the list it reads) and
+    /// as oProfissionalLista (the list it changes).
+    /// </summary>
+    public partial class ProfissionaisOrcamentoVenda : ClasseNegocio
+    {
+        private readonly OrcamentoVenda _orcamento;
+        private readonly List<ProfissionalOrcamentoVenda> _profissionais = new List<ProfissionalOrcamentoVenda>();
+
+        public ProfissionaisOrcamentoVenda(OrcamentoVenda orcamento) => _orcamento = orcamento;
+
+        public bool AdicionarInterno(int codigo) => Adicionar(codigo, false);
+
+        public bool AdicionarExterno(int codigo) => Adicionar(codigo, true);
+
+        /// <summary>
+        /// Names the professional of that code (one of ProfissionalLista's) on the quotation (true); an unknown one is
+        /// refused in Log, and one named already in the same way is refused for the user.
+        /// </summary>
+        private bool Adicionar(int codigo, bool externo)
+        {
+            var nome = BancoFenix.Ler(StringConexao, ProfissionalLista.Indicadores + " and c.oid = @p0", codigo).FirstOrDefault()?["nome"] as string;
+            if (nome == null)
+                Log = $"Profissional {codigo} não cadastrado.";
+            else if (_profissionais.Any(p => p.Codigo == codigo && p.lExterno == externo))
+                LogUsuario = $"O profissional {nome} já foi informado no orçamento.";
+            else
+            {
+                _profissionais.Add(_orcamento.Ligar(new ProfissionalOrcamentoVenda(codigo, nome) { lExterno = externo }));
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>The professional of that identifier on the quotation; null when there is none.</summary>
+        public ProfissionalOrcamentoVenda ObterPorID(int identificador) => _profissionais.FirstOrDefault(p => p.Identificador == identificador);
+
+        /// <summary>The quotation's professionals as the program's Profissional reads them; empty while it has none.</summary>
+        public new string BuscarLista() => _profissionais.Count == 0 ? ""
+            : OrcamentoVenda.Json(_profissionais.Select(p => new { oid = p.Codigo, profissional = p.Nome, Externo = p.lExterno, p.Identificador }));
+    }
+
+    /// <summary>A professional named on the quotation.</summary>
+    public partial class ProfissionalOrcamentoVenda : ClasseNegocio
+    {
+        internal ProfissionalOrcamentoVenda(int codigo, string nome)
+        {
+            Codigo = codigo;
+            Nome = nome;
+        }
+
+        internal int Codigo { get; }
+        internal string Nome { get; }
+
+        /// <summary>Whether the professional helped from outside the store.</summary>
+        public bool lExterno { get; set; }
+
+        /// <summary>The professional's code followed by 1 when external, 0 when not: one code can be named both ways.</summary>
+        public int Identificador => Codigo * 10 + (lExterno ? 1 : 0);
     }
 }
