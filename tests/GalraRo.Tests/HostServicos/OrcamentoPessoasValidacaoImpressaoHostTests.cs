@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Threading.Tasks;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
 using GalraRo.Cliente.Contratos;
@@ -181,9 +180,9 @@ namespace GalraRo.Tests.HostServicos
                 }));
         }
 
-        // The template is the one the host's storage settings name (storages/template: its Url, served here); the filled
-        // document is written beside the template, then its conversion to .doc (and to PDF) meets Aspose's licence, which
-        // stays refused.
+        // The template is the one the host's storage settings name (storages/template: its Url, served by the site
+        // stand-in stubs/RegistroSite from its folder); the filled document is written beside the template, then its
+        // conversion to .doc (and to PDF) meets Aspose's licence, which stays refused.
         [Fact]
         public void GerarWordOrcamentoFillsTheStorageTemplateAndTheConversionMeetsTheRefusedLicence()
         {
@@ -193,15 +192,20 @@ namespace GalraRo.Tests.HostServicos
             var numero = Salvo();
             _banco.Executar("insert into web.templaterelatorio (codigo, descricao, ativo) values (@p0, 'Orcamento 194', true)", Template);
             var url = HostFixture.Chamar<IRelatorioService>(s => s.ObterTemplate(Template).Url);
-            Assert.Equal("http://localhost:5081/templates/19480.docx", url);
+            Assert.EndsWith("/templates/" + Template + ".docx", url);
 
             var antes = DateTime.Now.AddSeconds(-1);
-            using (var servidor = ServirModelo(url))
+            var site = ServirModelo(url);
+            try
             {
                 Assert.StartsWith("ServiceLayerException: Aspose.Words licence 'GalraRo.Infrastructure.CC.OpenXml' refused", OrcamentoNoHost.Chamar<IOrcamentoService>(numero + " " + url, (a, s) =>
                     s.GerarWordOrcamento(int.Parse(a.Split(' ')[0]), a.Split(' ')[1], null).Length.ToString()));
                 Assert.StartsWith("ServiceLayerException: Aspose.Words licence 'GalraRo.Infrastructure.CC.OpenXml' refused", OrcamentoNoHost.Chamar<IOrcamentoService>(numero + " " + url, (a, s) =>
                     s.GerarPdfOrcamento(int.Parse(a.Split(' ')[0]), a.Split(' ')[1], null).Length.ToString()));
+            }
+            finally
+            {
+                if (!site.HasExited) site.Kill();
             }
 
             var escritos = Directory.GetFiles(Path.Combine(Path.GetTempPath(), "Generated")).Where(f => File.GetLastWriteTime(f) >= antes).Select(Linhas)
@@ -210,47 +214,35 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal(new[] { "Orçamento " + numero + " de Clara 194", "Arruela 194: 10", "Prego 194: 100" }, escritos[0]);
         }
 
-        /// <summary>Serves, at the URL, a Word template: the quotation's number and customer, and a line per item.</summary>
-        private static IDisposable ServirModelo(string url)
+        /// <summary>
+        /// Starts the site stand-in (stubs/RegistroSite) on the URL's site with a folder holding, at the URL's path, a Word
+        /// template: the quotation's number and customer, and a line per item.
+        /// </summary>
+        private static Process ServirModelo(string url)
         {
             string Campo(string alias) =>
                 $"<w:sdt><w:sdtPr><w:alias w:val=\"{alias}\"/><w:placeholder><w:docPart w:val=\"P\"/></w:placeholder><w:showingPlcHdr/></w:sdtPr>" +
                 "<w:sdtContent><w:r><w:t>?</w:t></w:r></w:sdtContent></w:sdt>";
             string Texto(string texto) => $"<w:r><w:t xml:space=\"preserve\">{texto}</w:t></w:r>";
-            var modelo = new MemoryStream();
-            using (var documento = WordprocessingDocument.Create(modelo, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+            var pasta = Path.Combine(Path.GetTempPath(), "site-" + Guid.NewGuid().ToString("N"));
+            var arquivo = Path.Combine(pasta, new Uri(url).AbsolutePath.TrimStart('/'));
+            Directory.CreateDirectory(Path.GetDirectoryName(arquivo));
+            using (var documento = WordprocessingDocument.Create(arquivo, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
                 documento.AddMainDocumentPart().Document = new Document(
                     "<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body>" +
                     $"<w:p>{Texto("Orçamento ")}{Campo("Data.Numero")}{Texto(" de ")}{Campo("Data.Cliente.Nome")}</w:p>" +
                     $"<w:sdt><w:sdtPr><w:alias w:val=\"repeat#Data.ItensOrcamento\"/></w:sdtPr><w:sdtContent><w:p>{Campo("DescricaoProduto")}{Texto(": ")}{Campo("Quantidade")}</w:p></w:sdtContent></w:sdt>" +
                     "<w:sectPr/></w:body></w:document>");
-            var bytes = modelo.ToArray();
 
-            var servidor = new HttpListener();
-            servidor.Prefixes.Add(new Uri(url).GetLeftPart(UriPartial.Authority) + "/");
-            servidor.Start();
-            Task.Run(() =>
-            {
-                while (servidor.IsListening)
-                {
-                    try
-                    {
-                        var contexto = servidor.GetContext();
-                        contexto.Response.StatusCode = contexto.Request.Url.AbsolutePath == new Uri(url).AbsolutePath ? 200 : 404;
-                        if (contexto.Response.StatusCode == 200) contexto.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                        contexto.Response.Close();
-                    }
-                    catch (HttpListenerException)
-                    {
-                        // stopped
-                    }
-                    catch (ObjectDisposedException)
-                    {
-                        // stopped
-                    }
-                }
-            });
-            return servidor;
+            var net48 = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            var exe = Path.Combine(net48.Parent.Parent.Parent.Parent.Parent.FullName, "stubs/RegistroSite/bin", net48.Parent.Name, "net48/RegistroSite.exe");
+            var processo = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {new Uri(url).GetLeftPart(UriPartial.Authority)}/ \"{pasta}\"")
+                { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            var erros = processo.StandardError.ReadToEndAsync();
+            // "RegistroSite ouvindo em ...": it listens; when it ends at once, its error output says why
+            if (processo.StandardOutput.ReadLine() == null) Assert.True(false, "RegistroSite: " + erros.Result);
+            processo.StandardOutput.ReadToEndAsync();
+            return processo;
         }
 
         private static string[] Linhas(string arquivo)
