@@ -71,11 +71,10 @@ namespace GalraRo.Venda.Orcamento.Host
                 servico.AddServiceEndpoint(contrato, HostManager.NetTcpBinding, new Uri(host.GetWcfFullAddress() + nome), Interno(portas, nome));
                 servico.Description.Behaviors.Add(new ServiceMetadataBehavior());
                 servico.AddServiceEndpoint(typeof(IMetadataExchange), MetadataExchangeBindings.CreateMexTcpBinding(), new Uri(host.GetWcMexfFullAddress() + nome + "/mex"), Interno(portas, nome + "/mex"));
-                servico.Open();
                 // Mono's dispatcher stops accepting once it holds as many channels as its throttle allows (ten), and it
                 // keeps the channel of a connection that a client left unclosed: each service takes any number.
-                foreach (var despachante in servico.ChannelDispatchers.OfType<ChannelDispatcher>())
-                    despachante.ServiceThrottle.MaxConcurrentSessions = despachante.ServiceThrottle.MaxConcurrentCalls = int.MaxValue;
+                servico.Description.Behaviors.Add(new ServiceThrottlingBehavior { MaxConcurrentSessions = int.MaxValue, MaxConcurrentCalls = int.MaxValue });
+                servico.Open();
                 abertos.Add(servico);
             }
             Rotear(host.WcfPort, portas);
