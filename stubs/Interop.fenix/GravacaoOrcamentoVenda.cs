@@ -9,8 +9,8 @@ namespace fenix
     internal static class GravacaoOrcamentoVenda
     {
         /// <summary>
-        /// Stores the quotation: a new one takes the next order number, a stored one is written over (its items anew); one
-        /// transaction. Gives the number.
+        /// Stores the quotation: a new one takes the next order number (above 7: the program keeps the codes up to 7 for none),
+        /// a stored one is written over (its items anew); one transaction. Gives the number.
         /// </summary>
         public static int Gravar(string stringConexao, OrcamentoVenda orcamento)
         {
@@ -40,7 +40,7 @@ namespace fenix
                     };
                     if (numero == 0)
                     {
-                        numero = Convert.ToInt32(Valor(conexao, "select coalesce(max(numped), 0) + 1 from pediclicad"));
+                        numero = Convert.ToInt32(Valor(conexao, "select greatest(coalesce(max(numped), 0), 7) + 1 from pediclicad"));
                         pedido["numped"] = numero;
                         pedido["dtpedido"] = DateTime.Now;
                         Inserir(stringConexao, conexao, "pediclicad", pedido);
@@ -123,6 +123,32 @@ namespace fenix
             for (var i = 0; i < valores.Length; i++)
                 comando.Parameters.AddWithValue("p" + i, valores[i] ?? DBNull.Value);
             return comando;
+        }
+
+        /// <summary>One transaction on the program's database for the component's other writes: confirmed by Confirmar, else undone.</summary>
+        internal sealed class Banco : IDisposable
+        {
+            private readonly NpgsqlConnection _conexao;
+            private readonly NpgsqlTransaction _transacao;
+
+            public Banco(string stringConexao)
+            {
+                _conexao = new NpgsqlConnection(stringConexao);
+                _conexao.Open();
+                _transacao = _conexao.BeginTransaction();
+            }
+
+            public object Valor(string sql, params object[] valores) => GravacaoOrcamentoVenda.Valor(_conexao, sql, valores);
+
+            public void Executar(string sql, params object[] valores) => GravacaoOrcamentoVenda.Executar(_conexao, sql, valores);
+
+            public void Confirmar() => _transacao.Commit();
+
+            public void Dispose()
+            {
+                _transacao.Dispose();
+                _conexao.Dispose();
+            }
         }
     }
 }

@@ -1,0 +1,216 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GalraRo.Cliente.Contratos;
+using GalraRo.Comum;
+using GalraRo.Comum.Contratos;
+using GalraRo.Financeiro.Contratos.Parcelamento;
+using GalraRo.Domain.Orcamento.Contracts.Integracao;
+using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento;
+using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
+using GalraRo.Integracao;
+using GalraRo.Integracao.Contratos;
+using GalraRo.Venda.Contratos.Orcamento;
+using GalraRo.Venda.Servicos;
+using Xunit;
+
+namespace GalraRo.Tests.HostServicos
+{
+    // The quotation's further purposes: copying it, converting an imported order, e-commerce intake, and the loads
+    // (cargas) its items go on, on the quotation that OrcamentoNoHost's life makes and the rows made for it here.
+    [Collection(nameof(HostCollection))]
+    public class OrcamentoPedidoCargaHostTests
+    {
+        private readonly HostFixture _banco;
+
+        public OrcamentoPedidoCargaHostTests(HostFixture banco) => _banco = banco;
+
+        // A kind of operation of the sales group (its hierarchy starts with 2), which an imported order must have.
+        private const int TipoOperacaoVenda = 19720;
+
+        // A payment plan of one installment without grace (its installment's oid above 100000, as PARCELAPLANO's map reads).
+        private const int PlanoPagamento = 119750;
+
+        // The customer of the imported orders, with a commercial address (classification 1068).
+        private const int Cliente = 19730;
+
+        private void Dados()
+        {
+            OrcamentoNoHost.Iniciar(_banco);
+            if (Convert.ToInt32(_banco.Executar("select count(*) from tpo_r where oid = @p0", TipoOperacaoVenda)) > 0) return;
+            _banco.Inserir("tpo_r", "oid, codigo, nome, hierarquiamascara, hierarquianumero", TipoOperacaoVenda, "219", "Venda 197", "2.1.9", "219");
+            _banco.Inserir("cliente_r", "oid, nome, razaosocial, identificador, cid", Cliente, "Cora 197", "Cora 197 Ltda", "19719719719", 45);
+            _banco.Inserir("pessoa", "oid, identificador, razaosocial", Cliente, "19719719719", "Cora 197 Ltda");
+            _banco.Inserir("endereco", "oid, ritem, rua, numero, bairro, cep", Cliente + 1, Cliente, "Rua 197", "197", "Centro", "13197000");
+            _banco.Inserir("classificacao", "oid, ritem, rcategoria", Cliente + 2, Cliente + 1, 1068);
+            _banco.Inserir("item", "oid, nome", PlanoPagamento, "Plano 197");
+            _banco.Inserir("planodepagamento", "oid, rformadepagar, rtipodedocumento", PlanoPagamento, OrcamentoNoHost.FormaPagamento, 19751);
+            _banco.Inserir("parcelaplano", "oid, rplanodepagamento, nome", PlanoPagamento + 2, PlanoPagamento, "1");
+            _banco.Inserir("carenciaparcela", "oid, rparcelaplano, dias, fator1, fator2", 19753, PlanoPagamento + 2, 0, 1d, 1d);
+            _banco.Parametro(19701, "RATEAR_VALOR_FRETE_PARCELAS_PEDIDO", "N", OrcamentoNoHost.Filial);
+            _banco.Parametro(19702, "WEBSERVICE_OIDAPLICATIVO", "2");
+            _banco.Parametro(19703, "INTEGRACAO_IMPORTAR_MESMO_SE_NAO_ENCONTRAR_CIDADE", "N");
+        }
+
+        private static string Dbg(string valor)
+        {
+            System.IO.File.AppendAllText("/tmp/o19c-dbg.txt", valor + "\n----\n");
+            return valor;
+        }
+
+        private static string Resultado(GalraRo.Web.Result<bool> r) => Dbg(r.HasError ? r.Error.UserMessage : r.Data.ToString());
+
+        private static string ItensETotal(ItensTotaisOrcamentoContract itens) =>
+            string.Join(",", itens.ItensOrcamento.Select(i => $"{i.CodigoProduto}:{i.Quantidade}x{i.PrecoProduto}")) + " = " + itens.ValorTotal;
+
+        [Fact]
+        public void DuplicarOrcamentoCopiesTheStoredQuotationForTheSellerUnderANewNumber()
+        {
+            var numero = OrcamentoNoHost.Salvo(_banco);
+
+            var copia = Dbg(OrcamentoNoHost.Chamar<IOrcamentoService>(numero.ToString(), (n, s) =>
+            {
+                var id = s.DuplicarOrcamento(int.Parse(n), OrcamentoNoHost.Vendedor).IdentificadorNovoOrcamento;
+                var orcamento = s.ObterOrcamento(id);
+                var antes = $"{orcamento.Numero} {orcamento.NomeCliente} {orcamento.CodigoFormaPagamento}, {ItensETotal(s.ObterItensTotaisOrcamento(id))}";
+                return antes + "; " + s.SalvarOrcamento(new OrcamentoContract { IdentificadorOrcamento = id }).Numero;
+            }));
+
+            Assert.Equal("0 Caio 16 1620, P16A:4x2.5,P16B:2x1.25 = 12.5; " + (numero + 1), copia);
+            Assert.Equal("2 items", _banco.Executar("select count(*) || ' items' from itemclicad where numped = @p0", numero + 1));
+        }
+
+        [Fact]
+        public void CriarWithoutTheCustomerGivesTheServicesOwnError()
+        {
+            Assert.EndsWith("Json inválido - Não foi informado o cliente ou o CPF/CNPJ do cliente.",
+                HostFixture.Chamar<IOrcamentoService>(s => s.Criar(new CriarOrcamentoContract()).Numero.ToString()));
+        }
+
+        // An order as another system sends it (the e-commerce intake of the Eletro version, VERSAO_SISTEMA_UTILIZADA 38477):
+        // the customer by document, 8 nuts at 1.20 delivered by dispatch, paid in one installment of the plan.
+        private static CriarOrcamentoContract Pedido(string idPedidoOrigem) => new CriarOrcamentoContract
+        {
+            OidFilial = OrcamentoNoHost.Filial,
+            CodigoVendedor = OrcamentoNoHost.Vendedor,
+            OidTpo = TipoOperacaoVenda,
+            IdPedidoOrigem = idPedidoOrigem,
+            OrigemPedido = (int)PlataformaIntegradorECommerce.VTEX,
+            Situacao = SituacaoVenda.AguardandoFaturamento,
+            Cliente = new ClienteContract { CpfCnpj = "197.197.197-19", Nome = "Cora 197", RazaoSocial = "Cora 197 Ltda", NomeCidade = "Campinas", SiglaUf = "sp", Contribuinte = false },
+            Produtos = new List<CriarItemOrcamentoContract> { new CriarItemOrcamentoContract { Codigo = OrcamentoNoHost.Porca, Quantidade = 8, Preco = 1.2, TipoEntregaPedido = "E" } },
+            DataCriacao = DateTime.Today,
+            PrevisaoEntrega = DateTime.Today.AddDays(3),
+            TotalPedido = 9.6,
+            OidPlanoDePagamento = PlanoPagamento,
+            QuantidadeParcelasPlano = 1,
+            DiasCarencia = 0,
+            Parcelas = new List<ParcelaContract> { new ParcelaContract { Valor = 9.6 } }
+        };
+
+        [Fact]
+        public void CriarPedidoVendaMakesTheOrderOfTheCustomerAndItems()
+        {
+            Dados();
+            _banco.Parametro(19700, "VERSAO_SISTEMA_UTILIZADA", "38477");
+
+            Assert.Equal("Cora 197 Ltda 19719719719 CAMPINAS? Campinas SP, V16 219, P16B:8x1.2 E, 9.6", Dbg(HostFixture.Chamar<IOrcamentoService>(s =>
+            {
+                var p = s.CriarPedidoVenda(Pedido("EC19703"));
+                return $"{p.NomeCliente} {p.CnpjCliente} {p.CidadeCliente} {p.EstadoCliente}, {p.Vendedor.Codigo} {p.TipoOperacao.Codigo}, " +
+                       string.Join(",", p.Itens.Select(i => $"{i.Produto.Codigo}:{i.Quantidade}x{i.Preco} {i.TipoEntrega}")) + ", " + p.Parcelas.Sum(x => x.Valor);
+            })));
+        }
+
+        [Fact]
+        public void CriarImportsTheOrderOnceAndListarPedidosEmAbertoListsIt()
+        {
+            Dados();
+            _banco.Parametro(19700, "VERSAO_SISTEMA_UTILIZADA", "38477");
+
+            var numero = int.Parse(Dbg(HostFixture.Chamar<IOrcamentoService>(s => s.Criar(Pedido("EC19704")).Numero.ToString())));
+
+            Assert.Equal("1 19730 V16 9.6 EC19704, P16B:8", _banco.Executar(
+                "select p.sitven || ' ' || p.codclie || ' ' || p.codvend || ' ' || p.valped || ' ' || p.referencia || ', ' || string_agg(i.codpro || ':' || i.quant, ',') " +
+                "from pediclicad p join itemclicad i on i.numped = p.numped where p.numped = @p0 group by p.numped", numero));
+            Assert.Contains(numero + " Vera 16 9.6", Dbg(HostFixture.Chamar<IOrcamentoService>(s => string.Join(";",
+                s.ListarPedidosEmAberto(new ListarPedidosEmAbertoContract { CodigoCliente = Cliente, NumeroPagina = 1, TamanhoPagina = 50 })
+                    .Entities.Select(p => $"{p.Numero} {p.NomeVendedor} {p.Valor}")))));
+            Assert.EndsWith("Pedido já importado", HostFixture.Chamar<IOrcamentoService>(s => s.Criar(Pedido("EC19704")).Numero.ToString()).TrimEnd());
+        }
+
+        [Fact]
+        public void GravarPedidoEcommerceListsTheOrderUntilAtualizarPedidoEcommerceClosesIt()
+        {
+            var numero = OrcamentoNoHost.Salvo(_banco);
+            const int vtex = (int)PlataformaIntegradorECommerce.VTEX;
+
+            string Abertos() => HostFixture.Chamar<IOrcamentoService>(s =>
+                string.Join(";", s.ObterPedidosNaoEncerrados(vtex).Data.Select(p => $"{p.NumeroPedido} {p.NumeroPedidoECommerce} {p.StatusECommerce} {p.OidFilial} {p.Itens}")));
+
+            Assert.Equal("True", OrcamentoNoHost.Chamar<IOrcamentoService>(numero.ToString(), (n, s) => Resultado(s.GravarPedidoEcommerce(new PedidoEcommercePostContract
+            {
+                NumeroPedidoERP = int.Parse(n),
+                NumeroPedidoIntegrador = "VT-19702",
+                IdPedidoIntegrador = 19702,
+                OidPlataforma = vtex,
+                DataPedidoIntegrador = DateTime.Today,
+                StatusPedidoIntegrador = "aprovado",
+                FormasDePagamento = new List<PedidoEcommercePagamentoContract>
+                    { new PedidoEcommercePagamentoContract { OidTipoDocumentoOuAdmCartao = 19703, NomeDocumentoIntegrador = "pix", Valor = 12.5, DataPagamento = DateTime.Today, NumeroParcelas = 1, ValorParcela = 12.5 } }
+            }))));
+            Assert.Contains($"{numero} VT-19702 aprovado {OrcamentoNoHost.Filial} 2", Abertos());
+
+            Assert.Equal("True", OrcamentoNoHost.Chamar<IOrcamentoService>(numero.ToString(), (n, s) => Resultado(s.AtualizarPedidoEcommerce(new PedidoEcommercePutContract
+            {
+                NumeroPedidoERP = int.Parse(n), NumeroPedidoIntegrador = "VT-19702", OidPlataforma = vtex, StatusPedidoIntegrador = "entregue", DataEncerramento = DateTime.Today
+            }))));
+            Assert.DoesNotContain($"{numero} VT-19702", Abertos());
+        }
+
+        [Fact]
+        public void AtualizarCargaPutsTheItemsOnALoadThatAwaitsCheckingUntilConferirItemCargaChecksThem()
+        {
+            var numero = OrcamentoNoHost.Salvo(_banco);
+            _banco.Parametro(19704, "PERMITE_VENDA_RETIRADA_LOCAL_TRANSFERENCIA", "N");
+            _banco.Executar("update pediclicad set sitven = '1', sitconf = 1, sitmanut = '' where numped = @p0", numero);
+            _banco.Inserir("tabtranfat", "codtran, nome", "T197", "Transportes 197");
+            var itens = _banco.Executar("select string_agg(item::text, ',' order by item) from itemclicad where numped = @p0", numero).ToString().Split(',').Select(int.Parse).ToList();
+            foreach (var produto in new[] { OrcamentoNoHost.Parafuso, OrcamentoNoHost.Porca })
+                if (Convert.ToInt32(_banco.Executar("select count(*) from itemfilest where codpro = @p0 and filial = 'F16'", produto)) == 0)
+                    _banco.Inserir("itemfilest", "id, codpro, filial, quant", 19745 + Array.IndexOf(new[] { OrcamentoNoHost.Parafuso, OrcamentoNoHost.Porca }, produto), produto, "F16", 10d);
+            foreach (var item in itens)
+            {
+                _banco.Inserir("itemclicomplemento", "ritem, sitconf, simplesremessa", item, "1", 0);
+                _banco.Inserir("itemfaturado", "id, pedido, item, codpro, filial, quant, numerolista, roteirizador, sitmanut, faturado, cancelado",
+                    19740 + itens.IndexOf(item), numero, item, _banco.Executar("select codpro from itemclicad where item = @p0", item), "F16",
+                    _banco.Executar("select quant from itemclicad where item = @p0", item), 0, 1, "", DBNull.Value, DBNull.Value);
+            }
+
+            var carga = int.Parse(Dbg(OrcamentoNoHost.Chamar<IOrcamentoService>(numero + ";" + string.Join(",", itens), (v, s) => s.AtualizarCarga(new AtualizarCargaContract
+            {
+                CodigoTransportadora = "T197",
+                Placa = "ABC1970",
+                NomeMotorista = "Mario 197",
+                CargaRoteirizador = 19711,
+                Orcamentos = new List<OrcamentoCargaContract>
+                {
+                    new OrcamentoCargaContract
+                    {
+                        Orcamento = int.Parse(v.Split(';')[0]), DestinoRoteirizador = "D197",
+                        Itens = v.Split(';')[1].Split(',').Select(i => new ItemOrcamentoCargaContract { IdItem = int.Parse(i) }).ToList()
+                    }
+                }
+            }).ToString())));
+
+            string Aguardando() => Dbg(HostFixture.Chamar<IOrcamentoService>(s => string.Join(";",
+                s.ObterCargasAguardandoConferencia(1, 50, null, null, null, null, null).Entities
+                    .Select(c => c.NumeroCarga + ": " + string.Join(",", c.Itens.Select(i => $"{i.CodigoProduto}:{i.Quantidade} {i.DestinoRoteirizador}"))))));
+
+            Assert.Contains($"{carga}: P16A:4 D197,P16B:2 D197", Aguardando());
+            Assert.Equal("True,True", OrcamentoNoHost.Chamar<IOrcamentoService>(itens[0] + ":4," + itens[1] + ":2", (v, s) => string.Join(",", v.Split(',').Select(i => s.ConferirItemCarga(
+                new ConferirItemContract { NumeroReferenciaDocumentoSaida = int.Parse(i.Split(':')[0]), QuantidadeSeparadaProduto = double.Parse(i.Split(':')[1]), DesdobrarQuantidadeRestante = false }).ToString()))));
+            Assert.DoesNotContain($"{carga}:", Aguardando());
+        }
+    }
+}
