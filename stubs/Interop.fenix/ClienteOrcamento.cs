@@ -31,7 +31,7 @@ namespace fenix
         public string cNomeContato { get; set; }
 
         /// <summary>The segment's oid the customer is put in.</summary>
-        public int nOidSegmento { get; private set; }
+        public double nOidSegmento { get; private set; }
 
         /// <summary>Whether the customer comes from an integration, which lets an address without a known city through.</summary>
         public bool lImportacaoViaIntegracao { get; private set; }
@@ -63,7 +63,7 @@ namespace fenix
         /// <summary>The stand-in asks for no contact data (e-mail, telephone, mobile) of its own: any is taken.</summary>
         public bool ValidarObrigatoriedadeDadosDeContato(string email, string telefone, string celular) => true;
 
-        public bool DefinirSegmentoPorOID(int oidSegmento)
+        public bool DefinirSegmentoPorOID(double oidSegmento)
         {
             nOidSegmento = oidSegmento;
             return true;

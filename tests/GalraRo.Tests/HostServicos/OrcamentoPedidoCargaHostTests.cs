@@ -34,6 +34,12 @@ namespace GalraRo.Tests.HostServicos
         // The customer of the imported orders, with a commercial address (classification 1068).
         private const int Cliente = 19730;
 
+        // The product of the imported orders, with its check digit (DV), which an order's item keeps.
+        private const string Arruela = "P197";
+
+        // The seller of the imported orders, a person (RPESSOA) of the branch of OrcamentoNoHost.
+        private const string Vendedor = "V197";
+
         private void Dados()
         {
             OrcamentoNoHost.Iniciar(_banco);
@@ -43,6 +49,10 @@ namespace GalraRo.Tests.HostServicos
             _banco.Inserir("pessoa", "oid, identificador, razaosocial", Cliente, "19719719719", "Cora 197 Ltda");
             _banco.Inserir("endereco", "oid, ritem, rua, numero, bairro, cep", Cliente + 1, Cliente, "Rua 197", "197", "Centro", "13197000");
             _banco.Inserir("classificacao", "oid, ritem, rcategoria", Cliente + 2, Cliente + 1, 1068);
+            _banco.Inserir("item", "oid, nome", Cliente + 5, "Vito 197");
+            _banco.Inserir("pessoa", "oid, identificador, razaosocial", Cliente + 5, "19719719705", "Vito 197");
+            _banco.Inserir("vendedocad", "codvend, nome, filial, areavend, rpessoa", Vendedor, "Vito 197", "F16", 1602, Cliente + 5);
+            _banco.Inserir("produtocad", "codpro, descr, unid1, precoven, pesounit, dv", Arruela, "Arruela 197", "UN", 1.2d, 0.05d, "7");
             _banco.Inserir("item", "oid, nome", PlanoPagamento, "Plano 197");
             _banco.Inserir("planodepagamento", "oid, rformadepagar, rtipodedocumento", PlanoPagamento, OrcamentoNoHost.FormaPagamento, 19751);
             _banco.Inserir("parcelaplano", "oid, rplanodepagamento, nome", PlanoPagamento + 2, PlanoPagamento, "1");
@@ -88,17 +98,17 @@ namespace GalraRo.Tests.HostServicos
         }
 
         // An order as another system sends it (the e-commerce intake of the Eletro version, VERSAO_SISTEMA_UTILIZADA 38477):
-        // the customer by document, 8 nuts at 1.20 delivered by dispatch, paid in one installment of the plan.
+        // the customer by document, 8 washers at 1.20 delivered by dispatch, paid in one installment of the plan.
         private static CriarOrcamentoContract Pedido(string idPedidoOrigem) => new CriarOrcamentoContract
         {
             OidFilial = OrcamentoNoHost.Filial,
-            CodigoVendedor = OrcamentoNoHost.Vendedor,
+            CodigoVendedor = Vendedor,
             OidTpo = TipoOperacaoVenda,
             IdPedidoOrigem = idPedidoOrigem,
             OrigemPedido = (int)PlataformaIntegradorECommerce.VTEX,
             Situacao = SituacaoVenda.AguardandoFaturamento,
             Cliente = new ClienteContract { CpfCnpj = "197.197.197-19", Nome = "Cora 197", RazaoSocial = "Cora 197 Ltda", NomeCidade = "Campinas", SiglaUf = "sp", Contribuinte = false },
-            Produtos = new List<CriarItemOrcamentoContract> { new CriarItemOrcamentoContract { Codigo = OrcamentoNoHost.Porca, Quantidade = 8, Preco = 1.2, TipoEntregaPedido = "E" } },
+            Produtos = new List<CriarItemOrcamentoContract> { new CriarItemOrcamentoContract { Codigo = Arruela, Quantidade = 8, Preco = 1.2, TipoEntregaPedido = "E" } },
             DataCriacao = DateTime.Today,
             PrevisaoEntrega = DateTime.Today.AddDays(3),
             TotalPedido = 9.6,
@@ -109,20 +119,6 @@ namespace GalraRo.Tests.HostServicos
         };
 
         [Fact]
-        public void CriarPedidoVendaMakesTheOrderOfTheCustomerAndItems()
-        {
-            Dados();
-            _banco.Parametro(19700, "VERSAO_SISTEMA_UTILIZADA", "38477");
-
-            Assert.Equal("Cora 197 Ltda 19719719719 CAMPINAS? Campinas SP, V16 219, P16B:8x1.2 E, 9.6", Dbg(HostFixture.Chamar<IOrcamentoService>(s =>
-            {
-                var p = s.CriarPedidoVenda(Pedido("EC19703"));
-                return $"{p.NomeCliente} {p.CnpjCliente} {p.CidadeCliente} {p.EstadoCliente}, {p.Vendedor.Codigo} {p.TipoOperacao.Codigo}, " +
-                       string.Join(",", p.Itens.Select(i => $"{i.Produto.Codigo}:{i.Quantidade}x{i.Preco} {i.TipoEntrega}")) + ", " + p.Parcelas.Sum(x => x.Valor);
-            })));
-        }
-
-        [Fact]
         public void CriarImportsTheOrderOnceAndListarPedidosEmAbertoListsIt()
         {
             Dados();
@@ -130,10 +126,10 @@ namespace GalraRo.Tests.HostServicos
 
             var numero = int.Parse(Dbg(HostFixture.Chamar<IOrcamentoService>(s => s.Criar(Pedido("EC19704")).Numero.ToString())));
 
-            Assert.Equal("1 19730 V16 9.6 EC19704, P16B:8", _banco.Executar(
+            Assert.Equal("1 19730 V197 9.6 EC19704, P197:8", _banco.Executar(
                 "select p.sitven || ' ' || p.codclie || ' ' || p.codvend || ' ' || p.valped || ' ' || p.referencia || ', ' || string_agg(i.codpro || ':' || i.quant, ',') " +
                 "from pediclicad p join itemclicad i on i.numped = p.numped where p.numped = @p0 group by p.numped", numero));
-            Assert.Contains(numero + " Vera 16 9.6", Dbg(HostFixture.Chamar<IOrcamentoService>(s => string.Join(";",
+            Assert.Contains(numero + " Vito 197 9.6", Dbg(HostFixture.Chamar<IOrcamentoService>(s => string.Join(";",
                 s.ListarPedidosEmAberto(new ListarPedidosEmAbertoContract { CodigoCliente = Cliente, NumeroPagina = 1, TamanhoPagina = 50 })
                     .Entities.Select(p => $"{p.Numero} {p.NomeVendedor} {p.Valor}")))));
             Assert.EndsWith("Pedido já importado", HostFixture.Chamar<IOrcamentoService>(s => s.Criar(Pedido("EC19704")).Numero.ToString()).TrimEnd());

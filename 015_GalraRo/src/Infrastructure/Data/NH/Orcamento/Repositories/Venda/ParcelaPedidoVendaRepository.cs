@@ -29,7 +29,7 @@ namespace GalraRo.Infrastructure.Data.NH.Orcamento.Repositories.Venda
             // Flushing first means that installments still pending in this session count toward
             // the maximum.
             Session.Flush();
-            return Session.Query<ParcelaPedidoVenda>().Max(x => x.Item);
+            return Session.Query<ParcelaPedidoVenda>().Max(x => (int?)x.Item) ?? 0;
         }
     }
 }
