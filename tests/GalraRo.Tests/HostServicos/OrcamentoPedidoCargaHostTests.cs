@@ -118,16 +118,20 @@ namespace GalraRo.Tests.HostServicos
             Parcelas = new List<ParcelaContract> { new ParcelaContract { Valor = 9.6 } }
         };
 
+        // Criar (Eletro) builds the order with CriarPedidoVenda (customer, items, installments of the plan) and saves it.
+        // CriarPedidoVenda itself cannot answer a WCF client: its Pedido refers to its items and they back to it, a cycle
+        // that WCF's DataContractSerializer refuses, so it is run here as Criar runs it.
         [Fact]
-        public void CriarImportsTheOrderOnceAndListarPedidosEmAbertoListsIt()
+        public void CriarImportsTheOrderThatCriarPedidoVendaMakesOnceAndListarPedidosEmAbertoListsIt()
         {
             Dados();
             _banco.Parametro(19700, "VERSAO_SISTEMA_UTILIZADA", "38477");
 
             var numero = int.Parse(Dbg(HostFixture.Chamar<IOrcamentoService>(s => s.Criar(Pedido("EC19704")).Numero.ToString())));
 
-            Assert.Equal("1 19730 V197 9.6 EC19704, P197:8", _banco.Executar(
-                "select p.sitven || ' ' || p.codclie || ' ' || p.codvend || ' ' || p.valped || ' ' || p.referencia || ', ' || string_agg(i.codpro || ':' || i.quant, ',') " +
+            Assert.Equal("1 19730 Cora 197 Ltda CAMPINAS SP V197 219 9.6 EC19704, P197:8x1.2 E; 9.6", _banco.Executar(
+                "select p.sitven || ' ' || p.codclie || ' ' || p.razaocli || ' ' || p.cidadcli || ' ' || p.estcli || ' ' || p.codvend || ' ' || p.tpo || ' ' || p.valped || ' ' || p.referencia || ', ' || " +
+                "string_agg(i.codpro || ':' || i.quant || 'x' || i.preco || ' ' || i.tipoentr, ',') || '; ' || (select sum(valprev) from prevclicad where numped = p.numped) " +
                 "from pediclicad p join itemclicad i on i.numped = p.numped where p.numped = @p0 group by p.numped", numero));
             Assert.Contains(numero + " Vito 197 9.6", Dbg(HostFixture.Chamar<IOrcamentoService>(s => string.Join(";",
                 s.ListarPedidosEmAberto(new ListarPedidosEmAbertoContract { CodigoCliente = Cliente, NumeroPagina = 1, TamanhoPagina = 50 })

@@ -274,7 +274,8 @@ namespace GalraRo.Venda.Servicos
                 existiuControleExclusividade = CriarControleExclusividade(orc.IdPedidoOrigem, orc.OrigemPedido.GetValueOrDefault(), processoRandom);
                 if (versaoSistema.ToInt32() == 38477)
                 {
-                    contract = CriarEletro(orc);
+                    // Through the container, so that CriarEletro's own transaction (RequiresNew) is in force.
+                    contract = global::GalraRo.Spring.ObjectFactory.GetObject<IOrcamentoService>().CriarEletro(orc);
                     logMU.Info($"Pedido Importado PediCliCad.Numped={contract.Numero}");
                 }
                 else if (versaoSistema.ToInt32() == 38476 || string.IsNullOrWhiteSpace(versaoSistema) || versaoSistema == "0")
