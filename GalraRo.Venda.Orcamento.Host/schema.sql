@@ -55,6 +55,9 @@ ALTER TABLE itemfilest ADD COLUMN IF NOT EXISTS quantmostruario float8,
 -- (UniqueResult<decimal>): numbers, as in SQL Server, where SchemaExport makes double precision of the mappings' double.
 ALTER TABLE itemfilest ALTER COLUMN quant TYPE numeric;
 ALTER TABLE itemdepest ALTER COLUMN quant TYPE numeric;
+-- PedidoRepository.ListarPedidosEmAberto reads VALPED into PedidoEmAbertoContract.Valor, a decimal: a number, as in SQL
+-- Server (where the order's SQL elsewhere casts it to float), where SchemaExport makes double precision of the mapping's double.
+ALTER TABLE pediclicad ALTER COLUMN valped TYPE numeric;
 -- ProdutoRepository.ObterListaCodigoEanProduto orders the references by ID.
 ALTER TABLE prodrefcad ADD COLUMN IF NOT EXISTS id int;
 -- ExpedicaoRepository.VerificarParaExclusaoRegistroEntregaVtexCook.
