@@ -62,13 +62,7 @@ namespace GalraRo.Tests.HostServicos
             _banco.Parametro(19703, "INTEGRACAO_IMPORTAR_MESMO_SE_NAO_ENCONTRAR_CIDADE", "N");
         }
 
-        private static string Dbg(string valor)
-        {
-            System.IO.File.AppendAllText("/tmp/o19c-dbg.txt", valor + "\n----\n");
-            return valor;
-        }
-
-        private static string Resultado(GalraRo.Web.Result<bool> r) => Dbg(r.HasError ? r.Error.UserMessage : r.Data.ToString());
+        private static string Resultado(GalraRo.Web.Result<bool> r) => r.HasError ? r.Error.UserMessage : r.Data.ToString();
 
         private static string ItensETotal(ItensTotaisOrcamentoContract itens) =>
             string.Join(",", itens.ItensOrcamento.Select(i => $"{i.CodigoProduto}:{i.Quantidade}x{i.PrecoProduto}")) + " = " + itens.ValorTotal;
@@ -78,13 +72,13 @@ namespace GalraRo.Tests.HostServicos
         {
             var numero = OrcamentoNoHost.Salvo(_banco);
 
-            var copia = Dbg(OrcamentoNoHost.Chamar<IOrcamentoService>(numero.ToString(), (n, s) =>
+            var copia = OrcamentoNoHost.Chamar<IOrcamentoService>(numero.ToString(), (n, s) =>
             {
                 var id = s.DuplicarOrcamento(int.Parse(n), OrcamentoNoHost.Vendedor).IdentificadorNovoOrcamento;
                 var orcamento = s.ObterOrcamento(id);
                 var antes = $"{orcamento.Numero} {orcamento.NomeCliente} {orcamento.CodigoFormaPagamento}, {ItensETotal(s.ObterItensTotaisOrcamento(id))}";
                 return antes + "; " + s.SalvarOrcamento(new OrcamentoContract { IdentificadorOrcamento = id }).Numero;
-            }));
+            });
 
             Assert.Equal("0 Caio 16 1620, P16A:4x2.5,P16B:2x1.25 = 12.5; " + (numero + 1), copia);
             Assert.Equal("2 items", _banco.Executar("select count(*) || ' items' from itemclicad where numped = @p0", numero + 1));
@@ -127,15 +121,15 @@ namespace GalraRo.Tests.HostServicos
             Dados();
             _banco.Parametro(19700, "VERSAO_SISTEMA_UTILIZADA", "38477");
 
-            var numero = int.Parse(Dbg(HostFixture.Chamar<IOrcamentoService>(s => s.Criar(Pedido("EC19704")).Numero.ToString())));
+            var numero = int.Parse(HostFixture.Chamar<IOrcamentoService>(s => s.Criar(Pedido("EC19704")).Numero.ToString()));
 
             Assert.Equal("1 19730 Cora 197 Ltda CAMPINAS SP V197 219 9.6 EC19704, P197:8x1.2 E; 9.6", _banco.Executar(
                 "select p.sitven || ' ' || p.codclie || ' ' || p.razaocli || ' ' || p.cidadcli || ' ' || p.estcli || ' ' || p.codvend || ' ' || p.tpo || ' ' || p.valped || ' ' || p.referencia || ', ' || " +
                 "string_agg(i.codpro || ':' || i.quant || 'x' || i.preco || ' ' || i.tipoentr, ',') || '; ' || (select sum(valprev) from prevclicad where numped = p.numped) " +
                 "from pediclicad p join itemclicad i on i.numped = p.numped where p.numped = @p0 group by p.numped", numero));
-            Assert.Contains(numero + " Vito 197 9.6", Dbg(HostFixture.Chamar<IOrcamentoService>(s => string.Join(";",
+            Assert.Contains(numero + " Vito 197 9.6", HostFixture.Chamar<IOrcamentoService>(s => string.Join(";",
                 s.ListarPedidosEmAberto(new ListarPedidosEmAbertoContract { CodigoCliente = Cliente, NumeroPagina = 1, TamanhoPagina = 50 })
-                    .Entities.Select(p => $"{p.Numero} {p.NomeVendedor} {p.Valor}")))));
+                    .Entities.Select(p => $"{p.Numero} {p.NomeVendedor} {p.Valor}"))));
             Assert.EndsWith("Pedido já importado", HostFixture.Chamar<IOrcamentoService>(s => s.Criar(Pedido("EC19704")).Numero.ToString()).TrimEnd());
         }
 
@@ -187,7 +181,7 @@ namespace GalraRo.Tests.HostServicos
                     _banco.Executar("select quant from itemclicad where item = @p0", item), 0, 1, "", DBNull.Value, DBNull.Value);
             }
 
-            var carga = int.Parse(Dbg(OrcamentoNoHost.Chamar<IOrcamentoService>(numero + ";" + string.Join(",", itens), (v, s) => s.AtualizarCarga(new AtualizarCargaContract
+            var carga = int.Parse(OrcamentoNoHost.Chamar<IOrcamentoService>(numero + ";" + string.Join(",", itens), (v, s) => s.AtualizarCarga(new AtualizarCargaContract
             {
                 CodigoTransportadora = "T197",
                 Placa = "ABC1970",
@@ -201,11 +195,11 @@ namespace GalraRo.Tests.HostServicos
                         Itens = v.Split(';')[1].Split(',').Select(i => new ItemOrcamentoCargaContract { IdItem = int.Parse(i) }).ToList()
                     }
                 }
-            }).ToString())));
+            }).ToString()));
 
-            string Aguardando() => Dbg(HostFixture.Chamar<IOrcamentoService>(s => string.Join(";",
+            string Aguardando() => HostFixture.Chamar<IOrcamentoService>(s => string.Join(";",
                 s.ObterCargasAguardandoConferencia(1, 50, null, null, null, null, null).Entities
-                    .Select(c => c.NumeroCarga + ": " + string.Join(",", c.Itens.Select(i => $"{i.CodigoProduto}:{i.Quantidade} {i.DestinoRoteirizador}"))))));
+                    .Select(c => c.NumeroCarga + ": " + string.Join(",", c.Itens.Select(i => $"{i.CodigoProduto}:{i.Quantidade} {i.DestinoRoteirizador}")))));
 
             Assert.Contains($"{carga}: P16A:4 D197,P16B:2 D197", Aguardando());
             Assert.Equal("True,True", OrcamentoNoHost.Chamar<IOrcamentoService>(itens[0] + ":4," + itens[1] + ":2", (v, s) => string.Join(",", v.Split(',').Select(i => s.ConferirItemCarga(
