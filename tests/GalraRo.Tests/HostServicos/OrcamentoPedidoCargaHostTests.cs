@@ -121,7 +121,17 @@ namespace GalraRo.Tests.HostServicos
             Dados();
             _banco.Parametro(19700, "VERSAO_SISTEMA_UTILIZADA", "38477");
 
-            var numero = int.Parse(HostFixture.Chamar<IOrcamentoService>(s => s.Criar(Pedido("EC19704")).Numero.ToString()));
+            string criado;
+            try
+            {
+                criado = HostFixture.Chamar<IOrcamentoService>(s => s.Criar(Pedido("EC19704")).Numero.ToString());
+            }
+            finally
+            {
+                // The plan goes again: a quotation lists every payment plan (PlanoPagamentoOrcamentoServiceHostTests).
+                _banco.Executar("delete from planodepagamento where oid = @p0", PlanoPagamento);
+            }
+            var numero = int.Parse(criado);
 
             Assert.Equal("1 19730 Cora 197 Ltda CAMPINAS SP V197 219 9.6 EC19704, P197:8x1.2 E; 9.6", _banco.Executar(
                 "select p.sitven || ' ' || p.codclie || ' ' || p.razaocli || ' ' || p.cidadcli || ' ' || p.estcli || ' ' || p.codvend || ' ' || p.tpo || ' ' || p.valped || ' ' || p.referencia || ', ' || " +
