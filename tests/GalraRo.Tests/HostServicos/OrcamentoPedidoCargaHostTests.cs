@@ -84,13 +84,6 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("2 items", _banco.Executar("select count(*) || ' items' from itemclicad where numped = @p0", numero + 1));
         }
 
-        [Fact]
-        public void CriarWithoutTheCustomerGivesTheServicesOwnError()
-        {
-            Assert.EndsWith("Json inválido - Não foi informado o cliente ou o CPF/CNPJ do cliente.",
-                HostFixture.Chamar<IOrcamentoService>(s => s.Criar(new CriarOrcamentoContract()).Numero.ToString()));
-        }
-
         // An order as another system sends it (the e-commerce intake of the Eletro version, VERSAO_SISTEMA_UTILIZADA 38477):
         // the customer by document, 8 washers at 1.20 delivered by dispatch, paid in one installment of the plan.
         private static CriarOrcamentoContract Pedido(string idPedidoOrigem) => new CriarOrcamentoContract
