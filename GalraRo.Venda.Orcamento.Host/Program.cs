@@ -123,8 +123,9 @@ namespace GalraRo.Venda.Orcamento.Host
 
         private static int _origens;
 
-        // The preamble starts with the version record (3 bytes), the mode record (2) and the via record: its type
-        // byte, the via's length (7-bit encoded) and the via itself, all handed on to the service as read.
+        // The preamble: the version record (3 bytes), the mode record (2), the via record (its type byte, the via's length,
+        // 7-bit encoded, and the via), then the encoding and other records up to the preamble end (0x0C), all handed on to
+        // the service as read. The service answers it with one byte (0x0B, or a fault record).
         private static async Task Encaminhar(TcpClient cliente, Dictionary<string, int> portas)
         {
             using (cliente)
@@ -133,24 +134,39 @@ namespace GalraRo.Venda.Orcamento.Host
                 var lidos = new MemoryStream();
                 // A connection closed before its preamble (as HostManager's check that the port listens) ends here.
                 int Ler() { var b = entrada.ReadByte(); if (b < 0) throw new EndOfStreamException(); lidos.WriteByte((byte)b); return b; }
+                byte[] LerTexto()
+                {
+                    int tamanho = 0, deslocamento = 0, parte;
+                    do { parte = Ler(); tamanho |= (parte & 0x7F) << deslocamento; deslocamento += 7; } while ((parte & 0x80) != 0);
+                    var texto = new byte[tamanho];
+                    for (var i = 0; i < tamanho; i++) texto[i] = (byte)Ler();
+                    return texto;
+                }
                 for (var i = 0; i < 6; i++) Ler();
-                int tamanho = 0, deslocamento = 0, parte;
-                do { parte = Ler(); tamanho |= (parte & 0x7F) << deslocamento; deslocamento += 7; } while ((parte & 0x80) != 0);
-                var via = new byte[tamanho];
-                for (int lido = 0, parcial; lido < tamanho; lido += parcial)
-                    if ((parcial = entrada.Read(via, lido, tamanho - lido)) == 0) throw new EndOfStreamException();
-                lidos.Write(via, 0, tamanho);
+                var via = LerTexto();
+                for (int registro; (registro = Ler()) != 0x0C;)
+                    if (registro == 0x03) Ler(); else LerTexto();
 
                 if (!portas.TryGetValue(new Uri(Encoding.UTF8.GetString(via)).AbsolutePath.Trim('/'), out var destino)) return;
-                // Mono's listener passes over a connection whose remote end point equals that of a channel it still
-                // holds, so each connection comes from a loopback address of its own.
-                var origem = Interlocked.Increment(ref _origens) % 0xFFFFFE + 1;
-                using (var servico = new TcpClient(new IPEndPoint(new IPAddress(new byte[] { 127, (byte)(origem >> 16), (byte)(origem >> 8), (byte)origem }), 0)))
+                // Mono's listener now and then leaves an accepted connection unserved, and it passes over one whose remote
+                // end point equals that of a channel it still holds: each attempt comes from a loopback address of its
+                // own, and one whose preamble gets no answer in ten seconds is given up for the next.
+                for (var tentativa = 0; tentativa < 6; tentativa++)
                 {
-                    await servico.ConnectAsync(IPAddress.Loopback, destino);
-                    var saida = servico.GetStream();
-                    lidos.WriteTo(saida);
-                    await Task.WhenAny(entrada.CopyToAsync(saida), saida.CopyToAsync(entrada));
+                    var origem = Interlocked.Increment(ref _origens) % 0xFFFFFE + 1;
+                    using (var servico = new TcpClient(new IPEndPoint(new IPAddress(new byte[] { 127, (byte)(origem >> 16), (byte)(origem >> 8), (byte)origem }), 0)))
+                    {
+                        await servico.ConnectAsync(IPAddress.Loopback, destino);
+                        var saida = servico.GetStream();
+                        lidos.WriteTo(saida);
+                        var resposta = new byte[1];
+                        var lida = saida.ReadAsync(resposta, 0, 1);
+                        if (await Task.WhenAny(lida, Task.Delay(10000)) != lida) continue;
+                        if (await lida == 0) return;
+                        entrada.Write(resposta, 0, 1);
+                        await Task.WhenAny(entrada.CopyToAsync(saida), saida.CopyToAsync(entrada));
+                        return;
+                    }
                 }
             }
         }
