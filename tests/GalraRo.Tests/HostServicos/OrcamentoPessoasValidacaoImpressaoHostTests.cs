@@ -240,7 +240,7 @@ namespace GalraRo.Tests.HostServicos
                 { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
             var erros = processo.StandardError.ReadToEndAsync();
             // "RegistroSite ouvindo em ...": it listens; when it ends at once, its error output says why
-            if (processo.StandardOutput.ReadLine() == null) Assert.True(false, "RegistroSite: " + erros.Result);
+            if (processo.StandardOutput.ReadLine() == null) Assert.Fail("RegistroSite: " + erros.Result);
             processo.StandardOutput.ReadToEndAsync();
             return processo;
         }
