@@ -87,7 +87,7 @@ namespace fenix
             {
                 if (nOid == 0)
                 {
-                    nOid = Convert.ToInt32(banco.Valor("select greatest(coalesce(max(oid), 0), 100000) + 1 from item"));
+                    nOid = banco.NovoOid();
                     banco.Executar("insert into item (oid, nome) values (@p0, @p1)", nOid, cNome);
                     banco.Executar("insert into cliente_r (oid) values (@p0)", nOid);
                 }
@@ -139,7 +139,7 @@ namespace fenix
         {
             banco.Executar("delete from classificacao where ritem = @p0", ritem);
             foreach (var classificacao in Itens)
-                banco.Executar("insert into classificacao (oid, ritem, rcategoria) select coalesce(max(oid), 0) + 1, @p0, @p1 from classificacao", ritem, classificacao.nrCategoria);
+                banco.Executar("insert into classificacao (oid, ritem, rcategoria) values (@p0, @p1, @p2)", banco.NovoOid(), ritem, classificacao.nrCategoria);
         }
     }
 
@@ -222,7 +222,7 @@ namespace fenix
             {
                 if (endereco.Oid == 0)
                 {
-                    endereco.Oid = Convert.ToInt32(banco.Valor("select coalesce(max(oid), 0) + 1 from endereco"));
+                    endereco.Oid = banco.NovoOid();
                     banco.Executar("insert into endereco (oid, ritem) values (@p0, @p1)", endereco.Oid, ritem);
                 }
                 banco.Executar("update endereco set rua = @p1, numero = @p2, complemento = @p3, bairro = @p4, cep = @p5, referencia = @p6, rcidade = @p7 where oid = @p0",

@@ -142,6 +142,9 @@ namespace fenix
 
             public void Executar(string sql, params object[] valores) => GravacaoOrcamentoVenda.Executar(_conexao, sql, valores);
 
+            /// <summary>A new OID from the system's counter (CONTROLAOID), from which the program's ControlaOIDRepository takes them too.</summary>
+            public int NovoOid() => Convert.ToInt32(Valor("update controlaoid set ultimooid = ultimooid + 1 returning ultimooid"));
+
             public void Confirmar() => _transacao.Commit();
 
             public void Dispose()

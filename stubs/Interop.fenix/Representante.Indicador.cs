@@ -1,7 +1,6 @@
 // Stand-in for the saving of fenix.Representante, the Fenix COM library's indicator: a person of CLIENTE_R registered as an indicator.
 using System;
 using System.Collections.Generic;
-using Npgsql;
 
 namespace fenix
 {
@@ -37,51 +36,36 @@ namespace fenix
                 LogUsuario = "Informe o nome do indicador.";
                 return false;
             }
-            using (var conexao = new NpgsqlConnection(StringConexao))
+            using (var banco = new GravacaoOrcamentoVenda.Banco(StringConexao))
             {
-                conexao.Open();
-                using (var transacao = conexao.BeginTransaction())
+                var oid = nOid;
+                if (oid == 0)
                 {
-                    int NovoOid() => Convert.ToInt32(Executar(conexao, "update controlaoid set ultimooid = ultimooid + 1 returning ultimooid"));
-                    var oid = nOid;
-                    if (oid == 0)
-                    {
-                        oid = NovoOid();
-                        Executar(conexao, "insert into cliente_r (oid, nome, razaosocial, identificador) values (@p0, @p1, @p2, @p3)", oid, cNome, cRazaoSocial, cIdentificador);
-                    }
-                    else
-                        Executar(conexao, "update cliente_r set nome = @p1, razaosocial = @p2, identificador = coalesce(@p3, identificador) where oid = @p0", oid, cNome, cRazaoSocial, cIdentificador);
-
-                    foreach (var categoria in nOidClassificacaoFornecedor > 0 ? new[] { 2123, nOidClassificacaoFornecedor } : new[] { 2123 })
-                        if (Executar(conexao, "select 1 from classificacao where ritem = @p0 and rcategoria = @p1", oid, categoria) == null)
-                            Executar(conexao, "insert into classificacao (oid, ritem, rcategoria) values (@p0, @p1, @p2)", NovoOid(), oid, categoria);
-
-                    Executar(conexao, "delete from comunicacao where ritem = @p0 and rtipo in ('32979', '1075')", oid);
-                    foreach (var comunicacao in new Dictionary<string, string> { ["32979"] = cEmail, ["1075"] = cCelular })
-                        if (!string.IsNullOrEmpty(comunicacao.Value))
-                            Executar(conexao, "insert into comunicacao (oid, ritem, rtipo, valor) values (@p0, @p1, @p2, @p3)", NovoOid(), oid, comunicacao.Key, comunicacao.Value);
-
-                    Executar(conexao, "delete from aditivo where ritem = @p0 and rdefinicao in (16353, 20202)", oid);
-                    if (dDataNascimento.HasValue)
-                        Executar(conexao, "insert into aditivo (oid, ritem, rdefinicao, dtvalor, codigopessoa) values (@p0, @p1, 16353, @p2, '')", NovoOid(), oid, dDataNascimento.Value);
-                    if (!string.IsNullOrEmpty(cVendedorRelacionado))
-                        Executar(conexao, "insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p0, @p1, 20202, @p2, '')", NovoOid(), oid, cVendedorRelacionado);
-
-                    transacao.Commit();
-                    DefinirValor(oid);
+                    oid = banco.NovoOid();
+                    banco.Executar("insert into cliente_r (oid, nome, razaosocial, identificador) values (@p0, @p1, @p2, @p3)", oid, cNome, cRazaoSocial, cIdentificador);
                 }
+                else
+                    banco.Executar("update cliente_r set nome = @p1, razaosocial = @p2, identificador = coalesce(@p3, identificador) where oid = @p0", oid, cNome, cRazaoSocial, cIdentificador);
+
+                foreach (var categoria in nOidClassificacaoFornecedor > 0 ? new[] { 2123, nOidClassificacaoFornecedor } : new[] { 2123 })
+                    if (banco.Valor("select 1 from classificacao where ritem = @p0 and rcategoria = @p1", oid, categoria) == null)
+                        banco.Executar("insert into classificacao (oid, ritem, rcategoria) values (@p0, @p1, @p2)", banco.NovoOid(), oid, categoria);
+
+                banco.Executar("delete from comunicacao where ritem = @p0 and rtipo in ('32979', '1075')", oid);
+                foreach (var comunicacao in new Dictionary<string, string> { ["32979"] = cEmail, ["1075"] = cCelular })
+                    if (!string.IsNullOrEmpty(comunicacao.Value))
+                        banco.Executar("insert into comunicacao (oid, ritem, rtipo, valor) values (@p0, @p1, @p2, @p3)", banco.NovoOid(), oid, comunicacao.Key, comunicacao.Value);
+
+                banco.Executar("delete from aditivo where ritem = @p0 and rdefinicao in (16353, 20202)", oid);
+                if (dDataNascimento.HasValue)
+                    banco.Executar("insert into aditivo (oid, ritem, rdefinicao, dtvalor, codigopessoa) values (@p0, @p1, 16353, @p2, '')", banco.NovoOid(), oid, dDataNascimento.Value);
+                if (!string.IsNullOrEmpty(cVendedorRelacionado))
+                    banco.Executar("insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p0, @p1, 20202, @p2, '')", banco.NovoOid(), oid, cVendedorRelacionado);
+
+                banco.Confirmar();
+                DefinirValor(oid);
             }
             return true;
-        }
-
-        private static object Executar(NpgsqlConnection conexao, string sql, params object[] valores)
-        {
-            using (var comando = new NpgsqlCommand(sql, conexao))
-            {
-                for (var i = 0; i < valores.Length; i++)
-                    comando.Parameters.AddWithValue("p" + i, valores[i] ?? DBNull.Value);
-                return comando.ExecuteScalar();
-            }
         }
     }
 }
