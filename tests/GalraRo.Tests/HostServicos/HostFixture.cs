@@ -30,6 +30,22 @@ namespace GalraRo.Tests.HostServicos
             SpringDomain.Run(new Cliente<T> { Chamada = chamada }.Executar,
                 Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "host-test.config"));
 
+        /// <summary>
+        /// Starts the stand-in program stubs/{nome} (built beside the tests' configuration) with the arguments and waits for
+        /// its first line, which it writes once it listens; when it ends at once, its error output says why.
+        /// </summary>
+        public static Process IniciarStandIn(string nome, string argumentos)
+        {
+            var net48 = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            var exe = Path.Combine(net48.Parent.Parent.Parent.Parent.Parent.FullName, "stubs", nome, "bin", net48.Parent.Name, "net48", nome + ".exe");
+            var processo = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {argumentos}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            var erros = processo.StandardError.ReadToEndAsync();
+            if (processo.StandardOutput.ReadLine() == null)
+                Assert.Fail(nome + ": " + erros.Result);
+            processo.StandardOutput.ReadToEndAsync();
+            return processo;
+        }
+
         // Stops the hosts that HostManager started from this folder, and the Fenix wrapper processes they started.
         public void Dispose()
         {

@@ -50,15 +50,7 @@ namespace GalraRo.Tests.HostServicos
         {
             var url = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = Config },
                 ConfigurationUserLevel.None).AppSettings.Settings["RestApiBaseAddress"].Value;
-            var net48 = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            var exe = Path.Combine(net48.Parent.Parent.Parent.Parent.Parent.FullName, "stubs/RestApi/bin", net48.Parent.Name, "net48/RestApi.exe");
-            var processo = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {url}") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
-            var erros = processo.StandardError.ReadToEndAsync();
-            // "RestApi ouvindo em ...": it listens
-            if (processo.StandardOutput.ReadLine() == null)
-                Assert.Fail("RestApi: " + erros.Result);
-            processo.StandardOutput.ReadToEndAsync();
-            return processo;
+            return HostFixture.IniciarStandIn("RestApi", url);
         }
 
         // HostManager starts a session's host with the arguments "sessionId wcfPort wcfMexPort".

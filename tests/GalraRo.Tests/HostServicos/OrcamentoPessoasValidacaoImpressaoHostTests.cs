@@ -234,15 +234,7 @@ namespace GalraRo.Tests.HostServicos
                     $"<w:sdt><w:sdtPr><w:alias w:val=\"repeat#Data.ItensOrcamento\"/></w:sdtPr><w:sdtContent><w:p>{Campo("DescricaoProduto")}{Texto(": ")}{Campo("Quantidade")}</w:p></w:sdtContent></w:sdt>" +
                     "<w:sectPr/></w:body></w:document>");
 
-            var net48 = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            var exe = Path.Combine(net48.Parent.Parent.Parent.Parent.Parent.FullName, "stubs/RegistroSite/bin", net48.Parent.Name, "net48/RegistroSite.exe");
-            var processo = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {new Uri(url).GetLeftPart(UriPartial.Authority)}/ \"{pasta}\"")
-                { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
-            var erros = processo.StandardError.ReadToEndAsync();
-            // "RegistroSite ouvindo em ...": it listens; when it ends at once, its error output says why
-            if (processo.StandardOutput.ReadLine() == null) Assert.Fail("RegistroSite: " + erros.Result);
-            processo.StandardOutput.ReadToEndAsync();
-            return processo;
+            return HostFixture.IniciarStandIn("RegistroSite", $"{new Uri(url).GetLeftPart(UriPartial.Authority)}/ \"{pasta}\"");
         }
 
         private static string[] Linhas(string arquivo)
