@@ -110,7 +110,12 @@ namespace GalraRo.Venda.Orcamento.Host.Manager
             try
             {
                 if (host.ProcessId > 0)
-                    Process.GetProcessById(host.ProcessId).Kill();
+                {
+                    // Waited for, so that its ports are free before FindOrStart looks at them.
+                    var processo = Process.GetProcessById(host.ProcessId);
+                    processo.Kill();
+                    processo.WaitForExit();
+                }
             }
             catch (Exception e) when (e is ArgumentException || e is InvalidOperationException)
             {

@@ -22,12 +22,13 @@ namespace GalraRo.Tests.HostServicos
 
         public HostManagerHostTests(HostFixture banco) => _banco = banco;
 
-        // Session 1's host stays (the stand-in has no row for it); once session 8101 has ended, session 1's next call
-        // stops session 8101's host. Each call checks the other sessions' hosts, so the REST API is asked more than once.
+        // Session 1's host stays (the stand-in has no row for it); once session 8101 has ended, the first call of session
+        // 8102, which has no host yet, stops session 8101's host and is answered by a host started for it on the freed
+        // ports. Each call checks the other sessions' hosts, so the REST API is asked more than once.
         [Fact]
         public void AnotherSessionsCallStopsTheHostOfASessionThatHasEnded()
         {
-            _banco.Executar("insert into sessaoaplicativo (oid, rsessaodeuso, raplicativo, rusuario) values (@p0, 0, 0, 0)", 8101);
+            _banco.Executar("insert into sessaoaplicativo (oid, rsessaodeuso, raplicativo, rusuario) values (@p0, 0, 0, 0), (@p1, 0, 0, 0)", 8101, 8102);
             var restApi = IniciarRestApi();
             try
             {
@@ -37,8 +38,9 @@ namespace GalraRo.Tests.HostServicos
 
                 _banco.Executar("update sessaoaplicativo set termino = @p0 where oid = @p1", DateTime.Now, 8101);
 
-                Assert.Equal("True", HostFixture.Chamar<IComumService>(s => s.EstouVivo().ToString()));
+                Assert.Equal("True", SpringDomain.Run(new Sessao { Id = 8102 }.EstouVivo, Config));
                 Assert.False(HostDaSessaoRodando(8101));
+                Assert.True(HostDaSessaoRodando(8102));
             }
             finally
             {
