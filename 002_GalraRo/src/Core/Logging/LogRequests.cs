@@ -41,7 +41,8 @@ namespace GalraRo.Core.Logging
         {
             MessageQueue = new BlockingCollection<LogData>();
             PerformanceDictData = new ConcurrentDictionary<string, PerformanceData>();
-            // The thread is started in the static constructor and its loop never ends.
+            // The thread is started in the static constructor and its loop never ends; it runs in the background, so that it
+            // does not keep a program from ending (what is still queued then is not written).
             new Thread(delegate ()
             {
                 while (true)
@@ -77,7 +78,7 @@ namespace GalraRo.Core.Logging
                         }
                     }
                 }
-            }).Start();
+            }) { IsBackground = true }.Start();
         }
 
         public LogRequests(string module, string[] tags = null, bool enabled = true, string filePath = null)
