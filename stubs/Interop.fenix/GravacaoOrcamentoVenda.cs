@@ -10,7 +10,11 @@ namespace fenix
     {
         /// <summary>
         /// Stores the quotation: a new one takes the next order number (above 7: the program keeps the codes up to 7 for none),
-        /// a stored one is written over (its items anew); one transaction. Gives the number.
+        /// a stored one is written over (its items anew); one transaction. Gives the number. Its value (VALPED) is the
+        /// goods' less the discount, which is kept as value, percentage and whether it was given as a percentage; the
+        /// delivery's dates, shift, later delivery and express expedition, the notes, the customer's order, the purpose and
+        /// the document type go in the columns the program's mappings (PedidoMap, OrcamentoImpressaoMap) read them from,
+        /// each item's delivery type, forecast and load in ITEMCLICAD's.
         /// </summary>
         public static int Gravar(string stringConexao, OrcamentoVenda orcamento)
         {
@@ -24,7 +28,9 @@ namespace fenix
                         : BancoFenix.Ler(stringConexao, "select nome, identificador from cliente_r where oid = @p0", orcamento.oCliente.nOid).FirstOrDefault();
                     var pedido = new Dictionary<string, object>
                     {
-                        ["valped"] = orcamento.ValorTotal,
+                        ["valped"] = orcamento.ValorTotalComDesconto,
+                        ["desconto"] = orcamento.oDesconto.nValorDesconto,
+                        ["perdescto"] = orcamento.oDesconto.nPercentualDesconto,
                         ["sitven"] = orcamento.cSituacaoOrcamento,
                         ["codclie"] = cliente == null ? (object)null : orcamento.oCliente.nOid,
                         ["razaocli"] = cliente?["nome"],
@@ -33,10 +39,25 @@ namespace fenix
                         ["filial"] = orcamento.oFilial.Codigo,
                         ["filialvend"] = orcamento.oFilial.Codigo,
                         ["rformadepagar"] = orcamento.oParcelamento.oFormaDePagamento.Codigo,
-                        ["obs"] = orcamento.cObservacaoOrcamento,
+                        ["obs"] = orcamento.cObservacaoNF,
+                        ["observ"] = orcamento.cObservacaoOrcamento,
+                        ["referencia"] = orcamento.cNumeroPedidoCompraDoCliente,
+                        ["prazomedio"] = orcamento.nPrazoMedio,
                         ["tpo"] = orcamento.oTpo.HierarquiaNumero,
                         ["dtvalidade"] = orcamento.dValidade,
+                        ["dtprevent"] = orcamento.dPrevisaoEntrega,
                         ["dataatu"] = DateTime.Now
+                    };
+                    var complemento = new Dictionary<string, object>
+                    {
+                        ["descontoporpercentual"] = orcamento.oDesconto.PorValor ? 0 : 1,
+                        ["datamarcada"] = orcamento.dEntregaMarcada,
+                        ["turno"] = orcamento.cTurnoEntrega,
+                        ["entregaposterior"] = orcamento.ObterEntregaPosterior(),
+                        ["expedicaoexpressa"] = orcamento.nExpedicaoExpressa,
+                        ["finalidade"] = orcamento.Finalidade,
+                        ["obsnftextolivre"] = orcamento.lUsaObservacaoTextoLivreNF ? 1 : 0,
+                        ["rtipodocumento"] = orcamento.oParcelamento.oTipoDeDocumento.Codigo == 0 ? (object)null : orcamento.oParcelamento.oTipoDeDocumento.Codigo
                     };
                     if (numero == 0)
                     {
@@ -44,12 +65,13 @@ namespace fenix
                         pedido["numped"] = numero;
                         pedido["dtpedido"] = DateTime.Now;
                         Inserir(stringConexao, conexao, "pediclicad", pedido);
-                        Inserir(stringConexao, conexao, "pediclicomplemento", new Dictionary<string, object> { ["numped"] = numero });
+                        complemento["numped"] = numero;
+                        Inserir(stringConexao, conexao, "pediclicomplemento", complemento);
                     }
                     else
                     {
-                        Executar(conexao, "update pediclicad set " + string.Join(", ", pedido.Keys.Select((c, i) => $"{c} = @p{i + 1}")) + " where numped = @p0",
-                            new object[] { numero }.Concat(pedido.Values).ToArray());
+                        Atualizar(conexao, "pediclicad", numero, pedido);
+                        Atualizar(conexao, "pediclicomplemento", numero, complemento);
                         Executar(conexao, "delete from itemclicad where numped = @p0", numero);
                     }
 
@@ -62,6 +84,9 @@ namespace fenix
                             ["codpro"] = item.CodigoProduto,
                             ["quant"] = item.nQuantidade,
                             ["preco"] = item.nPreco,
+                            ["tipoentr"] = item.cTipoEntrega,
+                            ["dtprevent"] = item.dPrevisaoEntrega,
+                            ["numcarga"] = item.cCarga,
                             ["unid"] = item.Unidade,
                             ["filial"] = orcamento.oFilial.Codigo,
                             ["codvend"] = orcamento.oVendedor.Codigo
@@ -90,6 +115,11 @@ namespace fenix
             Executar(conexao, $"insert into {tabela} ({string.Join(", ", colunas.Keys)}) values ({string.Join(", ", colunas.Keys.Select((c, i) => "@p" + i))})",
                 colunas.Values.ToArray());
         }
+
+        /// <summary>Writes the given columns of the quotation's row of that table over.</summary>
+        private static void Atualizar(NpgsqlConnection conexao, string tabela, int numero, Dictionary<string, object> valores) =>
+            Executar(conexao, $"update {tabela} set " + string.Join(", ", valores.Keys.Select((c, i) => $"{c} = @p{i + 1}")) + " where numped = @p0",
+                new object[] { numero }.Concat(valores.Values).ToArray());
 
         private static object Vazio(string tipo)
         {

@@ -33,13 +33,16 @@ namespace fenix
             return item;
         }
 
-        /// <summary>A stored item of the quotation being opened, at its stored quantity and price.</summary>
-        internal void Abrir(string codigoProduto, double quantidade, double preco)
+        /// <summary>A stored item of the quotation being opened, at its stored quantity, price, delivery type, forecast and load.</summary>
+        internal void Abrir(string codigoProduto, double quantidade, double preco, string tipoEntrega, DateTime? previsaoEntrega, string carga)
         {
             var item = Adicionar(codigoProduto);
             if (item == null) return;
             item.nQuantidade = quantidade;
             item.nPreco = preco;
+            item.cTipoEntrega = tipoEntrega;
+            item.dPrevisaoEntrega = previsaoEntrega;
+            item.cCarga = carga;
         }
 
         /// <summary>

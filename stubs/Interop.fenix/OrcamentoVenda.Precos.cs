@@ -53,6 +53,9 @@ namespace fenix
             }
         }
 
+        /// <summary>Whether the discount was given last as a value (else as a percentage).</summary>
+        internal bool PorValor => _porValor;
+
         /// <summary>Takes the discount off.</summary>
         public bool LimparPropriedades()
         {

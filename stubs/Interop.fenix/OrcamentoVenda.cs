@@ -113,6 +113,10 @@ namespace fenix
             PedidoCompraCliente = cNumeroPedidoCompraDoCliente,
             FinalidadeVenda = Finalidade,
             DataValidade = dValidade,
+            DataPrevisaoEntrega = dPrevisaoEntrega,
+            DataMarcadaEntrega = dEntregaMarcada,
+            TurnoEntrega = cTurnoEntrega == "M" ? 0 : cTurnoEntrega == "T" ? 1 : (int?)null,
+            EntregaPosterior = ObterEntregaPosterior() == 1,
             TPO = new { oTpo.Oid, oTpo.Codigo, oTpo.Nome, oTpo.HierarquiaMascara, oTpo.HierarquiaNumero },
             Vendedor = oVendedor.Codigo == null ? null : new { oVendedor.Codigo, oVendedor.Nome },
             Filial = oFilial.Oid == 0 ? null : new { oFilial.Oid, filial = oFilial.Codigo, oFilial.Nome, Identificador = oFilial.Cnpj }
@@ -169,13 +173,16 @@ namespace fenix
         public int ObterTipoOrcamento(int numero) => 0;
 
         /// <summary>
-        /// Opens the stored quotation of that number (true): its seller, branch, customer, payment form and items as the
-        /// program's tables hold them. An unknown number is refused in Log.
+        /// Opens the stored quotation of that number (true): what Gravar keeps of it (its seller, branch, customer, payment
+        /// form and document type, items, discount, delivery ...) as the program's tables hold them. An unknown number is
+        /// refused in Log.
         /// </summary>
         public bool Abrir(int numero, bool somenteLeitura)
         {
             var pedido = BancoFenix.Ler(StringConexao,
-                "select numped, sitven, codclie, codvend, filial, rformadepagar, obs, tpo, dtvalidade from pediclicad where numped = @p0", numero).FirstOrDefault();
+                "select p.numped, p.sitven, p.codclie, p.codvend, p.filial, p.rformadepagar, p.obs, p.observ, p.referencia, p.prazomedio, p.tpo, p.dtvalidade, " +
+                "p.desconto, p.perdescto, p.dtprevent, c.descontoporpercentual, c.datamarcada, c.turno, c.entregaposterior, c.expedicaoexpressa, c.finalidade, " +
+                "c.obsnftextolivre, c.rtipodocumento from pediclicad p left join pediclicomplemento c on c.numped = p.numped where p.numped = @p0", numero).FirstOrDefault();
             if (pedido == null)
             {
                 Log = $"Orçamento {numero} não encontrado.";
@@ -187,12 +194,29 @@ namespace fenix
             if (pedido["codclie"] != null) DefinirCliente(Convert.ToInt32(pedido["codclie"]), null, null);
             if (pedido["tpo"] is string tpo) oTpo.DefinirPorHierarquia(tpo);
             if (Convert.ToInt32(pedido["rformadepagar"] ?? 0) > 0) oParcelamento.oFormaDePagamento.DefinirValor(Convert.ToInt32(pedido["rformadepagar"]));
-            foreach (var item in BancoFenix.Ler(StringConexao, "select codpro, quant, preco from itemclicad where numped = @p0 order by item", numero))
-                oItens.Abrir((string)item["codpro"], Convert.ToDouble(item["quant"] ?? 0d), Convert.ToDouble(item["preco"] ?? 0d));
+            if (pedido["rtipodocumento"] != null) oParcelamento.oTipoDeDocumento.DefinirValor(Convert.ToInt32(pedido["rtipodocumento"]));
+            foreach (var item in BancoFenix.Ler(StringConexao, "select codpro, quant, preco, tipoentr, dtprevent, numcarga from itemclicad where numped = @p0 order by item", numero))
+                oItens.Abrir((string)item["codpro"], Convert.ToDouble(item["quant"] ?? 0d), Convert.ToDouble(item["preco"] ?? 0d), (string)item["tipoentr"], (DateTime?)item["dtprevent"],
+                    (string)item["numcarga"]);
+            // The discount as it was given: a percentage, or a value (after the items, which it may not exceed).
+            if (Convert.ToDouble(pedido["descontoporpercentual"] ?? 1d) == 1)
+                oDesconto.nPercentualDesconto = Convert.ToDouble(pedido["perdescto"] ?? 0d);
+            else
+                oDesconto.nValorDesconto = Convert.ToDouble(pedido["desconto"] ?? 0d);
             Numero = numero;
             cSituacaoOrcamento = (string)pedido["sitven"];
-            cObservacaoOrcamento = (string)pedido["obs"];
+            cObservacaoOrcamento = (string)pedido["observ"];
+            cObservacaoNF = (string)pedido["obs"];
+            lUsaObservacaoTextoLivreNF = Convert.ToDouble(pedido["obsnftextolivre"] ?? 0d) == 1;
+            cNumeroPedidoCompraDoCliente = (string)pedido["referencia"];
+            nPrazoMedio = Convert.ToDouble(pedido["prazomedio"] ?? 0d);
+            Finalidade = (string)pedido["finalidade"];
             dValidade = (DateTime?)pedido["dtvalidade"];
+            dPrevisaoEntrega = (DateTime?)pedido["dtprevent"];
+            dEntregaMarcada = (DateTime?)pedido["datamarcada"];
+            cTurnoEntrega = (string)pedido["turno"];
+            DefinirEntregaPosterior(Convert.ToInt32(pedido["entregaposterior"] ?? 0d), null);
+            nExpedicaoExpressa = Convert.ToInt32(pedido["expedicaoexpressa"] ?? 0d);
             SomenteLeitura = somenteLeitura;
             return true;
         }
@@ -204,11 +228,14 @@ namespace fenix
             return Json(new
             {
                 ValorTotalMercadorias = mercadorias, SubTotal = mercadorias, PercentualDesconto = oDesconto.nPercentualDesconto.Value, ValorDesconto = oDesconto.nValorDesconto.Value,
-                ValorTotal = Math.Round(mercadorias - oDesconto.nValorDesconto.Value, 2)
+                ValorTotal = ValorTotalComDesconto
             });
         }
 
         internal double ValorTotal => oItens.Itens.Sum(i => i.ObterValorTotal());
+
+        /// <summary>The goods' value less the discount: the quotation's total.</summary>
+        internal double ValorTotalComDesconto => Math.Round(ValorTotal - oDesconto.nValorDesconto.Value, 2);
 
         /// <summary>The part of this quotation of that class, made on first use, reading the same database in the same session.</summary>
         private T Parte<T>() where T : ClasseNegocio

@@ -56,6 +56,20 @@ namespace GalraRo.Tests.HostServicos
                 }));
             Assert.Equal("DomainLayerException: O campo \"Data Prevista\" não pode ser menor do que a data atual.", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
                 s.AtualizarEntrega(new AtualizarEntregaContract { IdentificadorOrcamento = id, DataPrevisaoEntrega = DateTime.Today.AddDays(-1) }).ToString()).TrimEnd());
+
+            // Saved, the quotation keeps its delivery: opened again, it shows it.
+            Assert.Equal($"{DateTime.Today.AddDays(5):dd/MM/yyyy} {DateTime.Today.AddDays(7):dd/MM/yyyy} Tarde True",
+                OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+                {
+                    s.AdicionarItens(id, Itens());
+                    s.AtualizarEntrega(new AtualizarEntregaContract
+                    {
+                        IdentificadorOrcamento = id, DataPrevisaoEntrega = DateTime.Today.AddDays(5), DataMarcadaEntrega = DateTime.Today.AddDays(7),
+                        TurnoEntrega = TurnosEntrega.Tarde, EntregaPosterior = true, ExpedicaoExpressa = true
+                    });
+                    var o = s.ObterOrcamento(s.ConsultarOrcamento(OrcamentoNoHost.Salvar(id, s), null).IdentificadorOrcamento);
+                    return $"{o.DataPrevisaoEntrega:dd/MM/yyyy} {o.DataMarcadaEntrega:dd/MM/yyyy} {o.TurnoEntrega} {o.EntregaPosterior}";
+                }));
         }
 
         [Fact]
@@ -87,6 +101,11 @@ namespace GalraRo.Tests.HostServicos
                 return string.Join(",", itens.ItensOrcamento.Select(i => $"{i.CodigoProduto}:{i.CodigoTipoEntrega}")) + "; " +
                        string.Join(",", s.ObterItensTotaisOrcamento(id).ItensOrcamento.Select(i => $"{i.CodigoProduto}:{i.CodigoTipoEntrega}"));
             }));
+
+            // Saved, each item keeps its delivery type: opened again, the items show it.
+            Assert.Equal("P16A:F,P16B:", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+                string.Join(",", s.ObterItensTotaisOrcamento(s.ConsultarOrcamento(OrcamentoNoHost.Salvar(id, s), null).IdentificadorOrcamento).ItensOrcamento
+                    .Select(i => $"{i.CodigoProduto}:{i.CodigoTipoEntrega}"))));
         }
 
         // A month to come: the calendar leaves out the days before today.
@@ -120,6 +139,14 @@ namespace GalraRo.Tests.HostServicos
                 s.AdicionarItens(id, Itens());
                 return Totais(s.DefinirPercentualDesconto(id, 10)) + "; " + Totais(s.DefinirPercentualDesconto(id, null));
             }));
+
+            // Saved, the quotation keeps the percentage and its total after the discount (VALPED): opened again, it shows them.
+            Assert.Equal("10% 1.25 = 11.25", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            {
+                s.DefinirPercentualDesconto(id, 10);
+                var o = s.ObterOrcamento(s.ConsultarOrcamento(OrcamentoNoHost.Salvar(id, s), null).IdentificadorOrcamento);
+                return $"{o.PercentualDesconto}% {o.ValorDesconto} = {o.ValorTotal}";
+            }));
         }
 
         [Fact]
@@ -134,6 +161,13 @@ namespace GalraRo.Tests.HostServicos
             }));
             Assert.Equal("DomainLayerException: O valor do desconto deve estar entre 0 e o valor das mercadorias.", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
                 Totais(s.DefinirValorDesconto(id, 20))).TrimEnd());
+
+            // Saved, the quotation keeps the value and its total after the discount (VALPED): opened again, it shows them.
+            Assert.Equal("20% 2.5 = 10", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            {
+                var o = s.ObterOrcamento(s.ConsultarOrcamento(OrcamentoNoHost.Salvar(id, s), null).IdentificadorOrcamento);
+                return $"{o.PercentualDesconto}% {o.ValorDesconto} = {o.ValorTotal}";
+            }));
         }
 
         [Fact]

@@ -52,6 +52,18 @@ namespace GalraRo.Tests.HostServicos
             return s.SalvarOrcamento(new OrcamentoContract { IdentificadorOrcamento = id }).Numero.ToString();
         }));
 
+        /// <summary>
+        /// Gives the quotation of that identifier the customer, the payment form and the kind of operation and saves it:
+        /// its number.
+        /// </summary>
+        public static int Salvar(string id, IOrcamentoService s)
+        {
+            s.AtualizaClienteOrcamento(id, Cliente, false);
+            s.AtualizarFormaPagamentoOrcamento(id, FormaPagamento, null, false);
+            s.AtualizarDadosOrcamento(new OrcamentoContract { IdentificadorOrcamento = id, TipoOperacao = TipoOperacao });
+            return s.SalvarOrcamento(new OrcamentoContract { IdentificadorOrcamento = id }).Numero.Value;
+        }
+
         /// <summary>The value of one of the parameters for one item (a customer, a branch ...).</summary>
         public static void Parametro(HostFixture banco, string nome, int item, string valor) =>
             banco.Executar("insert into aditivo (oid, rdefinicao, ritem, svalor, codigopessoa) " +

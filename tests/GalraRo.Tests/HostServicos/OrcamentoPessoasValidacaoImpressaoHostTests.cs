@@ -178,6 +178,16 @@ namespace GalraRo.Tests.HostServicos
                            string.Join(", ", o.ItensOrcamento.Select(i => FormattableString.Invariant($"{i.DescricaoProduto} {i.Quantidade}x{i.PrecoProduto}"))) +
                            FormattableString.Invariant($" = {o.ValorTotal}");
                 }));
+            // A saved quotation's discount and delivery are on its print too: a copy of it given them, saved.
+            Assert.Equal(FormattableString.Invariant($"10% 5.2 = 46.8, {DateTime.Today.AddDays(5):dd/MM/yyyy} {DateTime.Today.AddDays(7):dd/MM/yyyy} True"), OrcamentoNoHost.Chamar<IOrcamentoService>(numero, (n, s) =>
+            {
+                var id = s.DuplicarOrcamento(int.Parse(n), "V194").IdentificadorNovoOrcamento;
+                s.DefinirPercentualDesconto(id, 10);
+                s.AtualizarEntrega(new GalraRo.Venda.Contratos.Orcamento.Transporte.AtualizarEntregaContract
+                    { IdentificadorOrcamento = id, DataPrevisaoEntrega = DateTime.Today.AddDays(5), DataMarcadaEntrega = DateTime.Today.AddDays(7), EntregaPosterior = true });
+                var o = s.ObterOrcamentoImpressao(s.SalvarOrcamento(new OrcamentoContract { IdentificadorOrcamento = id }).Numero.Value);
+                return FormattableString.Invariant($"{o.PercentualDesconto}% {o.ValorDesconto} = {o.ValorTotal}, {o.DataPrevisaoEntrega:dd/MM/yyyy} {o.DataMarcadaEntrega:dd/MM/yyyy} {o.EntregaPosterior}");
+            }));
         }
 
         // The template is the one the host's storage settings name (storages/template: its Url, served by the site
