@@ -1,4 +1,4 @@
-// Stand-in for the Fenix COM library's storing of a sales quotation in the program's tables (PEDICLICAD, PEDICLICOMPLEMENTO, ITEMCLICAD).
+// Stand-in for the Fenix COM library's storing of a sales quotation in the program's tables (PEDICLICAD, PEDICLICOMPLEMENTO, ITEMCLICAD, PREVCLICAD).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,11 +10,13 @@ namespace fenix
     {
         /// <summary>
         /// Stores the quotation: a new one takes the next order number (above 7: the program keeps the codes up to 7 for none),
-        /// a stored one is written over (its items anew); one transaction. Gives the number. Its value (VALPED) is the
-        /// goods' less the discount, which is kept as value, percentage and whether it was given as a percentage; the
-        /// delivery's dates, shift, later delivery and express expedition, the notes, the customer's order, the purpose and
-        /// the document type go in the columns the program's mappings (PedidoMap, OrcamentoImpressaoMap) read them from,
-        /// each item's delivery type, forecast and load in ITEMCLICAD's.
+        /// a stored one is written over (its items and installments anew); one transaction. Gives the number. Its value
+        /// (VALPED) is the goods' less the discount, which is kept as value, percentage and whether it was given as a
+        /// percentage; the delivery's dates, shift, later delivery and express expedition, the notes, the customer's order,
+        /// the purpose and the document type go in the columns the program's mappings (PedidoMap, OrcamentoImpressaoMap)
+        /// read them from, each item's delivery type, forecast and load in ITEMCLICAD's, the installments in PREVCLICAD (each keyed by a new
+        /// OID, its kind as TipoParcela's code, none given being "0": cash; OIDCLIENTE the document type, as the program's
+        /// CriarPedidoVenda writes it).
         /// </summary>
         public static int Gravar(string stringConexao, OrcamentoVenda orcamento)
         {
@@ -73,6 +75,7 @@ namespace fenix
                         Atualizar(conexao, "pediclicad", numero, pedido);
                         Atualizar(conexao, "pediclicomplemento", numero, complemento);
                         Executar(conexao, "delete from itemclicad where numped = @p0", numero);
+                        Executar(conexao, "delete from prevclicad where numped = @p0", numero);
                     }
 
                     var proximo = Convert.ToInt32(Valor(conexao, "select coalesce(max(item), 0) + 1 from itemclicad"));
@@ -90,6 +93,26 @@ namespace fenix
                             ["unid"] = item.Unidade,
                             ["filial"] = orcamento.oFilial.Codigo,
                             ["codvend"] = orcamento.oVendedor.Codigo
+                        });
+                    foreach (var parcela in orcamento.oParcelamento.oParcelas.Parcelas)
+                        Inserir(stringConexao, conexao, "prevclicad", new Dictionary<string, object>
+                        {
+                            ["item"] = NovoOid(conexao),
+                            ["numped"] = numero,
+                            ["dtprev"] = parcela.dDataVencimento,
+                            ["valprev"] = parcela.nValorParcela,
+                            ["tipodoc"] = parcela.nOIDTipoDocumento,
+                            ["oidcliente"] = parcela.nOIDTipoDocumento,
+                            ["tipopar"] = string.IsNullOrEmpty(parcela.cTipoParcela) ? "0" : parcela.cTipoParcela,
+                            ["numdoc"] = parcela.cNumeroDocumento ?? "",
+                            ["compldoc"] = parcela.cNumeroBanco == null ? "" : $"{parcela.cNumeroBanco}-{parcela.cNumeroAgencia}-{parcela.cNumeroConta}",
+                            ["codigobarra"] = parcela.cCodigoCMC7,
+                            ["recdocentrega"] = parcela.lRecebimentoNaEntrega,
+                            ["contaporta"] = parcela.nContaPortadora,
+                            ["numparc"] = parcela.nQtdeParcelasCartao,
+                            ["valparc"] = parcela.nValorParcelasCartao,
+                            ["filial"] = orcamento.oFilial.Codigo,
+                            ["tpo"] = orcamento.oTpo.HierarquiaNumero ?? ""
                         });
                     transacao.Commit();
                     return numero;
@@ -120,6 +143,9 @@ namespace fenix
         private static void Atualizar(NpgsqlConnection conexao, string tabela, int numero, Dictionary<string, object> valores) =>
             Executar(conexao, $"update {tabela} set " + string.Join(", ", valores.Keys.Select((c, i) => $"{c} = @p{i + 1}")) + " where numped = @p0",
                 new object[] { numero }.Concat(valores.Values).ToArray());
+
+        /// <summary>A new OID from the system's counter (CONTROLAOID), from which the program's ControlaOIDRepository takes them too.</summary>
+        private static int NovoOid(NpgsqlConnection conexao) => Convert.ToInt32(Valor(conexao, "update controlaoid set ultimooid = ultimooid + 1 returning ultimooid"));
 
         private static object Vazio(string tipo)
         {
@@ -173,7 +199,7 @@ namespace fenix
             public void Executar(string sql, params object[] valores) => GravacaoOrcamentoVenda.Executar(_conexao, sql, valores);
 
             /// <summary>A new OID from the system's counter (CONTROLAOID), from which the program's ControlaOIDRepository takes them too.</summary>
-            public int NovoOid() => Convert.ToInt32(Valor("update controlaoid set ultimooid = ultimooid + 1 returning ultimooid"));
+            public int NovoOid() => GravacaoOrcamentoVenda.NovoOid(_conexao);
 
             public void Confirmar() => _transacao.Commit();
 

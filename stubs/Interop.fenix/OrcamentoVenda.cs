@@ -174,8 +174,8 @@ namespace fenix
 
         /// <summary>
         /// Opens the stored quotation of that number (true): what Gravar keeps of it (its seller, branch, customer, payment
-        /// form and document type, items, discount, delivery ...) as the program's tables hold them. An unknown number is
-        /// refused in Log.
+        /// form and document type, items, installments, discount, delivery ...) as the program's tables hold them. An unknown
+        /// number is refused in Log.
         /// </summary>
         public bool Abrir(int numero, bool somenteLeitura)
         {
@@ -198,6 +198,23 @@ namespace fenix
             foreach (var item in BancoFenix.Ler(StringConexao, "select codpro, quant, preco, tipoentr, dtprevent, numcarga from itemclicad where numped = @p0 order by item", numero))
                 oItens.Abrir((string)item["codpro"], Convert.ToDouble(item["quant"] ?? 0d), Convert.ToDouble(item["preco"] ?? 0d), (string)item["tipoentr"], (DateTime?)item["dtprevent"],
                     (string)item["numcarga"]);
+            foreach (var linha in BancoFenix.Ler(StringConexao, "select dtprev, valprev, tipodoc, tipopar, numdoc, compldoc, codigobarra, recdocentrega, contaporta, numparc, valparc " +
+                         "from prevclicad where numped = @p0 order by item", numero))
+            {
+                var parcela = oParcelamento.InserirParcela((DateTime?)linha["dtprev"], Convert.ToDouble(linha["valprev"]), Convert.ToInt32(linha["tipodoc"]),
+                    ((string)linha["tipopar"]).Trim(), Convert.ToInt32(linha["numparc"]), Convert.ToDouble(linha["valparc"]));
+                var complemento = ((string)linha["compldoc"]).Split('-');
+                if (complemento.Length == 3)
+                {
+                    parcela.cNumeroBanco = complemento[0];
+                    parcela.cNumeroAgencia = complemento[1];
+                    parcela.cNumeroConta = complemento[2];
+                }
+                parcela.cNumeroDocumento = (string)linha["numdoc"] == "" ? null : (string)linha["numdoc"];
+                parcela.cCodigoCMC7 = (string)linha["codigobarra"];
+                parcela.lRecebimentoNaEntrega = (bool?)linha["recdocentrega"];
+                parcela.nContaPortadora = Convert.ToInt32(linha["contaporta"]);
+            }
             // The discount as it was given: a percentage, or a value (after the items, which it may not exceed).
             if (Convert.ToDouble(pedido["descontoporpercentual"] ?? 1d) == 1)
                 oDesconto.nPercentualDesconto = Convert.ToDouble(pedido["perdescto"] ?? 0d);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using GalraRo.Financeiro.Contratos.Parcelamento;
 using GalraRo.Venda.Servicos;
 using Xunit;
@@ -29,6 +30,10 @@ namespace GalraRo.Tests.HostServicos
             }));
             Assert.Equal("DomainLayerException: Valor não pode ser maior que o valor do orçamento.", OrcamentoNoHost.Chamar<IFinanceiroOrcamentoService>(identificador, (id, s) =>
                 s.AtualizarParcela(id, new ParcelaContract { Valor = 11, Vencimento = new DateTime(2027, 1, 30) }).ParcelasFormaPagamento.Count.ToString()));
+
+            // Saved, the quotation keeps its installment (PREVCLICAD): opened again, it shows it.
+            Assert.Equal("4 2027-01-30", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) => string.Join(",",
+                s.ObterOrcamento(s.ConsultarOrcamento(OrcamentoNoHost.Salvar(id, s), null).IdentificadorOrcamento).ParcelasFormaPagamento.Select(p => $"{p.Valor} {p.Vencimento:yyyy-MM-dd}"))));
         }
     }
 }
