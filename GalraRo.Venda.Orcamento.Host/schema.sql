@@ -295,3 +295,13 @@ CREATE OR REPLACE FUNCTION obterquantidadeaprovacaoalcada(documento int, tipoato
     WHERE ato.oid > 7 AND ato.rdocdevolucao <= 7 AND ato.restorno <= 7 AND ato.rtipo = tipoato
       AND EXISTS (SELECT 1 FROM contaapagar cp JOIN acaofinanceira acao ON acao.rconta = cp.oid
                   WHERE cp.oid > 7 AND acao.ratofinanceiro = ato.oid AND cp.rdocdeorigem = documento) $$;
+
+-- What the Fenix stand-in's quotation items read (issue 28).
+
+-- What the Fenix stand-in's payment, plans and discounts read (issue 29).
+
+-- What the Fenix stand-in's delivery, freight, people, kinds and history read (issue 30).
+
+-- What the Fenix stand-in's users, related sellers and addresses read (issue 31).
+
+-- What the Fenix stand-in's product searches, supplier orders and payables authorisation read (issue 32).

@@ -1,5 +1,6 @@
 // Stand-in for the Fenix COM library's discount of a sales quotation (OrcamentoVenda.oDesconto) and its items' bonus and price simulation.
 using System;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace fenix
@@ -7,6 +8,22 @@ namespace fenix
     public partial class OrcamentoVenda
     {
         public DescontoOrcamentoVenda oDesconto => Parte<DescontoOrcamentoVenda>();
+
+        /// <summary>The totals of the items (each item's quantity times its price), less the discount.</summary>
+        public string ObterTotais()
+        {
+            var mercadorias = ValorTotal;
+            return Json(new
+            {
+                ValorTotalMercadorias = mercadorias, SubTotal = mercadorias, PercentualDesconto = oDesconto.nPercentualDesconto.Value, ValorDesconto = oDesconto.nValorDesconto.Value,
+                ValorTotal = ValorTotalComDesconto
+            });
+        }
+
+        internal double ValorTotal => oItens.Itens.Sum(i => i.ObterValorTotal());
+
+        /// <summary>The goods' value less the discount: the quotation's total.</summary>
+        internal double ValorTotalComDesconto => Math.Round(ValorTotal - oDesconto.nValorDesconto.Value, 2);
     }
 
     /// <summary>

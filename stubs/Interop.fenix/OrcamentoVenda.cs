@@ -238,22 +238,6 @@ namespace fenix
             return true;
         }
 
-        /// <summary>The totals of the items (each item's quantity times its price), less the discount.</summary>
-        public string ObterTotais()
-        {
-            var mercadorias = ValorTotal;
-            return Json(new
-            {
-                ValorTotalMercadorias = mercadorias, SubTotal = mercadorias, PercentualDesconto = oDesconto.nPercentualDesconto.Value, ValorDesconto = oDesconto.nValorDesconto.Value,
-                ValorTotal = ValorTotalComDesconto
-            });
-        }
-
-        internal double ValorTotal => oItens.Itens.Sum(i => i.ObterValorTotal());
-
-        /// <summary>The goods' value less the discount: the quotation's total.</summary>
-        internal double ValorTotalComDesconto => Math.Round(ValorTotal - oDesconto.nValorDesconto.Value, 2);
-
         /// <summary>The part of this quotation of that class, made on first use, reading the same database in the same session.</summary>
         private T Parte<T>() where T : ClasseNegocio
         {
