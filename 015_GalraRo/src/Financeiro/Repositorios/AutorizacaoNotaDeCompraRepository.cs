@@ -129,7 +129,7 @@ namespace GalraRo.Financeiro.Repositorios
                     .Where(() => CpAlias.Oid > OidsSistema.RegistroPadrao)
                     .Where(() => CpAlias.OidDocumentoOrigem == oidDocOrigemPagar)
                     .OrderByAlias(() => CpAlias.DataVencimento).Asc
-                    .ThenByAlias(() => CpAlias.Numero).Asc
+                    .ThenByAlias(() => CpAlias.CodigoItem).Asc
                     .List();
 
             var pagging = new PageMessage<ContaPagar>(0, 1, 0, retorno, 0);
