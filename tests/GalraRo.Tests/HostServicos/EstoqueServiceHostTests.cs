@@ -107,5 +107,20 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("RegisterNotFoundException: Registro não encontrado.", HostFixture.Chamar<IEstoqueService>(s =>
                 s.ConsultarReservasProduto(new FiltrosListarProdutosContract { Codigo = "P4901", CodigoFilial = "50", NumeroPagina = 1, TamanhoPagina = 10 }).RowsCount.ToString()));
         }
+
+        // The Fenix component's products out of stock: those no branch holds free (ITEMFILEST less reserved) of, by the
+        // description in part, by code.
+        [Fact]
+        public void ListarProdutosForaEstoqueListsTheProductsNoBranchHoldsFree()
+        {
+            foreach (var codigo in new[] { "P3241", "P3242", "P3243" })
+                _banco.Inserir("produtocad", "codpro, descr, unid1, precoven", codigo, "Tinta Q3240 " + codigo, "GL", 20.0);
+            _banco.Inserir("itemfilest", "codpro, filial, id, quant, qtdereserv", "P3242", "32", 3242, 5d, 0d);
+            _banco.Inserir("itemfilest", "codpro, filial, id, quant, qtdereserv", "P3243", "32", 3243, 2d, 2d);
+
+            Assert.Equal("P3241 0, P3243 0", HostFixture.Chamar<IEstoqueService>(s => string.Join(", ",
+                s.ListarProdutosForaEstoque(new PesquisaProdutosForaEstoqueContract { Descricao = "q3240", Ordem = "CODIGO", NumeroPagina = 1, TamanhoPagina = 10 })
+                    .Entities.Select(p => $"{p.Codigo} {p.Quantidade}"))));
+        }
     }
 }

@@ -40,5 +40,22 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("RegisterNotFoundException: Registro não encontrado.", HostFixture.Chamar<IFornecedorService>(s =>
                 s.PesquisarFornecedor(new PesquisaFornecedorContract { Nome = "nenhum 9409", NumeroPagina = 1, TamanhoPagina = 10 }).RowsCount.ToString()));
         }
+
+        // The Fenix component's supplier orders that still have a product to receive (PEDIFORCAD, ITEMFORCAD).
+        [Fact]
+        public void ConsultarPedidoFornecedorListsTheOrdersStillToReceiveAProduct()
+        {
+            _banco.Executar("insert into fornecedor_r (oid, nome) values (@p0, 'Fornecedor 3251')", 3251);
+            _banco.Inserir("produtocad", "codpro, descr", "P3251", "Tinta 3251");
+            foreach (var (pedido, recebida) in new[] { (3252, 4.0), (3253, 10.0) })
+            {
+                _banco.Inserir("pediforcad", "numped, codfor, filial, dtpedido", pedido, 3251, "32", new System.DateTime(2026, 3, 1));
+                _banco.Inserir("itemforcad", "numped, codpro, quant, quantrec", pedido, "P3251", 10.0, recebida);
+            }
+
+            Assert.Equal("3252:Fornecedor 3251:6", HostFixture.Chamar<IFornecedorService>(s => string.Join(",",
+                s.ConsultarPedidoFornecedor(new PesquisaPedidoFornecedorContract { CodigoProduto = "P3251", CodigoFilial = "32", NumeroPagina = 1, TamanhoPagina = 10 })
+                    .Entities.Select(p => $"{p.NumeroPedido}:{p.Nome}:{p.QuantidadeNaoEntregue}"))));
+        }
     }
 }

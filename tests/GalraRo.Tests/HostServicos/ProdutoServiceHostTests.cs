@@ -90,5 +90,39 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("RegisterNotFoundException: Registro não encontrado.", HostFixture.Chamar<IProdutoService>(s =>
                 s.ConsultarSimilares(new FiltrosListarProdutosContract { Codigo = "P4718", NumeroPagina = 1, TamanhoPagina = 10 }).RowsCount.ToString()));
         }
+
+        // The Fenix component's product searches: the classes by name (all of them for ListarTodasClasses), the products
+        // aggregated to a product (PRODUTOAGREGADO), the customers' orders still to deliver it in a branch, and its colours
+        // (COMPONENTEFORMULA of its component kind) with the legend, its tint system's name.
+        [Fact]
+        public void SearchesClassesAggregatedProductsPendingOrdersAndColours()
+        {
+            foreach (var (codigo, descricao) in new[] { ("3201", "Vernizes Q3200"), ("3202", "Tintas Q3200") })
+                _banco.Executar("insert into classifcad (clasprod, descr, anal, atualizadoem, id, codigo_gnre) values (@p0, @p1, 1, now(), 0, 0)", codigo, descricao);
+            foreach (var (codigo, descricao) in new[] { ("P3211", "Tinta 3211"), ("P3212", "Selador 3212"), ("P3213", "Diluente 3213") })
+                _banco.Inserir("produtocad", "codpro, descr, unid1, precoven", codigo, descricao, "GL", 12.5);
+            _banco.Executar("insert into produtoagregado (id, codprosuper, codprosub, quantidade) values (@p0, 'P3211', 'P3212', 2), (@p1, 'P3211', 'P3213', 1)", 3211, 3212);
+            _banco.Executar("insert into cliente_r (oid, nome, razaosocial) values (@p0, 'Cliente 3221', 'Cliente 3221 Ltda')", 3221);
+            _banco.Inserir("pediclicad", "numped, dtpedido, sitven, codclie", 3222, new DateTime(2026, 2, 1), "A", 3221);
+            _banco.Inserir("itemclicad", "item, numped, codpro, quant, quantent, filial", 3223, 3222, "P3211", 5.0, 2.0, "32");
+            _banco.Executar("insert into categoria_r (oid, nome) values (@p0, 'Sistema 3231')", 3231);
+            _banco.Inserir("complementoproduto", "codpro, tipocomponente, sistematintometrico", "P3211", "C32", 3231);
+            foreach (var (codigo, nome) in new[] { ("K3201", "Azul 3201"), ("K3202", "Verde 3202") })
+                _banco.Inserir("componenteformula", "codcomponente, codcomponenteexterno, nomecomponente, tipocomponente, inativo, exigefundoloc", codigo, "F" + codigo, nome, "C32", false, false);
+
+            Assert.Equal("3202 Tintas Q3200, 3201 Vernizes Q3200", HostFixture.Chamar<IProdutoService>(s => string.Join(", ",
+                s.PesquisarClasses(new GalraRo.Comum.Contratos.PesquisaPadraoContract { NumeroPagina = 1, TamanhoPagina = 1000 }).Entities
+                    .Where(c => c.Descricao.EndsWith("Q3200")).Select(c => c.Codigo + " " + c.Descricao))));
+            Assert.Equal("2", HostFixture.Chamar<IProdutoService>(s => s.ListarTodasClasses().Count(c => c.Descricao.EndsWith("Q3200")).ToString()));
+            Assert.Equal("P3213 Diluente 3213 1, P3212 Selador 3212 2", HostFixture.Chamar<IProdutoService>(s => string.Join(", ",
+                s.ConsultarAgregados(new FiltrosListarProdutosContract { Codigo = "P3211", NumeroPagina = 1, TamanhoPagina = 10 }).Entities
+                    .Select(a => $"{a.Codigo} {a.Descricao} {a.Quantidade}"))));
+            Assert.Equal("3222 Cliente 3221 3", HostFixture.Chamar<IProdutoService>(s => string.Join(", ",
+                s.ConsultarPedidoCliente(new GalraRo.Comum.Contratos.PesquisaPedidoClienteContract { CodigoProduto = "P3211", CodigoFilial = "32", NumeroPagina = 1, TamanhoPagina = 10 })
+                    .Entities.Select(p => $"{p.NumeroPedido} {p.Nome} {p.QuantidadeNaoEntregue}"))));
+            Assert.Equal("Sistema 3231: K3201 FK3201 Azul 3201", HostFixture.Chamar<IProdutoService>(s =>
+                s.PesquisarCor(new PesquisarCorContract { CodigoProduto = "P3211", DescricaoCor = "azul", NumeroPagina = 1, TamanhoPagina = 10 }) is var c
+                    ? c.Legenda + ": " + string.Join(", ", c.CoresProduto.Entities.Select(k => $"{k.Codigo} {k.CodigoExterno} {k.Nome}")) : null));
+        }
     }
 }
