@@ -40,7 +40,8 @@ namespace GalraRo.Tests.HostServicos
         {
             _banco.UsuarioNaFilial(32101, 32102, "F321", 32103);
             foreach (var (oid, nome, valor) in new[] { (32104, "PAPEL_NA_APROVACAO_DO_DOCUMENTO_DE_ORIGEM_A_PAGAR", "38399"),
-                         (32105, "VALOR_MAXIMO_PERMITIDO_PARA_AUTORIZAR_CONTA_A_PAGAR", "10000"), (32106, "VALOR_MINIMO_PERMITIDO_PARA_AUTORIZAR_CONTA_A_PAGAR", "0") })
+                         (32105, "VALOR_MAXIMO_PERMITIDO_PARA_AUTORIZAR_CONTA_A_PAGAR", "10000"), (32106, "VALOR_MINIMO_PERMITIDO_PARA_AUTORIZAR_CONTA_A_PAGAR", "0"),
+                         (32109, "EXIGIR_AUTORIZACAO_DE_PAGAMENTO_POR_CENTRO_DE_CUSTO", "N") })
                 _banco.Parametro(oid, nome, valor);
             _banco.Executar("insert into empresa_r (oid, nome) values (@p0, 'Empresa 3210'); insert into alcada (oid, ritem, rtipo, valor, visto, aprovacao) values (@p0, @p0, 38400, 10000, 0, 1); " +
                             "insert into pessoa (oid) values (@p1); insert into item (oid, nome) values (@p1, 'Fornecedor 3210'); " +
