@@ -75,7 +75,7 @@ namespace GalraRo.Tests.HostServicos
                 32120, 32121, Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("%PDF-3212")));
             foreach (var (definicao, valor) in new[] { (37541, "smtp.q3212"), (37544, "587"), (37547, "alerta"), (37550, "s3212"), (37553, "Notas 3212"), (37556, "adm@q3212") })
                 _banco.Executar("delete from aditivo where rdefinicao = @p0; insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p1, 1, @p0, @p2, '')", definicao, definicao - 5000, valor);
-            _banco.Executar("insert into item (oid, nome) values (@p1, 'Fornecedor 3212'); insert into docdeorigem (oid, remitente, valornamoeda1) values (@p0, @p1, 90); " +
+            _banco.Executar("insert into pessoa (oid) values (@p1); insert into item (oid, nome) values (@p1, 'Fornecedor 3212'); insert into docdeorigem (oid, remitente, valornamoeda1) values (@p0, @p1, 90); " +
                             "insert into item (oid, codigo) values (@p0 + 2, 'NF3212/1'); insert into docdeorigem (oid, valornamoeda1) values (@p0 + 2, 90); " +
                             "insert into contaapagar (oid, rdocdeorigem, vencimento, situacaoprevisao, rgrupodebordero, creditoacumulado) values (@p0 + 2, @p0, @p2, 0, 0, 0); " +
                             "insert into movimentogerencial_r (oid, rorigem) values (@p0 + 3, @p0); insert into fatogerencial (oid, rmovimentogerencial) values (@p0 + 4, @p0 + 3); " +
@@ -92,8 +92,8 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("%PDF-3212", HostFixture.Chamar<IAutorizacaoContasPagarService>(s => System.Text.Encoding.ASCII.GetString(s.ConsultarImagemNota(32121))));
             Assert.Equal("smtp.q3212 587 alerta Notas 3212 adm@q3212", HostFixture.Chamar<IAutorizacaoContasPagarService>(s =>
                 s.ConsultarConfiguracaoEmail() is var c ? $"{c.Servidor} {c.Porta} {c.Usuario} {c.Assunto} {c.EmailAdministrador}" : null));
-            // (the service turns the list into a page without its entities: a page means the list had notes)
-            Assert.Equal("notas", HostFixture.Chamar<IAutorizacaoContasPagarService>(s => s.ConsultarNotaEnvioAlerta() == null ? "nenhuma" : "notas"));
+            Assert.Equal("1: NF3212/1 Fornecedor 3212 90 resp@q3212", HostFixture.Chamar<IAutorizacaoContasPagarService>(s => s.ConsultarNotaEnvioAlerta() is var p
+                ? p.RowsCount + ": " + string.Join(",", p.Entities.Select(n => $"{n.Codigo} {n.Fornecedor} {n.Valor} {n.Email}")) : null));
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
+using GalraRo.Data.Pagging;
 
 namespace GalraRo.Core.Reflection
 {
@@ -40,6 +41,15 @@ namespace GalraRo.Core.Reflection
 
             var target = Activator.CreateInstance(targetType, true);
             done[key] = target;
+
+            // A list made into a page (AutorizacaoContasPagarService.ConsultarNotaEnvioAlerta): one page of all its rows.
+            if (source is ICollection linhas && target is PageMessage pagina && targetType.GetProperty("Entities") is PropertyInfo entidades)
+            {
+                entidades.SetValue(target, Convert(source, entidades.PropertyType, done));
+                pagina.RowsCount = pagina.PageSize = linhas.Count;
+                pagina.ActualPage = 1;
+                return target;
+            }
 
             var transformable = source as ITransformable;
             var wasTransforming = transformable?.Transforming ?? false;
