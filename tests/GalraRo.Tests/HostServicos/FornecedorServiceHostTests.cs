@@ -65,11 +65,11 @@ namespace GalraRo.Tests.HostServicos
         {
             _banco.Executar("insert into dadoadicional (oid, rtipo) select d, d from unnest(array[9038, 3009]) d where not exists (select 1 from dadoadicional where oid = d)");
             var codigo = HostFixture.Chamar<IFornecedorService>(s =>
-                s.Salvar(new FornecedorContract { Nome = "Ferragens 27", RazaoSocial = "Ferragens 27 Ltda", CpfCnpj = "11.222.333/0001-81", InscricaoEstadual = "27027" }).ToString());
+                s.Salvar(new FornecedorContract { Nome = "Ferragens 27", RazaoSocial = "Ferragens 27 Ltda", CpfCnpj = "27.027.027/0001-27", InscricaoEstadual = "27027" }).ToString());
 
-            Assert.Equal(codigo + ":Ferragens 27:Ferragens 27 Ltda:11.222.333/0001-81", HostFixture.Chamar<IFornecedorService>(s =>
-                s.ObterPorCpfCnpj("11.222.333/0001-81") is var f ? $"{f.Codigo}:{f.Nome}:{f.RazaoSocial}:{f.CpfCnpj}" : null));
-            Assert.Equal("11.222.333/0001-81,27027", _banco.Executar("select string_agg(svalor, ',' order by rdefinicao desc) from aditivo where ritem = @p0", int.Parse(codigo)));
+            Assert.Equal(codigo + ":Ferragens 27:Ferragens 27 Ltda:27.027.027/0001-27", HostFixture.Chamar<IFornecedorService>(s =>
+                s.ObterPorCpfCnpj("27.027.027/0001-27") is var f ? $"{f.Codigo}:{f.Nome}:{f.RazaoSocial}:{f.CpfCnpj}" : null));
+            Assert.Equal("27.027.027/0001-27,27027", _banco.Executar("select string_agg(svalor, ',' order by rdefinicao desc) from aditivo where ritem = @p0", int.Parse(codigo)));
         }
     }
 }
