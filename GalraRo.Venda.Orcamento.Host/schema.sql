@@ -303,5 +303,11 @@ CREATE OR REPLACE FUNCTION obterquantidadeaprovacaoalcada(documento int, tipoato
 -- What the Fenix stand-in's delivery, freight, people, kinds and history read (issue 30).
 
 -- What the Fenix stand-in's users, related sellers and addresses read (issue 31).
+-- The groups a user belongs to (fenix.Usuario.AdicionarGrupo/RemoverGrupo, ctrClassConsultaUsuario.nFiltroOIDGrupo); the
+-- districts registered beforehand, by OID as PEDICLICAD.RBAIRRO names them (fenix.Endereco.ObterListaBairros).
+DROP TABLE IF EXISTS grupousuario;
+CREATE TABLE grupousuario (rusuario int, rgrupo int);
+DROP TABLE IF EXISTS bairro;
+CREATE TABLE bairro (oid int, nome varchar(60));
 
 -- What the Fenix stand-in's product searches, supplier orders and payables authorisation read (issue 32).

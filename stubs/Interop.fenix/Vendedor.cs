@@ -1,9 +1,9 @@
-// Stand-in for fenix.Vendedor, the Fenix system's seller class: the sellers of VENDEDOCAD by branch and manager, and a seller's login by password.
+// Stand-in for fenix.Vendedor and fenix.VendedorRelacionado, the Fenix system's seller classes: the sellers of VENDEDOCAD by branch and manager, a seller's login by password, and the related sellers.
 namespace fenix
 {
     public class Vendedor : ClasseNegocio
     {
-        private const string Colunas = "select v.codvend as \"Codigo\", v.codvend as \"codigovendedor\", v.nome as \"nome\", v.filial as \"CodigoFilial\", " +
+        protected const string Colunas = "select v.codvend as \"Codigo\", v.codvend as \"codigovendedor\", v.nome as \"nome\", v.filial as \"CodigoFilial\", " +
                                        "v.rpessoa as \"OidFuncionarioAssociado\", v.rpessoa as \"Pessoa.Codigo\", v.codger as \"Codger\", " +
                                        "v.ult_numped as \"UltimoNumeroPedido\" from vendedocad v";
 
@@ -35,6 +35,12 @@ namespace fenix
 
         /// <summary>The logged seller in JSON; empty when no one is logged.</summary>
         public string ObterVendedor() => cCodigoVendedor == null ? "" : LerObjeto(Colunas + " where v.codvend = @p0", cCodigoVendedor);
+    }
+
+    /// <summary>The related sellers: those VENDEDOCAD marks as related (RELACIONA 'S').</summary>
+    public class VendedorRelacionado : Vendedor
+    {
+        protected override string ConsultaLista => Colunas + " where v.relaciona = 'S'";
     }
 
     public partial class EnumFenix

@@ -224,7 +224,7 @@ namespace GalraRo.Seguranca.Regras
 
         public void SalvarPelaDll(Usuario usuario)
         {
-            using (var h = new InvokeContext(FenixSession.GetCurrent(true), usuario, false))
+            using (var h = new InvokeContext(FenixSession.GetCurrent(true), usuario.DynamicInstance, false))
             {
                 h.Call(f => f.Gravar(), true, false, null, true);
             }
