@@ -1,6 +1,7 @@
 using System.Linq;
 using GalraRo.Comum.Contratos;
 using GalraRo.Comum.Servicos;
+using GalraRo.Venda.Servicos;
 using Xunit;
 
 namespace GalraRo.Tests.HostServicos
@@ -27,6 +28,27 @@ namespace GalraRo.Tests.HostServicos
         {
             Assert.Equal("DomainLayerException: Não há informações suficientes para busca do CEP. Informe mais dados do endereço.",
                 HostFixture.Chamar<IComumService>(s => s.ObterCepPorEndereco(new PesquisaCepContract()).RowsCount.ToString()));
+        }
+        // The Fenix component's address classes: a postal code's address (CEP, its city CIDADE_R), refused when the code is
+        // not kept; the districts registered beforehand (BAIRRO) by the start of the name; the address classifications
+        // (the categories beside Comercial, 1068), which the quotation's listing thins by its parameters.
+        [Fact]
+        public void GivesAPostalCodesAddressTheDistrictsByNameAndTheAddressClassifications()
+        {
+            _banco.Parametro(31041, "OBTER_ENDERECO_AUTOMATICAMENTE_PELO_CEP", "S");
+            _banco.Parametro(31042, "BLOQ_END_COB_ORCAMENTO", "S");
+            _banco.Parametro(31043, "UTILIZAR_ENDERECO_FATURAMENTO_ORC", "S");
+            _banco.Executar("insert into cidade_r (oid, nome, rprovincia) values (31052, 'Porto Velho', 31051)");
+            _banco.Inserir("cep", "cep, tipologradouro, logradouro, bairro, cidade, uf, rcidade", "31000001", "Rua", "das Flores", "Centro", "Porto Velho", "RO", 31052);
+            _banco.Executar("insert into bairro (oid, nome) values (31061, 'Vila 31 Norte'), (31062, 'Centro 31'), (31063, 'vila 31 Sul')");
+            _banco.Executar("insert into categoria_r (oid, nome, rsuper) values (31070, 'Endereço', 7), (1064, 'Entrega', 31070), (1065, 'Cobrança', 31070), (1068, 'Comercial', 31070)");
+
+            Assert.Equal("Rua das Flores|Centro|31052:Porto Velho|31051:RO", HostFixture.Chamar<IComumService>(s => s.ObterEnderecoPorCep("31.000-001") is var e
+                ? $"{e.Logradouro}|{e.Bairro}|{e.Cidade.Codigo}:{e.Cidade.Nome}|{e.Estado.Codigo}:{e.Estado.Sigla}" : null));
+            Assert.Equal("DomainLayerException: Não foi possível localizar endereço para o CEP informado.", HostFixture.Chamar<IComumService>(s => s.ObterEnderecoPorCep("31000002").Bairro));
+            Assert.Equal("31061:Vila 31 Norte,31063:vila 31 Sul", HostFixture.Chamar<IComumService>(s => string.Join(",", s.ListarBairrosPreCadastrados("VILA 31").Select(b => b.Codigo + ":" + b.Nome))));
+            Assert.Equal("1064:Entrega,1065:Cobrança,1068:Comercial", HostFixture.Chamar<IComumService>(s => string.Join(",", s.ListarClassificacoesEndereco().Select(c => c.Codigo + ":" + c.Nome))));
+            Assert.Equal("1064,1068", HostFixture.Chamar<IOrcamentoService>(s => string.Join(",", s.ListarClassificacoesEndereco().Select(c => c.Codigo))));
         }
     }
 }

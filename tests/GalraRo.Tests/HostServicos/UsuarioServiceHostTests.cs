@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using GalraRo.Core.Security.Cryptography;
+using GalraRo.Seguranca.Contratos;
 using GalraRo.Seguranca.Servicos;
 using Xunit;
 
@@ -65,6 +68,45 @@ namespace GalraRo.Tests.HostServicos
                 HostFixture.Chamar<IUsuarioService>(s => s.Autenticar("vendedor7611", "errada", "EST7611", "127.0.0.1", 0).Login));
             Assert.Equal("DomainLayerException: Número máximo de usuários atingido.",
                 HostFixture.Chamar<IUsuarioService>(s => s.Autenticar("vendedor7611", "segredo", "EST7611", "127.0.0.1", 0).Login));
+        }
+        // The Fenix component's user class (fenix.Usuario) saves a user's groups (GRUPOUSUARIO), main group (ITEM.RESCOPO)
+        // and new password (USUARIO.SENHA, in the form the login compares); the listings and the password check read them
+        // back. A user whose stored main group is a reserved OID (up to 7, not 1) is refused.
+        [Fact]
+        public void SalvarKeepsTheGroupsMainGroupAndPasswordThatTheListingsAndThePasswordCheckReadBack()
+        {
+            _banco.UsuarioNaFilial(31001, 31022, "32", 31032);
+            foreach (var (oid, nome, grupo) in new[] { (31011, "GRP31011", (int?)1), (31012, "GRP31012", 1), (31001, "USU31001", null), (31002, "USU31002", 5) })
+            {
+                _banco.Executar("insert into item (oid, nome, rescopo, atualizadopor) values (@p0, @p1, @p2, 1)", oid, nome, (object)grupo ?? DBNull.Value);
+                _banco.Executar("insert into usuario (oid, senha) values (@p0, @p1) on conflict (oid) do update set senha = excluded.senha", oid, MuCriptografia.Criptografar(nome + "velha", 11));
+            }
+            UsuarioEdicaoContract Usuario(int codigo) => new UsuarioEdicaoContract { Codigo = codigo, Senha = "nova31", OidGrupoPrincipal = 31012,
+                Grupos = new List<UsuarioContract> { new UsuarioContract { Codigo = 31011, novo = true }, new UsuarioContract { Codigo = 31012, novo = true } } };
+
+            Assert.Equal("31001", ClienteUsuario.Chamar<IUsuarioService>(31001, s => s.Salvar(Usuario(31001)).Codigo.ToString()));
+            Assert.Equal("DomainLayerException: Grupo principal do usuário não foi definido", ClienteUsuario.Chamar<IUsuarioService>(31001, s => s.Salvar(Usuario(31002)).Codigo.ToString()));
+
+            Assert.Equal("31012", _banco.Executar("select rescopo::text from item where oid = 31001"));
+            Assert.Equal("GRP31011,GRP31012", HostFixture.Chamar<IUsuarioService>(s => string.Join(",", s.ListarGruposUsuario(31001).Select(g => g.Nome))));
+            Assert.Equal("True,False,False", HostFixture.Chamar<IUsuarioService>(s =>
+                $"{s.ValidarSenhaUsuario("usu31001", "nova31")},{s.ValidarSenhaUsuario("usu31001", "velha")},{s.ValidarSenhaUsuario("usu31002", "nova31")}"));
+            Assert.Equal("USU31001,USU31002:2", HostFixture.Chamar<IUsuarioService>(s => s.Listar("usu310", 1, 10) is var p ? string.Join(",", p.Entities.Select(u => u.Nome)) + ":" + p.RowsCount : null));
+            Assert.Equal("31011,31012", HostFixture.Chamar<IUsuarioService>(s => string.Join(",", s.ListarGruposPrincipais().Select(g => g.Codigo).Where(c => c / 100 == 310))));
+        }
+
+        // The user of the session (its SESSAOAPLICATIVO row), as the Fenix component's user class gives it: with the
+        // company and the branch it works in.
+        [Fact]
+        public void ObterGivesTheSessionsUserWithItsCompanyAndBranch()
+        {
+            _banco.UsuarioNaFilial(31003, 31021, "31", 31031);
+            _banco.Executar("insert into item (oid, nome) values (31003, 'USU31003')");
+            _banco.Executar("insert into empresacad (oid, codigo, nome) values (31031, '310', 'Empresa 310')");
+            _banco.Executar("insert into sessaoaplicativo (oid, rusuario, rsessaodeuso, raplicativo) values (1, 31003, 7, 7) on conflict (oid) do update set rusuario = excluded.rusuario");
+
+            Assert.Equal("31003:USU31003:31021:31:Filial 31:31031", HostFixture.Chamar<IUsuarioService>(s =>
+                s.Obter() is var u ? $"{u.Codigo}:{u.Nome}:{u.OidFilial}:{u.CodigoFilial}:{u.Filial}:{u.OidEmpresa}" : null));
         }
     }
 }

@@ -97,5 +97,16 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("DomainLayerException: Senha de vendedor inválida.", HostFixture.Chamar<IVendedorService>(s =>
                 s.Autenticar(new VendedorContract { SenhaVendedor = "x9113" }, null).Codigo));
         }
+        // The Fenix component's related sellers: those VENDEDOCAD marks as related (RELACIONA 'S').
+        [Fact]
+        public void ListarVendedoresRelacionadosGivesTheSellersMarkedAsRelated()
+        {
+            _banco.Inserir("vendedocad", "codvend, nome, relaciona", "V3101", "Rita 31001", "S");
+            _banco.Inserir("vendedocad", "codvend, nome, relaciona", "V3102", "Saulo 31002", "N");
+            _banco.Inserir("vendedocad", "codvend, nome, relaciona", "V3103", "Lia 31003", "S");
+
+            Assert.Equal("V3103:Lia 31003,V3101:Rita 31001", HostFixture.Chamar<IVendedorService>(s =>
+                string.Join(",", s.ListarVendedoresRelacionados().Where(v => v.Codigo.StartsWith("V310")).Select(v => v.Codigo + ":" + v.Nome))));
+        }
     }
 }
