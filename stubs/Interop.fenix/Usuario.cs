@@ -56,7 +56,7 @@ namespace fenix
         {
             _oid = codigo;
             _dados = null;
-            return OIDUsuario == codigo ? true : throw Recusar(4000, $"Usuário {codigo} não encontrado.");
+            return Dado("oid") != null ? true : throw Recusar(4000, $"Usuário {codigo} não encontrado.");
         }
 
         public object AdicionarGrupo(int grupo)
