@@ -101,11 +101,11 @@ namespace GalraRo.Tests.HostServicos
         public void ObterGivesTheSessionsUserWithItsCompanyAndBranch()
         {
             _banco.UsuarioNaFilial(31003, 31021, "31", 31031);
-            _banco.Executar("insert into item (oid, nome) values (31003, 'USU31003')");
+            _banco.Executar("insert into item (oid, nome) values (31003, 'OBT31003')");
             _banco.Executar("insert into empresacad (oid, codigo, nome) values (31031, '310', 'Empresa 310')");
             _banco.Executar("insert into sessaoaplicativo (oid, rusuario, rsessaodeuso, raplicativo) values (1, 31003, 7, 7) on conflict (oid) do update set rusuario = excluded.rusuario");
 
-            Assert.Equal("31003:USU31003:31021:31:Filial 31:31031", HostFixture.Chamar<IUsuarioService>(s =>
+            Assert.Equal("31003:OBT31003:31021:31:Filial 31:31031", HostFixture.Chamar<IUsuarioService>(s =>
                 s.Obter() is var u ? $"{u.Codigo}:{u.Nome}:{u.OidFilial}:{u.CodigoFilial}:{u.Filial}:{u.OidEmpresa}" : null));
         }
     }
