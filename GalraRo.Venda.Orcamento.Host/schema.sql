@@ -301,6 +301,9 @@ CREATE OR REPLACE FUNCTION obterquantidadeaprovacaoalcada(documento int, tipoato
 -- What the Fenix stand-in's payment, plans and discounts read (issue 29).
 
 -- What the Fenix stand-in's delivery, freight, people, kinds and history read (issue 30).
+-- The quotation's kind (TiposOrcamento: 0 a sale, 1 other outflow, 2 a transfer) and an other outflow's invoicing data.
+ALTER TABLE pediclicomplemento ADD COLUMN IF NOT EXISTS tipoorcamento int NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS mercadoriacomretorno int,
+    ADD COLUMN IF NOT EXISTS operacaotributada int, ADD COLUMN IF NOT EXISTS codmensagemtributaria varchar, ADD COLUMN IF NOT EXISTS depositodestino varchar;
 
 -- What the Fenix stand-in's users, related sellers and addresses read (issue 31).
 

@@ -32,6 +32,11 @@ namespace fenix
 
         public object DefinirValor(int codigo) => nOid = codigo;
 
+        /// <summary>The addresses handed for the customer on a quotation (one not registered has only those).</summary>
+        public ListaEnderecoCliente oEndereco => _endereco ?? (_endereco = new ListaEnderecoCliente());
+
+        private ListaEnderecoCliente _endereco;
+
         /// <summary>The chosen customer with its addresses (and their classifications) in JSON; an unknown one is refused.</summary>
         public string ObterCliente()
         {
@@ -104,5 +109,13 @@ namespace fenix
                           "left join cidade_r d on d.oid = e.rcidade left join provincia_r u on u.oid = d.rprovincia",
                 string.Join(" and ", condicoes), "q.\"Nome\", q.\"Codigo\"", valores.ToArray());
         }
+    }
+
+    /// <summary>The addresses handed for a customer on a quotation: the stand-in keeps none of its own, they are read from ENDERECO.</summary>
+    public class ListaEnderecoCliente : ClasseNegocio
+    {
+        public bool LimparLista() => true;
+
+        public bool LimparPropriedades() => true;
     }
 }

@@ -1,20 +1,49 @@
 // Stand-in for the Fenix COM library's delivery of a sales quotation (OrcamentoVenda.oEndereco, .oTransportadora, .oTransportadoraRedespacho, .oFrete, its dates).
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace fenix
 {
-    /// <summary>The quotation's delivery address and route; none until one is chosen.</summary>
+    /// <summary>The quotation's delivery, billing and invoicing addresses and its route; none until one is chosen.</summary>
     public partial class EnderecoOrcamentoVenda : ClasseNegocio
     {
         public EnderecoOrcamentoVenda(OrcamentoVenda orcamento)
         {
         }
 
-        /// <summary>The delivery address's code (ENDERECO.OID); 0 while none is chosen.</summary>
+        /// <summary>The delivery address's code (ENDERECO.OID); 0 while none is chosen. Likewise the billing and invoicing ones.</summary>
         public int Codigo { get; private set; }
+        public int Cobranca { get; private set; }
+        public int Faturamento { get; private set; }
         public string CodigoRoteiroEntrega { get; private set; }
 
-        public string ObterRoteiroEntrega() => CodigoRoteiroEntrega;
+        /// <summary>The route the quotation takes while none is chosen (TABROTECAD.CODROTE).</summary>
+        public string cRoteiroDefault { get; set; }
+
+        public string ObterRoteiroEntrega() => CodigoRoteiroEntrega ?? cRoteiroDefault;
+
+        public object DefinirEnderecoEntrega(int codigo) => Codigo = codigo;
+        public object DefinirEnderecoCobranca(int codigo) => Cobranca = codigo;
+        public object DefinirEnderecoFaturamento(int codigo) => Faturamento = codigo;
+        public int ObterEnderecoEntrega() => Codigo;
+        public int ObterEnderecoCobranca() => Cobranca;
+        public int ObterEnderecoFaturamento() => Faturamento;
+
+        /// <summary>Takes the delivery route of that code (true); one TABROTECAD does not hold is refused in Log.</summary>
+        public bool DefinirRoteiroEntrega(string codigo, bool importacaoMarketPlace)
+        {
+            if (BancoFenix.Valor(StringConexao, "select codrote from tabrotecad where codrote = @p0", codigo) == null)
+            {
+                Log = $"Roteiro de entrega {codigo} não cadastrado.";
+                return false;
+            }
+            CodigoRoteiroEntrega = codigo;
+            return true;
+        }
+
+        /// <summary>The delivery routes (TABROTECAD) as the program's RoteiroEntrega reads them; empty when there are none.</summary>
+        public string ObterListaRoteiroEntrega() => Listar("select codrote as codigo, descrot as roteiro from tabrotecad", null, "codigo");
     }
 
     /// <summary>The quotation's carrier; none until one is defined.</summary>
@@ -27,6 +56,22 @@ namespace fenix
         public string Codigo { get; private set; }
         public string Nome { get; private set; }
         public string TipoTransportadora { get; private set; }
+
+        /// <summary>Takes the carrier of that code (TABTRANFAT) (true); none clears it, an unknown one is refused in Log.</summary>
+        public bool DefinirValor(string codigo)
+        {
+            var transportadora = string.IsNullOrEmpty(codigo) ? null
+                : BancoFenix.Ler(StringConexao, "select codtran, nome, tipotransportadora from tabtranfat where codtran = @p0", codigo).FirstOrDefault();
+            if (transportadora == null && !string.IsNullOrEmpty(codigo))
+            {
+                Log = $"Transportadora {codigo} não cadastrada.";
+                return false;
+            }
+            Codigo = (string)transportadora?["codtran"];
+            Nome = (string)transportadora?["nome"];
+            TipoTransportadora = transportadora?["tipotransportadora"]?.ToString();
+            return true;
+        }
 
         public string ObterCodigo() => Codigo;
 
@@ -52,7 +97,22 @@ namespace fenix
 
         public string Tipo { get; private set; }
         public string Classificacao { get; private set; }
-        public double ValorCusto { get; private set; }
+        public double ValorCusto { get; internal set; }
+
+        /// <summary>The freight value and ticket given to each load (keyed as ObterListaFretePorCarga names the loads).</summary>
+        internal Dictionary<string, double> Valores { get; } = new Dictionary<string, double>();
+        internal Dictionary<string, string> Tickets { get; } = new Dictionary<string, string>();
+
+        /// <summary>The freight's kind (who pays it: "0" the sender, "1" the receiver ...).</summary>
+        public object DefinirTipo(string tipo) => Tipo = tipo;
+
+        public object DefinirValorCarga(string carga, double valor) => Valores[carga ?? ""] = valor;
+
+        public object DefinirTicketCarga(string carga, string ticket) => Tickets[carga ?? ""] = ticket;
+
+        public double ObterValorCarga(string carga) => Valores.TryGetValue(carga ?? "", out var valor) ? valor : 0;
+
+        public string ObterTicketCarga(string carga) => Tickets.TryGetValue(carga ?? "", out var ticket) ? ticket : null;
 
         public string ObterTipo() => Tipo;
 

@@ -48,7 +48,14 @@ namespace fenix
                         ["tpo"] = orcamento.oTpo.HierarquiaNumero,
                         ["dtvalidade"] = orcamento.dValidade,
                         ["dtprevent"] = orcamento.dPrevisaoEntrega,
-                        ["dataatu"] = DateTime.Now
+                        ["dataatu"] = DateTime.Now,
+                        ["codtran"] = orcamento.oTransportadora.Codigo,
+                        ["codtran2"] = orcamento.oTransportadoraRedespacho.Codigo,
+                        ["tipofrete"] = orcamento.oFrete.Tipo,
+                        ["codrote"] = orcamento.oEndereco.ObterRoteiroEntrega(),
+                        ["freteorc"] = orcamento.oFrete.Valores.Values.Sum(),
+                        ["deporigem"] = orcamento.ObterDepositoOrigem(),
+                        ["destino"] = (orcamento as OrcamentoTransferencia)?.cCodigoFilialDestino
                     };
                     var complemento = new Dictionary<string, object>
                     {
@@ -59,7 +66,12 @@ namespace fenix
                         ["expedicaoexpressa"] = orcamento.nExpedicaoExpressa,
                         ["finalidade"] = orcamento.Finalidade,
                         ["obsnftextolivre"] = orcamento.lUsaObservacaoTextoLivreNF ? 1 : 0,
-                        ["rtipodocumento"] = orcamento.oParcelamento.oTipoDeDocumento.Codigo == 0 ? (object)null : orcamento.oParcelamento.oTipoDeDocumento.Codigo
+                        ["rtipodocumento"] = orcamento.oParcelamento.oTipoDeDocumento.Codigo == 0 ? (object)null : orcamento.oParcelamento.oTipoDeDocumento.Codigo,
+                        ["tipoorcamento"] = orcamento.ObterTipo(),
+                        ["mercadoriacomretorno"] = (orcamento as OrcamentoOutraSaida)?.lMercadoriaComRetorno == true ? 1 : 0,
+                        ["operacaotributada"] = (orcamento as OrcamentoOutraSaida)?.lOperacaoTributada == true ? 1 : 0,
+                        ["codmensagemtributaria"] = (orcamento as OrcamentoOutraSaida)?.cCodigoMensagemTributaria,
+                        ["depositodestino"] = (orcamento as OrcamentoOutraSaida)?.cCodigoDepositoDestino
                     };
                     if (numero == 0)
                     {
@@ -114,6 +126,16 @@ namespace fenix
                             ["filial"] = orcamento.oFilial.Codigo,
                             ["tpo"] = orcamento.oTpo.HierarquiaNumero ?? ""
                         });
+                    Inserir(stringConexao, conexao, "historicopedido", new Dictionary<string, object>
+                    {
+                        ["oid"] = NovoOid(conexao),
+                        ["data"] = DateTime.Now,
+                        ["numped"] = numero,
+                        ["sitven"] = orcamento.cSituacaoOrcamento,
+                        ["filial"] = orcamento.oFilial.Codigo,
+                        ["codvend"] = orcamento.oVendedor.Codigo,
+                        ["historico"] = orcamento.Numero == 0 ? "Orçamento incluído." : "Orçamento alterado."
+                    });
                     transacao.Commit();
                     return numero;
                 }

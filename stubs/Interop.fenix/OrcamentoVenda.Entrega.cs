@@ -39,6 +39,17 @@ namespace fenix
         public int ObterEntregaPosterior() => Datas.EntregaPosterior;
 
         /// <summary>
+        /// Whether the goods may go out in an express dispatch (1) or not (0): the quotation has items and none left for a
+        /// later delivery. Asked without the seller's say (0), the quotation takes the answer as its express flag.
+        /// </summary>
+        public double ValidarExpedicaoExpressa(int somenteValidar)
+        {
+            var pode = oItens.Itens.Count > 0 && ObterEntregaPosterior() == 0 ? 1 : 0;
+            if (somenteValidar == 0) nExpedicaoExpressa = pode;
+            return pode;
+        }
+
+        /// <summary>
         /// The items with their delivery type, expedition option and load (one page of them: nTamanhoDaPagina,
         /// nNumeroDaPagina), by delivery type and order, as the program's TipoEntregaOrcamento reads them; empty when there
         /// are no items.
@@ -59,6 +70,52 @@ namespace fenix
                 entrega = i.cTipoEntrega,
                 RowsCount = itens.Count
             }));
+        }
+    }
+
+    public partial class OrcamentoVenda
+    {
+        /// <summary>The load an item goes in: its own, or while it has none, its delivery type's.</summary>
+        internal static string Carga(ItemOrcamentoVenda item) => item.cCarga ?? item.cTipoEntrega ?? "";
+
+        /// <summary>
+        /// The loads of the items, each with its weight, delivery type, and the freight value and ticket given to it, as the
+        /// program's Frete reads them (one page: nTamanhoDaPagina, nNumeroDaPagina); empty when there are no items.
+        /// </summary>
+        public string ObterListaFretePorCarga()
+        {
+            var cargas = oItens.Itens.GroupBy(Carga).OrderBy(g => g.Key, StringComparer.Ordinal).ToList();
+            var pagina = nTamanhoDaPagina > 0 ? cargas.Skip(Math.Max(nNumeroDaPagina - 1, 0) * nTamanhoDaPagina).Take(nTamanhoDaPagina) : cargas;
+            return cargas.Count == 0 ? "" : Json(pagina.Select(c => new
+            {
+                carga = c.Key,
+                pesototal = Math.Round(c.Sum(i => i.PesoUnitario * i.nQuantidade), 3),
+                ticket = oFrete.ObterTicketCarga(c.Key),
+                tipoentrega = c.First().cTipoEntrega,
+                valor = oFrete.ObterValorCarga(c.Key),
+                RowsCount = cargas.Count
+            }));
+        }
+
+        /// <summary>Spreads the freight's cost over the quotation: it becomes the freight's cost (true).</summary>
+        public bool DefinirRatearCustoFrete(double valor)
+        {
+            oFrete.ValorCusto = valor;
+            return true;
+        }
+    }
+
+    public partial class ItensOrcamentoVenda
+    {
+        /// <summary>Gives every item the marked delivery date, which becomes its forecast too (true); none clears the marked one.</summary>
+        public bool SubstituirDataMarcadaDataPrevisaoEntregaItens(DateTime? dataMarcada)
+        {
+            foreach (var item in Itens)
+            {
+                item.dEntregaMarcada = dataMarcada;
+                if (dataMarcada.HasValue) item.dPrevisaoEntrega = dataMarcada;
+            }
+            return true;
         }
     }
 

@@ -64,8 +64,20 @@ namespace fenix
 
         public string ObterFinalidade() => Finalidade;
 
-        /// <summary>The deposit the goods leave from: a sales quotation names none (they leave from its branch's).</summary>
-        public string ObterDepositoOrigem() => null;
+        private string _depositoOrigem;
+
+        /// <summary>The kind of quotation, as the program's TiposOrcamento numbers them: a sale (0).</summary>
+        protected virtual int Tipo => 0;
+
+        /// <summary>The deposit the goods leave from: none until one is given (they leave from its branch's).</summary>
+        public string ObterDepositoOrigem() => _depositoOrigem;
+
+        /// <summary>Takes the deposit the goods leave from (true); a blank code means none.</summary>
+        public bool DefinirDepositoOrigem(string codigo)
+        {
+            _depositoOrigem = string.IsNullOrWhiteSpace(codigo) ? null : codigo;
+            return true;
+        }
 
         /// <summary>Whether someone the customer authorised buys on the quotation.</summary>
         public bool VerificarVendaComAutorizado() => oClienteAutorizado.Nome != null;
@@ -86,14 +98,17 @@ namespace fenix
         }
 
         /// <summary>The customer as the program's Cliente reads it; empty while there is none.</summary>
-        public string ObterCliente() => oCliente.nOid == 0 ? "" : oCliente.ObterCliente();
+        public string ObterCliente() => ClienteNaoCadastrado
+            ? Json(new { Codigo = 0, oClienteNaoCadastrado.Nome, oClienteNaoCadastrado.CpfCnpj, oClienteNaoCadastrado.InscricaoEstadual, oClienteNaoCadastrado.Apelido, oClienteNaoCadastrado.Contato })
+            : oCliente.nOid == 0 ? "" : oCliente.ObterCliente();
 
         /// <summary>The customer's addresses (ENDERECO), the delivery one marked, as the program's EnderecoOrcamento reads them.</summary>
         public string ObterListaEndereco(EnderecoOrcamentoVenda entrega) =>
             BancoFenix.Json(BancoFenix.Ler(StringConexao,
                 "select oid as \"Codigo\", rua as \"Logradouro\", numero as \"Numero\", complemento as \"Complemento\", bairro as \"Bairro\", " +
-                "cep as \"Cep\", referencia as \"Referencia\", rcidade as oidcidade, oid = @p1 as \"SelecionadoEntrega\" from endereco where ritem = @p0 order by oid",
-                oCliente.nOid, entrega.Codigo));
+                "cep as \"Cep\", referencia as \"Referencia\", rcidade as oidcidade, oid = @p1 as \"SelecionadoEntrega\", oid = @p2 as \"SelecionadoCobranca\", " +
+                "oid = @p3 as \"SelecionadoFaturamento\" from endereco where ritem = @p0 order by oid",
+                oCliente.nOid, entrega.Codigo, entrega.Cobranca, entrega.Faturamento));
 
         /// <summary>The quotation as the program's Orcamento reads it.</summary>
         public string ObterOrcamento() => Json(new
@@ -103,7 +118,18 @@ namespace fenix
             Situacao = cSituacaoOrcamento,
             SomenteLeitura,
             SequencialAlteracao,
-            TipoOrcamento = 0,
+            TipoOrcamento = Tipo,
+            ClienteNaoCadastrado,
+            EnderecoEntrega = oEndereco.Codigo == 0 ? null : new { oEndereco.Codigo },
+            EnderecoCobranca = oEndereco.Cobranca == 0 ? null : new { Codigo = oEndereco.Cobranca },
+            EnderecoFaturamento = oEndereco.Faturamento == 0 ? null : new { Codigo = oEndereco.Faturamento },
+            TipoFrete = oFrete.Tipo,
+            CodigoDepositoOrigem = _depositoOrigem,
+            (this as OrcamentoOutraSaida)?.CodigoDepositoDestino,
+            (this as OrcamentoOutraSaida)?.CodigoMensagemTributaria,
+            OperacaoTributada = (this as OrcamentoOutraSaida)?.lOperacaoTributada ?? false,
+            MercadoriaComRetorno = (this as OrcamentoOutraSaida)?.lMercadoriaComRetorno ?? false,
+            FilialDestinoCodigo = (this as OrcamentoTransferencia)?.cCodigoFilialDestino,
             CodigoFormaPagamento = oParcelamento.oFormaDePagamento.Codigo,
             CodigoTipoDocumento = oParcelamento.oTipoDeDocumento.Codigo,
             UtilizaPlanoPagamento = oParcelamento.lUsarPlanoDePagamento,
@@ -166,11 +192,15 @@ namespace fenix
             cTipoOrcamento = cObservacaoOrcamento = cObservacaoNF = cNumeroPedidoCompraDoCliente = Finalidade = null;
             lUsaObservacaoTextoLivreNF = false;
             dValidade = null;
+            _depositoOrigem = null;
             return true;
         }
 
         /// <summary>The type of the stored quotation of that number: this class makes sales quotations (0).</summary>
-        public int ObterTipoOrcamento(int numero) => 0;
+        public int ObterTipoOrcamento(int numero) =>
+            Convert.ToInt32(BancoFenix.Valor(StringConexao, "select tipoorcamento from pediclicomplemento where numped = @p0", numero) ?? 0);
+
+        internal int ObterTipo() => Tipo;
 
         /// <summary>
         /// Opens the stored quotation of that number (true): what Gravar keeps of it (its seller, branch, customer, payment
@@ -182,7 +212,8 @@ namespace fenix
             var pedido = BancoFenix.Ler(StringConexao,
                 "select p.numped, p.sitven, p.codclie, p.codvend, p.filial, p.rformadepagar, p.obs, p.observ, p.referencia, p.prazomedio, p.tpo, p.dtvalidade, " +
                 "p.desconto, p.perdescto, p.dtprevent, c.descontoporpercentual, c.datamarcada, c.turno, c.entregaposterior, c.expedicaoexpressa, c.finalidade, " +
-                "c.obsnftextolivre, c.rtipodocumento from pediclicad p left join pediclicomplemento c on c.numped = p.numped where p.numped = @p0", numero).FirstOrDefault();
+                "c.obsnftextolivre, c.rtipodocumento, p.codtran, p.codtran2, p.tipofrete, p.codrote, p.deporigem, p.destino, c.mercadoriacomretorno, c.operacaotributada, " +
+                "c.codmensagemtributaria, c.depositodestino from pediclicad p left join pediclicomplemento c on c.numped = p.numped where p.numped = @p0", numero).FirstOrDefault();
             if (pedido == null)
             {
                 Log = $"Orçamento {numero} não encontrado.";
@@ -234,6 +265,19 @@ namespace fenix
             cTurnoEntrega = (string)pedido["turno"];
             DefinirEntregaPosterior(Convert.ToInt32(pedido["entregaposterior"] ?? 0d), null);
             nExpedicaoExpressa = Convert.ToInt32(pedido["expedicaoexpressa"] ?? 0d);
+            oTransportadora.DefinirValor((string)pedido["codtran"]);
+            oTransportadoraRedespacho.DefinirValor((string)pedido["codtran2"]);
+            oFrete.DefinirTipo((string)pedido["tipofrete"]);
+            oEndereco.cRoteiroDefault = (string)pedido["codrote"];
+            _depositoOrigem = (string)pedido["deporigem"];
+            if (this is OrcamentoTransferencia transferencia) transferencia.cCodigoFilialDestino = (string)pedido["destino"];
+            if (this is OrcamentoOutraSaida outraSaida)
+            {
+                outraSaida.lMercadoriaComRetorno = Convert.ToInt32(pedido["mercadoriacomretorno"] ?? 0) == 1;
+                outraSaida.lOperacaoTributada = Convert.ToInt32(pedido["operacaotributada"] ?? 0) == 1;
+                outraSaida.cCodigoMensagemTributaria = (string)pedido["codmensagemtributaria"];
+                outraSaida.cCodigoDepositoDestino = (string)pedido["depositodestino"];
+            }
             SomenteLeitura = somenteLeitura;
             return true;
         }

@@ -35,7 +35,8 @@ namespace fenix
         }
 
         /// <summary>The quotation's sellers as the program's Vendedor reads them; empty while it has none.</summary>
-        public new string BuscarLista() => Codigo == null ? "" : OrcamentoVenda.Json(new[] { new { Codigo, Nome } });
+        public new string BuscarLista() => Codigo == null ? ""
+            : OrcamentoVenda.Json(new[] { new { Codigo, Nome } }.Concat(_orcamento.oOutroVendedorLista.Lista.Select(v => new { v.Codigo, v.Nome })));
     }
 
     /// <summary>The quotation's branch, read from FILIALCAD.</summary>
@@ -131,9 +132,9 @@ namespace fenix
     /// <summary>The person the customer authorised to buy on the quotation; none until one is defined.</summary>
     public partial class ClienteAutorizadoOrcamentoVenda : ClasseNegocio
     {
-        public ClienteAutorizadoOrcamentoVenda(OrcamentoVenda orcamento)
-        {
-        }
+        private readonly OrcamentoVenda _orcamento;
+
+        public ClienteAutorizadoOrcamentoVenda(OrcamentoVenda orcamento) => _orcamento = orcamento;
 
         public string Nome { get; private set; }
         public string Observacao { get; private set; }
@@ -141,6 +142,21 @@ namespace fenix
         public string ObterNome() => Nome;
 
         public string ObterObservacao() => Observacao;
+
+        /// <summary>Lets go of the authorised person (true).</summary>
+        public bool LimparPropriedades()
+        {
+            Nome = Observacao = null;
+            return true;
+        }
+
+        /// <summary>
+        /// The people the quotation's customer authorised to buy for it (ITEMAUTORIZADO: the customer RITEM, the person
+        /// RPESSOA of CLIENTE_R, not cancelled), those whose name holds the one given, as the program's Autorizado reads them.
+        /// </summary>
+        public string ObterLista(string nome) => Listar(
+            "select p.oid, p.nome, p.identificador as \"CpfCnpj\" from itemautorizado a join cliente_r p on p.oid = a.rpessoa " +
+            "where a.ritem = @p0 and coalesce(a.rcanceladopor, 0) <= 7", "q.nome ilike '%' || coalesce(@p1, '') || '%'", "q.nome", _orcamento.oCliente.nOid, nome);
     }
 
     /// <summary>
@@ -172,8 +188,29 @@ namespace fenix
             return true;
         }
 
+        /// <summary>Whether the commission is paid at the cash desk, and whose address the invoice takes ("1" the indicator's, "2" the customer's).</summary>
+        public bool? PagarComissaoNoCaixa { get; private set; }
+        public string TipoEnderecoFaturamento { get; private set; }
+
+        public object DefinirPagarComissaoNoCaixa(bool? pagar) => PagarComissaoNoCaixa = pagar;
+
+        public object DefinirTipoEnderecoFaturamento(string tipo) => TipoEnderecoFaturamento = tipo;
+
+        /// <summary>Takes the indicator off the quotation (true).</summary>
+        public bool Remover()
+        {
+            Codigo = 0;
+            Nome = Identificador = TipoEnderecoFaturamento = null;
+            PagarComissaoNoCaixa = null;
+            return true;
+        }
+
         /// <summary>The indicator as the program's IndicadorOrcamento reads it; empty while there is none.</summary>
-        public string Ler() => Codigo == 0 ? "" : OrcamentoVenda.Json(new { Codigo, Nome, Identificador });
+        public string Ler() => Codigo == 0 ? "" : OrcamentoVenda.Json(new
+        {
+            Codigo, Nome, Identificador, LiberarPagamentoComissaoCaixa = PagarComissaoNoCaixa,
+            EnderecoFaturamentoIndicador = TipoEnderecoFaturamento == null ? (bool?)null : TipoEnderecoFaturamento == "1"
+        });
     }
 
     /// <summary>
