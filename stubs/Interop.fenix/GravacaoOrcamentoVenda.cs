@@ -136,6 +136,8 @@ namespace fenix
                         ["codvend"] = orcamento.oVendedor.Codigo,
                         ["historico"] = orcamento.Numero == 0 ? "Orçamento incluído." : "Orçamento alterado."
                     });
+                    foreach (var preVenda in orcamento.PreVendas)
+                        Executar(conexao, "update prevenda set numped = @p1 where id = @p0", preVenda, numero);
                     transacao.Commit();
                     return numero;
                 }

@@ -54,6 +54,63 @@ namespace fenix
 
         /// <summary>The password that released the load capacity: the stand-in keeps no capacity release, so none.</summary>
         public string ObterSenhaLiberacao() => null;
+
+        /// <summary>The pre-sales (PreVenda) whose items the quotation took; saved, they are marked with its number.</summary>
+        internal List<int> PreVendas { get; } = new List<int>();
+
+        /// <summary>
+        /// Takes the items of the pre-sales of those ids (ItemPreVenda: product, quantity, delivery type) into the quotation
+        /// (true); a pre-sale that is not stored, or one another quotation took, is refused for the user.
+        /// </summary>
+        public bool DefinirPreVendas(string ids)
+        {
+            foreach (var id in (ids ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse))
+            {
+                if (BancoFenix.Valor(StringConexao, "select id from prevenda where id = @p0 and coalesce(numped, 0) = 0", id) == null)
+                {
+                    LogUsuario = $"Pré-venda {id} não encontrada ou já usada em outro orçamento.";
+                    return false;
+                }
+                foreach (var linha in BancoFenix.Ler(StringConexao, "select codigoproduto, quantidade, tipoentrega from itemprevenda where idprevenda = @p0 order by id", id))
+                {
+                    var item = oItens.Adicionar((string)linha["codigoproduto"]);
+                    if (item == null)
+                    {
+                        Log = oItens.Log;
+                        return false;
+                    }
+                    item.nQuantidade = Convert.ToDouble(linha["quantidade"]);
+                    item.cTipoEntrega = (string)linha["tipoentrega"];
+                }
+                PreVendas.Add(id);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Moves the stored quotation of that number to the branch of that code (FILIALCAD) (true), noted in its history; an
+        /// unknown number or branch is refused for the user.
+        /// </summary>
+        public bool TrocarFilial(int numero, string codigoFilial, string senhaAutorizacao)
+        {
+            if (BancoFenix.Valor(StringConexao, "select filial from filialcad where filial = @p0", codigoFilial) == null)
+                LogUsuario = $"Filial {codigoFilial} não cadastrada.";
+            else if (BancoFenix.Valor(StringConexao, "select numped from pediclicad where numped = @p0", numero) == null)
+                LogUsuario = $"Orçamento {numero} não encontrado.";
+            else
+            {
+                using (var banco = new GravacaoOrcamentoVenda.Banco(StringConexao))
+                {
+                    banco.Executar("update pediclicad set filial = @p1 where numped = @p0", numero, codigoFilial);
+                    banco.Executar("update itemclicad set filial = @p1 where numped = @p0", numero, codigoFilial);
+                    banco.Executar("insert into historicopedido (oid, data, numped, sitven, filial, historico) select @p1, @p2, numped, sitven, filial, @p3 from pediclicad where numped = @p0",
+                        numero, banco.NovoOid(), DateTime.Now, $"Orçamento transferido para a filial {codigoFilial}.");
+                    banco.Confirmar();
+                }
+                return true;
+            }
+            return false;
+        }
     }
 
     /// <summary>The history of a stored quotation (HistoricoPedido): one line each time it was saved or its situation changed.</summary>
@@ -112,7 +169,7 @@ namespace fenix
             Filtro(!string.IsNullOrEmpty(cSituacao), "q.sitven = {0}", cSituacao);
             Filtro(!string.IsNullOrEmpty(cTipoOrcamento), "q.\"TipoOrcamento\" = {0}", Convert.ToInt32(cTipoOrcamento));
             return Listar("select p.numped, p.dtpedido, p.dtvalidade, p.dtprevent, p.filial, p.codclie, p.razaocli, p.sitven, p.valped, p.codvend, p.referencia, " +
-                          "v.nome as vendedo, c.tipoorcamento as \"TipoOrcamento\", c.expedicaoexpressa as entregaexpressa " +
+                          "v.nome as vendedo, c.tipoorcamento as \"TipoOrcamento\", c.expedicaoexpressa::int as entregaexpressa " +
                           "from pediclicad p join pediclicomplemento c on c.numped = p.numped left join vendedocad v on v.codvend = p.codvend",
                 string.Join(" and ", condicoes), "q.dtpedido desc, q.numped desc", valores.ToArray());
         }

@@ -39,12 +39,11 @@ namespace fenix
             return true;
         }
 
-        /// <summary>Lets go of the quotation's customer, registered or not, and of the addresses chosen of it (true).</summary>
+        /// <summary>Lets go of the quotation's customer, registered or not (true); the addresses chosen stay chosen.</summary>
         public bool RemoverCliente()
         {
             _cliente = null;
             _partes.Remove(typeof(ClienteNaoCadastradoOrcamentoVenda));
-            _partes.Remove(typeof(EnderecoOrcamentoVenda));
             return true;
         }
 
@@ -104,10 +103,7 @@ namespace fenix
         {
             var digitos = new string((cpfCnpj ?? "").Where(char.IsDigit).ToArray());
             if (digitos.Length != 11 && digitos.Length != 14)
-            {
-                LogUsuario = $"CPF/CNPJ {cpfCnpj} inválido.";
-                return "";
-            }
+                throw Recusar(4001, $"CPF/CNPJ {cpfCnpj} inválido.");
             var cadastrado = LerObjeto(Cliente.Colunas + " where c.identificador = @p0 order by c.oid", digitos);
             if (cadastrado != "") return cadastrado;
             return OrcamentoVenda.Json(digitos == new string((CpfCnpj ?? "").Where(char.IsDigit).ToArray())

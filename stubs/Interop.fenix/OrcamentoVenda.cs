@@ -102,13 +102,16 @@ namespace fenix
             ? Json(new { Codigo = 0, oClienteNaoCadastrado.Nome, oClienteNaoCadastrado.CpfCnpj, oClienteNaoCadastrado.InscricaoEstadual, oClienteNaoCadastrado.Apelido, oClienteNaoCadastrado.Contato })
             : oCliente.nOid == 0 ? "" : oCliente.ObterCliente();
 
-        /// <summary>The customer's addresses (ENDERECO), the delivery one marked, as the program's EnderecoOrcamento reads them.</summary>
+        /// <summary>
+        /// The customer's addresses (ENDERECO), the delivery, billing and invoicing ones marked, as the program's EnderecoOrcamento
+        /// reads them; a customer not registered has the ones chosen for it.
+        /// </summary>
         public string ObterListaEndereco(EnderecoOrcamentoVenda entrega) =>
             BancoFenix.Json(BancoFenix.Ler(StringConexao,
                 "select oid as \"Codigo\", rua as \"Logradouro\", numero as \"Numero\", complemento as \"Complemento\", bairro as \"Bairro\", " +
                 "cep as \"Cep\", referencia as \"Referencia\", rcidade as oidcidade, oid = @p1 as \"SelecionadoEntrega\", oid = @p2 as \"SelecionadoCobranca\", " +
-                "oid = @p3 as \"SelecionadoFaturamento\" from endereco where ritem = @p0 order by oid",
-                oCliente.nOid, entrega.Codigo, entrega.Cobranca, entrega.Faturamento));
+                "oid = @p3 as \"SelecionadoFaturamento\" from endereco where ritem = @p0 or @p4 and oid in (@p1, @p2, @p3) order by oid",
+                oCliente.nOid, entrega.Codigo, entrega.Cobranca, entrega.Faturamento, ClienteNaoCadastrado));
 
         /// <summary>The quotation as the program's Orcamento reads it.</summary>
         public string ObterOrcamento() => Json(new

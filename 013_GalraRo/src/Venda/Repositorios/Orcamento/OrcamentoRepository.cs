@@ -102,11 +102,11 @@ namespace GalraRo.Venda.Repositorios.Orcamento
                 orcamento.EnderecoFaturamento = o.EnderecoFaturamento;
                 orcamento.DataAtualizacao = o.DataAtualizacao;
                 orcamento.UsarObservacaoTextoLivreNF = o.UsarObservacaoTextoLivreNF;
+                orcamento.ClienteNaoCadastrado = o.ClienteNaoCadastrado;
                 // Addresses are listed from the sales system using the local quote, not taken from
                 // o, and replace any list already held.
                 orcamento.Enderecos = this.ListarEnderecosOrcamento(orcamento);
                 orcamento.UtilizaPlanoPagamento = o.UtilizaPlanoPagamento;
-                orcamento.ClienteNaoCadastrado = o.ClienteNaoCadastrado;
                 orcamento.TipoOrcamento = o.TipoOrcamento;
                 orcamento.TipoFrete = o.TipoFrete;
                 orcamento.DescricaoTipoFrete = o.DescricaoTipoFrete;
