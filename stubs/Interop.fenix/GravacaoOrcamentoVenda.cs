@@ -16,7 +16,9 @@ namespace fenix
         /// the purpose and the document type go in the columns the program's mappings (PedidoMap, OrcamentoImpressaoMap)
         /// read them from, each item's delivery type, forecast and load in ITEMCLICAD's, the installments in PREVCLICAD (each keyed by a new
         /// OID, its kind as TipoParcela's code, none given being "0": cash; OIDCLIENTE the document type, as the program's
-        /// CriarPedidoVenda writes it).
+        /// CriarPedidoVenda writes it). The carriers, the freight's kind and value (the loads' sum), the route, the deposit and
+        /// destination branch go in PEDICLICAD's, the kind and an other outflow's data in PEDICLICOMPLEMENTO's; each save adds
+        /// a line to the quotation's history (HISTORICOPEDIDO) and marks the pre-sales it took (PREVENDA.NUMPED).
         /// </summary>
         public static int Gravar(string stringConexao, OrcamentoVenda orcamento)
         {

@@ -199,7 +199,7 @@ namespace fenix
             return true;
         }
 
-        /// <summary>The type of the stored quotation of that number: this class makes sales quotations (0).</summary>
+        /// <summary>The kind of the stored quotation of that number (PEDICLICOMPLEMENTO.TIPOORCAMENTO), a sale (0) when there is none.</summary>
         public int ObterTipoOrcamento(int numero) =>
             Convert.ToInt32(BancoFenix.Valor(StringConexao, "select tipoorcamento from pediclicomplemento where numped = @p0", numero) ?? 0);
 
@@ -207,7 +207,8 @@ namespace fenix
 
         /// <summary>
         /// Opens the stored quotation of that number (true): what Gravar keeps of it (its seller, branch, customer, payment
-        /// form and document type, items, installments, discount, delivery ...) as the program's tables hold them. An unknown
+        /// form and document type, items, installments, discount, delivery, carrier, freight's kind and route, other kinds'
+        /// data ...) as the program's tables hold them. An unknown
         /// number is refused in Log.
         /// </summary>
         public bool Abrir(int numero, bool somenteLeitura)

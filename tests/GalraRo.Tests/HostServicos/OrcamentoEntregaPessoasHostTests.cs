@@ -187,8 +187,10 @@ namespace GalraRo.Tests.HostServicos
             Assert.StartsWith("True P16B:3 ", r0);
             var numero = int.Parse(r0.Split(' ').Last());
             Assert.Equal(numero, Convert.ToInt32(_banco.Executar("select numped from prevenda where id = @p0", preVenda)));
-            Assert.Equal("True F30; False", OrcamentoNoHost.Chamar<IOrcamentoService>(numero.ToString(), (v, s) =>
-                s.TrocarFilial(int.Parse(v), "F30", OrcamentoNoHost.Filial, "") + " " + _Filial(s, int.Parse(v)) + "; " + s.TrocarFilial(int.Parse(v), "F99", OrcamentoNoHost.Filial, "")));
+            Assert.Equal("True F30", OrcamentoNoHost.Chamar<IOrcamentoService>(numero.ToString(), (v, s) =>
+                s.TrocarFilial(int.Parse(v), "F30", OrcamentoNoHost.Filial, "") + " " + _Filial(s, int.Parse(v))));
+            Assert.Equal("DomainLayerException: Filial F99 não cadastrada.", OrcamentoNoHost.Chamar<IOrcamentoService>(numero.ToString(), (v, s) =>
+                s.TrocarFilial(int.Parse(v), "F99", OrcamentoNoHost.Filial, "").ToString()).TrimEnd());
         }
 
         private static string _Filial(IOrcamentoService s, int numero) => s.ObterOrcamento(s.ConsultarOrcamento(numero, null).IdentificadorOrcamento).CodigoFilialOrcamento;
