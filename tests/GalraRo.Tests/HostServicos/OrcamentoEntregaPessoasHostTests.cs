@@ -195,6 +195,23 @@ namespace GalraRo.Tests.HostServicos
 
         private static string _Filial(IOrcamentoService s, int numero) => s.ObterOrcamento(s.ConsultarOrcamento(numero, null).IdentificadorOrcamento).CodigoFilialOrcamento;
 
+        // An item's price simulation handed back: calculated, it gives the markup; applied, the item takes the price informed.
+        [Fact]
+        public void CalcularAndAplicarSimularPrecoItemOrcamentoGiveTheMarkupAndThePrice()
+        {
+            var identificador = OrcamentoNoHost.Iniciar(_banco);
+
+            Assert.Equal("1.5; P16A:4x3 = 14.5", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            {
+                var parafuso = s.AdicionarItens(id, Itens()).ItensOrcamento.First(i => i.CodigoProduto == OrcamentoNoHost.Parafuso).Identificador;
+                var simulacao = new SimulacaoPrecoItemContract { PrecoCusto = 2, PrecoVendaInformado = 3 };
+                var calculada = s.CalcularSimularPrecoItemOrcamento(id, parafuso, simulacao);
+                var itens = s.AplicarSimularPrecoItemOrcamento(id, parafuso, simulacao);
+                return $"{calculada.Markup}; " + string.Join(",", itens.ItensOrcamento.Where(i => i.Identificador == parafuso).Select(i => $"{i.CodigoProduto}:{i.Quantidade}x{i.PrecoProduto}")) +
+                       " = " + itens.ValorTotal;
+            }));
+        }
+
         // A saved quotation's history (HistoricoPedido) and the search of stored quotations; the situations a quotation may take.
         [Fact]
         public void ObterHistoricoOrcamentoAndListarOrcamentosReadTheSavedQuotation()
