@@ -11,9 +11,6 @@ namespace fenix
         public bool lOperacaoTributada { get; set; }
         public string cCodigoMensagemTributaria { get; set; }
         public string cCodigoDepositoDestino { get; set; }
-
-        internal string CodigoMensagemTributaria => cCodigoMensagemTributaria;
-        internal string CodigoDepositoDestino => cCodigoDepositoDestino;
     }
 
     /// <summary>A quotation of goods sent to another of the company's branches.</summary>

@@ -1,4 +1,5 @@
 // Stand-in for the people of the Fenix COM library's sales quotation that the program reaches beside its seller and customer: the indicator, the professionals, the other sellers and a customer not registered.
+using System.Collections.Generic;
 using System.Linq;
 
 namespace fenix
@@ -59,7 +60,7 @@ namespace fenix
         public OutrosVendedoresOrcamentoVenda(OrcamentoVenda orcamento) => _orcamento = orcamento;
 
         /// <summary>Code and name of each, in the order they came.</summary>
-        internal System.Collections.Generic.List<(string Codigo, string Nome)> Lista { get; } = new System.Collections.Generic.List<(string, string)>();
+        internal List<(string Codigo, string Nome)> Lista { get; } = new List<(string, string)>();
 
         /// <summary>
         /// Adds the seller of that code (true); an unknown one, the quotation's own seller or one added already is
@@ -87,9 +88,9 @@ namespace fenix
     /// <summary>The customer not registered of a quotation: the data it was given.</summary>
     public class ClienteNaoCadastradoOrcamentoVenda : ClasseNegocio
     {
-        private readonly OrcamentoVenda _orcamento;
-
-        public ClienteNaoCadastradoOrcamentoVenda(OrcamentoVenda orcamento) => _orcamento = orcamento;
+        public ClienteNaoCadastradoOrcamentoVenda(OrcamentoVenda orcamento)
+        {
+        }
 
         internal string CpfCnpj, Nome, InscricaoEstadual, InscricaoSuframa, Apelido, Contato;
         internal bool? Contribuinte;
@@ -97,7 +98,7 @@ namespace fenix
         /// <summary>
         /// The customer of that CPF/CNPJ as the program's ClienteContract reads it: the registered one (CLIENTE_R) if there
         /// is one, else the one not registered the quotation has, else one of only that CPF/CNPJ. A CPF/CNPJ not of 11 or
-        /// 14 digits is refused for the user.
+        /// 14 digits is refused (a message for the user).
         /// </summary>
         public string ValidarObter(string cpfCnpj)
         {
