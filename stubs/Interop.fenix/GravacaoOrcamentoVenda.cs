@@ -16,7 +16,9 @@ namespace fenix
         /// the purpose and the document type go in the columns the program's mappings (PedidoMap, OrcamentoImpressaoMap)
         /// read them from, each item's delivery type, forecast and load in ITEMCLICAD's, the installments in PREVCLICAD (each keyed by a new
         /// OID, its kind as TipoParcela's code, none given being "0": cash; OIDCLIENTE the document type, as the program's
-        /// CriarPedidoVenda writes it).
+        /// CriarPedidoVenda writes it). The carriers, the freight's kind and value (the loads' sum), the route, the deposit and
+        /// destination branch go in PEDICLICAD's, the kind and an other outflow's data in PEDICLICOMPLEMENTO's; each save adds
+        /// a line to the quotation's history (HISTORICOPEDIDO) and marks the pre-sales it took (PREVENDA.NUMPED).
         /// </summary>
         public static int Gravar(string stringConexao, OrcamentoVenda orcamento)
         {
@@ -48,7 +50,14 @@ namespace fenix
                         ["tpo"] = orcamento.oTpo.HierarquiaNumero,
                         ["dtvalidade"] = orcamento.dValidade,
                         ["dtprevent"] = orcamento.dPrevisaoEntrega,
-                        ["dataatu"] = DateTime.Now
+                        ["dataatu"] = DateTime.Now,
+                        ["codtran"] = orcamento.oTransportadora.Codigo,
+                        ["codtran2"] = orcamento.oTransportadoraRedespacho.Codigo,
+                        ["tipofrete"] = orcamento.oFrete.Tipo,
+                        ["codrote"] = orcamento.oEndereco.ObterRoteiroEntrega(),
+                        ["freteorc"] = orcamento.oFrete.Valores.Values.Sum(),
+                        ["deporigem"] = orcamento.ObterDepositoOrigem(),
+                        ["destino"] = (orcamento as OrcamentoTransferencia)?.cCodigoFilialDestino
                     };
                     var complemento = new Dictionary<string, object>
                     {
@@ -59,7 +68,12 @@ namespace fenix
                         ["expedicaoexpressa"] = orcamento.nExpedicaoExpressa,
                         ["finalidade"] = orcamento.Finalidade,
                         ["obsnftextolivre"] = orcamento.lUsaObservacaoTextoLivreNF ? 1 : 0,
-                        ["rtipodocumento"] = orcamento.oParcelamento.oTipoDeDocumento.Codigo == 0 ? (object)null : orcamento.oParcelamento.oTipoDeDocumento.Codigo
+                        ["rtipodocumento"] = orcamento.oParcelamento.oTipoDeDocumento.Codigo == 0 ? (object)null : orcamento.oParcelamento.oTipoDeDocumento.Codigo,
+                        ["tipoorcamento"] = orcamento.ObterTipo(),
+                        ["mercadoriacomretorno"] = (orcamento as OrcamentoOutraSaida)?.lMercadoriaComRetorno == true ? 1 : 0,
+                        ["operacaotributada"] = (orcamento as OrcamentoOutraSaida)?.lOperacaoTributada == true ? 1 : 0,
+                        ["codmensagemtributaria"] = (orcamento as OrcamentoOutraSaida)?.cCodigoMensagemTributaria,
+                        ["depositodestino"] = (orcamento as OrcamentoOutraSaida)?.cCodigoDepositoDestino
                     };
                     if (numero == 0)
                     {
@@ -114,6 +128,18 @@ namespace fenix
                             ["filial"] = orcamento.oFilial.Codigo,
                             ["tpo"] = orcamento.oTpo.HierarquiaNumero ?? ""
                         });
+                    Inserir(stringConexao, conexao, "historicopedido", new Dictionary<string, object>
+                    {
+                        ["oid"] = NovoOid(conexao),
+                        ["data"] = DateTime.Now,
+                        ["numped"] = numero,
+                        ["sitven"] = orcamento.cSituacaoOrcamento,
+                        ["filial"] = orcamento.oFilial.Codigo,
+                        ["codvend"] = orcamento.oVendedor.Codigo,
+                        ["historico"] = orcamento.Numero == 0 ? "Orçamento incluído." : "Orçamento alterado."
+                    });
+                    foreach (var preVenda in orcamento.PreVendas)
+                        Executar(conexao, "update prevenda set numped = @p1 where id = @p0", preVenda, numero);
                     transacao.Commit();
                     return numero;
                 }
