@@ -1,4 +1,4 @@
-// Stand-in for the Fenix COM library's discount of a sales quotation (OrcamentoVenda.oDesconto) and its items' bonus and price simulation.
+// Stand-in for the Fenix COM library's totals of a sales quotation: its discounts (OrcamentoVenda.oDesconto), insurance and financial addition, and its items' bonus and price simulation.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -7,78 +7,214 @@ namespace fenix
 {
     public partial class OrcamentoVenda
     {
+        private ValorOuPercentual _seguro;
+
         public DescontoOrcamentoVenda oDesconto => Parte<DescontoOrcamentoVenda>();
 
-        /// <summary>The totals of the items (each item's quantity times its price), less the discount.</summary>
+        /// <summary>The delivery insurance, as a value or a percentage of the goods (the one given last is kept).</summary>
+        public double nValorSeguro
+        {
+            get => Seguro.Valor;
+            set => Seguro.DefinirValor(value);
+        }
+
+        public double nPercSeguro
+        {
+            get => Seguro.Percentual;
+            set => Seguro.DefinirPercentual(value);
+        }
+
+        /// <summary>The financial addition (interest of the payment) the program hands in, added to the total.</summary>
+        public double nValorAcrescimoFinanceiro { get; set; }
+
+        private ValorOuPercentual Seguro => _seguro ?? (_seguro = new ValorOuPercentual(() => ValorTotal));
+
+        /// <summary>
+        /// The totals: the goods (each item's quantity times its price, all national: the items hold no origin), each
+        /// discount, the insurance and the financial addition, and the total they give.
+        /// </summary>
         public string ObterTotais()
         {
             var mercadorias = ValorTotal;
+            var desconto = oDesconto;
             return Json(new
             {
-                ValorTotalMercadorias = mercadorias, SubTotal = mercadorias, PercentualDesconto = oDesconto.nPercentualDesconto.Value, ValorDesconto = oDesconto.nValorDesconto.Value,
+                ValorTotalMercadorias = mercadorias, SubTotal = mercadorias, ValorTotalMercadoriasNacionais = desconto.MercadoriasNacionais,
+                ValorTotalMercadoriasImportadas = desconto.MercadoriasImportadas,
+                PercentualDesconto = desconto.nPercentualDesconto.Value, ValorDesconto = desconto.nValorDesconto.Value,
+                ValorDescontoSobreMercadoriasNacionais = desconto.nValorDescontoSobreMercadoriasNacionais.Value,
+                PercentualDescontoSobreMercadoriasNacionais = desconto.nPercentualDescontoSobreMercadoriasNacionais.Value,
+                ValorDescontoSobreMercadoriasImportadas = desconto.nValorDescontoSobreMercadoriasImportadas.Value,
+                PercentualDescontoSobreMercadoriasImportadas = desconto.nPercentualDescontoSobreMercadoriasImportadas.Value,
+                DescontoAcumulado = desconto.DescontoAcumulado,
+                PercentualDescontoAcumulado = mercadorias == 0 ? 0 : Math.Round(desconto.DescontoAcumulado / mercadorias * 100, 4),
+                ValorSeguroEntrega = nValorSeguro, PercentualSeguroEntrega = nPercSeguro, ValorAcrescimoFinanceiro = nValorAcrescimoFinanceiro,
                 ValorTotal = ValorTotalComDesconto
             });
         }
 
+        /// <summary>The additional discounts the quotation was given (DefinirPercentualDescontoAdicional).</summary>
+        public string ObterDescontosAdicionais() => oDesconto.DescontosAdicionais();
+
         internal double ValorTotal => oItens.Itens.Sum(i => i.ObterValorTotal());
 
-        /// <summary>The goods' value less the discount: the quotation's total.</summary>
-        internal double ValorTotalComDesconto => Math.Round(ValorTotal - oDesconto.nValorDesconto.Value, 2);
+        /// <summary>The goods' value less every discount, with the insurance and the financial addition: the quotation's total.</summary>
+        internal double ValorTotalComDesconto => Math.Round(ValorTotal - oDesconto.Total + nValorSeguro + nValorAcrescimoFinanceiro, 2);
+    }
+
+    /// <summary>A value over a base given as a value or as a percentage of it: the one given last is kept, the other follows the base.</summary>
+    internal sealed class ValorOuPercentual
+    {
+        private readonly Func<double> _base;
+        private double _percentual, _valor;
+        private bool _porValor;
+
+        public ValorOuPercentual(Func<double> @base) => _base = @base;
+
+        public double Percentual => !_porValor ? _percentual : _base() == 0 ? 0 : Math.Round(_valor / _base() * 100, 4);
+        public double Valor => _porValor ? _valor : Math.Round(_base() * _percentual / 100, 2);
+        public bool PorValor => _porValor;
+
+        public void DefinirPercentual(double percentual)
+        {
+            _percentual = percentual;
+            _porValor = false;
+        }
+
+        public void DefinirValor(double valor)
+        {
+            _valor = valor;
+            _porValor = true;
+        }
     }
 
     /// <summary>
-    /// The discount on the quotation's goods, given as a percentage or as a value (none is 0): the one given last is kept
-    /// and the other follows the goods' total. One below zero or above the goods is refused for the user and the discount
-    /// stays.
+    /// The discounts on the quotation's goods: the discount, the discounts on the national and on the imported goods and
+    /// the accumulated discount, each given as a percentage or as a value (none is 0; the one given last is kept and the
+    /// other follows its goods), and the additional discounts (percentages compounded over the goods). One below zero or
+    /// above its goods (a percentage above 100) is refused for the user and the discount stays.
     /// </summary>
     public partial class DescontoOrcamentoVenda : ClasseNegocio
     {
         private readonly OrcamentoVenda _orcamento;
-        private double _percentual;
-        private double _valor;
-        private bool _porValor;
+        private ValorOuPercentual _desconto, _nacionais, _importadas, _acumulado;
+        private double[] _adicionais = new double[5];
 
-        public DescontoOrcamentoVenda(OrcamentoVenda orcamento) => _orcamento = orcamento;
+        public DescontoOrcamentoVenda(OrcamentoVenda orcamento)
+        {
+            _orcamento = orcamento;
+            LimparPropriedades();
+        }
+
+        internal double MercadoriasNacionais => _orcamento.ValorTotal;
+        internal double MercadoriasImportadas => 0;
 
         public double? nPercentualDesconto
         {
-            get => !_porValor ? _percentual : _orcamento.ValorTotal == 0 ? 0 : Math.Round(_valor / _orcamento.ValorTotal * 100, 4);
-            set
-            {
-                if (value < 0 || value > 100)
-                {
-                    LogUsuario = "O percentual de desconto deve estar entre 0 e 100.";
-                    return;
-                }
-                _percentual = value ?? 0;
-                _porValor = false;
-            }
+            get => _desconto.Percentual;
+            set => DefinirPercentual(_desconto, value);
         }
 
         public double? nValorDesconto
         {
-            get => _porValor ? _valor : Math.Round(_orcamento.ValorTotal * _percentual / 100, 2);
-            set
-            {
-                if (value < 0 || value > _orcamento.ValorTotal)
-                {
-                    LogUsuario = "O valor do desconto deve estar entre 0 e o valor das mercadorias.";
-                    return;
-                }
-                _valor = value ?? 0;
-                _porValor = true;
-            }
+            get => _desconto.Valor;
+            set => DefinirValor(_desconto, value, _orcamento.ValorTotal, "mercadorias");
+        }
+
+        public double? nPercentualDescontoSobreMercadoriasNacionais
+        {
+            get => _nacionais.Percentual;
+            set => DefinirPercentual(_nacionais, value);
+        }
+
+        public double? nValorDescontoSobreMercadoriasNacionais
+        {
+            get => _nacionais.Valor;
+            set => DefinirValor(_nacionais, value, MercadoriasNacionais, "mercadorias nacionais");
+        }
+
+        public double? nPercentualDescontoSobreMercadoriasImportadas
+        {
+            get => _importadas.Percentual;
+            set => DefinirPercentual(_importadas, value);
+        }
+
+        public double? nValorDescontoSobreMercadoriasImportadas
+        {
+            get => _importadas.Valor;
+            set => DefinirValor(_importadas, value, MercadoriasImportadas, "mercadorias importadas");
+        }
+
+        public double nPercentualDescontoAcumulado
+        {
+            get => _acumulado.Percentual;
+            set => DefinirPercentual(_acumulado, value);
+        }
+
+        public double nValorDescontoAcumulado
+        {
+            get => _acumulado.Valor;
+            set => DefinirValor(_acumulado, value, _orcamento.ValorTotal, "mercadorias");
         }
 
         /// <summary>Whether the discount was given last as a value (else as a percentage).</summary>
-        internal bool PorValor => _porValor;
+        internal bool PorValor => _desconto.PorValor;
 
-        /// <summary>Takes the discount off.</summary>
+        /// <summary>
+        /// The additional discounts (percentages): on the items with an offer, on those without (the stand-in's items have
+        /// none), of the payment form, of the freight paid by the receiver and of the sale's value range.
+        /// </summary>
+        public bool DefinirPercentualDescontoAdicional(double comOferta, double semOferta, double formaPagamento, double freteFob, double faixaVenda)
+        {
+            var adicionais = new[] { comOferta, semOferta, formaPagamento, freteFob, faixaVenda };
+            if (adicionais.Any(p => p < 0 || p > 100))
+            {
+                LogUsuario = "O percentual de desconto deve estar entre 0 e 100.";
+                return false;
+            }
+            _adicionais = adicionais;
+            return true;
+        }
+
+        /// <summary>The value of the additional discounts: those of the items without an offer compounded over the goods.</summary>
+        internal double ValorAdicionais => Math.Round(_orcamento.ValorTotal * (1 - _adicionais.Skip(1).Aggregate(1d, (f, p) => f * (1 - p / 100))), 2);
+
+        /// <summary>The accumulated discount with the additional ones.</summary>
+        internal double DescontoAcumulado => Math.Round(_acumulado.Valor + ValorAdicionais, 2);
+
+        internal double Total => _desconto.Valor + _nacionais.Valor + _importadas.Valor + DescontoAcumulado;
+
+        internal string DescontosAdicionais() => OrcamentoVenda.Json(new
+        {
+            DescontoAdicionalProdutoComOferta = _adicionais[0], DescontoAdicionalProdutoSemOferta = _adicionais[1], DescontoMaximoFormaPagamento = _adicionais[2],
+            DescontoFretePorContaDestinatario = _adicionais[3], DescontoPorFaixaValorVenda = _adicionais[4]
+        });
+
+        /// <summary>Takes every discount off.</summary>
         public bool LimparPropriedades()
         {
-            _percentual = _valor = 0;
-            _porValor = false;
+            _desconto = new ValorOuPercentual(() => _orcamento.ValorTotal);
+            _nacionais = new ValorOuPercentual(() => MercadoriasNacionais);
+            _importadas = new ValorOuPercentual(() => MercadoriasImportadas);
+            _acumulado = new ValorOuPercentual(() => _orcamento.ValorTotal);
+            _adicionais = new double[5];
             return true;
+        }
+
+        private void DefinirPercentual(ValorOuPercentual desconto, double? percentual)
+        {
+            if (percentual < 0 || percentual > 100)
+                LogUsuario = "O percentual de desconto deve estar entre 0 e 100.";
+            else
+                desconto.DefinirPercentual(percentual ?? 0);
+        }
+
+        private void DefinirValor(ValorOuPercentual desconto, double? valor, double mercadorias, string quais)
+        {
+            if (valor < 0 || valor > mercadorias)
+                LogUsuario = $"O valor do desconto deve estar entre 0 e o valor das {quais}.";
+            else
+                desconto.DefinirValor(valor ?? 0);
         }
     }
 

@@ -1,4 +1,7 @@
+using System;
 using System.Linq;
+using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
+using GalraRo.Venda.Contratos.Orcamento.Financeiro.Parcelamento.FormaPagamento;
 using GalraRo.Venda.Servicos;
 using Xunit;
 
@@ -29,6 +32,39 @@ namespace GalraRo.Tests.HostServicos
                 var plano = s.ObterPlanoPagamento(id);
                 return s.ExistePlanoPagamento(id) + ", " + plano.CodigoPlanoPagamento + ": " + string.Join(",", plano.ParcelasPlanoPagamento.Select(p => p.Codigo));
             }));
+        }
+
+        // A plan with an option of 2 installments and a grace period of 45 days: with a down payment of 2.00 its
+        // installments sum to the total (10.00), the plan's document type and the down payment's kinds listed; taken off.
+        [Fact]
+        public void GerarParcelasPlanoPagamentoMakesThePlansInstallmentsAfterTheGracePeriod()
+        {
+            _banco.Inserir("item", "oid, nome", 29030, "Plano 29");
+            _banco.Executar("insert into categoria_r (oid, nome) values (@p0, 'Crediario 29'), (@p1, 'Pix 29')", 29031, 29033);
+            _banco.Executar("insert into tipodedocumento (oid, rfontedovalor, rtratamento) values (@p0, 0, 0), (@p1, 0, 0)", 29031, 29033);
+            _banco.Inserir("planodepagamento", "oid, rformadepagar, rtipodedocumento", 29030, OrcamentoNoHost.FormaPagamento, 29031);
+            _banco.Executar("insert into parcelaplano (oid, rplanodepagamento, nome, quantparcelas) values (@p0, @p1, '2x 29', 2)", 129030, 29030);
+            _banco.Inserir("carenciaparcela", "oid, rparcelaplano, dias", 29032, 129030, 45);
+            var identificador = OrcamentoNoHost.Iniciar(_banco);
+
+            Assert.Equal("29032 45; 29033; 29031 Crediario 29; 129030",  OrcamentoNoHost.Chamar<IPlanoPagamentoOrcamentoService>(identificador, (id, s) =>
+            {
+                HostFixture.Chamar<IOrcamentoService>(o => o.AdicionarItens(id, new[] { new CriarItemOrcamentoContract { Codigo = OrcamentoNoHost.Parafuso, Quantidade = 4 } }).ValorTotal.ToString());
+                s.DefinirPlanoPagamento(id, 29030);
+                s.DefinirParcelaPlanoPagamento(id, 129030);
+                var carencias = string.Join(",", s.ListarCarenciasParcelaPlanoPagamento(id, 129030).Select(c => $"{c.Codigo} {c.Dias}"));
+                s.DefinirCarenciaPlanoPagamento(id, 29032);
+                s.AtualizarRecalcularParcelas(id, true);
+                var entrada = string.Join(",", s.ListarTiposDocumentoEntrada(id, 29030).Where(t => t.Codigo / 1000 == 29).Select(t => t.Codigo));
+                var documento = s.ObterDocumentoPlanoPagamento(id);
+                var plano = s.GerarParcelasPlanoPagamento(new GerarParcelasContract { IdentificadorOrcamento = id, ComEntrada = true, CodigoDocumentoEntrada = 29033, ValorEntrada = 2 });
+                return $"{carencias}; {entrada}; {documento.Codigo} {documento.Nome}; {plano.CodigoParcela}";
+            }));
+            Assert.Equal("2 1 +0, 4 2 +45, 4 2 +45+1m", OrcamentoNoHost.Chamar<IFormaPagamentoOrcamentoService>(identificador, (id, f) =>
+                string.Join(", ", f.ObterParcelas(id).Select(p => $"{p.Valor} {(int)p.Tipo} +" +
+                    (p.Vencimento.Value == DateTime.Today.AddDays(45).AddMonths(1) ? "45+1m" : (p.Vencimento.Value - DateTime.Today).TotalDays.ToString())))));
+            OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) => s.RemoverPlanoPagamento(id).ToString());
+            Assert.Equal("False", OrcamentoNoHost.Chamar<IPlanoPagamentoOrcamentoService>(identificador, (id, s) => s.ExistePlanoPagamento(id).ToString()));
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using GalraRo.Financeiro.Contratos;
+using GalraRo.Financeiro.Contratos.Parcelamento;
 using GalraRo.Financeiro.Servicos;
 using Xunit;
 
@@ -29,6 +30,32 @@ namespace GalraRo.Tests.HostServicos
                     var resultado = s.ObterMapeamentoPlanoPagamentoECommerce(new FiltroPlanoDePagamentoECommerceContract { OidPlataforma = 5299 });
                     return resultado.HasError + ": " + resultado.Error.UserMessage;
                 }));
+        }
+
+        // The plans, their options and grace periods through the Fenix classes; the financing simulation of an option of
+        // 3 installments at 2 % a month (after 60 days of grace, one month's interest more) both ways.
+        [Fact]
+        public void SimularFinanciamentoGivesTheInstallmentOfTheFinancedValueAndBack()
+        {
+            _banco.Inserir("item", "oid, nome", 29040, "Plano 29 3x");
+            _banco.Inserir("planodepagamento", "oid", 29040);
+            _banco.Executar("insert into parcelaplano (oid, rplanodepagamento, nome, quantparcelas, taxames1) values (@p0, @p1, '3x 29', 3, 2)", 129040, 29040);
+            _banco.Inserir("carenciaparcela", "oid, rparcelaplano, dias", 29042, 129040, 60);
+            // The entry document type the simulation sets (11056).
+            _banco.Executar("insert into categoria_r (oid, nome) select 11056, 'Entrada' where not exists (select 1 from categoria_r where oid = 11056)");
+            _banco.Executar("insert into tipodedocumento (oid, rfontedovalor, rtratamento) select 11056, 0, 0 where not exists (select 1 from tipodedocumento where oid = 11056)");
+
+            Assert.Equal("29040 Plano 29 3x; 129040 3; 29042 60; 104.03 106.11; 300.01", HostFixture.Chamar<IPlanoPagamentoService>(s =>
+            {
+                var simulacao = new SimularFinanciamentoContract { CodigoPlanoPagamento = 29040, CodigoParcela = 129040, ValorFinanciado = 300 };
+                var semCarencia = s.SimularFinanciamento(simulacao).ValorParcela;
+                simulacao.CodigoCarencia = 29042;
+                var comCarencia = s.SimularFinanciamento(simulacao).ValorParcela;
+                var total = s.SimularFinanciamento(new SimularFinanciamentoContract { CodigoPlanoPagamento = 29040, CodigoParcela = 129040, ValorParcela = 104.03 }).ValorFinanciado;
+                return string.Join(",", s.ListarPlanosPagamento().Where(p => p.Codigo == "29040").Select(p => $"{p.Codigo} {p.Nome}")) + "; " +
+                       string.Join(",", s.ListarParcelasPlanoPagamento(29040).Select(p => $"{p.Codigo} {p.Quantidade}")) + "; " +
+                       string.Join(",", s.ListarCarenciasParcelaPlanoPagamento(129040).Select(c => $"{c.Codigo} {c.Dias}")) + $"; {semCarencia} {comCarencia}; {total}";
+            }));
         }
     }
 }

@@ -1,0 +1,44 @@
+using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
+using GalraRo.Venda.Contratos;
+using GalraRo.Venda.Servicos;
+using Xunit;
+
+namespace GalraRo.Tests.HostServicos
+{
+    // The totals of a quotation of the Fenix stand-in: insurance, financial addition and each discount (goods,
+    // accumulated, additional) change its total; a discount above the goods gives the program's answer.
+    [Collection(nameof(HostCollection))]
+    public class OrcamentoDescontosSeguroHostTests
+    {
+        private readonly HostFixture _banco;
+
+        public OrcamentoDescontosSeguroHostTests(HostFixture banco) => _banco = banco;
+
+        [Fact]
+        public void InsuranceAdditionAndDiscountsChangeTheTotal()
+        {
+            var identificador = OrcamentoNoHost.Iniciar(_banco);
+
+            // 4 x 2.50 = 10.00: insurance 2.00 (20 %), then 10 % (1.00); addition 1.50; national goods discount 1.00;
+            // accumulated 0.50; additional 10 % without offer (1.00).
+            Assert.Equal("12 20; 11 1; 12.5 1.5; 11.5 1 10; 11 0.5; 10 1.5 10", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            {
+                s.AdicionarItens(id, new[] { new CriarItemOrcamentoContract { Codigo = OrcamentoNoHost.Parafuso, Quantidade = 4 } });
+                var seguro = s.DefinirValorSeguroEntrega(id, 2);
+                var percentual = s.DefinirPercentualSeguroEntrega(id, 10);
+                var acrescimo = s.DefinirValorAcrescimoFinanceiro(id, 1.5);
+                var nacionais = s.DefinirDescontoSobreMercadorias(id, 1, "ValorDescontoNacional");
+                var acumulado = s.DefinirValorDescontoAcumulado(id, 0.5);
+                var adicionais = s.AplicarDescontosAdicionais(id, new DescontosAdicionaisContract { DescontoAdicionalProdutoSemOferta = 10 });
+                return $"{seguro.ValorTotal} {seguro.PercentualSeguroEntrega}; {percentual.ValorTotal} {percentual.ValorSeguroEntrega}; " +
+                       $"{acrescimo.ValorTotal} {acrescimo.ValorAcrescimoFinanceiro}; {nacionais.ValorTotal} {nacionais.ValorDescontoSobreMercadoriasNacionais} {nacionais.PercentualDescontoSobreMercadoriasNacionais}; " +
+                       $"{acumulado.ValorTotal} {acumulado.DescontoAcumulado}; {adicionais.ValorTotal} {adicionais.DescontoAcumulado} {s.ObterDescontosAdicionais(id).DescontoAdicionalProdutoSemOferta}";
+            }));
+            Assert.Equal("", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            {
+                var total = s.DefinirValorDesconto(id, 50);
+                return $"{total.ValorTotal} {total.ValorDesconto}";
+            }));
+        }
+    }
+}
