@@ -139,13 +139,27 @@ namespace fenix
         /// <summary>The financing contract at that position (from 1), or null.</summary>
         public ControlePlanoPagamentoOrcamentoVenda Obter(int posicao) => posicao == 1 && ObterQuantidade() == 1 ? oControlePlanodePagamento : null;
 
-        /// <summary>The payment plan chosen for the quotation, as the program's Parcelamento reads it.</summary>
+        /// <summary>
+        /// The payment plan chosen for the quotation, as the program's Parcelamento reads it: its option, grace period,
+        /// down payment and, once its installments are made, the down payment's installment and the financing contract
+        /// (the installments on term, of the plan's financial company, PLANODEPAGAMENTO.RFINANCEIRA named in ITEM).
+        /// </summary>
         public string Ler()
         {
             var controle = oControlePlanodePagamento;
             var plano = controle.oPlanoDePagamento;
+            var parcelas = lUsarPlanoDePagamento ? oParcelas.Parcelas.Select((p, i) => (Parcela: p, Dados: p.Dados(i + 1))).ToList() : new List<(ParcelaOrcamentoVenda Parcela, object Dados)>();
+            var financiamento = parcelas.Where(p => p.Parcela.cTipoParcela == Prazo).ToList();
             return OrcamentoVenda.Json(new
             {
+                Entrada = parcelas.FirstOrDefault(p => p.Parcela.cTipoParcela == Entrada).Dados,
+                Contrato = financiamento.Count == 0 ? null : new
+                {
+                    Codigo = 1, Tipo = 2, Valor = Math.Round(financiamento.Sum(p => p.Parcela.nValorParcela), 2), Vencimento = financiamento[0].Parcela.dDataVencimento,
+                    IdTipoDocumento = financiamento[0].Parcela.nOIDTipoDocumento, ValorParcelas = financiamento[0].Parcela.nValorParcela,
+                    NomeFinanceira = BancoFenix.Valor(StringConexao, "select i.nome from planodepagamento p join item i on i.oid = p.rfinanceira where p.oid = @p0", plano.Codigo) as string,
+                    ParcelasFinanciamento = financiamento.Select(p => p.Dados)
+                },
                 CodigoPlanoPagamento = lUsarPlanoDePagamento ? plano.Codigo : 0,
                 DescricaoPlanoPagamento = lUsarPlanoDePagamento ? plano.Nome : null,
                 CodigoParcela = controle.oParcelaPlano.Codigo == 0 ? (int?)null : controle.oParcelaPlano.Codigo,
@@ -458,15 +472,15 @@ namespace fenix
         internal double TaxaMes { get; private set; }
 
         /// <summary>Takes the option of that code (true); an unknown one is refused in Log.</summary>
-        public bool DefinirValor(int codigo)
+        public bool DefinirValor(int? codigo)
         {
-            var parcela = BancoFenix.Ler(StringConexao, "select * from (" + ConsultaLista + ") q where oid = @p0", codigo).FirstOrDefault();
+            var parcela = BancoFenix.Ler(StringConexao, "select * from (" + ConsultaLista + ") q where oid = @p0", codigo ?? 0).FirstOrDefault();
             if (parcela == null)
             {
                 Log = $"Parcela do plano de pagamento {codigo} não cadastrada.";
                 return false;
             }
-            Codigo = codigo;
+            Codigo = codigo.Value;
             Plano = Convert.ToInt32(parcela["rplanodepagamento"]);
             Quantidade = Convert.ToInt32(parcela["quantparcelas"] ?? 0);
             TaxaMes = Convert.ToDouble(parcela["taxames1"] ?? 0d);
@@ -492,16 +506,16 @@ namespace fenix
         internal int Dias { get; private set; }
 
         /// <summary>Takes the grace period of that code (true; 0 none); an unknown one is refused in Log.</summary>
-        public bool DefinirValor(int codigo)
+        public bool DefinirValor(int? codigo)
         {
-            if (codigo == 0) return LimparPropriedades();
+            if ((codigo ?? 0) == 0) return LimparPropriedades();
             var carencia = BancoFenix.Ler(StringConexao, "select * from (" + ConsultaLista + ") q where oid = @p0", codigo).FirstOrDefault();
             if (carencia == null)
             {
                 Log = $"Carência {codigo} não cadastrada.";
                 return false;
             }
-            Codigo = codigo;
+            Codigo = codigo.Value;
             Dias = Convert.ToInt32(carencia["dias"] ?? 0);
             return true;
         }

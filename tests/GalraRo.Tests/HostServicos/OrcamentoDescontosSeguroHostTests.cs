@@ -17,6 +17,9 @@ namespace GalraRo.Tests.HostServicos
         [Fact]
         public void InsuranceAdditionAndDiscountsChangeTheTotal()
         {
+            // The additional discounts' own limits (DESCTO_FORMADEPAGAR) are off: those given are kept.
+            if (System.Convert.ToInt32(_banco.Executar("select count(*) from categoria_r where nomeinterno = 'DESCTO_FORMADEPAGAR'")) == 0)
+                _banco.Parametro(29060, "DESCTO_FORMADEPAGAR", "N");
             var identificador = OrcamentoNoHost.Iniciar(_banco);
 
             // 4 x 2.50 = 10.00: insurance 2.00 (20 %), then 10 % (1.00); addition 1.50; national goods discount 1.00;
@@ -34,11 +37,8 @@ namespace GalraRo.Tests.HostServicos
                        $"{acrescimo.ValorTotal} {acrescimo.ValorAcrescimoFinanceiro}; {nacionais.ValorTotal} {nacionais.ValorDescontoSobreMercadoriasNacionais} {nacionais.PercentualDescontoSobreMercadoriasNacionais}; " +
                        $"{acumulado.ValorTotal} {acumulado.DescontoAcumulado}; {adicionais.ValorTotal} {adicionais.DescontoAcumulado} {s.ObterDescontosAdicionais(id).DescontoAdicionalProdutoSemOferta}";
             }));
-            Assert.Equal("", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
-            {
-                var total = s.DefinirValorDesconto(id, 50);
-                return $"{total.ValorTotal} {total.ValorDesconto}";
-            }));
+            Assert.Equal("DomainLayerException: O valor do desconto deve estar entre 0 e o valor das mercadorias.", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+                s.DefinirValorDesconto(id, 50).ValorTotal.ToString()).TrimEnd());
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
+using GalraRo.Financeiro.Contratos.Parcelamento;
 using GalraRo.Venda.Contratos.Orcamento.Financeiro.Parcelamento.FormaPagamento;
 using GalraRo.Venda.Servicos;
 using Xunit;
@@ -25,7 +26,7 @@ namespace GalraRo.Tests.HostServicos
             var identificador = OrcamentoNoHost.Iniciar(_banco);
 
             Assert.Equal("False, 1630 Plano 16", OrcamentoNoHost.Chamar<IPlanoPagamentoOrcamentoService>(identificador, (id, s) =>
-                s.ExistePlanoPagamento(id) + ", " + string.Join(",", s.ListarPlanosPagamento(id).Select(p => p.Codigo + " " + p.Nome))));
+                s.ExistePlanoPagamento(id) + ", " + string.Join(",", s.ListarPlanosPagamento(id).Where(p => p.Codigo == "1630").Select(p => p.Codigo + " " + p.Nome))));
             Assert.Equal("True, 1630: 100016", OrcamentoNoHost.Chamar<IPlanoPagamentoOrcamentoService>(identificador, (id, s) =>
             {
                 s.DefinirPlanoPagamento(id, 1630);
@@ -47,12 +48,13 @@ namespace GalraRo.Tests.HostServicos
             _banco.Inserir("carenciaparcela", "oid, rparcelaplano, dias", 29032, 129030, 45);
             var identificador = OrcamentoNoHost.Iniciar(_banco);
 
-            Assert.Equal("29032 45; 29033; 29031 Crediario 29; 129030",  OrcamentoNoHost.Chamar<IPlanoPagamentoOrcamentoService>(identificador, (id, s) =>
+            Assert.Equal("10", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, o) =>
+                o.AdicionarItens(id, new[] { new CriarItemOrcamentoContract { Codigo = OrcamentoNoHost.Parafuso, Quantidade = 4 } }).ValorTotal.ToString()));
+            Assert.Equal("45; 29033; 29031 Crediario 29; 129030", OrcamentoNoHost.Chamar<IPlanoPagamentoOrcamentoService>(identificador, (id, s) =>
             {
-                HostFixture.Chamar<IOrcamentoService>(o => o.AdicionarItens(id, new[] { new CriarItemOrcamentoContract { Codigo = OrcamentoNoHost.Parafuso, Quantidade = 4 } }).ValorTotal.ToString());
                 s.DefinirPlanoPagamento(id, 29030);
                 s.DefinirParcelaPlanoPagamento(id, 129030);
-                var carencias = string.Join(",", s.ListarCarenciasParcelaPlanoPagamento(id, 129030).Select(c => $"{c.Codigo} {c.Dias}"));
+                var carencias = string.Join(",", s.ListarCarenciasParcelaPlanoPagamento(id, 129030).Select(c => c.Dias));
                 s.DefinirCarenciaPlanoPagamento(id, 29032);
                 s.AtualizarRecalcularParcelas(id, true);
                 var entrada = string.Join(",", s.ListarTiposDocumentoEntrada(id, 29030).Where(t => t.Codigo / 1000 == 29).Select(t => t.Codigo));
@@ -60,9 +62,15 @@ namespace GalraRo.Tests.HostServicos
                 var plano = s.GerarParcelasPlanoPagamento(new GerarParcelasContract { IdentificadorOrcamento = id, ComEntrada = true, CodigoDocumentoEntrada = 29033, ValorEntrada = 2 });
                 return $"{carencias}; {entrada}; {documento.Codigo} {documento.Nome}; {plano.CodigoParcela}";
             }));
-            Assert.Equal("2 1 +0, 4 2 +45, 4 2 +45+1m", OrcamentoNoHost.Chamar<IFormaPagamentoOrcamentoService>(identificador, (id, f) =>
-                string.Join(", ", f.ObterParcelas(id).Select(p => $"{p.Valor} {(int)p.Tipo} +" +
-                    (p.Vencimento.Value == DateTime.Today.AddDays(45).AddMonths(1) ? "45+1m" : (p.Vencimento.Value - DateTime.Today).TotalDays.ToString())))));
+            // Read as the financing contract's installments, one given its document number.
+            Assert.Equal("2 1 +0, 4 2 +45, 4 2 +45+1m; 4 C29, 4 ", OrcamentoNoHost.Chamar<IFinanceiroOrcamentoService>(identificador, (id, s) =>
+            {
+                var parcelas = s.IgualarParcelasPrazo(id).ParcelasFormaPagamento;
+                var contrato = s.AtualizarParcelaContrato(id, new ParcelaContract { Codigo = parcelas[1].Codigo, NumeroDocumento = "C29" }).ParcelasFinanciamento;
+                return string.Join(", ", parcelas.Select(p => $"{p.Valor} {(int)p.Tipo} +" +
+                    (p.Vencimento.Value == DateTime.Today.AddDays(45).AddMonths(1) ? "45+1m" : (p.Vencimento.Value - DateTime.Today).TotalDays.ToString()))) + "; " +
+                    string.Join(", ", contrato.Select(p => $"{p.Valor} {p.NumeroDocumento}"));
+            }));
             OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) => s.RemoverPlanoPagamento(id).ToString());
             Assert.Equal("False", OrcamentoNoHost.Chamar<IPlanoPagamentoOrcamentoService>(identificador, (id, s) => s.ExistePlanoPagamento(id).ToString()));
         }

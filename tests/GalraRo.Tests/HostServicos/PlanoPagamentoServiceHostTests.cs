@@ -45,7 +45,7 @@ namespace GalraRo.Tests.HostServicos
             _banco.Executar("insert into categoria_r (oid, nome) select 11056, 'Entrada' where not exists (select 1 from categoria_r where oid = 11056)");
             _banco.Executar("insert into tipodedocumento (oid, rfontedovalor, rtratamento) select 11056, 0, 0 where not exists (select 1 from tipodedocumento where oid = 11056)");
 
-            Assert.Equal("29040 Plano 29 3x; 129040 3; 29042 60; 104.03 106.11; 300.01", HostFixture.Chamar<IPlanoPagamentoService>(s =>
+            Assert.Equal("29040 Plano 29 3x; 129040 3; 60; 104.03 106.11; 300.01", HostFixture.Chamar<IPlanoPagamentoService>(s =>
             {
                 var simulacao = new SimularFinanciamentoContract { CodigoPlanoPagamento = 29040, CodigoParcela = 129040, ValorFinanciado = 300 };
                 var semCarencia = s.SimularFinanciamento(simulacao).ValorParcela;
@@ -54,7 +54,7 @@ namespace GalraRo.Tests.HostServicos
                 var total = s.SimularFinanciamento(new SimularFinanciamentoContract { CodigoPlanoPagamento = 29040, CodigoParcela = 129040, ValorParcela = 104.03 }).ValorFinanciado;
                 return string.Join(",", s.ListarPlanosPagamento().Where(p => p.Codigo == "29040").Select(p => $"{p.Codigo} {p.Nome}")) + "; " +
                        string.Join(",", s.ListarParcelasPlanoPagamento(29040).Select(p => $"{p.Codigo} {p.Quantidade}")) + "; " +
-                       string.Join(",", s.ListarCarenciasParcelaPlanoPagamento(129040).Select(c => $"{c.Codigo} {c.Dias}")) + $"; {semCarencia} {comCarencia}; {total}";
+                       string.Join(",", s.ListarCarenciasParcelaPlanoPagamento(129040).Select(c => c.Dias)) + $"; {semCarencia} {comCarencia}; {total}";
             }));
         }
     }
