@@ -301,11 +301,12 @@ CREATE OR REPLACE FUNCTION obterquantidadeaprovacaoalcada(documento int, tipoato
 -- What the Fenix stand-in's payment, plans and discounts read (issue 29).
 -- PARCELAPLANO.QUANTPARCELAS: how many installments an option of a plan makes; TIPODEDOCUMENTO.VISTAPRAZO: the kind
 -- of installment a document type is for (VISTA, PRAZO); PORTADOR: the carrier accounts (named in ITEM) an installment
--- is paid into.
+-- is paid into; ITEMAUTORIZADO.SENHA: the password a customer's authorised buyer gives.
 ALTER TABLE parcelaplano ADD COLUMN IF NOT EXISTS quantparcelas int NOT NULL DEFAULT 1;
 ALTER TABLE tipodedocumento ADD COLUMN IF NOT EXISTS vistaprazo varchar;
 DROP TABLE IF EXISTS portador;
 CREATE TABLE portador (oid int PRIMARY KEY);
+ALTER TABLE itemautorizado ADD COLUMN IF NOT EXISTS senha varchar;
 
 -- What the Fenix stand-in's delivery, freight, people, kinds and history read (issue 30).
 

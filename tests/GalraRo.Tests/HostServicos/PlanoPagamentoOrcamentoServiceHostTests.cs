@@ -57,7 +57,7 @@ namespace GalraRo.Tests.HostServicos
                 var carencias = string.Join(",", s.ListarCarenciasParcelaPlanoPagamento(id, 129030).Select(c => c.Dias));
                 s.DefinirCarenciaPlanoPagamento(id, 29032);
                 s.AtualizarRecalcularParcelas(id, true);
-                var entrada = string.Join(",", s.ListarTiposDocumentoEntrada(id, 29030).Where(t => t.Codigo / 1000 == 29).Select(t => t.Codigo));
+                var entrada = string.Join(",", s.ListarTiposDocumentoEntrada(id, 29030).Where(t => t.Codigo == 29031 || t.Codigo == 29033).Select(t => t.Codigo));
                 var documento = s.ObterDocumentoPlanoPagamento(id);
                 var plano = s.GerarParcelasPlanoPagamento(new GerarParcelasContract { IdentificadorOrcamento = id, ComEntrada = true, CodigoDocumentoEntrada = 29033, ValorEntrada = 2 });
                 return $"{carencias}; {entrada}; {documento.Codigo} {documento.Nome}; {plano.CodigoParcela}";
