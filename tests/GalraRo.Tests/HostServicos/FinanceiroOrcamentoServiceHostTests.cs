@@ -37,8 +37,9 @@ namespace GalraRo.Tests.HostServicos
                 s.ObterOrcamento(s.ConsultarOrcamento(OrcamentoNoHost.Salvar(id, s), null).IdentificadorOrcamento).ParcelasFormaPagamento.Select(p => $"{p.Valor} {p.Vencimento:yyyy-MM-dd}"))));
         }
 
-        // GerarParcelas makes the payment form's installments (PARCELA: days, share, kind) summing to the total; the
-        // term ones are evened and one dropped; the kinds of installment, carrier accounts and document types listed.
+        // GerarParcelas makes the payment form's installments (PARCELA: days, share, kind) summing to the total, split in
+        // an import's card installments; the term ones are evened and one dropped; the kinds of installment, carrier
+        // accounts and document types listed.
         [Fact]
         public void GerarParcelasMakesTheFormsInstallmentsSummingToTheTotal()
         {
@@ -55,12 +56,13 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("10", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
             {
                 var total = s.AdicionarItens(id, new[] { new GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento.CriarItemOrcamentoContract { Codigo = OrcamentoNoHost.Parafuso, Quantidade = 4 } }).ValorTotal;
-                s.AtualizarFormaPagamentoOrcamento(id, 29010, 29014, false);
+                s.AtualizarFormaPagamentoOrcamento(id, 29010, 29014, false, 2);
                 s.GerarParcelas(id);
                 return total.ToString();
             }));
-            Assert.Equal("4 1 +0, 3.5 2 +30, 2.5 2 +60", OrcamentoNoHost.Chamar<IFormaPagamentoOrcamentoService>(identificador, (id, f) =>
-                string.Join(", ", f.ObterParcelas(id).Select(p => $"{p.Valor} {(int)p.Tipo} +{(p.Vencimento.Value - DateTime.Today).TotalDays}"))));
+            // Each split in the 2 card installments an import gives.
+            Assert.Equal("4 1 +0 2x2, 3.5 2 +30 2x1.75, 2.5 2 +60 2x1.25", OrcamentoNoHost.Chamar<IFormaPagamentoOrcamentoService>(identificador, (id, f) =>
+                string.Join(", ", f.ObterParcelas(id).Select(p => $"{p.Valor} {(int)p.Tipo} +{(p.Vencimento.Value - DateTime.Today).TotalDays} {p.QuantidadeParcelasCartao}x{p.ValorParcelasCartao}"))));
             Assert.Equal("29014", OrcamentoNoHost.Chamar<IFormaPagamentoOrcamentoService>(identificador, (id, f) =>
                 string.Join(",", f.ListarTiposDocumento(id, 29010).Select(t => t.Codigo))));
             Assert.Equal("3,3; 3,3,4; 0 1 2; 29017 Banco 29; 29015", OrcamentoNoHost.Chamar<IFinanceiroOrcamentoService>(identificador, (id, s) =>

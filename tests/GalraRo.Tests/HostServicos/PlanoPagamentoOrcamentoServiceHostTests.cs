@@ -58,6 +58,7 @@ namespace GalraRo.Tests.HostServicos
                 s.DefinirCarenciaPlanoPagamento(id, 29032);
                 s.AtualizarRecalcularParcelas(id, true);
                 var entrada = string.Join(",", s.ListarTiposDocumentoEntrada(id, 29030).Where(t => t.Codigo == 29031 || t.Codigo == 29033).Select(t => t.Codigo));
+                s.DefinirDocumentoEntrada(id, 29031);
                 var documento = s.ObterDocumentoPlanoPagamento(id);
                 var plano = s.GerarParcelasPlanoPagamento(new GerarParcelasContract { IdentificadorOrcamento = id, ComEntrada = true, CodigoDocumentoEntrada = 29033, ValorEntrada = 2 });
                 return $"{carencias}; {entrada}; {documento.Codigo} {documento.Nome}; {plano.CodigoParcela}";
