@@ -1,4 +1,4 @@
-// Stand-in for the Fenix COM library's sales quotation: the cents between its installments and its total, and the alerts the program adds to its validation.
+// Stand-in for the Fenix COM library's sales quotation: the cents between its total and an import's installments, and the alerts the program adds to its validation.
 using System;
 using System.Linq;
 
@@ -7,15 +7,18 @@ namespace fenix
     public partial class OrcamentoVenda
     {
         /// <summary>
-        /// Puts the cents between the quotation's total and the installments' total given (a difference below 1.00) on
-        /// the last installment (true); a larger difference, or no installment, is left as it is (false).
+        /// Makes the quotation's total meet the installments' total given (as an import brings them) when they are cents
+        /// apart (below 1.00): a total above them takes the cents more of discount, one below them as financial addition
+        /// (true); a larger difference is left as it is (false).
         /// </summary>
         public bool AjustarDiferencaCentavosParcelasTotalPedido(double totalParcelas)
         {
-            var diferenca = Math.Round(ValorTotalComDesconto - totalParcelas, 2);
-            var ultima = oParcelamento.oParcelas.Parcelas.LastOrDefault();
-            if (ultima == null || diferenca == 0 || Math.Abs(diferenca) >= 1) return false;
-            ultima.nValorParcela = Math.Round(ultima.nValorParcela + diferenca, 2);
+            var diferenca = Math.Round(totalParcelas - ValorTotalComDesconto, 2);
+            if (diferenca == 0 || Math.Abs(diferenca) >= 1) return false;
+            if (diferenca < 0)
+                oDesconto.nValorDesconto = Math.Round(oDesconto.nValorDesconto.Value - diferenca, 2);
+            else
+                nValorAcrescimoFinanceiro = Math.Round(nValorAcrescimoFinanceiro + diferenca, 2);
             return true;
         }
 
