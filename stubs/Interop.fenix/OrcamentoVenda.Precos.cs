@@ -98,7 +98,7 @@ namespace fenix
     {
         private readonly OrcamentoVenda _orcamento;
         private ValorOuPercentual _desconto, _nacionais, _importadas, _acumulado;
-        private double[] _adicionais = new double[5];
+        private double[] _adicionais;
 
         public DescontoOrcamentoVenda(OrcamentoVenda orcamento)
         {
