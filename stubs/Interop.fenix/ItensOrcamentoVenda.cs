@@ -15,20 +15,29 @@ namespace fenix
 
         internal List<ItemOrcamentoVenda> Itens { get; } = new List<ItemOrcamentoVenda>();
 
+        /// <summary>The columns of a product (PRODUTOCAD) that an item takes, by its code.</summary>
+        internal const string Produto = "select codpro, descr, unid1, precoven, pesounit, precocomp from produtocad where codpro = @p0";
+
         /// <summary>
         /// A new item of the product of that code, at its sale price (PRODUTOCAD.PRECOVEN) and quantity 1; an unknown
         /// product is refused in Log and gives null.
         /// </summary>
         public ItemOrcamentoVenda Adicionar(string codigoProduto)
         {
-            var produto = BancoFenix.Ler(StringConexao, "select codpro, descr, unid1, precoven, pesounit from produtocad where codpro = @p0", codigoProduto)
+            var produto = BancoFenix.Ler(StringConexao, Produto, codigoProduto)
                 .FirstOrDefault();
             if (produto == null)
             {
                 Log = $"Produto {codigoProduto} não cadastrado.";
                 return null;
             }
-            var item = _orcamento.Ligar(new ItemOrcamentoVenda(produto, Itens.Count + 1));
+            return Incluir(_orcamento.Ligar(new ItemOrcamentoVenda(this)), produto);
+        }
+
+        /// <summary>The item, on that product, placed last in the quotation.</summary>
+        internal ItemOrcamentoVenda Incluir(ItemOrcamentoVenda item, Dictionary<string, object> produto)
+        {
+            item.DefinirProduto(produto, Itens.Count == 0 ? 1 : Itens.Max(i => i.Ordem) + 1);
             Itens.Add(item);
             return item;
         }
@@ -66,13 +75,66 @@ namespace fenix
                     item.nQuantidade = quantidade;
                 if (partes.Length > 2 && partes[2].Length > 0)
                     item.cTipoEntrega = partes[2];
-                item.Ambiente = string.IsNullOrEmpty(ambiente) ? null : ambiente;
+                item.cAmbiente = string.IsNullOrEmpty(ambiente) ? null : ambiente;
             }
             Log = recusas.Count == 0 ? null : string.Join(Environment.NewLine, recusas);
             return recusas.Count == 0;
         }
 
         public ItemOrcamentoVenda ObterPorId(int identificador) => Itens.FirstOrDefault(i => i.IdObjeto == identificador);
+
+        /// <summary>
+        /// The items of the identifiers of the list ("3,7,"); null, the first unknown one refused in Log, when one is not
+        /// an item of the quotation.
+        /// </summary>
+        private List<ItemOrcamentoVenda> PorListaID(string lista)
+        {
+            var itens = new List<ItemOrcamentoVenda>();
+            foreach (var id in (lista ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var item = int.TryParse(id.Trim(), out var identificador) ? ObterPorId(identificador) : null;
+                if (item == null)
+                {
+                    Log = $"Item {id.Trim()} não encontrado no orçamento.";
+                    return null;
+                }
+                itens.Add(item);
+            }
+            return itens;
+        }
+
+        /// <summary>Removes the items of the comma-terminated list of identifiers ("3,7,"); none when one is unknown (false).</summary>
+        public bool RemoverPorListaID(string lista)
+        {
+            var itens = PorListaID(lista);
+            itens?.ForEach(i => Itens.Remove(i));
+            return itens != null;
+        }
+
+        /// <summary>Gives the items of the comma-terminated list of identifiers that delivery type; none when one is unknown (false).</summary>
+        public bool AlterarTipoEntregaPorListaID(string lista, string tipoEntrega)
+        {
+            var itens = PorListaID(lista);
+            itens?.ForEach(i => i.cTipoEntrega = tipoEntrega);
+            return itens != null;
+        }
+
+        /// <summary>
+        /// Gives the items the orders of the list "identifier,order|..." ("3,1|7,2|") and keeps them in that order; none
+        /// when one is unknown (false).
+        /// </summary>
+        public bool ReordenarItensOrcamento(string lista)
+        {
+            var pares = (lista ?? "").Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(',')).ToList();
+            var itens = PorListaID(string.Join(",", pares.Select(p => p[0])));
+            if (itens == null) return false;
+            for (var i = 0; i < itens.Count; i++)
+                itens[i].Ordem = int.Parse(pares[i][1]);
+            var ordenados = Itens.OrderBy(i => i.Ordem).ToList();
+            Itens.Clear();
+            Itens.AddRange(ordenados);
+            return true;
+        }
 
         /// <summary>The items added or changed since the last time they were listed, as the program's ItemOrcamento.</summary>
         public string ObterListaItensAlterados()
@@ -97,23 +159,67 @@ namespace fenix
         private double _preco;
         private string _tipoEntrega;
 
-        internal ItemOrcamentoVenda(Dictionary<string, object> produto, int ordem)
+        internal ItemOrcamentoVenda(ItensOrcamentoVenda itens) => Lista = itens;
+
+        /// <summary>The items it is one of.</summary>
+        internal ItensOrcamentoVenda Lista { get; }
+
+        /// <summary>Takes the product (a row of ItensOrcamentoVenda.Produto) at its sale price, and its place.</summary>
+        internal void DefinirProduto(Dictionary<string, object> produto, int ordem)
         {
             CodigoProduto = (string)produto["codpro"];
             Descricao = (string)produto["descr"];
             Unidade = (string)produto["unid1"];
             _preco = Convert.ToDouble(produto["precoven"] ?? 0d);
             PesoUnitario = Convert.ToDouble(produto["pesounit"] ?? 0d);
-            Ordem = ordem;
+            Custo = Convert.ToDouble(produto["precocomp"] ?? 0d);
+            _ordem = ordem;
         }
 
         public int IdObjeto { get; } = OrcamentoVenda.NovoIdObjeto();
-        internal string CodigoProduto { get; }
-        internal string Descricao { get; }
-        internal string Unidade { get; }
-        internal double PesoUnitario { get; }
-        internal int Ordem { get; }
-        internal string Ambiente { get; set; }
+        internal string CodigoProduto { get; private set; }
+        internal string Unidade { get; private set; }
+        internal double PesoUnitario { get; private set; }
+
+        /// <summary>The product's cost (PRODUTOCAD.PRECOCOMP), on which the markup is figured.</summary>
+        internal double Custo { get; private set; }
+
+        private string _descricao;
+
+        /// <summary>The product's description, or the one the item is given.</summary>
+        internal string Descricao
+        {
+            get => _descricao;
+            set
+            {
+                _descricao = value;
+                Alterado = true;
+            }
+        }
+        private int _ordem;
+
+        /// <summary>The item's place in the quotation.</summary>
+        internal int Ordem
+        {
+            get => _ordem;
+            set
+            {
+                _ordem = value;
+                Alterado = true;
+            }
+        }
+        private string _ambiente;
+
+        /// <summary>The room (environment) of the customer's the item goes to.</summary>
+        public string cAmbiente
+        {
+            get => _ambiente;
+            set
+            {
+                _ambiente = value;
+                Alterado = true;
+            }
+        }
 
         /// <summary>Whether the item changed since the items were last listed.</summary>
         internal bool Alterado { get; set; } = true;
@@ -158,8 +264,6 @@ namespace fenix
 
         public double ObterValorTotal() => Math.Round(_quantidade * _preco, 2);
 
-        /// <summary>Whether the item is made to order (above 0): the stand-in orders nothing, each item is sold from stock (0).</summary>
-        public int ObterEncomenda() => 0;
 
         internal object Dados() => new
         {
@@ -176,7 +280,29 @@ namespace fenix
             Classe = "ItemPedidoVenda",
             OrdemItem = Ordem,
             CodigoTipoEntrega = _tipoEntrega,
-            Ambiente
+            Ambiente = _ambiente,
+            DataPrevisaoEntrega = dPrevisaoEntrega,
+            DataMarcadaEntrega = dEntregaMarcada,
+            AliquotaIPI = nAliquotaIPI,
+            ValorIPI = nValorIPI,
+            PercentualMarkUp = oMarkUpItem.nPercentualMarkUpReal,
+            IdClienteCentroCusto = IdCentroCusto,
+            NomeCentroCusto,
+            PedidoCompra = cPedidoCompraNoCliente,
+            DespesasInclusas = lRatearOutrasDespesas,
+            AdquirirQuantidadeTotal = nComprarTotal == 1,
+            VendaSobEncomenda = ObterEncomenda() > 0,
+            CodigoFilialRetirada = FilialRetirada,
+            CodigoFilialTransferencia = FilialTransferencia,
+            TipoFaturamento,
+            OfertaSelecionada,
+            DesativaRegimeEspecial,
+            BloquearRegimeEspecial = lBloquearRegimeEspecial,
+            CodigoTinta = IdTinta,
+            CodigoProdutoTinta = IdTinta == null ? null : CodigoProduto,
+            CodigoCorTinta = CorTinta,
+            PrecoTinta = IdTinta == null ? (double?)null : _preco,
+            QuantidadeEstoque = nQtdeDisponivel
         };
     }
 }
