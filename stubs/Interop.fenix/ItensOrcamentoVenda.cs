@@ -299,7 +299,7 @@ namespace fenix
             DesativaRegimeEspecial,
             BloquearRegimeEspecial = lBloquearRegimeEspecial,
             CodigoTinta = IdTinta,
-            CodigoProdutoTinta = IdTinta == null ? null : CodigoProduto,
+            IDProdutoTinta = IdTinta == null ? null : CodigoProduto,
             CodigoCorTinta = CorTinta,
             PrecoTinta = IdTinta == null ? (double?)null : _preco,
             QuantidadeEstoque = nQtdeDisponivel

@@ -22,8 +22,8 @@ namespace fenix
         public ControleLoteOrcamentoVenda oControleLote => Parte<ControleLoteOrcamentoVenda>();
 
         /// <summary>
-        /// The markup of the items (each price over its product's cost, PRODUTOCAD.PRECOCOMP) and of the quotation (its
-        /// value less the discount over the items' cost), as the program's Markup reads it. It shows the cost: only the
+        /// The markup of the items (each price over its product's cost, PRODUTOCAD.PRECOCOMP: before the discount, and
+        /// real, after its share of it) and of the quotation (its value, before and less the discount, over the items' cost), as the program's Markup reads it. It shows the cost: only the
         /// quotation's seller's password (VENDEDOCAD.SENHAVEN) opens it; another is refused for the user.
         /// </summary>
         public string ObterMarkup(string senha)
@@ -40,7 +40,8 @@ namespace fenix
                 retorno1 = oItens.Itens.Select(i => new
                 {
                     codigoproduto = i.CodigoProduto, descricao = i.Descricao, Unidade = i.Unidade, iditem = i.Ordem, idobjeto = i.IdObjeto, quantidade = i.nQuantidade,
-                    precoatual = i.nPreco, custoatual = i.Custo, markupreal = MarkUp(i.nPreco, i.Custo),
+                    precoatual = i.nPreco, custoatual = i.Custo, markupbruto = MarkUp(i.nPreco, i.Custo),
+                    markupreal = MarkUp(ValorTotal == 0 ? 0 : i.nPreco * liquido / ValorTotal, i.Custo),
                     margemlucro = i.nPreco == 0 ? 0 : Math.Round((i.nPreco - i.Custo) / i.nPreco * 100, 2)
                 }),
                 retorno2 = new
@@ -67,7 +68,7 @@ namespace fenix
         /// <summary>The markup of each product of the list "code,code" at its sale price over its cost (PRODUTOCAD), as the program's Produto reads it; none without a cost.</summary>
         public string CalcularMarkupPesquisaProduto(string listaProdutos) =>
             LerLista("select codpro as \"CodigoProduto\", codpro as \"Codigo\", case when coalesce(precocomp, 0) > 0 then round(((precoven - precocomp) / precocomp * 100)::numeric, 2) end " +
-                     "as \"MarkupCalculado\" from produtocad where codpro = any(@p0) order by codpro", Codigos(listaProdutos));
+                     "as \"MarkupCalculado\" from produtocad where codpro = any(string_to_array(@p0, ',')) order by codpro", Codigos(listaProdutos));
 
         /// <summary>
         /// The advanced maximum discount and bonus of each product of the list "code,code": the stand-in has no rules for
@@ -75,9 +76,9 @@ namespace fenix
         /// </summary>
         public string CalcularDescontosBonificacoesListaProdutos(string listaProdutos) =>
             LerLista("select codpro as \"CodigoProduto\", 0 as \"PercentualDescontoMaximoAvancado\", 0 as \"PercentualBonificacaoMaximaAvancada\" " +
-                     "from produtocad where codpro = any(@p0) order by codpro", Codigos(listaProdutos));
+                     "from produtocad where codpro = any(string_to_array(@p0, ',')) order by codpro", Codigos(listaProdutos));
 
-        private static string[] Codigos(string lista) => (lista ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(c => c.Trim()).ToArray();
+        private static string Codigos(string lista) => string.Join(",", (lista ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(c => c.Trim()));
 
         /// <summary>Keeps the answer to the validation question of that code (true).</summary>
         public bool ResponderPerguntaValidacacao(string codigo, bool resposta)

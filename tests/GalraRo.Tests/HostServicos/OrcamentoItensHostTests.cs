@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
+using GalraRo.Produto.Contratos;
+using GalraRo.Venda;
 using GalraRo.Venda.Contratos.Orcamento;
 using GalraRo.Venda.Contratos.Orcamento.Produto;
 using GalraRo.Venda.Servicos;
@@ -16,6 +19,26 @@ namespace GalraRo.Tests.HostServicos
         private readonly HostFixture _banco;
 
         public OrcamentoItensHostTests(HostFixture banco) => _banco = banco;
+
+        // Products of this class's own: a brick that costs 1.25 and sells at 2.00, a tile without a cost, a paint; a seller
+        // of its own with a password.
+        private const string Tijolo = "28A", Telha = "28B", Tinta = "28T", Vendedor = "V28";
+
+        private string Iniciar()
+        {
+            OrcamentoNoHost.Iniciar(_banco);
+            if (Convert.ToInt32(_banco.Executar("select count(*) from produtocad where codpro = @p0", Tijolo)) == 0)
+            {
+                _banco.Inserir("produtocad", "codpro, descr, unid1, precoven, precocomp", Tijolo, "Tijolo 28", "UN", 2d, 1.25d);
+                _banco.Inserir("produtocad", "codpro, descr, unid1, precoven", Telha, "Telha 28", "UN", 3d);
+                _banco.Inserir("produtocad", "codpro, descr, unid1, precoven", Tinta, "Tinta 28", "GL", 80d);
+                _banco.Inserir("vendedocad", "codvend, nome, filial, areavend, senhaven", Vendedor, "Vera 28", "F16", 1602, "2828");
+            }
+            return HostFixture.Chamar<IOrcamentoService>(s => s.IniciarOrcamento(OrcamentoNoHost.Filial, Vendedor, TiposOrcamento.Venda).IdentificadorOrcamento);
+        }
+
+        private static CriarItemOrcamentoContract Item(string codigo, double quantidade, string cor = null) =>
+            new CriarItemOrcamentoContract { Codigo = codigo, Quantidade = quantidade, CorTinta = cor == null ? null : new CorProdutoContract { Codigo = cor } };
 
         private static string Itens(IEnumerable<ItemOrcamentoContract> itens) =>
             string.Join(",", itens.OrderBy(i => i.OrdemItem).Select(i => $"{i.CodigoProduto}:{i.OrdemItem}:{i.CodigoTipoEntrega}"));
@@ -49,6 +72,108 @@ namespace GalraRo.Tests.HostServicos
             }));
             Assert.Equal("Item 999999 não encontrado no orçamento.", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
                 s.ExcluirItensOrcamento(id, new[] { new ItemOrcamentoContract { Identificador = 999999 } }).ToString()).Split(':').Last().Trim());
+        }
+    
+        // Four bricks: the item is given a room, IPI, dates (the set date cleared again), a description, the customer's cost
+        // centre and order, the expenses and a markup that prices it (1.25 + 100% = 2.50), all read back; an unknown item
+        // gives no answer.
+        [Fact]
+        public void AnItemTakesWhatItIsGivenAndReadsItBack()
+        {
+            _banco.Executar("insert into clientecentrocusto (nomecentrocusto, oidcliente, id_clientecentrocusto) select 'Obra 28', @p0, 28001 " +
+                            "where not exists (select 1 from clientecentrocusto where id_clientecentrocusto = 28001)", OrcamentoNoHost.Cliente);
+            var identificador = Iniciar();
+
+            Assert.Equal($"Tijolo furado Cozinha {DateTime.Today.AddDays(3):dd/MM/yyyy}  Obra 28 PC-28 True 2.5 100 1 = 10 | null", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            {
+                var previsao = DateTime.Today.AddDays(3);
+                s.AtualizaClienteOrcamento(id, OrcamentoNoHost.Cliente, false);
+                var item = s.AdicionarItens(id, new List<CriarItemOrcamentoContract> { Item(Tijolo, 4) }).ItensOrcamento.Single().Identificador;
+                s.EditarAmbienteItem(id, item, "Cozinha");
+                s.DefinirAliquotaIPIItemOrcamento(id, item, 10);
+                s.DefinirDataPrevisaoEntregaItemOrcamento(id, item, previsao);
+                s.DefinirDataMarcadaEntregaItemOrcamento(id, item, previsao.AddDays(1));
+                s.DefinirDataMarcadaEntregaItemOrcamento(id, item, null);
+                s.DefinirDescricaoProdutoItemOrcamento(id, item, "Tijolo furado");
+                s.DefinirIdCentroCustoItemOrcamento(id, item, 28001);
+                s.DefinirPedidoCompraItemOrcamento(id, item, "PC-28");
+                s.DefinirDespesasInclusasItemOrcamento(id, item, true);
+                var totais = s.DefinirMarkUpProdutoItemOrcamento(id, item, 100);
+                var i = s.ObterItensOrcamento(id).Single();
+                return $"{i.DescricaoProduto} {i.Ambiente} {i.DataPrevisaoEntrega:dd/MM/yyyy} {i.DataMarcadaEntrega:dd/MM/yyyy} {i.NomeCentroCusto} {i.PedidoCompra} " +
+                       $"{i.DespesasInclusas} {i.PrecoProduto} {i.PercentualMarkUp} {i.ValorIPI} = {totais.ValorTotal} | " +
+                       (s.DefinirAliquotaIPIItemOrcamento(id, 999999, 5)?.ToString() ?? "null");
+            }));
+        }
+
+        // The markup of the quotation's bricks (2.00 over 1.25: 60%) opens to its seller's password only; the product search
+        // gives each product's markup (none without a cost).
+        [Fact]
+        public void ObterMarkupAndTheProductSearchsMarkupFigureThePriceOverTheCost()
+        {
+            var identificador = Iniciar();
+
+            Assert.Equal("28A 4 1.25 60 | 5 8 60", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            {
+                s.AdicionarItens(id, new List<CriarItemOrcamentoContract> { Item(Tijolo, 4) });
+                var m = s.ObterMarkup(id, "2828");
+                var p = m.Produtos.Single();
+                return $"{p.Codigo} {p.Quantidade} {p.CustoAtual} {p.MarkupBruto} | {m.Valores.CustoOrcamento} {m.Valores.PrecoVendaLiquida} {m.Valores.MarkupReal}";
+            }));
+            Assert.Equal("28A 60.00, 28B ", OrcamentoNoHost.Chamar<IProdutoOrcamentoService>(identificador, (id, s) =>
+                string.Join(", ", s.ObterMarkupPesquisaProdutos(Tijolo + "," + Telha, id).Select(x => $"{x.CodigoProduto} {x.MarkupCalculado}"))));
+            Assert.Contains("Senha do vendedor inválida.", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) => s.ObterMarkup(id, "0000")?.ToString() ?? "null"));
+        }
+
+        // Two lots of the brick at the quotation's branch: 10 left lot A, 3 of it reserved by orders; the item reserves 4 of
+        // it (7 free before), and more than is free is refused: the reservation stays.
+        [Fact]
+        public void ReservarLoteReservesOfTheLotWhatIsFreeAndTheLotsReadItBack()
+        {
+            if (Convert.ToInt32(_banco.Executar("select count(*) from lote where id = 28011")) == 0)
+            {
+                const string lote = "insert into lote (filial, codpro, loteinterno, id, lote, situacao) values ('F16', @p0, @p1, @p2, @p3, '0')";
+                _banco.Executar(lote, Tijolo, "0001", 28011, "L28A");
+                _banco.Executar(lote, Tijolo, "0002", 28012, "L28B");
+                _banco.Executar("insert into saidalote (quant, atualizado, loteinterno, codpro, filial) values (10, 1, '0001', @p0, 'F16'), (6, 1, '0002', @p0, 'F16')", Tijolo);
+                _banco.Executar("insert into reservalote (filial, codpro, loteinterno, quant) values ('F16', @p0, '0001', 3)", Tijolo);
+                if (Convert.ToInt32(_banco.Executar("select count(*) from categoria_r where nomeinterno = 'CONTROLE_VALIDADE_PRODUTOS'")) == 0)
+                    _banco.Parametro(28020, "CONTROLE_VALIDADE_PRODUTOS", "N");
+            }
+            var identificador = Iniciar();
+
+            Assert.Equal("4: L28A 4, L28B 0 | A quantidade a reservar do lote L28A deve estar entre 0 e 7. | 4", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            {
+                var item = s.AdicionarItens(id, new List<CriarItemOrcamentoContract> { Item(Tijolo, 5) }).ItensOrcamento.Single().Identificador;
+                var lotes = s.ReservarLote(id, new LoteProdutoContract { CodigoObjetoItemOrcamento = item, Codigo = 28011, QuantidadeReservar = 4 });
+                string recusa;
+                try { recusa = s.ReservarLote(id, new LoteProdutoContract { CodigoObjetoItemOrcamento = item, Codigo = 28011, QuantidadeReservar = 8 }).ToString(); }
+                catch (Exception e) { recusa = e.Message.Trim(); }
+                var depois = s.ObterLotesProduto(new FiltrosListarLotesProdutoContract { IdentificadorOrcamento = id, CodigoObjetoItemOrcamento = item });
+                return $"{lotes.QuantidadeReservada}: " + string.Join(", ", lotes.Lotes.Entities.OrderBy(l => l.Nome).Select(l => $"{l.Nome} {l.QuantidadeReservar}")) +
+                       $" | {recusa} | {depois.QuantidadeReservada}";
+            }));
+        }
+
+        // A paint in a colour, priced as it is told; a product sold out of stock under a description of its own; an unknown
+        // product is refused.
+        [Fact]
+        public void APaintAndAnOutOfStockProductAreAdded()
+        {
+            var identificador = Iniciar();
+
+            Assert.Equal("28T True 2x95 | 28A Tijolo de demolição 3x1.5 | 194.5", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            {
+                var tinta = s.AdicionarItens(id, new List<CriarItemOrcamentoContract> { Item(Tinta, 2, "C28") }).ItensOrcamento.Single();
+                var totais = s.DefinirPrecoTintaItemOrcamento(new DefinirPrecoTintaContract { IdentificadorOrcamento = id, Identificador = tinta.Identificador, Preco = 95 });
+                var foraEstoque = s.AdicionarProdutosForaEstoque(id, new[] { new ProdutoForaEstoqueContract { Codigo = Tijolo, Descricao = "Tijolo de demolição", Quantidade = 3, PrecoUnitario = 1.5 } })
+                    .Single(i => i.CodigoProduto == Tijolo);
+                var t = totais.ItensOrcamento.Single();
+                return $"{t.CodigoProdutoTinta} {t.CodigoTinta > 0} {t.Quantidade}x{t.PrecoProduto} | {foraEstoque.CodigoProduto} {foraEstoque.DescricaoProduto} {foraEstoque.Quantidade}x{foraEstoque.PrecoProduto} | " +
+                       s.ObterItensTotaisOrcamento(id).ValorTotal;
+            }));
+            Assert.Contains("Produto X28 não cadastrado.", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+                s.AdicionarProdutosForaEstoque(id, new[] { new ProdutoForaEstoqueContract { Codigo = "X28", Descricao = "?", Quantidade = 1 } })?.Count.ToString() ?? "null"));
         }
     }
 }
