@@ -17,14 +17,14 @@ namespace fenix
         /// <summary>Gives every item that delivery forecast (true).</summary>
         public bool AlterarDataPrevisaoEntrega(DateTime data, bool somenteSemData)
         {
-            Itens.Where(i => !somenteSemData || i.dPrevisaoEntrega == null).ToList().ForEach(i => i.dPrevisaoEntrega = data);
+            Itens.Where(i => !somenteSemData || i.dPrevisaoEntrega == null).ToList().ForEach(i => i.Datar(() => i.dPrevisaoEntrega = data));
             return true;
         }
 
         /// <summary>Gives every item that delivery date (true).</summary>
         public bool AlterarDataEntregaMarcada(DateTime data, bool somenteSemData)
         {
-            Itens.Where(i => !somenteSemData || i.dEntregaMarcada == null).ToList().ForEach(i => i.dEntregaMarcada = data);
+            Itens.Where(i => !somenteSemData || i.dEntregaMarcada == null).ToList().ForEach(i => i.Datar(() => i.dEntregaMarcada = data));
             return true;
         }
     }
@@ -108,6 +108,13 @@ namespace fenix
             }
             Alterado = true;
             return true;
+        }
+
+        /// <summary>Gives the item a date and marks it changed.</summary>
+        internal void Datar(Action datar)
+        {
+            datar();
+            Alterado = true;
         }
 
         /// <summary>The cost centre of the customer's (CLIENTECENTROCUSTO) the item is charged to.</summary>

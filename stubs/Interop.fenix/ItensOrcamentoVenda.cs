@@ -298,10 +298,10 @@ namespace fenix
             OfertaSelecionada,
             DesativaRegimeEspecial,
             BloquearRegimeEspecial = lBloquearRegimeEspecial,
-            CodigoTinta = IdTinta,
+            CodigoTinta = IdTinta ?? 0,
             IDProdutoTinta = IdTinta == null ? null : CodigoProduto,
             CodigoCorTinta = CorTinta,
-            PrecoTinta = IdTinta == null ? (double?)null : _preco,
+            PrecoTinta = IdTinta == null ? 0 : _preco,
             QuantidadeEstoque = nQtdeDisponivel
         };
     }

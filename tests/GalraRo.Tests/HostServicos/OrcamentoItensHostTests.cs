@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AdicionarItensWrapperUseCase;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
+using GalraRo.Infrastructure.CC.Core;
 using GalraRo.Produto.Contratos;
 using GalraRo.Venda;
 using GalraRo.Venda.Contratos.Orcamento;
 using GalraRo.Venda.Contratos.Orcamento.Produto;
+using GalraRo.Venda.Contratos.Orcamento.Transporte;
 using GalraRo.Venda.Servicos;
 using Xunit;
 
@@ -174,6 +177,62 @@ namespace GalraRo.Tests.HostServicos
             }));
             Assert.Contains("Produto X28 não cadastrado.", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
                 s.AdicionarProdutosForaEstoque(id, new[] { new ProdutoForaEstoqueContract { Codigo = "X28", Descricao = "?", Quantidade = 1 } })?.Count.ToString() ?? "null"));
+        }
+    
+        // Four bricks sold to order, the whole quantity bought: the item reads so, and the order to the supplier names its
+        // product.
+        [Fact]
+        public void AnItemSoldToOrderBuysTheWholeQuantityAndGivesWhatTheOrderNeeds()
+        {
+            var identificador = Iniciar();
+
+            Assert.Equal("True True 28A - Tijolo 28", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            {
+                var item = s.AdicionarItens(id, new List<CriarItemOrcamentoContract> { Item(Tijolo, 4) }).ItensOrcamento.Single().Identificador;
+                s.DefinirVendaSobEncomendaItemOrcamento(id, item, true);
+                var i = s.DefinirAdquirirQuantidadeTotalItemOrcamento(id, item, true).ItensOrcamento.Single();
+                return $"{i.VendaSobEncomenda} {i.AdquirirQuantidadeTotal} {s.ObterEncomendaItemOrcamento(id, item).Produto}";
+            }));
+        }
+
+        // ReplicarDatas gives every item the quotation's forecast (or its set date).
+        [Fact]
+        public void ReplicarDatasGivesEveryItemTheDate()
+        {
+            var identificador = Iniciar();
+
+            Assert.Equal($"{DateTime.Today.AddDays(6):dd/MM/yyyy},{DateTime.Today.AddDays(6):dd/MM/yyyy} {DateTime.Today.AddDays(8):dd/MM/yyyy}",
+                OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+                {
+                    s.AdicionarItens(id, new List<CriarItemOrcamentoContract> { Item(Tijolo, 4), Item(Telha, 2) });
+                    s.ReplicarDatas(new AtualizarEntregaContract { IdentificadorOrcamento = id, DataPrevisaoEntrega = DateTime.Today.AddDays(6) }, true);
+                    s.ReplicarDatas(new AtualizarEntregaContract { IdentificadorOrcamento = id, DataMarcadaEntrega = DateTime.Today.AddDays(8) }, false);
+                    var itens = s.ObterItensOrcamento(id);
+                    return string.Join(",", itens.Select(i => $"{i.DataPrevisaoEntrega:dd/MM/yyyy}")) + $" {itens.Last().DataMarcadaEntrega:dd/MM/yyyy}";
+                }));
+        }
+    
+        // Through the wrapper's item use case, one item at a time: a brick picked up at the quotation's branch and
+        // transferred from it, at the price it is given; an invoicing type for an item picked up nowhere is refused.
+        [Fact]
+        public void AdicionarItensWrapperTakesThePickupAndTransferBranchesAndThePrice()
+        {
+            var identificador = Iniciar();
+
+            Assert.Equal("F16 F16 2.2", OrcamentoNoHost.Chamar<IAdicionarItensWrapper>(identificador, (id, s) =>
+            {
+                var item = Item(Tijolo, 1);
+                item.CodigoFilialRetirada = item.CodigotFilialTransferencia = "F16";
+                item.Preco = 2.2;
+                var i = s.Executar(id, new List<CriarItemOrcamentoContract> { item }, SistemaMU.NENHUM, true).ItensOrcamento.Single();
+                return $"{i.CodigoFilialRetirada} {i.CodigoFilialTransferencia} {i.PrecoProduto}";
+            }));
+            Assert.Contains("Não é possível definir \"TipoFaturamento\" para item sem filial de retirada", OrcamentoNoHost.Chamar<IAdicionarItensWrapper>(identificador, (id, s) =>
+            {
+                var item = Item(Telha, 1);
+                item.TipoFaturamento = TiposFaturamentoItemOrcamento.DiretoCliente;
+                return s.Executar(id, new List<CriarItemOrcamentoContract> { item }, SistemaMU.NENHUM, true).ToString();
+            }));
         }
     }
 }
