@@ -24,15 +24,12 @@ namespace fenix
         /// <summary>
         /// The markup of the items (each price over its product's cost, PRODUTOCAD.PRECOCOMP: before the discount, and
         /// real, after its share of it) and of the quotation (its value, before and less the discount, over the items' cost), as the program's Markup reads it. It shows the cost: only the
-        /// quotation's seller's password (VENDEDOCAD.SENHAVEN) opens it; another is refused for the user.
+        /// quotation's seller's password (VENDEDOCAD.SENHAVEN) opens it; another is refused as a wrong password (501).
         /// </summary>
         public string ObterMarkup(string senha)
         {
             if (senha == null || !Equals(BancoFenix.Valor(StringConexao, "select senhaven from vendedocad where codvend = @p0", oVendedor.Codigo), senha))
-            {
-                LogUsuario = "Senha do vendedor inválida.";
-                return "";
-            }
+                throw Recusar(501, "Senha do vendedor inválida.");
             var custo = oItens.Itens.Sum(i => i.Custo * i.nQuantidade);
             var liquido = ValorTotalComDesconto;
             return Json(new
