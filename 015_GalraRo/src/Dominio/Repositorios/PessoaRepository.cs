@@ -35,7 +35,7 @@ namespace GalraRo.Dominio.Repositorios
                 .Where(() => pessoaAlias.CpfCnpj == cnpjFranquia)
                 .Where(() => aditivoAlias.DadoAdicional.Codigo == ((int)CodigosDadoAdicional.AreaVendaPrecoCompraFranquia))))
                 .Select(Projections.Property(() => aditivoAlias.ValorNumerico))
-                .SingleOrDefault();
+                .SingleOrDefault<object>();
 
             // Null means the franchise has no sales area additive.
             return codigoAditivo == null ? default(int?) : codigoAditivo.ToInt32();
@@ -52,7 +52,7 @@ namespace GalraRo.Dominio.Repositorios
                 .Where(() => pessoaAlias.CpfCnpj == cnpjFranquia)
                 .Where(() => aditivoAlias.DadoAdicional.Codigo == ((int)CodigosDadoAdicional.CodigoFilialPromocaoFranquia))))
                 .Select(Projections.Property(() => aditivoAlias.ValorNumerico))
-                .SingleOrDefault();
+                .SingleOrDefault<object>();
 
             // With no branch additive the value is null, so this conversion and the lookup below
             // run on it; the branch must exist or Codigo is read from null.
