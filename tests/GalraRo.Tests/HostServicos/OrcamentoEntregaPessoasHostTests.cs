@@ -139,7 +139,7 @@ namespace GalraRo.Tests.HostServicos
                 var sem = s.RemoverVendedores(id, new List<VendedorContract> { new VendedorContract { Codigo = "V30" } }, null).Vendedores;
                 var indicador = s.DefinirIndicador(id, new IndicadorOrcamentoContract { Codigo = 30010, LiberarPagamentoComissaoCaixa = true, EnderecoFaturamentoIndicador = true });
                 s.RemoverIndicador(id);
-                var autorizados = s.ListarAutorizados(new FiltrosListarAutorizadosContract { IdentificadorOrcamento = id, Nome = "An", TamanhoPagina = 10, NumeroPagina = 1 });
+                var autorizados = s.ListarAutorizados(new FiltrosListarAutorizadosContract { IdentificadorOrcamento = id, Nome = "Ana 30", TamanhoPagina = 10, NumeroPagina = 1 });
                 s.RemoverAutorizado(id);
                 return string.Join(",", com.Select(v => v.Codigo)) + "; " + string.Join(",", sem.Select(v => v.Codigo)) +
                        $"; {indicador.Codigo} {indicador.LiberarPagamentoComissaoCaixa} {indicador.EnderecoFaturamentoIndicador}; " +
