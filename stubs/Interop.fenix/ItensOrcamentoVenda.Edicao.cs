@@ -280,6 +280,9 @@ namespace fenix
 
         public string ObterDescricaoProduto() => _item.Descricao;
 
+        /// <summary>The description the item shows on this quotation (ObterDescricaoTemporaria).</summary>
+        public string ObterDescricao() => _item.Descricao;
+
         /// <summary>The description the item shows from now on.</summary>
         public bool DefinirNovaDescricao(string descricao) => DefinirDescricaoTemporaria(descricao);
 

@@ -77,7 +77,7 @@ namespace GalraRo.Tests.HostServicos
                 s.ExcluirItensOrcamento(id, new[] { new ItemOrcamentoContract { Identificador = 999999 } }).ToString()).Split(':').Last().Trim());
         }
     
-        // Four bricks: the item is given a room, IPI, dates (the set date cleared again), a description, the customer's cost
+        // Four bricks: the item is given a room, IPI, dates (the set date cleared again), a description (also as ObterDescricaoTemporaria gives it), the customer's cost
         // centre and order, the expenses and a markup that prices it (1.25 + 100% = 2.50), all read back; an unknown item
         // gives no answer.
         [Fact]
@@ -87,7 +87,7 @@ namespace GalraRo.Tests.HostServicos
                             "where not exists (select 1 from clientecentrocusto where id_clientecentrocusto = 28001)", OrcamentoNoHost.Cliente);
             var identificador = Iniciar();
 
-            Assert.Equal($"Tijolo furado Cozinha {DateTime.Today.AddDays(3):dd/MM/yyyy}  Obra 28 PC-28 True 2.5 100 1 = 10 | null", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            Assert.Equal($"Tijolo furado/Tijolo furado Cozinha {DateTime.Today.AddDays(3):dd/MM/yyyy}  Obra 28 PC-28 True 2.5 100 1 = 10 | null", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
             {
                 var previsao = DateTime.Today.AddDays(3);
                 s.AtualizaClienteOrcamento(id, OrcamentoNoHost.Cliente, false);
@@ -103,7 +103,7 @@ namespace GalraRo.Tests.HostServicos
                 s.DefinirDespesasInclusasItemOrcamento(id, item, true);
                 var totais = s.DefinirMarkUpProdutoItemOrcamento(id, item, 100);
                 var i = s.ObterItensOrcamento(id).Single();
-                return $"{i.DescricaoProduto} {i.Ambiente} {i.DataPrevisaoEntrega:dd/MM/yyyy} {i.DataMarcadaEntrega:dd/MM/yyyy} {i.NomeCentroCusto} {i.PedidoCompra} " +
+                return $"{i.DescricaoProduto}/{s.ObterDescricaoTemporaria(id, item)} {i.Ambiente} {i.DataPrevisaoEntrega:dd/MM/yyyy} {i.DataMarcadaEntrega:dd/MM/yyyy} {i.NomeCentroCusto} {i.PedidoCompra} " +
                        $"{i.DespesasInclusas} {i.PrecoProduto} {i.PercentualMarkUp} {i.ValorIPI} = {totais.ValorTotal} | " +
                        (s.DefinirAliquotaIPIItemOrcamento(id, 999999, 5)?.ToString() ?? "null");
             }));
