@@ -299,9 +299,7 @@ CREATE OR REPLACE FUNCTION obterquantidadeaprovacaoalcada(documento int, tipoato
       AND EXISTS (SELECT 1 FROM contaapagar cp JOIN acaofinanceira acao ON acao.rconta = cp.oid
                   WHERE cp.oid > 7 AND acao.ratofinanceiro = ato.oid AND cp.rdocdeorigem = documento) $$;
 
--- What the Fenix stand-in's quotation items read (issue 28).
-
--- What the Fenix stand-in's payment, plans and discounts read (issue 29).
+-- What the Fenix stand-in's payment, plans and discounts read.
 -- PARCELAPLANO.QUANTPARCELAS: how many installments an option of a plan makes; TIPODEDOCUMENTO.VISTAPRAZO: the kind
 -- of installment a document type is for (VISTA, PRAZO); PORTADOR: the carrier accounts (named in ITEM) an installment
 -- is paid into; ITEMAUTORIZADO.SENHA: the password a customer's authorised buyer gives.
@@ -311,17 +309,15 @@ DROP TABLE IF EXISTS portador;
 CREATE TABLE portador (oid int PRIMARY KEY);
 ALTER TABLE itemautorizado ADD COLUMN IF NOT EXISTS senha varchar;
 
--- What the Fenix stand-in's delivery, freight, people, kinds and history read (issue 30).
+-- What the Fenix stand-in's delivery, freight, people, kinds and history read.
 -- The quotation's kind (TiposOrcamento: 0 a sale, 1 other outflow, 2 a transfer) and an other outflow's invoicing data.
 ALTER TABLE pediclicomplemento ADD COLUMN IF NOT EXISTS tipoorcamento int NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS mercadoriacomretorno int,
     ADD COLUMN IF NOT EXISTS operacaotributada int, ADD COLUMN IF NOT EXISTS codmensagemtributaria varchar, ADD COLUMN IF NOT EXISTS depositodestino varchar;
 
--- What the Fenix stand-in's users, related sellers and addresses read (issue 31).
+-- What the Fenix stand-in's users, related sellers and addresses read.
 -- The groups a user belongs to (fenix.Usuario.AdicionarGrupo/RemoverGrupo, ctrClassConsultaUsuario.nFiltroOIDGrupo); the
 -- districts registered beforehand, by OID as PEDICLICAD.RBAIRRO names them (fenix.Endereco.ObterListaBairros).
 DROP TABLE IF EXISTS grupousuario;
 CREATE TABLE grupousuario (rusuario int, rgrupo int);
 DROP TABLE IF EXISTS bairro;
 CREATE TABLE bairro (oid int, nome varchar(60));
-
--- What the Fenix stand-in's product searches, supplier orders and payables authorisation read (issue 32).
