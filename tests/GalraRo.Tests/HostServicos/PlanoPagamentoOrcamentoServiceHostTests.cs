@@ -50,11 +50,11 @@ namespace GalraRo.Tests.HostServicos
 
             Assert.Equal("10", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, o) =>
                 o.AdicionarItens(id, new[] { new CriarItemOrcamentoContract { Codigo = OrcamentoNoHost.Parafuso, Quantidade = 4 } }).ValorTotal.ToString()));
-            Assert.Equal("45; 29033; 29031 Crediario 29; 129030", OrcamentoNoHost.Chamar<IPlanoPagamentoOrcamentoService>(identificador, (id, s) =>
+            Assert.Equal("29032 45; 29033; 29031 Crediario 29; 129030", OrcamentoNoHost.Chamar<IPlanoPagamentoOrcamentoService>(identificador, (id, s) =>
             {
                 s.DefinirPlanoPagamento(id, 29030);
                 s.DefinirParcelaPlanoPagamento(id, 129030);
-                var carencias = string.Join(",", s.ListarCarenciasParcelaPlanoPagamento(id, 129030).Select(c => c.Dias));
+                var carencias = string.Join(",", s.ListarCarenciasParcelaPlanoPagamento(id, 129030).Select(c => $"{c.Codigo} {c.Dias}"));
                 s.DefinirCarenciaPlanoPagamento(id, 29032);
                 s.AtualizarRecalcularParcelas(id, true);
                 var entrada = string.Join(",", s.ListarTiposDocumentoEntrada(id, 29030).Where(t => t.Codigo == 29031 || t.Codigo == 29033).Select(t => t.Codigo));

@@ -87,6 +87,7 @@ namespace GalraRo.Core.Reflection
                       ?? maps.FirstOrDefault(m => m.OriginTypeName == null);
 
             var value = ReadPath(source, map?.Path ?? property.Name);
+            if (value == NoValue && map != null) value = ReadPath(source, property.Name);
             if (value == NoValue)
             {
                 // Contract to domain object: the source property that maps from this name, or from the same path.
