@@ -136,6 +136,12 @@ namespace GalraRo.Tests.HostServicos
                     : null))));
             Assert.Equal("ERRO Cliente não informado., ERRO O orçamento não tem itens.", OrcamentoNoHost.Chamar<IOrcamentoService>(OrcamentoNoHost.Iniciar(_banco), (id, s) =>
                 string.Join(", ", s.ListarInconsistencias(id).Select(i => $"{i.Tipo} {i.MensagemUsuario}"))));
+            // The open quotation validated as it stands (ValidarOrcamento), with the parameters its steps read.
+            foreach (var (oid, nome) in new[] { (27610, "UTILIZA_GERENCIAMENTO_CAPACIDADE_CARGA"), (27611, "DESCTO_FORMADEPAGAR") })
+                if (Convert.ToInt32(_banco.Executar("select count(*) from categoria_r where nomeinterno = @p0", nome)) == 0)
+                    _banco.Parametro(oid, nome, "N");
+            Assert.Equal("True ERRO Cliente não informado. ERRO O orçamento não tem itens.", OrcamentoNoHost.Chamar<IOrcamentoService>(OrcamentoNoHost.Iniciar(_banco), (id, s) =>
+                s.ValidarOrcamento(id) is var v ? $"{v.PossuiErros}" + string.Concat(v.Inconsistencias?.SelectMany(t => t.Inconsistencias).Select(i => $" {i.Tipo} {i.MensagemUsuario}") ?? new string[0]) : null));
         }
 
         // A pendency the program adds is released by a release password (SENHVENCAD) that holds its permission
