@@ -77,15 +77,10 @@ namespace fenix
         /// </summary>
         public string BuscarLista()
         {
-            var valores = new List<object>();
-            var condicoes = new List<string>();
+            var condicoes = new Condicoes();
             foreach (var filtro in Filtros)
-            {
-                var condicao = CondicaoFiltro(filtro.Key) ?? throw new NotSupportedException($"{GetType().Name} não tem o filtro {filtro.Key}.");
-                condicoes.Add(string.Format(condicao, "@p" + valores.Count));
-                valores.Add(filtro.Value);
-            }
-            return Listar(ConsultaLista, string.Join(" and ", condicoes), OrdemLista, valores.ToArray());
+                condicoes.E(true, CondicaoFiltro(filtro.Key) ?? throw new NotSupportedException($"{GetType().Name} não tem o filtro {filtro.Key}."), filtro.Value);
+            return Listar(ConsultaLista, condicoes.Texto, OrdemLista, condicoes.Valores);
         }
 
         /// <summary>The select of BuscarLista over the program's tables, its columns named after the result's properties.</summary>
@@ -119,6 +114,27 @@ namespace fenix
             var pagina = nTamanhoDaPagina > 0 ? $" limit {nTamanhoDaPagina} offset {Math.Max(nNumeroDaPagina - 1, 0) * nTamanhoDaPagina}" : "";
             var linhas = BancoFenix.Ler(StringConexao, $"select q.*, count(*) over () as \"RowsCount\" from ({consulta}) q{onde} order by {ordem}{pagina}", valores);
             return linhas.Count == 0 ? "" : BancoFenix.Json(linhas);
+        }
+
+        /// <summary>The conditions of a list's query (q) joined by "and", each with its value as the next parameter (@p0, @p1 ...).</summary>
+        protected sealed class Condicoes
+        {
+            private readonly List<string> _condicoes = new List<string>();
+            private readonly List<object> _valores = new List<object>();
+
+            /// <summary>Adds the condition, {0} standing for its value, when dado holds.</summary>
+            public Condicoes E(bool dado, string condicao, object valor)
+            {
+                if (dado)
+                {
+                    _condicoes.Add(string.Format(condicao, "@p" + _valores.Count));
+                    _valores.Add(valor);
+                }
+                return this;
+            }
+
+            public string Texto => string.Join(" and ", _condicoes);
+            public object[] Valores => _valores.ToArray();
         }
     }
 

@@ -84,14 +84,8 @@ namespace fenix
         /// </summary>
         public string Pesquisar()
         {
-            var condicoes = new List<string>();
-            var valores = new List<object>();
-            void Filtro(object valor, string condicao)
-            {
-                if (valor == null || valor as string == "" || valor is int numero && numero == 0) return;
-                condicoes.Add(string.Format(condicao, "@p" + valores.Count));
-                valores.Add(valor);
-            }
+            var condicoes = new Condicoes();
+            void Filtro(object valor, string condicao) => condicoes.E(!(valor == null || valor as string == "" || valor is int numero && numero == 0), condicao, valor);
             Filtro(cFiltroNomeCliente, "q.\"Nome\" ilike '%' || {0} || '%'");
             Filtro(cFiltroApelidoCliente, "q.\"Apelido\" ilike '%' || {0} || '%'");
             Filtro(cFiltroCidadeCliente, "q.\"NomeCidade\" ilike '%' || {0} || '%'");
@@ -107,7 +101,7 @@ namespace fenix
                           "from cliente_r c " +
                           "left join endereco e on e.oid = (select min(x.oid) from endereco x where x.ritem = c.oid) " +
                           "left join cidade_r d on d.oid = e.rcidade left join provincia_r u on u.oid = d.rprovincia",
-                string.Join(" and ", condicoes), "q.\"Nome\", q.\"Codigo\"", valores.ToArray());
+                condicoes.Texto, "q.\"Nome\", q.\"Codigo\"", condicoes.Valores);
         }
     }
 

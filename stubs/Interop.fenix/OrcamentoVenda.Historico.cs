@@ -151,27 +151,20 @@ namespace fenix
         /// </summary>
         public string Consultar()
         {
-            var condicoes = new List<string>();
-            var valores = new List<object>();
-            void Filtro(bool dado, string condicao, object valor)
-            {
-                if (!dado) return;
-                condicoes.Add(string.Format(condicao, "@p" + valores.Count));
-                valores.Add(valor);
-            }
-            Filtro(nFiltroCliente > 0, "q.codclie = {0}", nFiltroCliente);
-            Filtro(!string.IsNullOrEmpty(cFiltroFilialPedido), "q.filial = {0}", cFiltroFilialPedido);
-            Filtro(!string.IsNullOrEmpty(cFiltroVendedor), "q.codvend = {0}", cFiltroVendedor);
-            Filtro(dFiltroDataInicial.HasValue, "q.dtpedido >= {0}", dFiltroDataInicial?.Date);
-            Filtro(dFiltroDataFinal.HasValue, "q.dtpedido < {0}", dFiltroDataFinal?.Date.AddDays(1));
-            Filtro(nNumeroPedido > 0, "q.numped = {0}", nNumeroPedido);
-            Filtro(!string.IsNullOrEmpty(cPedidoCompra), "q.referencia = {0}", cPedidoCompra);
-            Filtro(!string.IsNullOrEmpty(cSituacao), "q.sitven = {0}", cSituacao);
-            Filtro(!string.IsNullOrEmpty(cTipoOrcamento), "q.\"TipoOrcamento\" = {0}", Convert.ToInt32(cTipoOrcamento));
+            var condicoes = new Condicoes()
+                .E(nFiltroCliente > 0, "q.codclie = {0}", nFiltroCliente)
+                .E(!string.IsNullOrEmpty(cFiltroFilialPedido), "q.filial = {0}", cFiltroFilialPedido)
+                .E(!string.IsNullOrEmpty(cFiltroVendedor), "q.codvend = {0}", cFiltroVendedor)
+                .E(dFiltroDataInicial.HasValue, "q.dtpedido >= {0}", dFiltroDataInicial?.Date)
+                .E(dFiltroDataFinal.HasValue, "q.dtpedido < {0}", dFiltroDataFinal?.Date.AddDays(1))
+                .E(nNumeroPedido > 0, "q.numped = {0}", nNumeroPedido)
+                .E(!string.IsNullOrEmpty(cPedidoCompra), "q.referencia = {0}", cPedidoCompra)
+                .E(!string.IsNullOrEmpty(cSituacao), "q.sitven = {0}", cSituacao)
+                .E(!string.IsNullOrEmpty(cTipoOrcamento), "q.\"TipoOrcamento\" = {0}", Convert.ToInt32(cTipoOrcamento));
             return Listar("select p.numped, p.dtpedido, p.dtvalidade, p.dtprevent, p.filial, p.codclie, p.razaocli, p.sitven, p.valped, p.codvend, p.referencia, " +
                           "v.nome as vendedo, c.tipoorcamento as \"TipoOrcamento\", c.expedicaoexpressa::int as entregaexpressa " +
                           "from pediclicad p join pediclicomplemento c on c.numped = p.numped left join vendedocad v on v.codvend = p.codvend",
-                string.Join(" and ", condicoes), "q.dtpedido desc, q.numped desc", valores.ToArray());
+                condicoes.Texto, "q.dtpedido desc, q.numped desc", condicoes.Valores);
         }
     }
 }

@@ -18,21 +18,16 @@ namespace fenix
         /// </summary>
         public string Consultar()
         {
-            var condicoes = new List<string> { "q.sitven not in ('2', '3')", "q.cdtpedido >= @p0", "q.cdtpedido < @p1" };
-            var valores = new List<object> { dFiltroDataInicial.Date, dFiltroDataFinal.Date.AddDays(1) };
-            void Filtro(bool dado, string condicao, object valor)
-            {
-                if (!dado) return;
-                condicoes.Add(string.Format(condicao, "@p" + valores.Count));
-                valores.Add(valor);
-            }
-            Filtro(!string.IsNullOrEmpty(cFiltroFilial), "q.filial = {0}", cFiltroFilial);
-            Filtro(nFIltroIdCliente > 0, "q.codclie = {0}", nFIltroIdCliente);
-            Filtro(lRevenda, "q.mercadoriarevenda = {0}", 1);
+            var condicoes = new Condicoes()
+                .E(true, "q.sitven not in ('2', '3') and q.cdtpedido >= {0}", dFiltroDataInicial.Date)
+                .E(true, "q.cdtpedido < {0}", dFiltroDataFinal.Date.AddDays(1))
+                .E(!string.IsNullOrEmpty(cFiltroFilial), "q.filial = {0}", cFiltroFilial)
+                .E(nFIltroIdCliente > 0, "q.codclie = {0}", nFIltroIdCliente)
+                .E(lRevenda, "q.mercadoriarevenda = {0}", 1);
             return Listar("select p.numped as cnumped, p.dtpedido as cdtpedido, p.filial, p.codvend as ccodvend, v.nome as cnome, p.valped as cvalped, " +
                           "p.sitven, p.codclie, c.mercadoriarevenda " +
                           "from pediclicad p join pediclicomplemento c on c.numped = p.numped left join vendedocad v on v.codvend = p.codvend",
-                string.Join(" and ", condicoes), "q.cdtpedido desc, q.cnumped desc", valores.ToArray());
+                condicoes.Texto, "q.cdtpedido desc, q.cnumped desc", condicoes.Valores);
         }
     }
 }

@@ -134,18 +134,12 @@ namespace fenix
         /// <summary>One page of the users that meet the filters, in JSON; empty when none.</summary>
         public string Consultar()
         {
-            var condicoes = new List<string>();
-            var valores = new List<object>();
-            void Filtro(string condicao, object valor)
-            {
-                condicoes.Add(string.Format(condicao, "@p" + valores.Count));
-                valores.Add(valor);
-            }
-            if (!string.IsNullOrEmpty(cFiltroUsuario)) Filtro("q.\"Nome\" ilike {0} || '%'", cFiltroUsuario);
-            if (nFiltroOIDGrupo > 0) Filtro("q.oid in (select rgrupo from grupousuario where rusuario = {0})", nFiltroOIDGrupo);
-            if (nFiltroOIDUsuario > 0) Filtro("q.\"OidGrupoPrincipal\" = {0}", nFiltroOIDUsuario);
+            var condicoes = new Condicoes()
+                .E(!string.IsNullOrEmpty(cFiltroUsuario), "q.\"Nome\" ilike {0} || '%'", cFiltroUsuario)
+                .E(nFiltroOIDGrupo > 0, "q.oid in (select rgrupo from grupousuario where rusuario = {0})", nFiltroOIDGrupo)
+                .E(nFiltroOIDUsuario > 0, "q.\"OidGrupoPrincipal\" = {0}", nFiltroOIDUsuario);
             return Listar("select u.oid, i.nome as \"Nome\", i.rescopo as \"OidGrupoPrincipal\" from usuario u join item i on i.oid = u.oid " +
-                          "where u.oid > 7 and i.excluido = 0", string.Join(" and ", condicoes), "q.\"Nome\", q.oid", valores.ToArray());
+                          "where u.oid > 7 and i.excluido = 0", condicoes.Texto, "q.\"Nome\", q.oid", condicoes.Valores);
         }
     }
 }
