@@ -81,6 +81,9 @@ ALTER TABLE tabrotecad ADD COLUMN IF NOT EXISTS filialtransbordo varchar;
 ALTER TABLE complementonfsaida ADD COLUMN IF NOT EXISTS dhemissao timestamp;
 ALTER TABLE dadosnotanfe ADD COLUMN IF NOT EXISTS demi timestamp;
 ALTER TABLE tabtranfat ADD COLUMN IF NOT EXISTS enviacodigorastreio int;
+-- NotaFiscalSaidaRepository.ObterNotasRoteirizadasAutorizadasPelaSefaz: an invoice of a 9xx kind under a special regime
+-- (ISNULL(C.RegimeEspecial,0) = 0 lists the others).
+ALTER TABLE complementonfsaida ADD COLUMN IF NOT EXISTS regimeespecial int;
 -- Mapped columns that the given SQL reads or fills as another type: EstoqueProdutoFilialRepository.VerificaProdutoControlaLote
 -- reads MIN(CONTROLEVALIDADE) as a decimal; ListarProdutosQuery.GravarHistorico keeps a search's filters (JSON) in FILTRO.
 ALTER TABLE itemfilest ALTER COLUMN controlevalidade TYPE numeric;

@@ -22,5 +22,26 @@ namespace GalraRo.Tests.HostServicos
                 string.Join(",", s.ListarNotasFiscaisPedido(5501).OrderBy(n => n.Codigo).Select(n => n.Codigo + " " + n.Numero + "-" + n.Serie + " " + n.ValorTotal.ToString(System.Globalization.CultureInfo.InvariantCulture)))));
             Assert.Equal("ServiceLayerException: Nota Fiscal não encontrada.", HostFixture.Chamar<INotaFiscalSaidaService>(s => s.AtualizarEstoqueDeposito(5599).ToString()));
         }
+
+        [Fact]
+        public void ListsARoutedAuthorisedNoteOfAKind9WithoutSpecialRegime()
+        {
+            // Two authorised, routed notes of kind 901 on order 35001, one item each; only 35002 is under a special regime.
+            foreach (var (nota, regime) in new[] { (35001, 0), (35002, 1) })
+            {
+                _banco.Inserir("nfsaidacad", "numord, numnota, serie, modelonf, numped, atualiz, flagemit, tpo, dtemis, dtcancel", nota, "0" + nota, "1", "55", 35001, true, 1, "901", new DateTime(2026, 3, 2), DBNull.Value);
+                _banco.Inserir("complementonfsaida", "numord, situacaonfe, regimeespecial", nota, "100", regime);
+                _banco.Inserir("itnfsaicad", "numord, item, id, itempedido, codpro, quant", nota, "001", nota, nota, "P" + nota, 2m);
+                _banco.Inserir("itemfaturado", "id, pedido, item, roteirizador, cargaroteirizador, numerolista", nota, 35001, nota, 1, 7, 3500);
+                _banco.Inserir("itemclicomplemento", "ritem, numped, remessa", nota, 35001, 12);
+            }
+
+            Assert.Equal("1: 035001-1 55 order 35001 load 3500 shipment 12 100 P35001x2.00000", HostFixture.Chamar<INotaFiscalSaidaService>(s =>
+            {
+                var pagina = s.ObterNotasRoteirizadasAutorizadasPelaSefaz(new GalraRo.Fiscal.Contratos.NotaFiscal.Saida.FiltrosNotaFiscalSaidaIntegracaoRoteirizacaoContract { NumeroPagina = 1, TamanhoPagina = 10, NumeroPedido = 35001 });
+                return pagina.RowsCount + ": " + string.Join(",", pagina.Entities.Select(n => $"{n.NumeroNotaFiscal}-{n.SerieNotaFiscal} {n.ModeloNotaFiscal} order {n.NumeroPedido} load {n.NumeroCarga} shipment {n.Remessa} {n.SituacaoNFe} " +
+                    string.Join(",", n.Itens.Select(i => i.CodigoProduto + "x" + i.Quantidade.ToString(System.Globalization.CultureInfo.InvariantCulture)))));
+            }));
+        }
     }
 }
