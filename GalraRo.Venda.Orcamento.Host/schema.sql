@@ -88,6 +88,11 @@ ALTER TABLE complementonfsaida ADD COLUMN IF NOT EXISTS regimeespecial int;
 -- reads MIN(CONTROLEVALIDADE) as a decimal; ListarProdutosQuery.GravarHistorico keeps a search's filters (JSON) in FILTRO.
 ALTER TABLE itemfilest ALTER COLUMN controlevalidade TYPE numeric;
 ALTER TABLE web.historicopesquisa ALTER COLUMN filtro TYPE text;
+-- ProdutoRepository.ConsultarMovimentacoesEstoque reads an item's price (for an incoming item with its IPI less its
+-- discount, per unit) into MovimentacaoEstoqueContract.ValUnit, a decimal: numbers, as that SQL reads them, where SchemaExport
+-- makes double precision of the mappings' double.
+ALTER TABLE itnfsaicad ALTER COLUMN preco TYPE numeric;
+ALTER TABLE itnfentcad ALTER COLUMN preco TYPE numeric, ALTER COLUMN valoripi TYPE numeric, ALTER COLUMN valdesc TYPE numeric;
 
 -- Views of mapped tables.
 
