@@ -1,7 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using GalraRo.Domain.Orcamento.Contracts.Produto;
 using GalraRo.Produto.Contratos;
+using GalraRo.Produto.Repositorios;
 using GalraRo.Produto.Servicos;
+using GalraRo.Repositorios.Produto;
+using GalraRo.Spring.Data.NHibernate;
+using NHibernate;
 using Xunit;
 
 namespace GalraRo.Tests.HostServicos
@@ -124,5 +130,47 @@ namespace GalraRo.Tests.HostServicos
                 s.PesquisarCor(new PesquisarCorContract { CodigoProduto = "P3211", DescricaoCor = "azul", NumeroPagina = 1, TamanhoPagina = 10 }) is var c
                     ? c.Legenda + ": " + string.Join(", ", c.CoresProduto.Entities.Select(k => $"{k.Codigo} {k.CodigoExterno} {k.Nome}")) : null));
         }
+
+        // A product's stock movements in a period: its items of updated, uncancelled outgoing notes (issued in the period)
+        // and incoming notes (arrived in the period), with the customer or supplier, or for a transfer the acronyms of the
+        // note's branch and of the other branch (their commercial addresses, 1068); not the other product's items. The
+        // host runs ProdutoRepository; ProdutoRepositoryFenixWrapper (an internal class, whose query needs no Fenix
+        // component) gives the same rows.
+        [Fact]
+        public void ConsultarMovimentacoesEstoqueListsTheProductsOutgoingAndIncomingItemsInThePeriod()
+        {
+            _banco.Executar("insert into tpo_r (oid, nome, hierarquianumero) values (36501, 'Venda 36501', '36501'), (36502, 'Transferência 36502', '36502')");
+            _banco.Executar("insert into item (oid, nome, excluido) values (36503, 'Cliente 36503', 0), (36504, 'Fornecedor 36504', 0)");
+            foreach (var (oid, filial, sigla) in new[] { (36510, "F3651", "RO"), (36520, "F3652", "AC") })
+            {
+                _banco.Executar("insert into filialcad (oid, filial, nome) values (@p0, @p1, @p1)", oid, filial);
+                _banco.Executar("insert into provincia (oid, sigla) values (@p0, @p1)", oid + 1, sigla);
+                _banco.Executar("insert into cidade (oid, nome, rprovincia) values (@p0, 'Cidade', @p1)", oid + 2, oid + 1);
+                _banco.Executar("insert into endereco (oid, ritem, rcidade) values (@p0, @p1, @p2)", oid + 3, oid, oid + 2);
+                _banco.Executar("insert into classificacao (oid, ritem, rcategoria) values (@p0, @p1, 1068)", oid + 4, oid + 3);
+            }
+            _banco.Inserir("nfsaidacad", "numord, numnota, filial, filtransf, codclie, tpo, atualiz, est, dtemis, dtcancel", 36530, "036530", "F3651", "", 36503, "36501", true, "1", new DateTime(2026, 3, 10), DBNull.Value);
+            _banco.Inserir("itnfsaicad", "numord, item, id, codpro, quant, preco", 36530, "1", 36531, "36500", 3m, 20d);
+            _banco.Inserir("itnfsaicad", "numord, item, id, codpro, quant, preco", 36530, "2", 36532, "36599", 7m, 5d);
+            _banco.Inserir("nfentracad", "numord, numnota, filial, filtransf, codfor, tpo, atualiz, est, dtcheg, dtcancel", 36540, "036540", "F3651", "F3652", 36504, "36502", 1m, "3", new DateTime(2026, 3, 12), DBNull.Value);
+            _banco.Inserir("itnfentcad", "numord, item, id, codpro, quant, preco, valoripi", 36540, "1", 36541, "36500", 4m, 12.5d, 2d);
+            _banco.Inserir("itnfentcad", "numord, item, id, codpro, quant, preco, valoripi", 36540, "2", 36542, "36599", 1m, 9d, 0d);
+            const string esperado = "036530 2026-03-10 F3651/ Cliente 36503 3 20 Venda 36501 36501 ; " +
+                                    "036540 2026-03-12 F3651/F3652 Filial Origem: RO - Filial Destino: AC 4 13 Transferência 36502 36502";
+
+            Assert.Equal(esperado, HostFixture.Chamar<IProdutoService>(s => Movimentacoes(s.ConsultarMovimentacoesEstoque(FiltroMovimentacoes()))));
+            var wrapper = (RepositoryBase<GalraRo.Entidades.Produto.Produto>)Activator.CreateInstance(
+                typeof(ProdutoRepository).Assembly.GetType("GalraRo.Produto.Repositorios.ProdutoRepositoryFenixWrapper"), true);
+            wrapper.SessionFactory = (ISessionFactory)_banco.SessionFactoryObject.GetObject();
+            Assert.Equal(esperado, Movimentacoes(((IProdutoRepository)wrapper).ConsultarMovimentacoesEstoque(FiltroMovimentacoes())));
+        }
+
+        private static FiltroMovimentacaoEstoqueContract FiltroMovimentacoes() => new FiltroMovimentacaoEstoqueContract
+        {
+            codigoProduto = "36500", filtroDataInicio = "2026/03/01 00:00:00", filtroDataFim = "2026/03/31 00:00:00"
+        };
+
+        private static string Movimentacoes(IEnumerable<MovimentacaoEstoqueContract> movimentacoes) => string.Join(" ; ", movimentacoes.OrderBy(m => m.NF)
+            .Select(m => FormattableString.Invariant($"{m.NF} {m.DataNF:yyyy-MM-dd} {m.Filial}/{m.FilTransf} {m.ClieFor} {m.Qtde:0.##} {m.ValUnit:0.##} {m.TPO} {m.CodTpo}")));
     }
 }

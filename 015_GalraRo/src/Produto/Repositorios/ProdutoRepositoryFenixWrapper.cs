@@ -448,8 +448,8 @@ namespace GalraRo.Produto.Repositorios
                 // The parsed number is written into the SQL text rather than bound, so "00123"
                 // becomes 123 and matches CODPRO as a number.
                 var itProduto = double.Parse(filtro.codigoProduto.Trim().ToString());
-                filtroProduto += string.Format(" AND ITS.CODPRO = {0}", itProduto);
-                filtroProdutoExp += string.Format(" AND ITE.CODPRO = {0}", itProduto);
+                filtroProduto += string.Format(" AND ITE.CODPRO = {0}", itProduto);
+                filtroProdutoExp += string.Format(" AND ITS.CODPRO = {0}", itProduto);
             }
 
             var filtroFilial = string.Empty;
