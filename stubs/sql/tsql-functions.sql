@@ -35,9 +35,11 @@ CREATE OR REPLACE FUNCTION "@@servername"() RETURNS text
 CREATE OR REPLACE FUNCTION isnull(integer, text) RETURNS integer
     LANGUAGE sql IMMUTABLE AS $$ SELECT coalesce($1, CASE WHEN trim($2) = '' THEN 0 ELSE $2::integer END) $$;
 
--- SQL Server's datetime minus a number of days (GETDATE() - 2).
+-- SQL Server's datetime minus a number of days (GETDATE() - 2), and plus (:dataFinal + 1, the next day's midnight).
 CREATE OR REPLACE FUNCTION tsql_datetime_minus_days(timestamp, integer) RETURNS timestamp
     LANGUAGE sql IMMUTABLE AS $$ SELECT $1 - $2 * interval '1 day' $$;
+CREATE OR REPLACE FUNCTION tsql_datetime_plus_days(timestamp, integer) RETURNS timestamp
+    LANGUAGE sql IMMUTABLE AS $$ SELECT $1 + $2 * interval '1 day' $$;
 
 -- A bit compared with a number (ATUALIZ = 1): true is 1, false is 0.
 CREATE OR REPLACE FUNCTION tsql_bit_eq(boolean, integer) RETURNS boolean
@@ -91,6 +93,10 @@ BEGIN
     END;
     BEGIN
         CREATE OPERATOR - (LEFTARG = timestamp, RIGHTARG = integer, FUNCTION = tsql_datetime_minus_days);
+    EXCEPTION WHEN duplicate_function THEN NULL;
+    END;
+    BEGIN
+        CREATE OPERATOR + (LEFTARG = timestamp, RIGHTARG = integer, FUNCTION = tsql_datetime_plus_days);
     EXCEPTION WHEN duplicate_function THEN NULL;
     END;
     BEGIN

@@ -18,7 +18,7 @@ namespace TSqlDriver
     /// split into tokens (string literals, quoted names, comments and parameters are kept whole) and parentheses into
     /// groups, so a form is found wherever it stands and nothing inside a literal is touched. What T-SQL has and
     /// PostgreSQL lacks as functions, operators, casts and views (ISNULL, ISNUMERIC, GETDATE, <c>+</c> on strings,
-    /// text or bit compared with a number, datetime minus days, SYS.SEQUENCES, ...) is in the stand-in's script
+    /// text or bit compared with a number, datetime minus or plus days, SYS.SEQUENCES, ...) is in the stand-in's script
     /// (stubs/sql/tsql-functions.sql), not rewritten.
     /// </summary>
     public static class TSqlRewriter

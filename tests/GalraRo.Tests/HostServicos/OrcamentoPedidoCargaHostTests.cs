@@ -209,5 +209,24 @@ namespace GalraRo.Tests.HostServicos
                 new ConferirItemContract { NumeroReferenciaDocumentoSaida = int.Parse(i.Split(':')[0]), QuantidadeSeparadaProduto = double.Parse(i.Split(':')[1]), DesdobrarQuantidadeRestante = false }).ToString()))));
             Assert.DoesNotContain($"{carga}:", Aguardando());
         }
+
+        // ObterCargasAguardandoConferencia up to a final assembly date ("Cg.Reservado < :dataFinalMontagemCarga + 1", a
+        // datetime plus a day): the load reserved in the final day's afternoon is listed, the one reserved at the next
+        // day's midnight is not.
+        [Fact]
+        public void ObterCargasAguardandoConferenciaKeepsTheWholeFinalAssemblyDay()
+        {
+            foreach (var (numero, reservado) in new[] { (36101, new DateTime(2036, 3, 6, 15, 0, 0)), (36102, new DateTime(2036, 3, 7)) })
+            {
+                _banco.Inserir("pediclicad", "numped, sitven, sitconf, sitmanut", numero, "1", 1, "");
+                _banco.Inserir("itemclicad", "item, numped, quant", numero, numero, 1d);
+                _banco.Inserir("itemclicomplemento", "ritem, sitconf, simplesremessa", numero, "1", 0);
+                _banco.Inserir("itemfaturado", "id, pedido, item, numerolista, sitmanut, reservado, faturado, cancelado",
+                    numero, numero, numero, numero, "", reservado, DBNull.Value, DBNull.Value);
+            }
+
+            Assert.Equal("36101", HostFixture.Chamar<IOrcamentoService>(s => string.Join(";", s.ObterCargasAguardandoConferencia(
+                1, 50, null, null, null, new DateTime(2036, 3, 6), new DateTime(2036, 3, 6)).Entities.Select(c => c.NumeroCarga))));
+        }
     }
 }
