@@ -47,10 +47,11 @@ CREATE OR REPLACE FUNCTION tsql_bit_eq(boolean, integer) RETURNS boolean
 CREATE OR REPLACE FUNCTION tsql_bit_ne(boolean, integer) RETURNS boolean
     LANGUAGE sql IMMUTABLE AS $$ SELECT $1 <> ($2 <> 0) $$;
 
--- Text compared with a number (RTIPO = 1075, CHAVEPRIMARIA = NUMORD): SQL Server compares the text's number;
--- a text that is no number matches nothing.
+-- Text compared with a number (RTIPO = 1075, CHAVEPRIMARIA = NUMORD): SQL Server compares the text's number, a blank
+-- text as 0 (COALESCE(NF.SITLOTE, 0) = 0 with SITLOTE ''); a text that is no number matches nothing.
 CREATE OR REPLACE FUNCTION tsql_text_eq(text, numeric) RETURNS boolean
-    LANGUAGE sql IMMUTABLE AS $$ SELECT CASE WHEN isnumeric($1) = 1 THEN trim($1)::numeric = $2 END $$;
+    LANGUAGE sql IMMUTABLE AS $$
+    SELECT CASE WHEN trim($1) = '' THEN $2 = 0 WHEN isnumeric($1) = 1 THEN trim($1)::numeric = $2 END $$;
 CREATE OR REPLACE FUNCTION tsql_text_ne(text, numeric) RETURNS boolean
     LANGUAGE sql IMMUTABLE AS $$ SELECT NOT tsql_text_eq($1, $2) $$;
 CREATE OR REPLACE FUNCTION tsql_eq_text(numeric, text) RETURNS boolean

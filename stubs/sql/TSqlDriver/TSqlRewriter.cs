@@ -14,7 +14,7 @@ namespace TSqlDriver
     /// <c>CONVERT(type, x[, style])</c>, SQL Server type names in <c>CAST</c>, <c>DATEADD(part, n, date)</c>, quoted
     /// column aliases (<c>AS 'RowNumber'</c>), <c>NEXT VALUE FOR</c>, <c>OPTION (...)</c> query hints,
     /// <c>DELETE table</c> without FROM, <c>COUNT</c> as an int, a number written against the next word, a batch's statements without ';', <c>ORDER BY a.X</c> after a UNION,
-    /// <c>UPDATE ... SET bit = 1</c>, the schema <c>dbo.</c>, <c>@@SERVERNAME</c> and the alias <c>DO</c>. The text is
+    /// <c>UPDATE ... SET bit = 1</c>, a number alone in <c>COALESCE</c>, the schema <c>dbo.</c>, <c>@@SERVERNAME</c> and the alias <c>DO</c>. The text is
     /// split into tokens (string literals, quoted names, comments and parameters are kept whole) and parentheses into
     /// groups, so a form is found wherever it stands and nothing inside a literal is touched. What T-SQL has and
     /// PostgreSQL lacks as functions, operators, casts and views (ISNULL, ISNUMERIC, GETDATE, <c>+</c> on strings,
@@ -251,7 +251,7 @@ namespace TSqlDriver
                 else if (token.Text.StartsWith("@@", StringComparison.Ordinal))
                     // A global such as @@SERVERNAME: the stand-in's function of that name.
                     tokens[i] = new Token(Kind.Raw, "\"" + token.Text.ToLowerInvariant() + "\"()");
-                else if (At(tokens, next)?.Kind == Kind.Group && (token.Is("CONVERT") || token.Is("CAST") || token.Is("DATEADD") || token.Is("OPTION")))
+                else if (At(tokens, next)?.Kind == Kind.Group && (token.Is("CONVERT") || token.Is("CAST") || token.Is("DATEADD") || token.Is("OPTION") || token.Is("COALESCE")))
                     RewriteFunction(tokens, i, next);
                 else if (token.Is("COUNT") && At(tokens, next)?.Kind == Kind.Group && At(tokens, i - 1)?.IsSymbol(".") != true)
                     RewriteCount(tokens, i, next);
@@ -379,6 +379,17 @@ namespace TSqlDriver
             {
                 // DATEADD(part, n, date): the date plus n intervals of the part.
                 Replace(tokens, name, group, $"({Render(arguments[2])} + ({Render(arguments[1])}) * interval '1 {unit}')");
+            }
+            else if (function.Is("COALESCE"))
+            {
+                // COALESCE(NF.SITLOTE, 1) over a text column: SQL Server converts the text to the number (int has the
+                // higher precedence), PostgreSQL refuses to mix them. A whole number alone as an argument goes as a
+                // literal of the other arguments' type: text stays text and meets the text = number operator of
+                // tsql-functions.sql, a number column stays a number.
+                var items = tokens[group].Items;
+                foreach (var argument in arguments.Select(a => a.Where(t => t.Significant).ToList()))
+                    if (argument.Count == 1 && argument[0].Kind == Kind.Number && argument[0].Text.All(char.IsDigit))
+                        items[items.IndexOf(argument[0])] = new Token(Kind.Text, "'" + argument[0].Text + "'");
             }
         }
 

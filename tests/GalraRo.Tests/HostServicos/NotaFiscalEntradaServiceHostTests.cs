@@ -1,6 +1,9 @@
 using System;
 using System.Linq;
+using GalraRo.Fiscal.Repositorios;
 using GalraRo.Fiscal.Servicos;
+using GalraRo.Integracao.Contratos;
+using NHibernate;
 using Xunit;
 
 namespace GalraRo.Tests.HostServicos
@@ -38,6 +41,33 @@ namespace GalraRo.Tests.HostServicos
                     $"{n.Codigo} {n.DescricaoFilial} {n.Numero}-{n.Serie} {n.DescricaoTpo} {n.ValorTotal} {n.NomeCliente} {n.CpfCnpj} {n.ChaveNFe} {n.SituacaoNFeDescricao} {n.TipoNFDescricao} {n.NotaFiscalSaidaDescricao}")))));
             Assert.Equal("001 P864 Tinta 864 2 75.25 000777-1", HostFixture.Chamar<INotaFiscalEntradaService>(s => string.Join(",", s.ListarItens(86403).Select(i => FormattableString.Invariant(
                 $"{i.Codigo} {i.CodigoProduto} {i.DescricaoProduto} {i.Quantidade} {i.Preco} {i.NotaDevolvida?.Numero?.Trim()}-{i.NotaDevolvida?.Serie}")))));
+        }
+
+        // ListarNotaComIntegracao (no operation of the service's contract, so its repository runs here on the host's session
+        // factory) for D1 (38604) with the notes awaiting their lot, "(COALESCE(NF.SITLOTE, 1) = 1 OR COALESCE(NF.SITLOTE, 0)
+        // = 0)" over the text SITLOTE, which SQL Server reads as a number (a blank as 0): the notes without conference ('')
+        // and awaiting the lot ('1') are listed, the one in conference ('2') is not. VALCONTAB stays null: it is a double
+        // here (the entity's map), which AliasToBean cannot put in the contract's decimal? ValorTotal.
+        [Fact]
+        public void TheD1IntegrationListsTheNotesWithoutConferenceOrAwaitingTheLot()
+        {
+            _banco.Inserir("filialcad", "oid, filial, nome", 36200, "E362", "Filial 362");
+            _banco.Inserir("dadoadicional", "oid, rtipo", 36201, 38588);
+            _banco.Inserir("aditivo", "oid, ritem, rdefinicao", 36202, 36200, 36201);
+            foreach (var (numord, sitlote) in new[] { (36203, ""), (36204, "1"), (36205, "2") })
+            {
+                _banco.Inserir("nfentracad", "numord, filial, tpo, dtcheg, sitlote, valcontab", numord, "E362", "1.362", new DateTime(2036, 3, 6), sitlote, DBNull.Value);
+                _banco.Inserir("logoperacaoentradasaida", "numoperacao, numord, datahora, sitnota", numord, numord, new DateTime(2036, 3, 6), "1");
+            }
+
+            var notas = new NotaFiscalEntradaRepository { SessionFactory = (ISessionFactory)_banco.SessionFactoryObject.GetObject() }.ListarNotaComIntegracao(
+                new FiltroNotaFiscalEntradaIntegracaoContract
+                {
+                    OidIntegracao = 38604, ConsiderarNFAgLancamentoLote = true, DataInicial = new DateTime(2036, 3, 6), DataFinal = new DateTime(2036, 3, 6),
+                    NumeroPagina = 1, TamanhoPagina = 50
+                });
+
+            Assert.Equal("36203,36204", string.Join(",", notas.Entities.Select(n => n.Codigo).OrderBy(c => c)));
         }
     }
 }
