@@ -93,6 +93,13 @@ ALTER TABLE web.historicopesquisa ALTER COLUMN filtro TYPE text;
 -- makes double precision of the mappings' double.
 ALTER TABLE itnfsaicad ALTER COLUMN preco TYPE numeric;
 ALTER TABLE itnfentcad ALTER COLUMN preco TYPE numeric, ALTER COLUMN valoripi TYPE numeric, ALTER COLUMN valdesc TYPE numeric;
+-- PedidoRepository.ObterCargasAguardandoRoteirizacao reads an item's invoicing type and its products' quantity, price,
+-- volume and gross weight into decimals (CargasAguardandoRoteirizacaoContract.FaturamentoDireto,
+-- ProdutoPedidoCargaIntegracaoContract); NotaFiscalEntradaRepository.ListarNotaComIntegracao a note's value into
+-- NotaFiscalEntradaIntegracaoContract.ValorTotal, a decimal: numbers.
+ALTER TABLE itemclicad ALTER COLUMN faturamentodireto TYPE numeric, ALTER COLUMN quant TYPE numeric, ALTER COLUMN preco TYPE numeric;
+ALTER TABLE complementoproduto ALTER COLUMN volume TYPE numeric, ALTER COLUMN pesobruto TYPE numeric;
+ALTER TABLE nfentracad ALTER COLUMN valcontab TYPE numeric;
 
 -- Views of mapped tables.
 

@@ -46,8 +46,7 @@ namespace GalraRo.Tests.HostServicos
         // ListarNotaComIntegracao (no operation of the service's contract, so its repository runs here on the host's session
         // factory) for D1 (38604) with the notes awaiting their lot, "(COALESCE(NF.SITLOTE, 1) = 1 OR COALESCE(NF.SITLOTE, 0)
         // = 0)" over the text SITLOTE, which SQL Server reads as a number (a blank as 0): the notes without conference ('')
-        // and awaiting the lot ('1') are listed, the one in conference ('2') is not. VALCONTAB stays null: it is a double
-        // here (the entity's map), which AliasToBean cannot put in the contract's decimal? ValorTotal.
+        // and awaiting the lot ('1') are listed, with their value, the one in conference ('2') is not.
         [Fact]
         public void TheD1IntegrationListsTheNotesWithoutConferenceOrAwaitingTheLot()
         {
@@ -56,7 +55,7 @@ namespace GalraRo.Tests.HostServicos
             _banco.Inserir("aditivo", "oid, ritem, rdefinicao", 36202, 36200, 36201);
             foreach (var (numord, sitlote) in new[] { (36203, ""), (36204, "1"), (36205, "2") })
             {
-                _banco.Inserir("nfentracad", "numord, filial, tpo, dtcheg, sitlote, valcontab", numord, "E362", "1.362", new DateTime(2036, 3, 6), sitlote, DBNull.Value);
+                _banco.Inserir("nfentracad", "numord, filial, tpo, dtcheg, sitlote, valcontab", numord, "E362", "1.362", new DateTime(2036, 3, 6), sitlote, numord / 100m);
                 _banco.Inserir("logoperacaoentradasaida", "numoperacao, numord, datahora, sitnota", numord, numord, new DateTime(2036, 3, 6), "1");
             }
 
@@ -67,7 +66,7 @@ namespace GalraRo.Tests.HostServicos
                     NumeroPagina = 1, TamanhoPagina = 50
                 });
 
-            Assert.Equal("36203,36204", string.Join(",", notas.Entities.Select(n => n.Codigo).OrderBy(c => c)));
+            Assert.Equal("36203 362.03,36204 362.04", string.Join(",", notas.Entities.OrderBy(n => n.Codigo).Select(n => FormattableString.Invariant($"{n.Codigo} {n.ValorTotal}"))));
         }
     }
 }

@@ -228,5 +228,29 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("36101", HostFixture.Chamar<IOrcamentoService>(s => string.Join(";", s.ObterCargasAguardandoConferencia(
                 1, 50, null, null, null, new DateTime(2036, 3, 6), new DateTime(2036, 3, 6)).Entities.Select(c => c.NumeroCarga))));
         }
+
+        // ObterCargasAguardandoRoteirizacao up to a final date ("IFAT.Reservado < :dataFinal + 1"): the routed load reserved
+        // in the final day's afternoon is listed with its order, branch, invoicing and product; the one reserved at the next
+        // day's midnight is not.
+        [Fact]
+        public void ObterCargasAguardandoRoteirizacaoKeepsTheWholeFinalDay()
+        {
+            _banco.Inserir("filialcad", "oid, filial, nome", 36110, "F361", "Filial 361");
+            _banco.Inserir("produtocad", "codpro, descr", "P361", "Produto 361");
+            _banco.Inserir("complementoproduto", "codpro, volume, pesobruto", "P361", 0.5m, 3.25m);
+            foreach (var (numero, reservado) in new[] { (36111, new DateTime(2036, 3, 6, 15, 0, 0)), (36112, new DateTime(2036, 3, 7)) })
+            {
+                _banco.Inserir("pediclicad", "numped, tpo, filial, sitmanut", numero, "101", "F361", "");
+                _banco.Inserir("itemclicad", "item, numped, codpro, quant, preco, faturamentodireto", numero, numero, "P361", 2m, 10.5m, 0);
+                _banco.Inserir("itemclicomplemento", "ritem, simplesremessa", numero, 0);
+                _banco.Inserir("itemfaturado", "id, pedido, item, numerolista, roteirizador, sitmanut, reservado, faturado, cancelado",
+                    numero, numero, numero, numero, 1, "", reservado, DBNull.Value, DBNull.Value);
+            }
+
+            Assert.Equal("36111 36111 F361 Filial 361 0 F361: P361 Produto 361 2 x 10.5 0.5 3.25", HostFixture.Chamar<IOrcamentoService>(s => string.Join(";",
+                s.ObterCargasAguardandoRoteirizacao(1, 50, null, new DateTime(2036, 3, 6), new DateTime(2036, 3, 6)).Entities.Select(c => FormattableString.Invariant(
+                    $"{c.CargaERP} {c.NumeroPedido} {c.CodigoFilialPedido} {c.NomeFilialPedido} {c.FaturamentoDireto} {c.CodigoFilialEmissaoNF}: ") +
+                    string.Join(",", c.ListaProdutos.Select(p => FormattableString.Invariant($"{p.CodigoProduto} {p.DescricaoProduto} {p.Quantidade} x {p.PrecoUnitario} {p.Volume} {p.PesoBruto}")))))));
+        }
     }
 }
