@@ -100,6 +100,11 @@ ALTER TABLE itnfentcad ALTER COLUMN preco TYPE numeric, ALTER COLUMN valoripi TY
 ALTER TABLE itemclicad ALTER COLUMN faturamentodireto TYPE numeric, ALTER COLUMN quant TYPE numeric, ALTER COLUMN preco TYPE numeric;
 ALTER TABLE complementoproduto ALTER COLUMN volume TYPE numeric, ALTER COLUMN pesobruto TYPE numeric;
 ALTER TABLE nfentracad ALTER COLUMN valcontab TYPE numeric;
+-- ItemNotaFiscalSaidaRepository.UltimasComprasProduto reads the branch's stock less its reservations
+-- (UltimaCompraContract.QuantidadeEstoque) and RelacionaNotaCreditoOrcamentoRepository the order's largest discount
+-- (UniqueResult<decimal>) as decimals: numbers.
+ALTER TABLE itemfilest ALTER COLUMN qtdereserv TYPE numeric;
+ALTER TABLE relacionanotacreditoorcamento ALTER COLUMN descmaximo TYPE numeric;
 
 -- Views of mapped tables.
 

@@ -45,5 +45,19 @@ namespace GalraRo.Tests.HostServicos
             }));
             Assert.Equal("3", _banco.Executar("select sitven from pediclicad where numped = @p0", numero));
         }
+
+        // The largest discount recorded against an order's credit notes (RelacionaNotaCreditoOrcamentoRepository, which a
+        // credit note of a cancellation reads when VALIDAR_DESCONTO_MAXIMO_FORMAPGTO_CREDITO_CLIENTE_ORCAMENTO is S), on the
+        // host's session factory: the order's largest, as a decimal; 0 for an order without credit.
+        [Fact]
+        public void ObterPercentualDescontoMaximoDoPedidoGivesTheLargestRecordedDiscount()
+        {
+            _banco.Inserir("lancheccxa", "idlanchec, numped, documen", 36400, 36400, 8023);
+            _banco.Inserir("relacionanotacreditoorcamento", "id, numped, descmaximo", 36401, 36400, 7.5m);
+            _banco.Inserir("relacionanotacreditoorcamento", "id, numped, descmaximo", 36402, 36400, 12.5m);
+            var repositorio = new GalraRo.Venda.Repositorios.RelacionaNotaCreditoOrcamentoRepository { SessionFactory = (NHibernate.ISessionFactory)_banco.SessionFactoryObject.GetObject() };
+
+            Assert.Equal((12.5m, 0m), (repositorio.ObterPercentualDescontoMaximoDoPedido(36400), repositorio.ObterPercentualDescontoMaximoDoPedido(36499)));
+        }
     }
 }

@@ -43,5 +43,22 @@ namespace GalraRo.Tests.HostServicos
                     string.Join(",", n.Itens.Select(i => i.CodigoProduto + "x" + i.Quantidade.ToString(System.Globalization.CultureInfo.InvariantCulture)))));
             }));
         }
+
+        // A customer's last purchase of each product (UltimasComprasProduto): the item of its newest updated, issued note,
+        // with the branch's stock less its reservations.
+        [Fact]
+        public void UltimasComprasProdutoGivesTheNewestNotesItemWithTheBranchsFreeStock()
+        {
+            foreach (var (nota, emissao, preco) in new[] { (36301, new DateTime(2026, 3, 1), 10m), (36302, new DateTime(2026, 3, 5), 12m) })
+            {
+                _banco.Inserir("nfsaidacad", "numord, codclie, atualiz, flagemit, dtcancel", nota, 36300, true, 1, DBNull.Value);
+                _banco.Inserir("itnfsaicad", "numord, item, id, codpro, numnota, serie, filial, dtemis, quant, preco", nota, "001", nota, "P363", "0" + nota, "1", "F363", emissao, 2m, preco);
+            }
+            _banco.Inserir("itemfilest", "id, codpro, filial, quant, qtdereserv", 36300, "P363", "F363", 10m, 2.5m);
+
+            Assert.Equal("P363 036302-1 2026-03-05 2 x 12 7.5", HostFixture.Chamar<INotaFiscalSaidaService>(s => string.Join(",", s.UltimasComprasProduto(
+                new GalraRo.Fiscal.Contratos.FiltrosUltimaCompraContract { CodigosProdutos = new[] { "P363" }, CodigoCliente = 36300, CodigoFilial = "F363" })
+                .Select(u => FormattableString.Invariant($"{u.CodigoProduto} {u.Numero}-{u.Serie} {u.DataEmissao:yyyy-MM-dd} {u.Quantidade:0.##} x {u.Preco:0.##} {u.QuantidadeEstoque:0.##}")))));
+        }
     }
 }
