@@ -38,6 +38,18 @@ namespace GalraRo.Tests.HostServicos
             }));
         }
 
+        // Salvar makes a product's stock row at a branch that has none, its quantities 0 and its ID the database's.
+        [Fact]
+        public void SalvarMakesTheStockRowsOfProductsAtABranchThatHadNone()
+        {
+            foreach (var codigo in new[] { "P38A", "P38B" })
+                _banco.Inserir("produtocad", "codpro, descr", codigo, "Tinta " + codigo);
+
+            Assert.Equal("True True", HostFixture.Chamar<IEstoqueService>(s => s.Salvar("P38A", "F38") + " " + s.Salvar("P38B", "F38")));
+            Assert.Equal("P38A 0 0, P38B 0 0; 2 ids", _banco.Executar("select string_agg(codpro || ' ' || quant || ' ' || qtdereserv, ', ' order by codpro) || '; ' || " +
+                                                                    "count(distinct id) || ' ids' from itemfilest where filial = 'F38'"));
+        }
+
         // A branch's stock is listed for integration when the branch holds a stock-group datum (TipoDadoAdicional.GrupoEstoque).
         [Fact]
         public void ConsultarProdutoFilialEstoqueIntegracaoListsTheStockOfTheBranch()
