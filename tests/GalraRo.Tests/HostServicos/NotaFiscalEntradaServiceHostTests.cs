@@ -43,6 +43,20 @@ namespace GalraRo.Tests.HostServicos
                 $"{i.Codigo} {i.CodigoProduto} {i.DescricaoProduto} {i.Quantidade} {i.Preco} {i.NotaDevolvida?.Numero?.Trim()}-{i.NotaDevolvida?.Serie}")))));
         }
 
+        // ListarCreditoDevolucao: the receivables of a return note that generates a credit, one of them a credit never printed
+        // (no RELACIONANOTACREDITOORCAMENTO row).
+        [Fact]
+        public void ListarCreditoDevolucaoListsACreditNeverPrinted()
+        {
+            _banco.Inserir("nfentracad", "numord, oiddocdeorigem, situacaodevolucao, dtcancel", 38830, 38831, "1", DBNull.Value);
+            _banco.Inserir("contaareceber", "oid, rdocdeorigem, vencimento, creditoacumulado", 38832, 38831, new DateTime(2026, 4, 1), 0d);
+            _banco.Inserir("item_r", "oid, nome", 38832, "Credito 38832");
+            _banco.Inserir("docdeorigem", "oid, valornamoeda1", 38832, 50d);
+
+            Assert.Equal("2026-04-01 50", HostFixture.Chamar<INotaFiscalEntradaService>(s => string.Join(",", s.ListarCreditoDevolucao(38830)
+                .Select(c => FormattableString.Invariant($"{c.DataVencimento:yyyy-MM-dd} {c.Valor}")))));
+        }
+
         // ListarNotaComIntegracao (no operation of the service's contract, so its repository runs here on the host's session
         // factory) for D1 (38604) with the notes awaiting their lot, "(COALESCE(NF.SITLOTE, 1) = 1 OR COALESCE(NF.SITLOTE, 0)
         // = 0)" over the text SITLOTE, which SQL Server reads as a number (a blank as 0): the notes without conference ('')

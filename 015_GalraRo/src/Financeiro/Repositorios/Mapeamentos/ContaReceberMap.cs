@@ -48,7 +48,7 @@ namespace GalraRo.Financeiro.Repositorios.Mapeamentos
             References(m => m.BorderoAReceber, "RBORDEROARECEBER").LazyLoad().ReadOnly().Fetch.Select();
             // A key that points to no row yields null instead of throwing.
             References(m => m.TipoVencimento, "RTIPODEVENCIMENTO").LazyLoad().ReadOnly().NotFound.Ignore().Cascade.None().Fetch.Select();
-            References(m => m.RelacionaNotaCreditoOrcamento, "OID").PropertyRef("OidNotaCredito").ForeignKey("none").LazyLoad().ReadOnly().Fetch.Select();
+            References(m => m.RelacionaNotaCreditoOrcamento, "OID").PropertyRef("OidNotaCredito").ForeignKey("none").LazyLoad().ReadOnly().NotFound.Ignore().Fetch.Select();
 
             Join("ITEM_R", j =>
             {

@@ -184,7 +184,7 @@ namespace GalraRo.Fiscal.Repositorios.NH.Mapeamentos.NotaFiscal.Saida
                 .ReadOnly()
                 .Fetch.Select();
 
-            References(m => m.FilialTransferencia, "FILTRANSF").PropertyRef(p => p.Codigo).ForeignKey("none").LazyLoad().Not.Insert().Not.Update().Fetch.Select();
+            References(m => m.FilialTransferencia, "FILTRANSF").PropertyRef(p => p.Codigo).ForeignKey("none").LazyLoad().NotFound.Ignore().Not.Insert().Not.Update().Fetch.Select();
 
             // Flags the invoice as awaiting conference when its latest stock log entry by DATAHORA
             // has SITNOTA '1'; with no log rows the result is 0.
