@@ -114,6 +114,42 @@ BEGIN
     END;
 END $$;
 
+-- A number written to a bit column (UPDATE ITNFSAICAD SET ATUAITEM = :atualizaEstoque with an int parameter): SQL
+-- Server converts it, 0 false and any other true. PostgreSQL's own cast from integer to boolean does the same but
+-- only when written out; the superuser lets it apply to an assignment too.
+DO $$
+BEGIN
+    IF (SELECT rolsuper FROM pg_roles WHERE rolname = current_user) THEN
+        UPDATE pg_cast SET castcontext = 'a'
+        WHERE castsource = 'integer'::regtype AND casttarget = 'boolean'::regtype AND castcontext = 'e';
+    END IF;
+END $$;
+
+-- Text compared as SQL Server's default collation compares it: case and trailing blanks ignored by = and <>, case and
+-- the matched text's trailing blanks by LIKE. The operators take the columns' varchar against varchar, a literal and
+-- text (a parameter, a string expression), pairs that PostgreSQL has no operator of its own for, so they are chosen.
+DO $$
+DECLARE tipos text[];
+BEGIN
+    FOREACH tipos SLICE 1 IN ARRAY ARRAY[['varchar', 'varchar'], ['varchar', 'text'], ['text', 'varchar']] LOOP
+        EXECUTE format('CREATE OR REPLACE FUNCTION tsql_ci_eq(%s, %s) RETURNS boolean LANGUAGE sql IMMUTABLE AS
+            $f$ SELECT upper(rtrim($1)) = upper(rtrim($2)) $f$', tipos[1], tipos[2]);
+        EXECUTE format('CREATE OR REPLACE FUNCTION tsql_ci_ne(%s, %s) RETURNS boolean LANGUAGE sql IMMUTABLE AS
+            $f$ SELECT upper(rtrim($1)) <> upper(rtrim($2)) $f$', tipos[1], tipos[2]);
+        EXECUTE format('CREATE OR REPLACE FUNCTION tsql_ci_like(%s, %s) RETURNS boolean LANGUAGE sql IMMUTABLE AS
+            $f$ SELECT rtrim($1) ILIKE $2 $f$', tipos[1], tipos[2]);
+        EXECUTE format('CREATE OR REPLACE FUNCTION tsql_ci_not_like(%s, %s) RETURNS boolean LANGUAGE sql IMMUTABLE AS
+            $f$ SELECT rtrim($1) NOT ILIKE $2 $f$', tipos[1], tipos[2]);
+        BEGIN
+            EXECUTE format('CREATE OPERATOR = (LEFTARG = %s, RIGHTARG = %s, FUNCTION = tsql_ci_eq, COMMUTATOR = =, NEGATOR = <>)', tipos[1], tipos[2]);
+            EXECUTE format('CREATE OPERATOR <> (LEFTARG = %s, RIGHTARG = %s, FUNCTION = tsql_ci_ne, COMMUTATOR = <>, NEGATOR = =)', tipos[1], tipos[2]);
+            EXECUTE format('CREATE OPERATOR ~~ (LEFTARG = %s, RIGHTARG = %s, FUNCTION = tsql_ci_like, NEGATOR = !~~)', tipos[1], tipos[2]);
+            EXECUTE format('CREATE OPERATOR !~~ (LEFTARG = %s, RIGHTARG = %s, FUNCTION = tsql_ci_not_like, NEGATOR = ~~)', tipos[1], tipos[2]);
+        EXCEPTION WHEN duplicate_function THEN NULL;
+        END;
+    END LOOP;
+END $$;
+
 -- SQL Server's catalog of sequences (SYS.SEQUENCES), with the names in capitals as the program writes them.
 CREATE SCHEMA IF NOT EXISTS sys;
 CREATE OR REPLACE VIEW sys.sequences AS

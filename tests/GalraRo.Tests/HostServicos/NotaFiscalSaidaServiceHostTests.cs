@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using GalraRo.Fiscal.Servicos;
+using GalraRo.Integracao.Contratos;
 using Xunit;
 
 namespace GalraRo.Tests.HostServicos
@@ -59,6 +60,50 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("P363 036302-1 2026-03-05 2 x 12 7.5", HostFixture.Chamar<INotaFiscalSaidaService>(s => string.Join(",", s.UltimasComprasProduto(
                 new GalraRo.Fiscal.Contratos.FiltrosUltimaCompraContract { CodigosProdutos = new[] { "P363" }, CodigoCliente = 36300, CodigoFilial = "F363" })
                 .Select(u => FormattableString.Invariant($"{u.CodigoProduto} {u.Numero}-{u.Serie} {u.DataEmissao:yyyy-MM-dd} {u.Quantidade:0.##} x {u.Preco:0.##} {u.QuantidadeEstoque:0.##}")))));
+        }
+
+        // AtualizarEstoqueDeposito: a note whose FILTRANSF names a depot (Q388, no branch of that code) adds its pending item
+        // to the depot's stock at the item's branch, in a new ITEMDEPEST row, and marks the item updated (ATUAITEM set from
+        // a number); called again it finds nothing pending, and a note whose FILTRANSF is a branch moves no depot stock.
+        [Fact]
+        public void AtualizarEstoqueDepositoAddsAPendingItemToTheDepotOnce()
+        {
+            _banco.Inserir("tipodepcad", "codtipo, atualres", "Q", "N");
+            _banco.Inserir("filialcad", "oid, filial, nome", 38801, "F388", "Filial 388");
+            _banco.Inserir("produtocad", "codpro, descr", "P388", "Tinta 388");
+            foreach (var (nota, destino) in new[] { (38810, "Q388"), (38811, "F388") })
+            {
+                _banco.Inserir("nfsaidacad", "numord, filial, filtransf, est, dtcancel", nota, "F388", destino, "1", DBNull.Value);
+                _banco.Inserir("itnfsaicad", "numord, item, id, codpro, filial, quant, faconv", nota, "001", nota, "P388", "F388", 4m, 1d);
+            }
+
+            Assert.Equal("True", HostFixture.Chamar<INotaFiscalSaidaService>(s => s.AtualizarEstoqueDeposito(38810).ToString()));
+            Assert.Equal("4 True", $"{_banco.Executar("select quant from itemdepest where codpro = 'P388' and filial = 'F388' and deposito = 'Q388'")} " +
+                                   $"{_banco.Executar("select atuaitem from itnfsaicad where numord = 38810")}");
+            Assert.Equal("ServiceLayerException: Nota Fiscal não possui mais itens pendentes de atualizar estoque.",
+                HostFixture.Chamar<INotaFiscalSaidaService>(s => s.AtualizarEstoqueDeposito(38810).ToString()));
+            Assert.Equal("ServiceLayerException: Nota Fiscal não movimenta estoque para um depósito.",
+                HostFixture.Chamar<INotaFiscalSaidaService>(s => s.AtualizarEstoqueDeposito(38811).ToString()));
+        }
+
+        // AtualizarEstoque of a confirmed note whose kind of operation takes stock off (integrations 16099 and 15884 'S'):
+        // the product has no stock row at the item's branch, so EstoqueProdutoFilialRepository.AtualizarEstoque inserts one
+        // (its ID and quantities the database's) and takes the note's quantity off it.
+        [Fact]
+        public void AtualizarEstoqueMakesTheStockRowOfAProductWithoutOneAtTheBranchAndTakesTheQuantityOff()
+        {
+            _banco.Inserir("filialcad", "oid, filial, nome", 38821, "F389", "Filial 389");
+            _banco.Inserir("produtocad", "codpro, descr", "P389", "Tinta 389");
+            _banco.Inserir("tpo_r", "oid, codigo, nome, hierarquiamascara, hierarquianumero", 38822, "5389", "Venda 389", "5.389", "5.389");
+            _banco.Inserir("descendenciatpo", "rsuper, rsub, nivel", 38822, 38822, 0);
+            foreach (var (oid, integracao) in new[] { (38823, 16099), (38824, 15884) })
+                _banco.Inserir("tpointerferencia", "oid, rtpo, rtpointegracao, valor", oid, 38822, integracao, "S");
+            _banco.Inserir("itemclicad", "item, numped, codpro, filial, reserva", 38825, 38826, "P389", "F389", "N");
+            _banco.Inserir("nfsaidacad", "numord, numnota, serie, filial, tpo, atualiz, est, dtcancel", 38827, "038827", "1", "F389", "5.389", true, "1", DBNull.Value);
+            _banco.Inserir("itnfsaicad", "numord, item, id, itempedido, codpro, filial, quant, faconv", 38827, "001", 38827, 38825, "P389", "F389", 3m, 1d);
+
+            Assert.Equal("True", HostFixture.Chamar<INotaFiscalSaidaService>(s => s.AtualizarEstoque(new BaixaSaldoContract { NumeroOrdem = 38827 }).ToString()));
+            Assert.Equal("-3 0 0", _banco.Executar("select quant || ' ' || qtdereserv || ' ' || qtdetransito from itemfilest where codpro = 'P389' and filial = 'F389'"));
         }
     }
 }
