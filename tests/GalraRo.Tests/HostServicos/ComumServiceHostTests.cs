@@ -23,6 +23,17 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("SP", HostFixture.Chamar<IComumService>(s => string.Join(",", s.ListarEstados().Select(e => e.Sigla))));
         }
 
+        // CidadeRepository lowercases the name it is given; the database compares it as SQL Server does, whatever the case.
+        [Fact]
+        public void ListarCidadesFindsACityByItsNameInAnotherCase()
+        {
+            _banco.Executar("insert into item (oid, nome) values (@p0, 'Pernambuco'), (@p1, 'Recife'), (@p2, 'Olinda')", 38840, 38841, 38842);
+            _banco.Executar("insert into provincia_r (oid, sigla) values (@p0, 'PE')", 38840);
+            _banco.Executar("insert into cidade_r (oid, nome, rprovincia) values (@p0, 'Recife', @p2), (@p1, 'Olinda', @p2)", 38841, 38842, 38840);
+
+            Assert.Equal("38841 Recife", HostFixture.Chamar<IComumService>(s => string.Join(",", s.ListarCidades(38840, "recife").Select(c => c.Codigo + " " + c.Nome))));
+        }
+
         [Fact]
         public void ObterCepPorEnderecoRefusesAnEmptyAddress()
         {

@@ -123,6 +123,26 @@ namespace GalraRo.Tests.HostServicos
             }));
         }
 
+        // ListarTiposOperacaoOrcamento: the kinds of operation under 2 that take entries, with RESTRINGE_TPO_ORCAMENTO those of
+        // the quotation's branch (UTILIZACAO), with VALIDAR_TPO_UTILIZADO_SISTEMA_VENDAS_NO_ORCAMENTO (which the repository
+        // asks for with a trailing blank) those whose nearest interference of integration 29420 is 'S' in any case.
+        [Fact]
+        public void ListarTiposOperacaoOrcamentoListsTheKindsOfTheBranchThatGoToTheSalesSystem()
+        {
+            var identificador = OrcamentoNoHost.Iniciar(_banco);
+            _banco.Parametro(38870, "RESTRINGE_TPO_ORCAMENTO", "S");
+            _banco.Parametro(38871, "VALIDAR_TPO_UTILIZADO_SISTEMA_VENDAS_NO_ORCAMENTO", "S");
+            _banco.Executar("insert into tpo_r (oid, codigo, nome, hierarquiamascara, hierarquianumero, aceitalancamento) values " +
+                            "(38860, '2886', 'Vendas 886', '2.886', '2.886', false), (38861, '28861', 'Venda 886', '2.886.1', '2.886.1', true), " +
+                            "(38862, '28862', 'Venda interna 886', '2.886.2', '2.886.2', true), (38863, '28863', 'Venda outra loja 886', '2.886.3', '2.886.3', true)");
+            _banco.Executar("insert into utilizacao (oid, ritem, rutilizado) values (38864, 38861, @p0), (38865, 38862, @p0)", OrcamentoNoHost.Filial);
+            _banco.Executar("insert into descendenciatpo (rsuper, rsub, nivel) values (38860, 38861, 1), (38860, 38862, 1), (38860, 38863, 1), (38861, 38861, 0), (38862, 38862, 0), (38863, 38863, 0)");
+            _banco.Executar("insert into tpointerferencia (oid, rtpo, rtpointegracao, valor) values (38866, 38860, 29420, 's'), (38867, 38862, 29420, 'N')");
+
+            Assert.Equal("38861 Venda 886", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+                string.Join(", ", s.ListarTiposOperacaoOrcamento(id).Select(t => t.Oid + " " + t.Nome))));
+        }
+
         [Fact]
         public void SalvarOrcamentoStoresTheQuotationUnderANumberAndConsultarOrcamentoOpensItAgain()
         {

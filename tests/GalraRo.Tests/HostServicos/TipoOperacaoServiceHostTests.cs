@@ -28,5 +28,16 @@ namespace GalraRo.Tests.HostServicos
                 return pagina.RowsCount + ": " + string.Join(", ", pagina.Entities.Select(t => t.Descricao));
             }));
         }
+
+        // ListarPorAtributo looks for the attribute in the mask, number and code, and in capitals in the name, which the
+        // database compares as SQL Server does, whatever the case.
+        [Fact]
+        public void ListarPorAtributoFindsTheNamesHoldingTheAttributeInAnyCase()
+        {
+            _banco.Executar("insert into tpo_r (oid, codigo, nome, hierarquiamascara, hierarquianumero, aceitalancamento) values " +
+                            "(@p0, '38850', 'Venda balcao', '3.885.0', '3.885.0', true), (@p1, '38851', 'Compra', '3.885.1', '3.885.1', true)", 38850, 38851);
+
+            Assert.Equal("Venda balcao", HostFixture.Chamar<ITipoOperacaoService>(s => string.Join(", ", s.ListarPorAtributo("venda").Where(t => t.Oid == 38850 || t.Oid == 38851).Select(t => t.Nome))));
+        }
     }
 }
