@@ -37,7 +37,7 @@ namespace GalraRo.Venda.Repositorios
 
             #region Transação com saída para o Sistema de Vendas
 
-            // The parameter name ends with a space, and the lookup must use that exact key.
+            // The parameter name ends with a space, which the database ignores when it compares the name.
             if (Parametro.Igual("VALIDAR_TPO_UTILIZADO_SISTEMA_VENDAS_NO_ORCAMENTO ", "S", false))
             {
                 TipoOperacaoOrcamento tipoOperacaoAliasSub = null;
