@@ -71,5 +71,33 @@ namespace GalraRo.Tests.HostServicos
                 s.ObterPorCpfCnpj("27.027.027/0001-27") is var f ? $"{f.Codigo}:{f.Nome}:{f.RazaoSocial}:{f.CpfCnpj}" : null));
             Assert.Equal("27.027.027/0001-27,27027", _banco.Executar("select string_agg(svalor, ',' order by rdefinicao desc) from aditivo where ritem = @p0", int.Parse(codigo)));
         }
+
+        // The suppliers for Antecipa (ADITIVO 39982 "S", as UTILIZA_INTEGRACAO_ANTECIPA is not "S", with a CNPJ and an open
+        // confirmed payable in no bordereau) with their addresses and phone/e-mail contacts, read in the service's
+        // transaction; supplier 39102, whose payable is not open, is left out.
+        [Fact]
+        public void ObterFornecedoresParaIntegracaoAntecipaGivesTheSupplierWithAnOpenPayableWithItsAddressAndContacts()
+        {
+            _banco.Inserir("filialcad", "oid, filial, nome, oidempresa", 39110, "F391", "Filial 391", 39111);
+            foreach (var (fornecedor, situacao) in new[] { (39101, 2347), (39102, 2348) })
+            {
+                _banco.Inserir("fornecedor_r", "oid, nome, identificador, razaosocial", fornecedor, "Fornecedor " + fornecedor, $"39.101.{fornecedor % 10}00/0001-00", "Fornecedor Ltda " + fornecedor);
+                _banco.Executar("insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p0 + 10, @p0, 39982, 'S', ''); " +
+                                "insert into item_r (oid, codigo) values (@p0 + 20, 'CP ' || @p0); insert into docdeorigem (oid, rsituacao, rfornecedor) values (@p0 + 20, @p1, @p0)", fornecedor, situacao);
+                _banco.Inserir("contaapagar", "oid, rdocdeorigem, situacaoprevisao, rgrupodebordero", fornecedor + 20, fornecedor + 20, 3, 0);
+            }
+            _banco.Executar("insert into item (oid, nome) values (39101, 'Fornecedor 39101'), (39106, 'Cidade 391'), (39107, 'Paraná 391'), (39104, 'Brasil 391'); insert into pessoa (oid) values (39101)");
+            _banco.Inserir("pais", "oid, sigla", 39104, "BR");
+            _banco.Inserir("provincia_r", "oid, sigla, rpais", 39107, "PR", 39104);
+            _banco.Inserir("cidade_r", "oid, nome, rprovincia", 39106, "Cidade 391", 39107);
+            _banco.Inserir("endereco", "oid, ritem, rua, numero, bairro, cep, rcidade", 39105, 39101, "Rua 391", "10", "Centro", "39100-000", 39106);
+            _banco.Inserir("comunicacao", "oid, ritem, rtipo, valor", 39108, 39101, 1071, "3910-1000");
+            _banco.Inserir("comunicacao", "oid, ritem, rtipo, valor", 39109, 39101, 1073, "compras@f391");
+
+            Assert.Equal("39101 39101100000100 Fornecedor Ltda 39101: Rua 391 10 Cidade 391 PR Brasil 391; Telefone 3910-1000, EmailComunicacao compras@f391",
+                HostFixture.Chamar<IFornecedorService>(s => string.Join(",", s.ObterFornecedoresParaIntegracaoAntecipa(39110, "", null, null, 0, 1, 100).Where(f => f.Oid / 100 == 391)
+                    .Select(f => $"{f.Id} {f.Document} {f.Name}: {string.Join(",", f.Addresses.Select(a => $"{a.Street} {a.Number} {a.City} {a.State} {a.Country}"))}; " +
+                                 string.Join(", ", f.Contacts.Select(c => $"{c.Type} {c.Value}"))))));
+        }
     }
 }

@@ -109,6 +109,7 @@ namespace GalraRo.Fornecedor.Servicos
         /// Suppliers for the Antecipa integration, with their addresses and phone/e-mail contacts; a
         /// supplier lacking either contact is logged for the branch's company.
         /// </summary>
+        [global::Spring.Transaction.Interceptor.Transaction(IsolationLevel.ReadUncommitted)]
         public IList<SupplierContract> ObterFornecedoresParaIntegracaoAntecipa(int oidFilial, string identificadorFornecedor, System.DateTime? dataInicial, System.DateTime? dataFinal, int oidFornecedor, int pagina, int tamanhoPagina)
         {
             var fornecedores = DomainBaseNoRules<Entidades.Fornecedor.Fornecedor, IFornecedorRepository>.Repository.ObterFornecedoresParaIntegracaoAntecipa(identificadorFornecedor, dataInicial, dataFinal, oidFornecedor, pagina, tamanhoPagina);
