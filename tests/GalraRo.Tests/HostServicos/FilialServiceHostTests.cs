@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Linq;
+using GalraRo.Empresa.Contratos;
 using GalraRo.Empresa.Servicos;
 using Xunit;
 
@@ -48,6 +51,21 @@ namespace GalraRo.Tests.HostServicos
                 var configuracao = s.ObterConfiguracao("F7403");
                 return configuracao.Cor + ":" + configuracao.LogoUrl;
             }));
+        }
+
+        // A logo saved with the branch's colour goes through the container's IStorageGateway (WebStorageGateway) into the
+        // host's storage folder (App.config storages/localServer), under filiais/ as logo-filial-{branch}{extension}.
+        [Fact]
+        public void SalvarConfiguracaoSavesTheLogoInTheStorageFolder()
+        {
+            var arquivo = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "storage", "filiais", "logo-filial-F391.png");
+            File.Delete(arquivo);
+
+            Assert.Equal("#336699:.png", HostFixture.Chamar<IFilialService>(s =>
+                s.SalvarConfiguracao(new ConfiguracaoFilialContract { CodigoFilial = "F391", Cor = "#336699", ExtensaoLogo = ".png", Logo = new byte[] { 137, 80, 78, 71 } })
+                    is var c ? c.Cor + ":" + c.ExtensaoLogo : null));
+            Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(arquivo));
+            Assert.Equal("#336699", _banco.Executar("select cor from web.configuracaofilial where codigofilial = 'F391'"));
         }
     }
 }
