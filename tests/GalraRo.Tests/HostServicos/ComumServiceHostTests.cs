@@ -1,5 +1,6 @@
 using System.Linq;
 using GalraRo.Comum.Contratos;
+using GalraRo.Entidades.Comum;
 using GalraRo.Comum.Servicos;
 using GalraRo.Venda.Servicos;
 using Xunit;
@@ -49,6 +50,49 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("31061:Vila 31 Norte,31063:vila 31 Sul", HostFixture.Chamar<IComumService>(s => string.Join(",", s.ListarBairrosPreCadastrados("VILA 31").Select(b => b.Codigo + ":" + b.Nome))));
             Assert.Equal("1064:Entrega,1065:Cobrança,1068:Comercial", HostFixture.Chamar<IComumService>(s => string.Join(",", s.ListarClassificacoesEndereco().Select(c => c.Codigo + ":" + c.Nome))));
             Assert.Equal("1064,1068", HostFixture.Chamar<IOrcamentoService>(s => string.Join(",", s.ListarClassificacoesEndereco().Select(c => c.Codigo))));
+        }
+
+        // EnviarEmail through the mail stand-in (stubs/smtp) at the parameters' server, port, sender and login, over TLS
+        // (38083): the subject, the recipients and copy, the body and the attachment arrive; a mail without a subject is
+        // refused before it is sent.
+        [Fact]
+        public void EnviarEmailDeliversTheMailWithItsAttachmentAndRefusesOneWithoutSubject()
+        {
+            foreach (var (oid, nome, valor) in new[] { (40401, "EMAIL_ORC_SERVIDOR_SMTP", "localhost"), (40402, "PORTA_COMUNICACAO_ENVIO_EMAIL", "28525"),
+                         (40403, "EMAIL_ORC_ENDERECO_REMETENTE", "orcamento40@galraro.example"), (40404, "EMAIL_USUARIO_REMETENTE", "orcamento40"),
+                         (40405, "EMAIL_SENHA_REMETENTE", "senha40"), (40406, "EMAIL_ORC_PROTOCOLO_AUTENTICACAO", "38083") })
+                _banco.Parametro(oid, nome, valor);
+
+            var smtp = ServidorEmail.Iniciar("orcamento40", "senha40", out var pasta);
+            try
+            {
+                Assert.Equal("", HostFixture.Chamar<IComumService>(s =>
+                {
+                    s.EnviarEmail(new EnviarEmailContract
+                    {
+                        Destinatarios = new[] { "ana40@galraro.example", "bia40@galraro.example" }, ListaCopia = new[] { "caio40@galraro.example" },
+                        Assunto = "Orçamento 40407", Mensagem = "<p>Segue o orçamento 40407.</p>",
+                        Anexos = new[] { new AnexoEmail { NomeArquivo = "orcamento40407.txt", Arquivo = System.Text.Encoding.UTF8.GetBytes("Orçamento 40407: 3 itens") } }
+                    });
+                    return "";
+                }));
+                Assert.Equal("DomainLayerException: Informe o assunto", HostFixture.Chamar<IComumService>(s =>
+                {
+                    s.EnviarEmail(new EnviarEmailContract { Destinatarios = new[] { "ana40@galraro.example" }, Mensagem = "<p>Sem assunto</p>" });
+                    return "";
+                }).TrimEnd());
+            }
+            finally
+            {
+                if (!smtp.HasExited) smtp.Kill();
+            }
+
+            var mensagem = Assert.Single(ServidorEmail.Recebidas(pasta));
+            Assert.Contains("with ESMTPSA", mensagem.Cabecalhos["received"]);
+            Assert.Equal("orcamento40@galraro.example|ana40@galraro.example, bia40@galraro.example|caio40@galraro.example|Orçamento 40407",
+                string.Join("|", new[] { "from", "to", "cc", "subject" }.Select(c => mensagem.Cabecalhos[c])));
+            Assert.Contains("<p>Segue o orçamento 40407.</p>", mensagem.Corpo);
+            Assert.Equal("Orçamento 40407: 3 itens", mensagem.Anexos["orcamento40407.txt"]);
         }
     }
 }
