@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using GalraRo.Financeiro.Servicos.Spec;
 using Xunit;
 
@@ -94,6 +95,65 @@ namespace GalraRo.Tests.HostServicos
                 s.ConsultarConfiguracaoEmail() is var c ? $"{c.Servidor} {c.Porta} {c.Usuario} {c.Assunto} {c.EmailAdministrador}" : null));
             Assert.Equal("1: NF3212/1 Fornecedor 3212 90 resp@q3212", HostFixture.Chamar<IAutorizacaoContasPagarService>(s => s.ConsultarNotaEnvioAlerta() is var p
                 ? p.RowsCount + ": " + string.Join(",", p.Entities.Select(n => $"{n.Codigo} {n.Fornecedor} {n.Valor} {n.Email}")) : null));
+        }
+
+        // EnviarAlertaNotas through the mail stand-in (stubs/smtp) at the financial e-mail settings (ADITIVO 37541 ... 37556):
+        // purchase notes 40431 and 40441 (cost centre account 40412, whose responsible employee 40413 is resp40a) and 40451
+        // (account 40422, employee 40423, resp40b) of supplier 40402, under a kind of operation asking authorisation by cost
+        // centre (40403), classified 2472 and below their address's limit (ADITIVO 37538), each with a payable due yesterday:
+        // each address gets one mail listing its own notes, each payable a follow-up naming the address, and the
+        // administrator the summary of all. A follow-up reads the kinds that need no observation (ORCAMENTO_OID_ACOMPANHAMENTO_*).
+        [Fact]
+        public void EnviarAlertaNotasMailsEachResponsibleTheirNotesWritesTheFollowUpsAndSendsTheSummary()
+        {
+            foreach (var (oid, definicao, valor) in new[] { (40461, 37541, "localhost"), (40462, 37544, "28525"), (40463, 37547, "alerta40"), (40464, 37550, "senha40"),
+                         (40465, 37553, "Notas 4040"), (40466, 37556, "adm40@galraro.example") })
+                _banco.Executar("delete from aditivo where rdefinicao = @p0; insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p1, 1, @p0, @p2, '')", definicao, oid, valor);
+            foreach (var (oid, nome) in new[] { (40467, "ORCAMENTO_OID_ACOMPANHAMENTO_APROVACAO_MOBILE"), (40468, "ORCAMENTO_OID_ACOMPANHAMENTO_ORCAMENTO_MOBILE"),
+                         (40469, "ORCAMENTO_OID_ACOMPANHAMENTO_PAGAMENTO"), (40470, "ORCAMENTO_OID_ACOMPANHAMENTO_FATURADO") })
+                _banco.Parametro(oid, nome, (oid + 10).ToString());
+            _banco.Inserir("fornecedor_r", "oid, nome", 40402, "Fornecedor 4040");
+            _banco.Executar("insert into pessoa (oid) values (@p0); insert into item (oid, nome) values (@p0, 'Fornecedor 4040'); " +
+                            "insert into tpointerferencia (oid, rtpo, rtpointegracao, valor) values (@p1, @p1, 37536, 'S')", 40402, 40403);
+            foreach (var (conta, funcionario, email) in new[] { (40412, 40413, "resp40a@galraro.example"), (40422, 40423, "resp40b@galraro.example") })
+            {
+                _banco.Inserir("contacontabil_r", "oid", conta);
+                _banco.Executar("insert into aditivo (oid, ritem, rdefinicao, nvalor, codigopessoa) values (@p0, @p0, 37537, @p1, ''); " +
+                                "insert into comunicacao (oid, ritem, rtipo, valor, rendereco) values (@p1, @p1, 1073, @p2, @p1 + 1); " +
+                                "insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p1 + 1, @p1 + 1, 37538, '1000,00', '')", conta, funcionario, email);
+            }
+            foreach (var (nota, conta) in new[] { (40431, 40412), (40441, 40412), (40451, 40422) })
+                _banco.Executar("insert into item (oid, codigo) values (@p0, @p3); insert into docdeorigem (oid, rtpo, remitente, valornamoeda1) values (@p0, 40403, 40402, 150); " +
+                                "insert into classificacao (oid, ritem, rcategoria) values (@p0, @p0, 2472); " +
+                                "insert into item (oid, codigo) values (@p0 + 1, @p3 || '/1'); insert into docdeorigem (oid, rsituacao, rtipo, valornamoeda1) values (@p0 + 1, 2347, 0, 150); " +
+                                "insert into contaapagar (oid, rdocdeorigem, vencimento, situacaoprevisao, rgrupodebordero, creditoacumulado) values (@p0 + 1, @p0, @p2, 0, 0, 0); " +
+                                "insert into movimentogerencial_r (oid, rorigem) values (@p0 + 2, @p0); insert into fatogerencial (oid, rmovimentogerencial) values (@p0 + 3, @p0 + 2); " +
+                                "insert into filtroderateio (rfatogerencial, rcontacontabil) values (@p0 + 3, @p1)", nota, conta, DateTime.Today.AddDays(-1), "NF" + nota);
+
+            var smtp = ServidorEmail.Iniciar("alerta40", "senha40", out var pasta);
+            try
+            {
+                Assert.Equal("", HostFixture.Chamar<IAutorizacaoContasPagarService>(s =>
+                {
+                    s.EnviarAlertaNotas();
+                    return "";
+                }));
+            }
+            finally
+            {
+                if (!smtp.HasExited) smtp.Kill();
+            }
+
+            var recebidas = ServidorEmail.Recebidas(pasta);
+            string Notas(string para) => string.Join(" | ", recebidas.Where(m => m.Cabecalhos["to"] == para).Select(m =>
+                m.Cabecalhos["subject"] + ": " + string.Join(",", Regex.Matches(m.Corpo, @"NF404\d1/1").Cast<Match>().Select(n => n.Value))));
+            Assert.Equal("Notas 4040: NF40431/1,NF40441/1", Notas("resp40a@galraro.example"));
+            Assert.Equal("Notas 4040: NF40451/1", Notas("resp40b@galraro.example"));
+            Assert.Equal("Serviço de Alerta está ativo.: NF40431/1,NF40441/1,NF40451/1", Notas("adm40@galraro.example"));
+            Assert.Contains($"<tr><td>NF40451/1</td><td>Fornecedor 4040</td><td>150.00</td><td>{DateTime.Today.AddDays(-1):dd/MM/yyyy}</td><td>resp40b@galraro.example</td></tr>",
+                recebidas.Single(m => m.Cabecalhos["to"] == "resp40b@galraro.example").Corpo);
+            Assert.Equal("40432 resp40a@galraro.example, 40442 resp40a@galraro.example, 40452 resp40b@galraro.example", _banco.Executar(
+                "select string_agg(ritem || ' ' || observacao, ', ' order by ritem) from acompanhamento where rtipo = 37560 and ritem in (40432, 40442, 40452)"));
         }
     }
 }
