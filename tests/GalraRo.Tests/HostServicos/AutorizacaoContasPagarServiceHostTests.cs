@@ -106,7 +106,7 @@ namespace GalraRo.Tests.HostServicos
         [Fact]
         public void EnviarAlertaNotasMailsEachResponsibleTheirNotesWritesTheFollowUpsAndSendsTheSummary()
         {
-            foreach (var (oid, definicao, valor) in new[] { (40461, 37541, "localhost"), (40462, 37544, "28525"), (40463, 37547, "alerta40"), (40464, 37550, "senha40"),
+            foreach (var (oid, definicao, valor) in new[] { (40461, 37541, "localhost"), (40462, 37544, "25025"), (40463, 37547, "alerta40"), (40464, 37550, "senha40"),
                          (40465, 37553, "Notas 4040"), (40466, 37556, "adm40@galraro.example") })
                 _banco.Executar("delete from aditivo where rdefinicao = @p0; insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p1, 1, @p0, @p2, '')", definicao, oid, valor);
             foreach (var (oid, nome) in new[] { (40467, "ORCAMENTO_OID_ACOMPANHAMENTO_APROVACAO_MOBILE"), (40468, "ORCAMENTO_OID_ACOMPANHAMENTO_ORCAMENTO_MOBILE"),

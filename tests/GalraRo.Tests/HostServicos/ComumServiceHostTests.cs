@@ -69,7 +69,7 @@ namespace GalraRo.Tests.HostServicos
         [Fact]
         public void EnviarEmailDeliversTheMailWithItsAttachmentAndRefusesOneWithoutSubject()
         {
-            foreach (var (oid, nome, valor) in new[] { (40401, "EMAIL_ORC_SERVIDOR_SMTP", "localhost"), (40402, "PORTA_COMUNICACAO_ENVIO_EMAIL", "28525"),
+            foreach (var (oid, nome, valor) in new[] { (40401, "EMAIL_ORC_SERVIDOR_SMTP", "localhost"), (40402, "PORTA_COMUNICACAO_ENVIO_EMAIL", "25025"),
                          (40403, "EMAIL_ORC_ENDERECO_REMETENTE", "orcamento40@galraro.example"), (40404, "EMAIL_USUARIO_REMETENTE", "orcamento40"),
                          (40405, "EMAIL_SENHA_REMETENTE", "senha40"), (40406, "EMAIL_ORC_PROTOCOLO_AUTENTICACAO", "38083") })
                 _banco.Parametro(oid, nome, valor);

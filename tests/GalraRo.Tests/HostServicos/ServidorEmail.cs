@@ -10,7 +10,7 @@ using Xunit;
 namespace GalraRo.Tests.HostServicos
 {
     /// <summary>
-    /// The mail server's stand-in (stubs/smtp/smtp-server.py, on localhost:28525, where the tests' e-mail parameters point)
+    /// The mail server's stand-in (stubs/smtp/smtp-server.py, on localhost:25025, where the tests' e-mail parameters point)
     /// and the messages it keeps, one .eml file each.
     /// </summary>
     internal static class ServidorEmail
@@ -21,7 +21,7 @@ namespace GalraRo.Tests.HostServicos
             var net48 = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             var script = Path.Combine(net48.Parent.Parent.Parent.Parent.Parent.FullName, "stubs", "smtp", "smtp-server.py");
             pasta = Path.Combine(Path.GetTempPath(), "smtp-" + Guid.NewGuid().ToString("N"));
-            var processo = Process.Start(new ProcessStartInfo("/usr/bin/python3", $"\"{script}\" 28525 \"{pasta}\" {usuario} {senha}")
+            var processo = Process.Start(new ProcessStartInfo("/usr/bin/python3", $"\"{script}\" 25025 \"{pasta}\" {usuario} {senha}")
                 { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
             var erros = processo.StandardError.ReadToEndAsync();
             if (processo.StandardOutput.ReadLine() == null)
