@@ -1,4 +1,4 @@
-// Stand-in for the Fenix COM library's delivery of a sales quotation (OrcamentoVenda.oEndereco, .oTransportadora, .oTransportadoraRedespacho, .oFrete, its dates).
+// Stand-in for the Fenix COM library's delivery of a sales quotation (OrcamentoVenda.oEndereco, .oTransportadora, .oTransportadoraRedespacho and the carriers they list, .oFrete, its dates).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -78,6 +78,12 @@ namespace fenix
         public string ObterNome() => Nome;
 
         public string ObterTipoTransportadora() => TipoTransportadora;
+
+        /// <summary>The carriers the quotation may take (TABTRANFAT), by name, as the program's Transportadora reads them (BuscarLista).</summary>
+        protected override string ConsultaLista =>
+            "select codtran as codigo, nome, placa as \"Placa\", tipotransportadora as \"TipoTransportadora\", cgccpf as \"CpfCnpj\" from tabtranfat";
+
+        protected override string OrdemLista => "q.nome, q.codigo";
     }
 
     /// <summary>The carrier that takes the goods on from the first one; none until one is defined.</summary>

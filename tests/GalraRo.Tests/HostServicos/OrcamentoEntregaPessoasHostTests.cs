@@ -69,7 +69,8 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal(2L, Convert.ToInt64(_banco.Executar("select count(*) from itemclicad where numped = @p0 and dtprevent = @p1", numero, DateTime.Today.AddDays(9))));
         }
 
-        // Freight by load, the carrier (TABTRANFAT) with the freight's kind and the route (TABROTECAD); an unknown carrier is refused.
+        // Freight by load, the carrier (TABTRANFAT) with the freight's kind and the route (TABROTECAD); the carriers listed for
+        // the quotation and for redispatch; an unknown carrier is refused.
         [Fact]
         public void DefinirFreteCargaAndDefinirTransportadoraKeepTheLoadsFreightTheCarrierAndTheRoute()
         {
@@ -88,6 +89,9 @@ namespace GalraRo.Tests.HostServicos
                        $"; {t.CodigoTransportadora} {s.ObterTransportadora(id).TipoTransportadora} {t.TipoFrete}; " +
                        string.Join(",", s.ListarRoteirosEntrega(id).Where(r => r.Codigo == "R30").Select(r => r.Codigo + " " + r.Nome));
             }));
+            Assert.Equal("T30 Transportes 30; T30 Transportes 30", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+                string.Join(",", s.ListarTransportadoras(id).Where(t => t.Codigo == "T30").Select(t => $"{t.Codigo} {t.Nome}")) + "; " +
+                string.Join(",", s.ListarTransportadorasRedespacho(id).Where(t => t.Codigo == "T30").Select(t => $"{t.Codigo} {t.Nome}"))));
             // An unknown carrier is refused: the quotation keeps the one it has.
             Assert.Equal("T30", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
                 s.DefinirTransportadora(id, new TransportadoraOrcamentoContract { CodigoTransportadora = "T99", TipoFrete = "1" }).Transportadora.CodigoTransportadora));
