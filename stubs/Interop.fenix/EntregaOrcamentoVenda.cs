@@ -105,6 +105,15 @@ namespace fenix
         public string Classificacao { get; private set; }
         public double ValorCusto { get; internal set; }
 
+        /// <summary>The freight's value, which the quotation's total takes.</summary>
+        internal double Valor { get; private set; }
+
+        public bool DefinirValor(double valor)
+        {
+            Valor = valor;
+            return true;
+        }
+
         /// <summary>The freight value and ticket given to each load (keyed as ObterListaFretePorCarga names the loads).</summary>
         internal Dictionary<string, double> Valores { get; } = new Dictionary<string, double>();
         internal Dictionary<string, string> Tickets { get; } = new Dictionary<string, string>();

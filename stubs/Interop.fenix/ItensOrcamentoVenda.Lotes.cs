@@ -1,4 +1,4 @@
-// Stand-in for the Fenix COM library's lots and paints of a sales quotation's items (OrcamentoVenda.oControleLote, oItens.oControleTinta): the lots of the product at the quotation's branch (LOTE, SAIDALOTE, RESERVALOTE) each item reserves, and the items of a paint colour.
+// Stand-in for the Fenix COM library's lots and paints of a sales quotation's items (OrcamentoVenda.oControleLote, ObterListaProdutosComLote, oItens.oControleTinta): the lots of the product at the quotation's branch (LOTE, SAIDALOTE, RESERVALOTE) each item reserves, and the items of a paint colour.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +16,28 @@ namespace fenix
         internal string CorTinta { get; set; }
 
         public int ObterIDTinta() => IdTinta ?? 0;
+    }
+
+    public partial class OrcamentoVenda
+    {
+        /// <summary>
+        /// The items whose product has lot control at the quotation's branch (ITEMFILEST.CONTROLELOTE), with what they reserve
+        /// of its lots, as the program's ProdutoControleLote reads them (one page: nTamanhoDaPagina, nNumeroDaPagina); empty
+        /// when there are none.
+        /// </summary>
+        public string ObterListaProdutosComLote()
+        {
+            var comLote = BancoFenix.Ler(StringConexao, "select e.codpro from itemfilest e join filialcad f on f.filial = e.filial " +
+                                                        "where f.oid = @p0 and e.controlelote and e.codpro = any(@p1)",
+                oFilial.Oid, oItens.Itens.Select(i => i.CodigoProduto).ToArray()).Select(l => (string)l["codpro"]).ToList();
+            var itens = oItens.Itens.Where(i => comLote.Contains(i.CodigoProduto)).ToList();
+            var pagina = nTamanhoDaPagina > 0 ? itens.Skip(Math.Max(nNumeroDaPagina - 1, 0) * nTamanhoDaPagina).Take(nTamanhoDaPagina) : itens;
+            return itens.Count == 0 ? "" : Json(pagina.Select(i => new
+            {
+                idfilial = oFilial.Oid, iditem = i.IdObjeto, idproduto = i.CodigoProduto, produto = i.Descricao, item = i.Ordem, qtdepedido = i.nQuantidade,
+                qtdereservalote = i.Lotes.Values.Sum(), RowsCount = itens.Count
+            }));
+        }
     }
 
     /// <summary>The lots the quotation's items reserve.</summary>

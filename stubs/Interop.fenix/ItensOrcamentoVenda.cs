@@ -170,7 +170,7 @@ namespace fenix
             CodigoProduto = (string)produto["codpro"];
             Descricao = (string)produto["descr"];
             Unidade = (string)produto["unid1"];
-            _preco = Convert.ToDouble(produto["precoven"] ?? 0d);
+            _preco = PrecoTabela = Convert.ToDouble(produto["precoven"] ?? 0d);
             PesoUnitario = Convert.ToDouble(produto["pesounit"] ?? 0d);
             Custo = Convert.ToDouble(produto["precocomp"] ?? 0d);
             _ordem = ordem;
@@ -180,6 +180,9 @@ namespace fenix
         internal string CodigoProduto { get; private set; }
         internal string Unidade { get; private set; }
         internal double PesoUnitario { get; private set; }
+
+        /// <summary>The product's sale price (PRODUTOCAD.PRECOVEN) the item was added at: its table price.</summary>
+        internal double PrecoTabela { get; private set; }
 
         /// <summary>The product's cost (PRODUTOCAD.PRECOCOMP), on which the markup is figured.</summary>
         internal double Custo { get; private set; }
@@ -283,6 +286,9 @@ namespace fenix
             Ambiente = _ambiente,
             DataPrevisaoEntrega = dPrevisaoEntrega,
             DataMarcadaEntrega = dEntregaMarcada,
+            TurnoEntrega = cTurnoEntrega == "M" ? 0 : cTurnoEntrega == "T" ? 1 : (int?)null,
+            EntregaPosterior,
+            PrecoUnitarioTabela = PrecoTabela,
             AliquotaIPI = nAliquotaIPI,
             ValorIPI = nValorIPI,
             PercentualMarkUp = oMarkUpItem.nPercentualMarkUpReal,

@@ -1,4 +1,4 @@
-// Stand-in for the Fenix COM library's delivery dates of a sales quotation and of its items, and the items' loads by delivery type.
+// Stand-in for the Fenix COM library's delivery dates of a sales quotation and of its items (their shift and later delivery too), and the items' loads by delivery type.
 using System;
 using System.Linq;
 
@@ -107,6 +107,9 @@ namespace fenix
 
     public partial class ItensOrcamentoVenda
     {
+        /// <summary>The item of that identifier, as the delivery type and load of an item ask for it; null when there is none.</summary>
+        public ItemOrcamentoVenda ObterPorID(int identificador) => ObterPorId(identificador);
+
         /// <summary>Gives every item the marked delivery date, which becomes its forecast too (true); none clears the marked one.</summary>
         public bool SubstituirDataMarcadaDataPrevisaoEntregaItens(DateTime? dataMarcada)
         {
@@ -124,6 +127,21 @@ namespace fenix
         /// <summary>The item's own delivery dates; none until it is given some.</summary>
         public DateTime? dPrevisaoEntrega { get; set; }
         public DateTime? dEntregaMarcada { get; set; }
+
+        private string _turno;
+
+        /// <summary>The item's delivery shift ("M" morning, "T" afternoon); none until it is given one.</summary>
+        public string cTurnoEntrega { get => _turno; set => Alterar(ref _turno, value); }
+
+        /// <summary>Whether the item is delivered later (1) or not (0).</summary>
+        internal int EntregaPosterior { get; private set; }
+
+        public bool DefinirEntregaPosterior(int entregaPosterior)
+        {
+            EntregaPosterior = entregaPosterior;
+            Alterado = true;
+            return true;
+        }
 
         /// <summary>How the expedition delivers the item, and the load it goes in.</summary>
         public string cTipoEntregaExpedicao { get; set; }

@@ -31,7 +31,7 @@ namespace fenix
 
         /// <summary>
         /// The totals: the goods (each item's quantity times its price, all national: the items hold no origin), each
-        /// discount, the insurance and the financial addition, and the total they give.
+        /// discount, the insurance, the financial addition and the freight, and the total they give.
         /// </summary>
         public string ObterTotais()
         {
@@ -48,7 +48,7 @@ namespace fenix
                 PercentualDescontoSobreMercadoriasImportadas = desconto.nPercentualDescontoSobreMercadoriasImportadas.Value,
                 DescontoAcumulado = desconto.DescontoAcumulado,
                 PercentualDescontoAcumulado = mercadorias == 0 ? 0 : Math.Round(desconto.DescontoAcumulado / mercadorias * 100, 4),
-                ValorSeguroEntrega = nValorSeguro, PercentualSeguroEntrega = nPercSeguro, ValorAcrescimoFinanceiro = nValorAcrescimoFinanceiro,
+                ValorSeguroEntrega = nValorSeguro, PercentualSeguroEntrega = nPercSeguro, ValorAcrescimoFinanceiro = nValorAcrescimoFinanceiro, ValorFrete = oFrete.Valor,
                 ValorTotal = ValorTotalComDesconto
             });
         }
@@ -58,8 +58,8 @@ namespace fenix
 
         internal double ValorTotal => oItens.Itens.Sum(i => i.ObterValorTotal());
 
-        /// <summary>The goods' value less every discount, with the insurance and the financial addition: the quotation's total.</summary>
-        internal double ValorTotalComDesconto => Math.Round(ValorTotal - oDesconto.Total + nValorSeguro + nValorAcrescimoFinanceiro, 2);
+        /// <summary>The goods' value less every discount, with the insurance, the financial addition and the freight: the quotation's total.</summary>
+        internal double ValorTotalComDesconto => Math.Round(ValorTotal - oDesconto.Total + nValorSeguro + nValorAcrescimoFinanceiro + oFrete.Valor, 2);
     }
 
     /// <summary>A value over a base given as a value or as a percentage of it: the one given last is kept, the other follows the base.</summary>

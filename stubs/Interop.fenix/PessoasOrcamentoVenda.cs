@@ -165,8 +165,22 @@ namespace fenix
     /// </summary>
     public partial class IndicadorOrcamentoVenda : ClasseNegocio
     {
-        public IndicadorOrcamentoVenda(OrcamentoVenda orcamento)
+        private readonly OrcamentoVenda _orcamento;
+
+        public IndicadorOrcamentoVenda(OrcamentoVenda orcamento) => _orcamento = orcamento;
+
+        /// <summary>
+        /// One page of the indicators, by name, as the program's Indicador reads them; empty when none: those whose name holds
+        /// nome (in any case) and whose CPF/CNPJ has cpfCnpj's digits, each when given, and but for todos, only those related to
+        /// the quotation's seller (ADITIVO 20202, as Representante keeps it).
+        /// </summary>
+        public string ObterLista(bool todos, string nome, string cpfCnpj = null)
         {
+            var condicoes = new Condicoes()
+                .E(!string.IsNullOrEmpty(nome), "q.nome ilike '%' || {0} || '%'", nome)
+                .E(!string.IsNullOrEmpty(cpfCnpj), "q.identificador = {0}", new string((cpfCnpj ?? "").Where(char.IsDigit).ToArray()))
+                .E(!todos, "exists (select 1 from aditivo a where a.ritem = q.oid and a.rdefinicao = 20202 and a.svalor = {0})", _orcamento.oVendedor.Codigo);
+            return Listar(ProfissionalLista.Indicadores, condicoes.Texto, "q.nome, q.oid", condicoes.Valores);
         }
 
         public int Codigo { get; private set; }
@@ -246,6 +260,21 @@ namespace fenix
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// Takes the professional of that code off the quotation (true): the one named first, when the code is named both as
+        /// internal and as external; a code not on the quotation is refused in Log.
+        /// </summary>
+        public bool Remover(int codigo)
+        {
+            var profissional = _profissionais.FirstOrDefault(p => p.Codigo == codigo);
+            if (profissional == null)
+            {
+                Log = $"Profissional {codigo} não está no orçamento.";
+                return false;
+            }
+            return _profissionais.Remove(profissional);
         }
 
         /// <summary>The professional of that identifier on the quotation; null when there is none.</summary>

@@ -1,12 +1,15 @@
+using System.Linq;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
 using GalraRo.Venda.Contratos;
+using GalraRo.Venda.Contratos.Orcamento.Produto;
 using GalraRo.Venda.Servicos;
 using Xunit;
 
 namespace GalraRo.Tests.HostServicos
 {
-    // The totals of a quotation of the Fenix stand-in: insurance, financial addition and each discount (goods,
-    // accumulated, additional) change its total; a discount above the goods gives the program's answer.
+    // The totals of a quotation of the Fenix stand-in: insurance, financial addition, each discount (goods, accumulated,
+    // additional) and the freight change its total; a discount above the goods gives the program's answer; an item's
+    // discount simulated.
     [Collection(nameof(HostCollection))]
     public class OrcamentoDescontosSeguroHostTests
     {
@@ -39,6 +42,29 @@ namespace GalraRo.Tests.HostServicos
             }));
             Assert.Equal("DomainLayerException: O valor do desconto deve estar entre 0 e o valor das mercadorias.", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
                 s.DefinirValorDesconto(id, 50).ValorTotal.ToString()).TrimEnd());
+            // The freight's value goes into the totals.
+            Assert.Equal("3 13", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) => s.DefinirValorFrete(id, 3) is var t ? $"{t.ValorFrete} {t.ValorTotal}" : null));
+        }
+
+        // 10 % off the screw's table price (2.50) gives 2.25, a discount past what the stand-in's rules allow (none below the
+        // product's sale price): pending; the table price is not.
+        [Fact]
+        public void SimularDescontoItemOrcamentoTakesThePercentageOffTheTablePriceAndSaysWhetherItIsPending()
+        {
+            foreach (var (oid, nome, valor) in new[] { (39280, "CASAS_DECIMAIS_PRECO_VENDA", "2"), (39281, "DESCONTO_ACUMULADO", "N") })
+                if (System.Convert.ToInt32(_banco.Executar("select count(*) from categoria_r where nomeinterno = @p0", nome)) == 0)
+                    _banco.Parametro(oid, nome, valor);
+            var identificador = OrcamentoNoHost.Iniciar(_banco);
+
+            Assert.Equal("2.25 10 True; 2.5 0 False", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            {
+                var item = s.AdicionarItens(id, new[] { new CriarItemOrcamentoContract { Codigo = OrcamentoNoHost.Parafuso, Quantidade = 3 } }).ItensOrcamento.Single().Identificador;
+                var dez = s.SimularDescontoItemOrcamento(new SimularDescontoItemOrcamentoContract
+                    { IdentificadorOrcamento = id, CodigoObjetoItem = item, PercentualDesconto = 10, PercentualDescontoGeralOrcamento = 0 });
+                var nenhum = s.SimularDescontoItemOrcamento(new SimularDescontoItemOrcamentoContract
+                    { IdentificadorOrcamento = id, CodigoObjetoItem = item, PercentualDesconto = 0, PercentualDescontoGeralOrcamento = 0 });
+                return $"{dez.Preco} {dez.PercentualDesconto} {dez.DescontoPendente}; {nenhum.Preco} {nenhum.PercentualDesconto} {nenhum.DescontoPendente}";
+            }));
         }
     }
 }

@@ -108,6 +108,31 @@ namespace GalraRo.Tests.HostServicos
                     .Select(i => $"{i.CodigoProduto}:{i.CodigoTipoEntrega}"))));
         }
 
+        // The screw edited takes the afternoon and a later delivery; the nut a later delivery and the expedition's delivery
+        // type and load: the loads and the item grid (the shift 1, the afternoon) read them back.
+        [Fact]
+        public void AnItemTakesTheShiftTheLaterDeliveryAndTheLoadsDeliveryType()
+        {
+            var identificador = OrcamentoNoHost.Iniciar(_banco);
+
+            Assert.Equal("Tarde; R C39 | P16A: ,P16B:R C39", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            {
+                var itens = s.AdicionarItens(id, Itens()).ItensOrcamento;
+                var parafuso = itens.Single(i => i.CodigoProduto == OrcamentoNoHost.Parafuso);
+                var porca = itens.Single(i => i.CodigoProduto == OrcamentoNoHost.Porca).Identificador;
+                parafuso.TurnoEntrega = TurnosEntrega.Tarde;
+                parafuso.EntregaPosterior = true;
+                var editado = s.EditarItemOrcamento(id, parafuso);
+                s.DefinirEntregaPosteriorItemOrcamento(id, porca, true);
+                var carga = s.DefinirTipoEntregaCargaItemOrcamento(id, new TipoEntregaOrcamentoContract { CodigoObjetoItem = porca, OpcaoEntrega = "R", Carga = "C39" });
+                var cargas = s.ListarTiposEntregaOrcamento(new FiltrosListarTiposEntregaContract { IdentificadorOrcamento = id });
+                return $"{editado.TurnoEntrega}; {carga.OpcaoEntrega} {carga.Carga} | " +
+                       string.Join(",", cargas.Entities.OrderBy(t => t.Codigo).Select(t => $"{t.Codigo}:{t.OpcaoEntrega} {t.Carga}"));
+            }));
+            Assert.Equal("P16A:1 1,P16B: 1", OrcamentoNoHost.Chamar<IItemOrcamentoService>(identificador, (id, s) =>
+                string.Join(",", s.ListarItensOrcamento(id).Itens.Select(i => $"{i.CodigoProduto}:{i.TurnoEntrega} {i.EntregaPosterior}"))));
+        }
+
         // A month to come: the calendar leaves out the days before today.
         private static DateTime MesCalendario => new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(2);
 

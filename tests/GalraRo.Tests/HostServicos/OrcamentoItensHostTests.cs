@@ -158,6 +158,24 @@ namespace GalraRo.Tests.HostServicos
             }));
         }
 
+        // Sand has lot control at the quotation's branch (ITEMFILEST.CONTROLELOTE), gravel not: only the sand is listed.
+        [Fact]
+        public void ListarProdutosControleLoteListsTheItemsWhoseProductHasLotControlAtTheBranch()
+        {
+            _banco.Inserir("produtocad", "codpro, descr, unid1, precoven", "39271", "Areia 392", "M3", 90d);
+            _banco.Inserir("produtocad", "codpro, descr, unid1, precoven", "39272", "Brita 392", "M3", 110d);
+            _banco.Inserir("itemfilest", "id, codpro, filial, quant, controlelote", 39273, "39271", "F16", 10d, true);
+            _banco.Inserir("itemfilest", "id, codpro, filial, quant, controlelote", 39274, "39272", "F16", 10d, false);
+            var identificador = Iniciar();
+
+            Assert.Equal("1: 39271 Areia 392 1 3 0", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            {
+                s.AdicionarItens(id, new List<CriarItemOrcamentoContract> { Item("39271", 3), Item("39272", 2) });
+                var lista = s.ListarProdutosControleLote(new FiltrosListarProdutosControleLoteContract { IdentificadorOrcamento = id, TamanhoPagina = 10, NumeroPagina = 1 });
+                return $"{lista.RowsCount}: " + string.Join(", ", lista.Entities.Select(p => $"{p.CodigoProduto} {p.DescricaoProduto} {p.IndiceItemOrcamento} {p.QuantidadePedida} {p.QuantidadeReservada}"));
+            }));
+        }
+
         // A paint in a colour, priced as it is told; a product sold out of stock under a description of its own; an unknown
         // product is refused.
         [Fact]

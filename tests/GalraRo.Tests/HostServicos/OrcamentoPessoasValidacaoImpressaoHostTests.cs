@@ -12,6 +12,7 @@ using GalraRo.Comum.Servicos;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
 using GalraRo.Venda;
 using GalraRo.Venda.Contratos.Orcamento;
+using GalraRo.Venda.Contratos.Orcamento.Cliente;
 using GalraRo.Venda.Contratos.Orcamento.Profissionais;
 using GalraRo.Venda.Servicos;
 using Xunit;
@@ -89,9 +90,9 @@ namespace GalraRo.Tests.HostServicos
         }
 
         // The professionals are the indicators (people classified 2123); one named on the quotation as internal is saved
-        // as external.
+        // as external, then removed.
         [Fact]
-        public void ListarProfissionaisListsTheIndicatorsAndSalvarProfissionaisMarksOneExternal()
+        public void ListarProfissionaisListsTheIndicatorsAndSalvarProfissionaisMarksOneExternalAndRemoverProfissionaisRemovesIt()
         {
             _banco.Inserir("cliente_r", "oid, nome", 19410, "Paulo 194");
             _banco.Inserir("classificacao", "oid, ritem, rcategoria", 19411, 19410, 2123);
@@ -100,12 +101,36 @@ namespace GalraRo.Tests.HostServicos
 
             Assert.Equal("19410 Paulo 194 interno", HostFixture.Chamar<IOrcamentoService>(s =>
                 Profissionais(s.ListarProfissionais(new FiltrosListarProfissionaisContract { Nome = "paul", NumeroPagina = 1, TamanhoPagina = 10 }).Entities)));
-            Assert.Equal("19410 Paulo 194 interno > 19410 Paulo 194 externo", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            Assert.Equal("19410 Paulo 194 interno > 19410 Paulo 194 externo > []", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
             {
                 var adicionado = s.AdicionarProfissionais(id, new List<ProfissionalContract> { new ProfissionalContract { Codigo = 19410 } }).Profissionais.Single();
                 var externo = new ProfissionalContract { Identificador = adicionado.Identificador, Externo = true };
-                return Profissionais(new[] { adicionado }) + " > " + Profissionais(s.SalvarProfissionais(id, new List<ProfissionalContract> { externo }).Profissionais);
+                return Profissionais(new[] { adicionado }) + " > " + Profissionais(s.SalvarProfissionais(id, new List<ProfissionalContract> { externo }).Profissionais) +
+                       " > [" + Profissionais(s.RemoverProfissionais(id, new List<ProfissionalContract> { new ProfissionalContract { Codigo = 19410 } }).Profissionais ??
+                                              new List<ProfissionalContract>()) + "]";
             }));
+        }
+
+        // Indicators by name (in any case), those related to the quotation's seller (V16) and by CPF/CNPJ; a person not
+        // classified as indicator is none.
+        [Fact]
+        public void ListarIndicadoresListsTheIndicatorsByNameByTheSellerAndByCpfCnpj()
+        {
+            _banco.Inserir("cliente_r", "oid, nome, identificador", 39201, "Irene 392", "39201392010");
+            _banco.Inserir("classificacao", "oid, ritem, rcategoria", 39202, 39201, 2123);
+            _banco.Inserir("aditivo", "oid, ritem, rdefinicao, svalor, codigopessoa", 39203, 39201, 20202, OrcamentoNoHost.Vendedor, "");
+            _banco.Inserir("cliente_r", "oid, nome, identificador", 39204, "Iris 392", "39204392040");
+            _banco.Inserir("classificacao", "oid, ritem, rcategoria", 39205, 39204, 2123);
+            _banco.Inserir("cliente_r", "oid, nome, identificador", 39206, "Irene 392 Silva", "39206392060");
+            var identificador = OrcamentoNoHost.Iniciar(_banco);
+
+            Assert.Equal("39201 Irene 392; 39201 Irene 392; 39204 Iris 392", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+                string.Join("; ", new[]
+                {
+                    new FiltrosIndicadorContract { IdentificadorOrcamento = id, Todos = true, Nome = "IRENE", TamanhoPagina = 10, NumeroPagina = 1 },
+                    new FiltrosIndicadorContract { IdentificadorOrcamento = id, Todos = false, Nome = " 392", TamanhoPagina = 10, NumeroPagina = 1 },
+                    new FiltrosIndicadorContract { IdentificadorOrcamento = id, Todos = true, CpfCnpj = "392.043.920-40", TamanhoPagina = 10, NumeroPagina = 1 }
+                }.Select(f => string.Join(", ", s.ListarIndicadores(f).Entities.Select(i => $"{i.Codigo} {i.Nome}"))))));
         }
 
         [Fact]

@@ -169,8 +169,12 @@ namespace GalraRo.Venda.Repositorios.Orcamento
         public IList<ItemOrcamento> ListarItensAlteradosDll(Orcamento orcamento) =>
             Listar<ItemOrcamento>(orcamento, (o, c) => o.oItens.ObterListaItensAlterados());
 
-        public ItemOrcamento ObterItemOrcamentoPorIdItemObjeto(Orcamento orcamento, int idItemObjeto) =>
-            Listar<ItemOrcamento>(orcamento, (o, c) => o.oItens.ObterPorId(idItemObjeto).Ler())?.FirstOrDefault();
+        public ItemOrcamento ObterItemOrcamentoPorIdItemObjeto(Orcamento orcamento, int idItemObjeto)
+        {
+            var item = Listar<ItemOrcamento>(orcamento, (o, c) => o.oItens.ObterPorId(idItemObjeto).Ler())?.FirstOrDefault();
+            if (item != null) item.Orcamento = orcamento;
+            return item;
+        }
 
         public bool DefinirPreVendas(Orcamento orcamento, int[] ids) =>
             Ler<bool>(orcamento, i => i.DefinirPreVendas(string.Join(",", ids ?? new int[0])));
