@@ -43,6 +43,14 @@ namespace fenix
         /// <summary>Takes off the quotation the pendency of that permission (true when it had it).</summary>
         public bool RemoverPendencia(string tipoPermissao) => Pendencias.Lista.RemoveAll(p => p.Codigo == tipoPermissao) > 0;
 
+        /// <summary>Takes the release off the quotation's pendency of that permission: it is pending again (true when it was released).</summary>
+        public bool RemoverLiberacao(string tipoPermissao)
+        {
+            var liberadas = Pendencias.Lista.Where(p => p.Codigo == tipoPermissao && p.Autorizado).ToList();
+            liberadas.ForEach(p => p.Autorizado = false);
+            return liberadas.Count > 0;
+        }
+
         /// <summary>The application that made the quotation (its OID), and the date it was made, when the program gives them.</summary>
         public int AplicativoCriador { get; private set; }
         public DateTime? dDataPedido { get; set; }

@@ -1,4 +1,4 @@
-// Stand-in for fenix.Vendedor and fenix.VendedorRelacionado, the Fenix system's seller classes: the sellers of VENDEDOCAD by branch and manager, a seller's login by password, and the related sellers.
+// Stand-in for fenix.Vendedor and fenix.VendedorRelacionado, the Fenix system's seller classes: the sellers of VENDEDOCAD by code, name, branch and manager, a seller's login by password, and the related sellers.
 namespace fenix
 {
     public class Vendedor : ClasseNegocio
@@ -20,6 +20,8 @@ namespace fenix
             {
                 case nameof(EnumFenix.Enum_CodigoFilial): return "q.\"CodigoFilial\" = {0}";
                 case nameof(EnumFenix.Enum_CodigoVendedorGerente): return "q.\"Codger\" = {0}";
+                case nameof(EnumFenix.Enum_CodigoVendedor): return "q.\"Codigo\" = {0}";
+                case nameof(EnumFenix.Enum_NomeVendedor): return "q.\"nome\" ilike '%' || {0} || '%'";
                 default: return null;
             }
         }
@@ -47,5 +49,7 @@ namespace fenix
     {
         public string Enum_CodigoFilial() => nameof(Enum_CodigoFilial);
         public string Enum_CodigoVendedorGerente() => nameof(Enum_CodigoVendedorGerente);
+        public string Enum_CodigoVendedor() => nameof(Enum_CodigoVendedor);
+        public string Enum_NomeVendedor() => nameof(Enum_NomeVendedor);
     }
 }

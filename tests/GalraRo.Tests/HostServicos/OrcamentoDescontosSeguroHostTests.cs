@@ -51,9 +51,8 @@ namespace GalraRo.Tests.HostServicos
         [Fact]
         public void SimularDescontoItemOrcamentoTakesThePercentageOffTheTablePriceAndSaysWhetherItIsPending()
         {
-            foreach (var (oid, nome, valor) in new[] { (39280, "CASAS_DECIMAIS_PRECO_VENDA", "2"), (39281, "DESCONTO_ACUMULADO", "N") })
-                if (System.Convert.ToInt32(_banco.Executar("select count(*) from categoria_r where nomeinterno = @p0", nome)) == 0)
-                    _banco.Parametro(oid, nome, valor);
+            _banco.Parametro(39280, "CASAS_DECIMAIS_PRECO_VENDA", "2");
+            _banco.Parametro(39281, "DESCONTO_ACUMULADO", "N");
             var identificador = OrcamentoNoHost.Iniciar(_banco);
 
             Assert.Equal("2.25 10 True; 2.5 0 False", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>

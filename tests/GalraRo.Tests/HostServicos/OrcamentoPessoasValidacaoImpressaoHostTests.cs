@@ -143,6 +143,10 @@ namespace GalraRo.Tests.HostServicos
                 s.ListarVendedores(new FiltrosListarVendedoresContract()) is var pagina
                     ? string.Join(", ", pagina.Entities.Where(v => v.Codigo.StartsWith("V196")).Select(v => v.Codigo + " " + v.Nome)) + " of " + pagina.RowsCount
                     : null));
+            // A name (in any case) or a code narrows them.
+            Assert.Equal("V196Z Zeca 196; V196A Ana 196", HostFixture.Chamar<IOrcamentoService>(s =>
+                string.Join("; ", new[] { new FiltrosListarVendedoresContract { Nome = "zeca 19" }, new FiltrosListarVendedoresContract { Codigo = "V196A" } }
+                    .Select(f => string.Join(", ", s.ListarVendedores(f).Entities.Select(v => v.Codigo + " " + v.Nome))))));
         }
 
         [Fact]
