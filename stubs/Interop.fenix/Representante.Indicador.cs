@@ -1,4 +1,4 @@
-// Stand-in for the saving of fenix.Representante, the Fenix COM library's indicator: a person of CLIENTE_R registered as an indicator.
+// Stand-in for the saving of fenix.Representante, the Fenix COM library's indicator: a person of CLIENTE_R registered as an indicator, with its addresses.
 using System;
 using System.Collections.Generic;
 
@@ -23,10 +23,24 @@ namespace fenix
 
         public int ObterOID() => nOid;
 
+        private EnderecosClienteOrcamento _enderecos;
+
+        /// <summary>The indicator's addresses (ENDERECO), kept as a customer's are; GravarAvulso stores them.</summary>
+        public new EnderecosClienteOrcamento oEndereco => _enderecos ?? (_enderecos = this.Ligar(new EnderecosClienteOrcamento()));
+
+        /// <summary>Takes the indicator of that code, with its addresses.</summary>
+        public new object DefinirValor(int codigo)
+        {
+            base.DefinirValor(codigo);
+            oEndereco.Abrir(codigo);
+            return codigo;
+        }
+
         /// <summary>
         /// Stores the indicator (true) where the customer's reads find it: the person (CLIENTE_R) under a new OID of the
         /// system's counter (CONTROLAOID) unless DefinirValor chose one, classified as indicator (2123) and under the
-        /// classification given (those it has stay), its e-mail and mobile (COMUNICACAO), birth date and related seller (ADITIVO). Without a
+        /// classification given (those it has stay), its e-mail and mobile (COMUNICACAO), birth date and related seller (ADITIVO), its
+        /// addresses with their classifications (ENDERECO, CLASSIFICACAO). Without a
         /// name it is refused for the user.
         /// </summary>
         public bool GravarAvulso()
@@ -62,6 +76,7 @@ namespace fenix
                 if (!string.IsNullOrEmpty(cVendedorRelacionado))
                     banco.Executar("insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p0, @p1, 20202, @p2, '')", banco.NovoOid(), oid, cVendedorRelacionado);
 
+                oEndereco.Gravar(banco, oid);
                 banco.Confirmar();
                 DefinirValor(oid);
             }

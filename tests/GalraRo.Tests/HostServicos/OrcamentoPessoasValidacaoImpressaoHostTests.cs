@@ -7,6 +7,7 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
 using GalraRo.Cliente.Contratos;
 using GalraRo.Cliente.Servicos;
+using GalraRo.Comum;
 using GalraRo.Comum.Contratos;
 using GalraRo.Comum.Servicos;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
@@ -75,16 +76,27 @@ namespace GalraRo.Tests.HostServicos
             });
         }
 
+        // The indicator is registered with its address, which its reading gives back.
         [Fact]
         public void SalvarIndicadorRegistersTheIndicatorAndObterIndicadorPutsItOnTheQuotation()
         {
+            // The address's city is set as given (no import through the integration).
+            _banco.Parametro(39291, "VERSAO_SISTEMA_UTILIZADA", "0");
+            _banco.Parametro(39292, "INTEGRACAO_IMPORTAR_MESMO_SE_NAO_ENCONTRAR_CIDADE", "N");
             var identificador = OrcamentoNoHost.Iniciar(_banco);
 
             var codigo = HostFixture.Chamar<IOrcamentoService>(s =>
-                s.SalvarIndicador(new ClienteContract { Nome = "Ines 194", CpfCnpj = "194.194.194-19", Email = "ines194@exemplo.com" }).Codigo.ToString());
+                s.SalvarIndicador(new ClienteContract
+                {
+                    Nome = "Ines 194", CpfCnpj = "194.194.194-19", Email = "ines194@exemplo.com",
+                    Enderecos = new List<EnderecoContract>
+                        { new EnderecoContract { Logradouro = "Rua 194", Numero = "19", Bairro = "Centro", Cep = "19400194", Classificacoes = new[] { TipoClassificacaoEndereco.Comercial } } }
+                }).Codigo.ToString());
 
-            Assert.Equal("Ines 194 19419419419 ines194@exemplo.com", OrcamentoNoHost.Chamar<IClienteService>(codigo, (c, s) =>
-                s.ObterIndicador(int.Parse(c)) is var i ? $"{i.Nome} {i.CpfCnpj} {i.Email}" : null));
+            Assert.Equal("Ines 194 19419419419 ines194@exemplo.com; Rua 194 19 Centro Comercial", OrcamentoNoHost.Chamar<IClienteService>(codigo, (c, s) =>
+                s.ObterIndicador(int.Parse(c)) is var i
+                    ? $"{i.Nome} {i.CpfCnpj} {i.Email}; " + string.Join(",", i.Enderecos.Select(e => $"{e.Logradouro} {e.Numero} {e.Bairro} {string.Join("/", e.Classificacoes)}"))
+                    : null));
             Assert.Equal(codigo, OrcamentoNoHost.Chamar<IOrcamentoService>(identificador + " " + codigo, (ids, s) =>
                 s.ObterIndicador(ids.Split(' ')[0], int.Parse(ids.Split(' ')[1])).Codigo.ToString()));
         }
