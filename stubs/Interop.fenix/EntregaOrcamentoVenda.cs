@@ -1,4 +1,4 @@
-// Stand-in for the Fenix COM library's delivery of a sales quotation (OrcamentoVenda.oEndereco, .oTransportadora, .oTransportadoraRedespacho, .oFrete, its dates).
+// Stand-in for the Fenix COM library's delivery of a sales quotation (OrcamentoVenda.oEndereco, .oTransportadora, .oTransportadoraRedespacho and the carriers they list, .oFrete, its dates).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -78,6 +78,12 @@ namespace fenix
         public string ObterNome() => Nome;
 
         public string ObterTipoTransportadora() => TipoTransportadora;
+
+        /// <summary>The carriers the quotation may take (TABTRANFAT), by name, as the program's Transportadora reads them (BuscarLista).</summary>
+        protected override string ConsultaLista =>
+            "select codtran as codigo, nome, placa as \"Placa\", tipotransportadora as \"TipoTransportadora\", cgccpf as \"CpfCnpj\" from tabtranfat";
+
+        protected override string OrdemLista => "q.nome, q.codigo";
     }
 
     /// <summary>The carrier that takes the goods on from the first one; none until one is defined.</summary>
@@ -98,6 +104,15 @@ namespace fenix
         public string Tipo { get; private set; }
         public string Classificacao { get; private set; }
         public double ValorCusto { get; internal set; }
+
+        /// <summary>The freight's value, which the quotation's total takes.</summary>
+        internal double Valor { get; private set; }
+
+        public bool DefinirValor(double valor)
+        {
+            Valor = valor;
+            return true;
+        }
 
         /// <summary>The freight value and ticket given to each load (keyed as ObterListaFretePorCarga names the loads).</summary>
         internal Dictionary<string, double> Valores { get; } = new Dictionary<string, double>();

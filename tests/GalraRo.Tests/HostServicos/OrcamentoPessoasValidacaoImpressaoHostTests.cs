@@ -7,11 +7,13 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
 using GalraRo.Cliente.Contratos;
 using GalraRo.Cliente.Servicos;
+using GalraRo.Comum;
 using GalraRo.Comum.Contratos;
 using GalraRo.Comum.Servicos;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
 using GalraRo.Venda;
 using GalraRo.Venda.Contratos.Orcamento;
+using GalraRo.Venda.Contratos.Orcamento.Cliente;
 using GalraRo.Venda.Contratos.Orcamento.Profissionais;
 using GalraRo.Venda.Servicos;
 using Xunit;
@@ -74,24 +76,35 @@ namespace GalraRo.Tests.HostServicos
             });
         }
 
+        // The indicator is registered with its address, which its reading gives back.
         [Fact]
         public void SalvarIndicadorRegistersTheIndicatorAndObterIndicadorPutsItOnTheQuotation()
         {
+            // The address's city is set as given (no import through the integration).
+            _banco.Parametro(39291, "VERSAO_SISTEMA_UTILIZADA", "0");
+            _banco.Parametro(39292, "INTEGRACAO_IMPORTAR_MESMO_SE_NAO_ENCONTRAR_CIDADE", "N");
             var identificador = OrcamentoNoHost.Iniciar(_banco);
 
             var codigo = HostFixture.Chamar<IOrcamentoService>(s =>
-                s.SalvarIndicador(new ClienteContract { Nome = "Ines 194", CpfCnpj = "194.194.194-19", Email = "ines194@exemplo.com" }).Codigo.ToString());
+                s.SalvarIndicador(new ClienteContract
+                {
+                    Nome = "Ines 194", CpfCnpj = "194.194.194-19", Email = "ines194@exemplo.com",
+                    Enderecos = new List<EnderecoContract>
+                        { new EnderecoContract { Logradouro = "Rua 194", Numero = "19", Bairro = "Centro", Cep = "19400194", Classificacoes = new[] { TipoClassificacaoEndereco.Comercial } } }
+                }).Codigo.ToString());
 
-            Assert.Equal("Ines 194 19419419419 ines194@exemplo.com", OrcamentoNoHost.Chamar<IClienteService>(codigo, (c, s) =>
-                s.ObterIndicador(int.Parse(c)) is var i ? $"{i.Nome} {i.CpfCnpj} {i.Email}" : null));
+            Assert.Equal("Ines 194 19419419419 ines194@exemplo.com; Rua 194 19 Centro Comercial", OrcamentoNoHost.Chamar<IClienteService>(codigo, (c, s) =>
+                s.ObterIndicador(int.Parse(c)) is var i
+                    ? $"{i.Nome} {i.CpfCnpj} {i.Email}; " + string.Join(",", i.Enderecos.Select(e => $"{e.Logradouro} {e.Numero} {e.Bairro} {string.Join("/", e.Classificacoes)}"))
+                    : null));
             Assert.Equal(codigo, OrcamentoNoHost.Chamar<IOrcamentoService>(identificador + " " + codigo, (ids, s) =>
                 s.ObterIndicador(ids.Split(' ')[0], int.Parse(ids.Split(' ')[1])).Codigo.ToString()));
         }
 
         // The professionals are the indicators (people classified 2123); one named on the quotation as internal is saved
-        // as external.
+        // as external, then removed.
         [Fact]
-        public void ListarProfissionaisListsTheIndicatorsAndSalvarProfissionaisMarksOneExternal()
+        public void ListarProfissionaisListsTheIndicatorsAndSalvarProfissionaisMarksOneExternalAndRemoverProfissionaisRemovesIt()
         {
             _banco.Inserir("cliente_r", "oid, nome", 19410, "Paulo 194");
             _banco.Inserir("classificacao", "oid, ritem, rcategoria", 19411, 19410, 2123);
@@ -100,12 +113,36 @@ namespace GalraRo.Tests.HostServicos
 
             Assert.Equal("19410 Paulo 194 interno", HostFixture.Chamar<IOrcamentoService>(s =>
                 Profissionais(s.ListarProfissionais(new FiltrosListarProfissionaisContract { Nome = "paul", NumeroPagina = 1, TamanhoPagina = 10 }).Entities)));
-            Assert.Equal("19410 Paulo 194 interno > 19410 Paulo 194 externo", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            Assert.Equal("19410 Paulo 194 interno > 19410 Paulo 194 externo > []", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
             {
                 var adicionado = s.AdicionarProfissionais(id, new List<ProfissionalContract> { new ProfissionalContract { Codigo = 19410 } }).Profissionais.Single();
                 var externo = new ProfissionalContract { Identificador = adicionado.Identificador, Externo = true };
-                return Profissionais(new[] { adicionado }) + " > " + Profissionais(s.SalvarProfissionais(id, new List<ProfissionalContract> { externo }).Profissionais);
+                return Profissionais(new[] { adicionado }) + " > " + Profissionais(s.SalvarProfissionais(id, new List<ProfissionalContract> { externo }).Profissionais) +
+                       " > [" + Profissionais(s.RemoverProfissionais(id, new List<ProfissionalContract> { new ProfissionalContract { Codigo = 19410 } }).Profissionais ??
+                                              new List<ProfissionalContract>()) + "]";
             }));
+        }
+
+        // Indicators by name (in any case), those related to the quotation's seller (V16) and by CPF/CNPJ; a person not
+        // classified as indicator is none.
+        [Fact]
+        public void ListarIndicadoresListsTheIndicatorsByNameByTheSellerAndByCpfCnpj()
+        {
+            _banco.Inserir("cliente_r", "oid, nome, identificador", 39201, "Irene 392", "39201392010");
+            _banco.Inserir("classificacao", "oid, ritem, rcategoria", 39202, 39201, 2123);
+            _banco.Inserir("aditivo", "oid, ritem, rdefinicao, svalor, codigopessoa", 39203, 39201, 20202, OrcamentoNoHost.Vendedor, "");
+            _banco.Inserir("cliente_r", "oid, nome, identificador", 39204, "Iris 392", "39204392040");
+            _banco.Inserir("classificacao", "oid, ritem, rcategoria", 39205, 39204, 2123);
+            _banco.Inserir("cliente_r", "oid, nome, identificador", 39206, "Irene 392 Silva", "39206392060");
+            var identificador = OrcamentoNoHost.Iniciar(_banco);
+
+            Assert.Equal("39201 Irene 392; 39201 Irene 392; 39204 Iris 392", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+                string.Join("; ", new[]
+                {
+                    new FiltrosIndicadorContract { IdentificadorOrcamento = id, Todos = true, Nome = "IRENE", TamanhoPagina = 10, NumeroPagina = 1 },
+                    new FiltrosIndicadorContract { IdentificadorOrcamento = id, Todos = false, Nome = " 392", TamanhoPagina = 10, NumeroPagina = 1 },
+                    new FiltrosIndicadorContract { IdentificadorOrcamento = id, Todos = true, CpfCnpj = "392.043.920-40", TamanhoPagina = 10, NumeroPagina = 1 }
+                }.Select(f => string.Join(", ", s.ListarIndicadores(f).Entities.Select(i => $"{i.Codigo} {i.Nome}"))))));
         }
 
         [Fact]
@@ -118,6 +155,10 @@ namespace GalraRo.Tests.HostServicos
                 s.ListarVendedores(new FiltrosListarVendedoresContract()) is var pagina
                     ? string.Join(", ", pagina.Entities.Where(v => v.Codigo.StartsWith("V196")).Select(v => v.Codigo + " " + v.Nome)) + " of " + pagina.RowsCount
                     : null));
+            // A name (in any case) or a code narrows them.
+            Assert.Equal("V196Z Zeca 196; V196A Ana 196", HostFixture.Chamar<IOrcamentoService>(s =>
+                string.Join("; ", new[] { new FiltrosListarVendedoresContract { Nome = "zeca 19" }, new FiltrosListarVendedoresContract { Codigo = "V196A" } }
+                    .Select(f => string.Join(", ", s.ListarVendedores(f).Entities.Select(v => v.Codigo + " " + v.Nome))))));
         }
 
         [Fact]
