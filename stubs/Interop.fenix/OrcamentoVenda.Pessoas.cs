@@ -85,7 +85,7 @@ namespace fenix
         public bool Remover(string codigo, string senha) => Lista.RemoveAll(v => v.Codigo == codigo) > 0;
     }
 
-    /// <summary>The customer not registered of a quotation: the data it was given.</summary>
+    /// <summary>The customer not registered of a quotation: the data it was given and its addresses' oid.</summary>
     public class ClienteNaoCadastradoOrcamentoVenda : ClasseNegocio
     {
         public ClienteNaoCadastradoOrcamentoVenda(OrcamentoVenda orcamento)
@@ -94,6 +94,9 @@ namespace fenix
 
         internal string CpfCnpj, Nome, InscricaoEstadual, InscricaoSuframa, Apelido, Contato;
         internal bool? Contribuinte;
+
+        /// <summary>The oid its addresses name (ENDERECO.RITEM), taken when its first is stored (capEndereco); 0 before.</summary>
+        internal int Oid;
 
         /// <summary>
         /// The customer of that CPF/CNPJ as the program's ClienteContract reads it: the registered one (CLIENTE_R) if there

@@ -104,14 +104,14 @@ namespace fenix
 
         /// <summary>
         /// The customer's addresses (ENDERECO), the delivery, billing and invoicing ones marked, as the program's EnderecoOrcamento
-        /// reads them; a customer not registered has the ones chosen for it.
+        /// reads them; a customer not registered has its own (capEndereco) and the ones chosen for it.
         /// </summary>
         public string ObterListaEndereco(EnderecoOrcamentoVenda entrega) =>
             BancoFenix.Json(BancoFenix.Ler(StringConexao,
                 "select oid as \"Codigo\", rua as \"Logradouro\", numero as \"Numero\", complemento as \"Complemento\", bairro as \"Bairro\", " +
                 "cep as \"Cep\", referencia as \"Referencia\", rcidade as oidcidade, oid = @p1 as \"SelecionadoEntrega\", oid = @p2 as \"SelecionadoCobranca\", " +
                 "oid = @p3 as \"SelecionadoFaturamento\" from endereco where ritem = @p0 or @p4 and oid in (@p1, @p2, @p3) order by oid",
-                oCliente.nOid, entrega.Codigo, entrega.Cobranca, entrega.Faturamento, ClienteNaoCadastrado));
+                ClienteNaoCadastrado ? oClienteNaoCadastrado.Oid : oCliente.nOid, entrega.Codigo, entrega.Cobranca, entrega.Faturamento, ClienteNaoCadastrado));
 
         /// <summary>The quotation as the program's Orcamento reads it.</summary>
         public string ObterOrcamento() => Json(new

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GalraRo.Cliente.Contratos;
+using GalraRo.Comum;
 using GalraRo.Comum.Contratos;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
 using GalraRo.Venda;
@@ -121,6 +122,28 @@ namespace GalraRo.Tests.HostServicos
                        "; " + s.ValidarObterClienteNaoCadastrado(id, "303.030.303-03").Nome;
             }));
             Assert.Contains("CPF/CNPJ 123 inválido.", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) => s.ValidarObterClienteNaoCadastrado(id, "123").Nome));
+        }
+
+        // A customer not registered takes its address with its classifications, listed for the quotation; given again by its
+        // code with only Entrega, the address keeps Entrega and loses Cobrança (CLASSIFICACAO).
+        [Fact]
+        public void SalvarClienteNaoCadastradoKeepsTheCustomersAddressesWithTheirClassifications()
+        {
+            var identificador = OrcamentoNoHost.Iniciar(_banco);
+
+            var r = OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            {
+                var endereco = new EnderecoContract { Logradouro = "Rua do Sol", Numero = "41", Bairro = "Boa Vista", Cep = "50050000", CodigoCidade = 2762,
+                    NomeCidade = "Recife", Classificacoes = new List<TipoClassificacaoEndereco> { TipoClassificacaoEndereco.Entrega, TipoClassificacaoEndereco.Cobranca } };
+                var c = s.SalvarClienteNaoCadastrado(id, new ClienteContract { CpfCnpj = "39053344705", Nome = "Paulo Lima", Enderecos = new List<EnderecoContract> { endereco } });
+                var listado = s.ListarEnderecos(id).Single();
+                endereco.Codigo = listado.Codigo;
+                endereco.Classificacoes = new List<TipoClassificacaoEndereco> { TipoClassificacaoEndereco.Entrega };
+                s.SalvarClienteNaoCadastrado(id, new ClienteContract { CpfCnpj = "39053344705", Nome = "Paulo Lima", Enderecos = new List<EnderecoContract> { endereco } });
+                return $"{c.Nome} {c.CpfCnpj}: {listado.Logradouro} {listado.Numero} {listado.Bairro};{listado.Codigo}";
+            });
+            Assert.StartsWith("Paulo Lima 39053344705: Rua do Sol 41 Boa Vista;", r);
+            Assert.Equal("1064", Convert.ToString(_banco.Executar("select string_agg(rcategoria::text, ',') from classificacao where ritem = @p0", int.Parse(r.Split(';')[1]))));
         }
 
         // Other sellers join the quotation's own and leave it; an indicator (CLIENTE_R classified 2123) with how the commission is
