@@ -126,6 +126,29 @@ namespace fenix
             return false;
         }
 
+        /// <summary>
+        /// Checks the quotation's payment (true): its payment form and document type set, its installments made, each with
+        /// a due date, summing to the quotation's total; otherwise refused in LogUsuario.
+        /// </summary>
+        public bool Validar()
+        {
+            var soma = Math.Round(oParcelas.Parcelas.Sum(p => p.nValorParcela), 2);
+            var total = _orcamento.ValorTotalComDesconto;
+            if (oFormaDePagamento.Codigo == 0)
+                LogUsuario = "Forma de pagamento não informada.";
+            else if (oTipoDeDocumento.Codigo == 0)
+                LogUsuario = "Tipo de documento não informado.";
+            else if (oParcelas.Parcelas.Count == 0)
+                LogUsuario = "As parcelas do orçamento não foram geradas.";
+            else if (oParcelas.Parcelas.Any(p => p.dDataVencimento == null))
+                LogUsuario = "Informe o vencimento de todas as parcelas.";
+            else if (soma != total)
+                LogUsuario = string.Format(CultureInfo.InvariantCulture, "A soma das parcelas ({0:0.00}) difere do total do orçamento ({1:0.00}).", soma, total);
+            else
+                return true;
+            return false;
+        }
+
         /// <summary>The kinds of installment, as TipoParcela's codes.</summary>
         public string ObterListaTiposParcela() => OrcamentoVenda.Json(new[] { Vista, Entrada, Prazo }.Select(int.Parse));
 
