@@ -127,8 +127,8 @@ namespace fenix
         }
 
         /// <summary>
-        /// Checks the quotation's payment (true): its payment form and document type set, its installments made, each with
-        /// a due date, summing to the quotation's total; otherwise refused in LogUsuario.
+        /// Checks the quotation's payment (true): its payment form and document type set and, once its installments are made,
+        /// each with a due date, summing to the quotation's total; otherwise refused in LogUsuario.
         /// </summary>
         public bool Validar()
         {
@@ -138,11 +138,9 @@ namespace fenix
                 LogUsuario = "Forma de pagamento não informada.";
             else if (oTipoDeDocumento.Codigo == 0)
                 LogUsuario = "Tipo de documento não informado.";
-            else if (oParcelas.Parcelas.Count == 0)
-                LogUsuario = "As parcelas do orçamento não foram geradas.";
             else if (oParcelas.Parcelas.Any(p => p.dDataVencimento == null))
                 LogUsuario = "Informe o vencimento de todas as parcelas.";
-            else if (soma != total)
+            else if (oParcelas.Parcelas.Count > 0 && soma != total)
                 LogUsuario = string.Format(CultureInfo.InvariantCulture, "A soma das parcelas ({0:0.00}) difere do total do orçamento ({1:0.00}).", soma, total);
             else
                 return true;
