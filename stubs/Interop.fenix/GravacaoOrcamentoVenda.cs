@@ -14,7 +14,7 @@ namespace fenix
         /// (VALPED) is the goods' less the discount, which is kept as value, percentage and whether it was given as a
         /// percentage; the delivery's dates, shift, later delivery and express expedition, the notes, the customer's order,
         /// the purpose and the document type go in the columns the program's mappings (PedidoMap, OrcamentoImpressaoMap)
-        /// read them from, each item's delivery type, forecast and load in ITEMCLICAD's, the installments in PREVCLICAD (each keyed by a new
+        /// read them from, each item's delivery type, forecast and load in ITEMCLICAD's (nothing of it delivered: QUANTENT 0), the installments in PREVCLICAD (each keyed by a new
         /// OID, its kind as TipoParcela's code, none given being "0": cash; OIDCLIENTE the document type, as the program's
         /// CriarPedidoVenda writes it). The carriers, the freight's kind and value (the loads' sum), the route, the deposit and
         /// destination branch go in PEDICLICAD's, the kind and an other outflow's data in PEDICLICOMPLEMENTO's; each save adds
@@ -100,6 +100,7 @@ namespace fenix
                             ["numped"] = numero,
                             ["codpro"] = item.CodigoProduto,
                             ["quant"] = item.nQuantidade,
+                            ["quantent"] = 0,
                             ["preco"] = item.nPreco,
                             ["tipoentr"] = item.cTipoEntrega,
                             ["dtprevent"] = item.dPrevisaoEntrega,

@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
 using GalraRo.Core.Exceptions;
+using GalraRo.Core.Exceptions.CustomExceptions;
 using GalraRo.Venda.Contratos.Orcamento;
 using GalraRo.Venda.Servicos;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace GalraRo.Tests.HostServicos
@@ -64,6 +66,39 @@ namespace GalraRo.Tests.HostServicos
                     return "False";
                 }
             }));
+        }
+
+        // With ORCAMENTO_VERIFICA_CLIENTE, a quotation's customer set with validation asks whether to go on when the customer
+        // has open orders (ListarPedidosEmAberto), as a saved quotation is: the question's data list them.
+        [Fact]
+        public void AtualizaClienteOrcamentoWithValidationAsksAboutTheCustomersOpenOrders()
+        {
+            var numero = OrcamentoNoHost.Salvo(_banco);
+            _banco.Parametro(16080, "ORCAMENTO_VERIFICA_CLIENTE", "S");
+            _banco.Parametro(16081, "BLOQUEIA_CONSULTA_VENDAS_ORCAMENTO", "N");
+            _banco.Parametro(16082, "VENDEDOR_RELACIONADO_GRAVACAO_ORCAMENTO", "N");
+            string resposta;
+            try
+            {
+                resposta = OrcamentoNoHost.Chamar<IOrcamentoService>(OrcamentoNoHost.Iniciar(_banco), (id, s) =>
+                {
+                    try
+                    {
+                        return s.AtualizaClienteOrcamento(id, OrcamentoNoHost.Cliente, true).CodigoCliente.ToString();
+                    }
+                    catch (ValidacaoClienteOrcamentoException e)
+                    {
+                        return JsonConvert.SerializeObject(e.DomainData);
+                    }
+                });
+            }
+            finally
+            {
+                _banco.Parametro(16080, "ORCAMENTO_VERIFICA_CLIENTE", "N");
+            }
+
+            Assert.StartsWith("{\"existeOrcamentosEmAberto\":{", resposta);
+            Assert.Contains($"\"NomeVendedor\":\"Vera 16\",\"Numero\":{numero},\"Valor\":12.5,", resposta);
         }
     }
 }

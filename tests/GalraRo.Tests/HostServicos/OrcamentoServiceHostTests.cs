@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using GalraRo.Comum.Contratos;
 using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.ItemOrcamento;
 using GalraRo.Produto.Contratos;
 using GalraRo.Venda;
@@ -69,6 +70,15 @@ namespace GalraRo.Tests.HostServicos
                 return $"{orcamento.CodigoCliente} {orcamento.NomeCliente} {orcamento.CpfCnpjCliente}, " +
                        string.Join(",", orcamento.Enderecos.Select(e => e.Logradouro + " " + e.Numero));
             }));
+        }
+
+        [Fact]
+        public void AtualizaClienteOrcamentoAnswersTheCustomersCode()
+        {
+            var identificador = OrcamentoNoHost.Iniciar(_banco);
+
+            Assert.Equal("1600", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+                s.AtualizaClienteOrcamento(id, OrcamentoNoHost.Cliente, false).CodigoCliente.ToString()));
         }
 
         [Fact]
@@ -158,6 +168,22 @@ namespace GalraRo.Tests.HostServicos
                 return $"{orcamento.Numero} {orcamento.NomeCliente} {orcamento.CodigoFormaPagamento} {orcamento.TipoOperacaoDescricao.Split('-').Last().Trim()}, " +
                        ItensETotal(s.ObterItensTotaisOrcamento(aberto.IdentificadorOrcamento));
             }));
+        }
+
+        // ListarPedidosEmAberto: the customer's orders of the last 90 days, neither invoiced nor cancelled, with an item not
+        // all delivered (ITEMCLICAD QUANT - QUANTENT > 0).
+        [Fact]
+        public void ListarPedidosEmAbertoListsASavedQuotationUntilItsItemsAreDelivered()
+        {
+            var numero = OrcamentoNoHost.Salvo(_banco);
+
+            string[] Abertos() => HostFixture.Chamar<IOrcamentoService>(s => string.Join(";",
+                s.ListarPedidosEmAberto(new ListarPedidosEmAbertoContract { CodigoCliente = OrcamentoNoHost.Cliente, NumeroPagina = 1, TamanhoPagina = 50 })
+                    .Entities.Select(p => $"{p.Numero} {p.NomeVendedor} {p.Valor}"))).Split(';');
+
+            Assert.Contains($"{numero} Vera 16 12.5", Abertos());
+            _banco.Executar("update itemclicad set quantent = quant where numped = @p0", numero);
+            Assert.DoesNotContain(Abertos(), p => p.StartsWith(numero + " "));
         }
     }
 }

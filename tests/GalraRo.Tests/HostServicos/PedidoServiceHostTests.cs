@@ -1,3 +1,4 @@
+using System.Linq;
 using GalraRo.Venda.Servicos;
 using Xunit;
 
@@ -39,6 +40,23 @@ namespace GalraRo.Tests.HostServicos
             }));
             Assert.Equal("Numero Pedido Integrador (SKU) não pode ser vazio!",
                 HostFixture.Chamar<IPedidoService>(s => s.ObterDadosPedidoPorReferencia("").Error.UserMessage));
+        }
+
+        // BuscarPedidosAptosParaCheckout: the seller's orders awaiting invoicing (situation 1) paid by credit card (16200)
+        // through a Cielo LIO transaction type (ADITIVO 39490 of the installment's OIDCLIENTE, 39479).
+        [Fact]
+        public void BuscarPedidosAptosParaCheckoutAnswersTheOrdersSituation()
+        {
+            _banco.Parametro(1107, "EMITE_CUPOM_NÃO_FISCAL_ENTREGA_FUTURA_LOCAL", "N");
+            _banco.Parametro(1108, "EMITE_CUPOM_NÃO_FISCAL_ENTREGA_EXPEDICAO_LOCAL", "N");
+            _banco.Inserir("pediclicad", "numped, sitven, codvend", 1103, "1", "V11");
+            _banco.Inserir("pediclicomplemento", "numped", 1103);
+            _banco.Inserir("prevclicad", "item, numped, tipodoc, oidcliente", 1104, 1103, 16200, 1105);
+            _banco.Inserir("item", "oid, nome", 1105, "Cielo LIO 11");
+            _banco.Inserir("aditivo", "oid, ritem, rdefinicao, nvalor, codigopessoa", 1106, 1105, 39490, 39479, "");
+
+            Assert.Equal("1103 1", HostFixture.Chamar<IOrcamentoService>(s =>
+                string.Join(";", s.BuscarPedidosAptosParaCheckout("V11", 0, false).Select(p => $"{p.Numero} {p.SituacaoVenda}"))));
         }
     }
 }

@@ -5,6 +5,7 @@ namespace GalraRo.Venda.Contratos.Orcamento.Cliente
     /// </summary>
     public class AtualizaClienteOrcamentoContract : ParcelasItensTotaisOrcamentoContract
     {
+        [Core.Reflection.Map("Cliente.Codigo")]
         public int CodigoCliente { get; set; }
         public bool ClienteNaoCadastrado { get; set; }
     }

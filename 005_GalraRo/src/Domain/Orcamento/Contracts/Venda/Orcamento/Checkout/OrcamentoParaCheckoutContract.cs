@@ -21,6 +21,7 @@ namespace GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.Checkout
 
 		public IList<Parcela> Parcelas { get; set; }
 
+		[Map("Situacao")]
 		public int SituacaoVenda { get; set; }
 
 		public int SituacaoConferencia { get; set; }
