@@ -10,7 +10,7 @@ namespace fenix
     {
         /// <summary>
         /// The person's columns of CLIENTE_R, and the values the program's own ClienteMap reads beside them (ADITIVO,
-        /// COMUNICACAO); the main address is the person's first ENDERECO.
+        /// COMUNICACAO, with the telephone of TipoComunicacao.Telefone); the main address is the person's first ENDERECO.
         /// </summary>
         internal const string Colunas =
             "select c.oid as \"Codigo\", c.nome as \"Nome\", c.razaosocial as \"RazaoSocial\", c.identificador as \"CpfCnpj\", c.cid as \"CodigoTipoPessoa\", " +
@@ -18,6 +18,7 @@ namespace fenix
             "(select max(a.dtvalor) from aditivo a where a.rdefinicao = 16353 and a.ritem = c.oid) as \"DataNascimento\", " +
             "(select max(a.svalor) from aditivo a where a.rdefinicao = 20202 and a.ritem = c.oid) as \"VendedorRelacionado\", " +
             "coalesce((select max(a.nvalor) from aditivo a where a.rdefinicao = 20202 and a.ritem = c.oid), 0) as \"CodigoVendedorRelacionado\", " +
+            "(select max(m.valor) from comunicacao m where m.rtipo = '1071' and m.ritem = c.oid) as \"Telefone\", " +
             "(select max(m.valor) from comunicacao m where m.rtipo = '1075' and m.ritem = c.oid) as \"Celular\", " +
             "(select max(m.valor) from comunicacao m where m.rtipo = '32979' and m.ritem = c.oid) as \"Email\", " +
             "e.oid as \"CodigoEndereco\", e.cep as \"Cep\", e.rua as \"Logradouro\", e.rua as \"Endereco\", e.numero as \"NumeroEndereco\", " +
@@ -37,7 +38,7 @@ namespace fenix
 
         private ListaEnderecoCliente _endereco;
 
-        /// <summary>The chosen customer with its addresses (and their classifications) in JSON; an unknown one is refused.</summary>
+        /// <summary>The chosen customer with its classifications and addresses (and theirs) in JSON; an unknown one is refused.</summary>
         public string ObterCliente()
         {
             var linhas = BancoFenix.Ler(StringConexao, Colunas + " where c.oid = @p0", nOid);
@@ -57,6 +58,8 @@ namespace fenix
                     .Select(c => c["rcategoria"]));
                 enderecos.Add(objeto);
             }
+            cliente["Classificacoes"] = new JArray(BancoFenix.Ler(StringConexao, "select rcategoria from classificacao where ritem = @p0 order by oid", nOid)
+                .Select(c => c["rcategoria"]));
             cliente["Enderecos"] = enderecos;
             return cliente.ToString(Formatting.None);
         }
@@ -80,7 +83,8 @@ namespace fenix
 
         /// <summary>
         /// One page of the customers that hold each filter given (names in part and in any case, the document by its
-        /// digits), by name.
+        /// digits), by name; when none does, the search is refused for the user with "Nenhum registro encontrado.", as
+        /// OrcamentoService.CadastrarAtualizarCliente takes it before registering a new customer.
         /// </summary>
         public string Pesquisar()
         {
@@ -93,15 +97,16 @@ namespace fenix
             Filtro(cFiltroCnpjCpfCliente, "regexp_replace(q.cgc, '[^0-9]', '', 'g') = {0}");
             Filtro(cFiltroInscrEstadualCliente, "q.inscricao_estadual = {0}");
             Filtro(nFiltroCodigoVendedorRelacionado, "q.\"CodigoVendedorRelacionado\" = {0}");
-            return Listar("select c.oid as \"Codigo\", c.nome as \"Nome\", c.razaosocial as razsoc, c.identificador as cgc, c.cid as \"CID\", " +
-                          "(select max(a.svalor) from aditivo a where a.rdefinicao = 23735 and a.ritem = c.oid) as \"Apelido\", " +
-                          "(select max(a.svalor) from aditivo a where a.rdefinicao in (3009, 28252) and a.ritem = c.oid) as inscricao_estadual, " +
-                          "coalesce((select max(a.nvalor) from aditivo a where a.rdefinicao = 20202 and a.ritem = c.oid), 0) as \"CodigoVendedorRelacionado\", " +
-                          "d.nome as \"NomeCidade\", u.sigla as sigla " +
-                          "from cliente_r c " +
-                          "left join endereco e on e.oid = (select min(x.oid) from endereco x where x.ritem = c.oid) " +
-                          "left join cidade_r d on d.oid = e.rcidade left join provincia_r u on u.oid = d.rprovincia",
+            var clientes = Listar("select c.oid as \"Codigo\", c.nome as \"Nome\", c.razaosocial as razsoc, c.identificador as cgc, c.cid as \"CID\", " +
+                                  "(select max(a.svalor) from aditivo a where a.rdefinicao = 23735 and a.ritem = c.oid) as \"Apelido\", " +
+                                  "(select max(a.svalor) from aditivo a where a.rdefinicao in (3009, 28252) and a.ritem = c.oid) as inscricao_estadual, " +
+                                  "coalesce((select max(a.nvalor) from aditivo a where a.rdefinicao = 20202 and a.ritem = c.oid), 0) as \"CodigoVendedorRelacionado\", " +
+                                  "d.nome as \"NomeCidade\", u.sigla as sigla " +
+                                  "from cliente_r c " +
+                                  "left join endereco e on e.oid = (select min(x.oid) from endereco x where x.ritem = c.oid) " +
+                                  "left join cidade_r d on d.oid = e.rcidade left join provincia_r u on u.oid = d.rprovincia",
                 condicoes.Texto, "q.\"Nome\", q.\"Codigo\"", condicoes.Valores);
+            return clientes != "" ? clientes : throw Recusar(4000, "Nenhum registro encontrado.");
         }
     }
 

@@ -72,8 +72,9 @@ namespace fenix
         public bool DefinirImportacaoViaIntegracao() => lImportacaoViaIntegracao = true;
 
         /// <summary>
-        /// Stores the customer (true): a new one takes the next oid; its name and document (CLIENTE_R, PESSOA), its
-        /// classifications and its addresses with theirs. A customer without a document is refused for the user.
+        /// Stores the customer (true): a new one takes the next oid; its name and document (CLIENTE_R, PESSOA), its e-mail,
+        /// telephone and mobile (COMUNICACAO), birth date and nickname (ADITIVO), its classifications and its addresses
+        /// with theirs. A customer without a document is refused for the user.
         /// </summary>
         public bool GravarAvulso()
         {
@@ -94,6 +95,15 @@ namespace fenix
                 banco.Executar("update cliente_r set nome = @p1, razaosocial = @p2, identificador = @p3 where oid = @p0", nOid, cNome, cRazaoSocial, documento);
                 banco.Executar("delete from pessoa where oid = @p0", nOid);
                 banco.Executar("insert into pessoa (oid, identificador, razaosocial) values (@p0, @p1, @p2)", nOid, documento, cRazaoSocial);
+                banco.Executar("delete from comunicacao where ritem = @p0 and rtipo in ('32979', '1071', '1075')", nOid);
+                foreach (var comunicacao in new Dictionary<string, string> { ["32979"] = cEmailNfe, ["1071"] = cTelefone, ["1075"] = cCelular })
+                    if (!string.IsNullOrEmpty(comunicacao.Value))
+                        banco.Executar("insert into comunicacao (oid, ritem, rtipo, valor) values (@p0, @p1, @p2, @p3)", banco.NovoOid(), nOid, comunicacao.Key, comunicacao.Value);
+                banco.Executar("delete from aditivo where ritem = @p0 and rdefinicao in (16353, 23735)", nOid);
+                if (dDataNascimento.HasValue)
+                    banco.Executar("insert into aditivo (oid, ritem, rdefinicao, dtvalor, codigopessoa) values (@p0, @p1, 16353, @p2, '')", banco.NovoOid(), nOid, dDataNascimento.Value);
+                if (!string.IsNullOrEmpty(cApelido))
+                    banco.Executar("insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p0, @p1, 23735, @p2, '')", banco.NovoOid(), nOid, cApelido);
                 oClassificacao.Gravar(banco, nOid);
                 oEndereco.Gravar(banco, nOid);
                 banco.Confirmar();

@@ -40,7 +40,7 @@ namespace GalraRo.Tests.HostServicos
                          (9233, "ENDERECO_TELEFONE_SEGMENTO_OBRIGATORIOS_CADASTRO_DE_CLIENTE", "N"), (9234, "PADRAO_INCLUSAO_DE_EMAIL_DE_CLIENTE", "0"),
                          (9235, "EXIGIR_SENHA_CONSULTA_CREDITO_ORCAMENTO", "N") })
                 _banco.Parametro(oid, nome, valor);
-            _banco.Executar("insert into cliente_r (oid, nome, identificador, cid) values (@p0, 'Marta Q9230', '111.444.777-35', 45), (@p1, 'Mário Q9230', '529.982.247-25', 45)", 9236, 9237);
+            _banco.Executar("insert into cliente_r (oid, nome, identificador, cid) values (@p0, 'Marta Q9230', '111.444.777-35', 45), (@p1, 'Mário Q9230', '250.925.001-90', 45)", 9236, 9237);
             _banco.Executar("insert into cidade_r (oid, nome) values (@p0, 'Maringá')", 9239);
             _banco.Executar("insert into endereco (oid, cep, rua, numero, bairro, rcidade, ritem) values (@p0, '87000-000', 'Rua das Flores', '10', 'Centro', @p1, @p2), " +
                             "(@p3, '87000-100', 'Avenida Brasil', '200', 'Zona 1', @p1, @p2)", 9240, 9239, 9236, 9241);
@@ -58,6 +58,36 @@ namespace GalraRo.Tests.HostServicos
                 s.ConsultarCreditos(new PesquisaClienteConsultasPadraoContract { CodigoCliente = 9236, NumeroPagina = 1, TamanhoPagina = 10 }) is var c
                     ? string.Join(",", c.Documentos.Select(d => $"{d.Numero}:{d.CreditoDisponivel}")) + ":" + c.TotalDisponivel : null));
         }
+
+        // Salvar hands the customer's contact data to the Fenix component's customer (ClienteRules.Salvar), which keeps them
+        // where ObterCliente reads them back (ADITIVO, COMUNICACAO, CLASSIFICACAO), on the first save and on a later one.
+        [Fact]
+        public void SalvarKeepsTheContactDataThatObterClienteReadsBack()
+        {
+            foreach (var (oid, nome, valor) in new[] { (9251, "VERSAO_SISTEMA_UTILIZADA", "38476"), (9255, "PADRAO_INCLUSAO_DE_TELEFONE_DE_CLIENTE", "0"),
+                         (9256, "ENDERECO_TELEFONE_SEGMENTO_OBRIGATORIOS_CADASTRO_DE_CLIENTE", "N"), (9257, "PADRAO_INCLUSAO_DE_EMAIL_DE_CLIENTE", "0"),
+                         (9258, "BLOQ_END_COB_ORCAMENTO", "N"), (9259, "INTEGRACAO_IMPORTAR_MESMO_SE_NAO_ENCONTRAR_CIDADE", "N") })
+                _banco.Parametro(oid, nome, valor);
+            _banco.Executar("insert into cidade_r (oid, nome) values (@p0, 'Olinda')", 9252);
+            var primeira = HostFixture.Chamar<IClienteService>(s =>
+                s.Salvar(Contrato(0, "lia@exemplo.com", "8133330000", "81999990000", "Lia", new DateTime(1990, 4, 2), 9253, 9254)) is var c
+                    ? $"{c.Codigo} " + Contato(s.ObterCliente(c.Codigo)) : null);
+            var codigo = primeira.Split(' ')[0];
+            Assert.Equal(codigo + " lia@exemplo.com:8133330000:81999990000:Lia:02/04/1990:9253+9254", primeira);
+            Assert.Equal("liareis@exemplo.com:8133331111:81988880000:Lili:03/04/1990:9254", OrcamentoNoHost.Chamar<IClienteService>(codigo, (n, s) =>
+                Contato(s.Salvar(Contrato(int.Parse(n), "liareis@exemplo.com", "8133331111", "81988880000", "Lili", new DateTime(1990, 4, 3), 9254)))));
+        }
+
+        private static ClienteContract Contrato(int codigo, string email, string telefone, string celular, string apelido, DateTime nascimento, params int[] classificacoes) =>
+            new ClienteContract
+            {
+                Codigo = codigo, Nome = "Lia Q9250", CpfCnpj = "925.025.250-12", Contribuinte = false, Email = email, Telefone = telefone, Celular = celular,
+                Apelido = apelido, DataNascimento = nascimento, Classificacoes = classificacoes, Endereco = "Rua Q9250", NumeroEndereco = "5", CodigoCidade = 9252,
+                Enderecos = new System.Collections.Generic.List<GalraRo.Comum.Contratos.EnderecoContract>()
+            };
+
+        private static string Contato(ClienteContract c) =>
+            $"{c.Email}:{c.Telefone}:{c.Celular}:{c.Apelido}:{c.DataNascimento:dd/MM/yyyy}:{string.Join("+", c.Classificacoes ?? new int[0])}";
 
         // The Fenix component's enquiry classes read the customer's follow-ups (ACOMPANHAMENTO), receivables
         // (CONTAARECEBER with DOCDEORIGEM) and credit limits (FICHADECREDITO); a customer with nothing open to be paid is

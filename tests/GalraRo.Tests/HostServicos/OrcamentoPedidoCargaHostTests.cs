@@ -136,6 +136,43 @@ namespace GalraRo.Tests.HostServicos
             Assert.EndsWith("Pedido já importado", HostFixture.Chamar<IOrcamentoService>(s => s.Criar(Pedido("EC19704")).Numero.ToString()).TrimEnd());
         }
 
+        // Criar's other version (CriarHCU, VERSAO_SISTEMA_UTILIZADA 38476) of an order for a customer no row holds: the
+        // customer search matches no one, so CadastrarAtualizarCliente registers her and the order is saved for her; a
+        // second order of the same document finds her instead of registering her again.
+        [Fact]
+        public void CriarHcuRegistersANewCustomerOnceAndSavesHerOrders()
+        {
+            Dados();
+            _banco.Parametro(19700, "VERSAO_SISTEMA_UTILIZADA", "38476");
+            _banco.Parametro(19760, "DESCONSIDERAR_VALIDACAO_PRECO_IMPORTACAO_PEDIDO_ECOMMERCE", "N");
+            _banco.Parametro(19761, "PRODUTO_COM_PRECOS_DIFERENTES_MESMO_ORCAMENTO", "N");
+            _banco.Parametro(19762, "DESCTO_FORMADEPAGAR", "N");
+            _banco.Inserir("produtocad", "codpro, descr, unid1, precoven, pesounit, dv", "P43C", "Bucha 43", "UN", 4d, 0.05d, "3");
+            CriarOrcamentoContract PedidoAna(string idPedidoOrigem) => new CriarOrcamentoContract
+            {
+                OidFilial = OrcamentoNoHost.Filial,
+                CodigoVendedor = Vendedor,
+                OidTpo = TipoOperacaoVenda,
+                IdPedidoOrigem = idPedidoOrigem,
+                OrigemPedido = (int)PlataformaIntegradorECommerce.VTEX,
+                Cliente = new ClienteContract
+                {
+                    CpfCnpj = "529.982.247-25", Nome = "Ana Reis", NomeCidade = "Recife", SiglaUf = "PE", Contribuinte = false,
+                    Enderecos = new List<EnderecoContract>()
+                },
+                Produtos = new List<CriarItemOrcamentoContract> { new CriarItemOrcamentoContract { Codigo = "P43C", Quantidade = 2, Preco = 4 } },
+                CodigoFormaPagamento = OrcamentoNoHost.FormaPagamento,
+                TotalPedido = 8
+            };
+
+            var primeiro = HostFixture.Chamar<IOrcamentoService>(s => s.Criar(PedidoAna("HCU43A")).Numero.ToString());
+            var segundo = HostFixture.Chamar<IOrcamentoService>(s => s.Criar(PedidoAna("HCU43B")).Numero.ToString());
+
+            Assert.Equal("52998224725 Ana Reis 8 1, 52998224725 Ana Reis 8 1", _banco.Executar(
+                "select string_agg(c.identificador || ' ' || c.nome || ' ' || p.valped || ' ' || (select count(*) from cliente_r x where x.identificador = c.identificador), ', ' order by p.numped) " +
+                "from pediclicad p join cliente_r c on c.oid = p.codclie where p.numped in (@p0, @p1)", int.Parse(primeiro), int.Parse(segundo)));
+        }
+
         [Fact]
         public void GravarPedidoEcommerceListsTheOrderUntilAtualizarPedidoEcommerceClosesIt()
         {
