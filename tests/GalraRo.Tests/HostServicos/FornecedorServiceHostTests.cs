@@ -1,4 +1,6 @@
 using System.Linq;
+using GalraRo.Comum;
+using GalraRo.Comum.Contratos;
 using GalraRo.Fornecedor.Contratos;
 using GalraRo.Fornecedor.Servicos;
 using Xunit;
@@ -70,6 +72,50 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal(codigo + ":Ferragens 27:Ferragens 27 Ltda:27.027.027/0001-27", HostFixture.Chamar<IFornecedorService>(s =>
                 s.ObterPorCpfCnpj("27.027.027/0001-27") is var f ? $"{f.Codigo}:{f.Nome}:{f.RazaoSocial}:{f.CpfCnpj}" : null));
             Assert.Equal("27.027.027/0001-27,27027", _banco.Executar("select string_agg(svalor, ',' order by rdefinicao desc) from aditivo where ritem = @p0", int.Parse(codigo)));
+        }
+
+        // A saved supplier's new address is stored under its own OID and the supplier (ENDERECO.RITEM), so Obter lists it;
+        // sent again with its code, it is changed in place.
+        [Fact]
+        public void AtualizarEnderecoStoresTheSuppliersNewAddressAndChangesItByItsCode()
+        {
+            _banco.Executar("insert into item (oid, nome) values (@p0, 'Fornecedor 4541'), (@p1, 'Cidade 4542'), (@p2, 'Paraná 4543'), (@p3, 'Brasil 4544'); " +
+                            "insert into pessoa (oid) values (@p0)", 4541, 4542, 4543, 4544);
+            _banco.Inserir("pais", "oid, sigla", 4544, "BR");
+            _banco.Inserir("provincia_r", "oid, sigla, rpais", 4543, "PR", 4544);
+            _banco.Inserir("cidade_r", "oid, nome, rprovincia", 4542, "Cidade 4542", 4543);
+            string Enderecos() => HostFixture.Chamar<IFornecedorService>(s => string.Join(", ", s.Obter(4541).Enderecos.Select(e => $"{e.Codigo > 0} {e.Rua} {e.Cidade.Nome}")));
+
+            HostFixture.Chamar<IFornecedorService>(s => { s.AtualizarEndereco(4541, new EnderecoPessoaContract { Rua = "Rua F 45", Cidade = new CidadeContract { Codigo = 4542 } }); return ""; });
+            Assert.Equal("True Rua F 45 Cidade 4542", Enderecos());
+
+            HostFixture.Chamar<IFornecedorService>(s =>
+            {
+                s.AtualizarEndereco(4541, new EnderecoPessoaContract { Codigo = s.Obter(4541).Enderecos[0].Codigo, Rua = "Rua G 45", Cidade = new CidadeContract { Codigo = 4542 } });
+                return "";
+            });
+            Assert.Equal("True Rua G 45 Cidade 4542", Enderecos());
+        }
+
+        // A saved supplier's two new contacts (a phone, then an e-mail) are two rows under their own OIDs and the supplier,
+        // which Obter lists; the phone sent again with its code is changed in place.
+        [Fact]
+        public void AtualizarComunicacaoStoresTheSuppliersNewContactsAndChangesOneByItsCode()
+        {
+            _banco.Executar("insert into item (oid, nome) values (@p0, 'Fornecedor 4551'); insert into pessoa (oid) values (@p0)", 4551);
+            string Comunicacoes() => HostFixture.Chamar<IFornecedorService>(s => string.Join(", ", s.Obter(4551).Comunicacoes.OrderBy(c => c.Tipo).Select(c => $"{c.Codigo > 0} {c.Tipo} {c.Valor}")));
+
+            HostFixture.Chamar<IFornecedorService>(s => { s.AtualizarComunicacao(4551, new ComunicacaoContract { Tipo = TipoComunicacao.Telefone, Valor = "4551-0001" }); return ""; });
+            HostFixture.Chamar<IFornecedorService>(s => { s.AtualizarComunicacao(4551, new ComunicacaoContract { Tipo = TipoComunicacao.EmailComunicacao, Valor = "compras@f4551" }); return ""; });
+            Assert.Equal("True Telefone 4551-0001, True EmailComunicacao compras@f4551", Comunicacoes());
+
+            HostFixture.Chamar<IFornecedorService>(s =>
+            {
+                var telefone = s.Obter(4551).Comunicacoes.Single(c => c.Tipo == TipoComunicacao.Telefone).Codigo;
+                s.AtualizarComunicacao(4551, new ComunicacaoContract { Codigo = telefone, Tipo = TipoComunicacao.Telefone, Valor = "4551-0002" });
+                return "";
+            });
+            Assert.Equal("True Telefone 4551-0002, True EmailComunicacao compras@f4551", Comunicacoes());
         }
 
         // The suppliers for Antecipa (ADITIVO 39982 "S", as UTILIZA_INTEGRACAO_ANTECIPA is not "S", with a CNPJ and an open

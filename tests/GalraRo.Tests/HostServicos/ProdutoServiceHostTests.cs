@@ -165,6 +165,22 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal(esperado, Movimentacoes(((IProdutoRepository)wrapper).ConsultarMovimentacoesEstoque(FiltroMovimentacoes())));
         }
 
+        // Saving an existing product again stores its new description, price and class in PRODUTOCAD.
+        [Fact]
+        public void SalvarOfAnExistingProductStoresItsChanges()
+        {
+            foreach (var (codigo, descricao) in new[] { ("4751", "Tintas 4751"), ("4752", "Vernizes 4752") })
+                _banco.Executar("insert into classifcad (clasprod, descr, anal, atualizadoem, id, codigo_gnre) values (@p0, @p1, 1, now(), 0, 0)", codigo, descricao);
+            _banco.Executar("insert into clafisccad (cf, clasfiscal, percipi, substrib) values ('T5', '3208.10.51', 5, 0)");
+            _banco.Inserir("produtocad", "codpro, descr, precoven, clasprod, qtultcomp, icmultcomp", "P4751", "Tinta 4751", 50d, "4751", 0d, 0d);
+
+            Assert.Equal("P4751", HostFixture.Chamar<IProdutoService>(s => s.Salvar(new ProdutoContract
+            {
+                Codigo = "P4751", CodigoNCM = "3208.10.51", DescricaoCurta = "Verniz 4751", Preco = 61.5, CodigoClasse = "4752", Classe = "Vernizes 4752"
+            })));
+            Assert.Equal("Verniz 4751 61.5 4752", _banco.Executar("select descr || ' ' || precoven || ' ' || trim(clasprod) from produtocad where codpro = 'P4751'"));
+        }
+
         private static FiltroMovimentacaoEstoqueContract FiltroMovimentacoes() => new FiltroMovimentacaoEstoqueContract
         {
             codigoProduto = "36500", filtroDataInicio = "2026/03/01 00:00:00", filtroDataFim = "2026/03/31 00:00:00"

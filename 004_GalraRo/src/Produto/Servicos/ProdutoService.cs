@@ -252,7 +252,7 @@ namespace GalraRo.Produto.Servicos
         [Transaction(IsolationLevel.ReadUncommitted)]
         public string Salvar(ProdutoContract contract)
         {
-            var produto = string.IsNullOrEmpty(contract.Codigo) ? new GalraRo.Entidades.Produto.Produto() : DomainBase<GalraRo.Entidades.Produto.Produto, IProdutoRepository, IProdutoRules>.Repository.Obter(contract.Codigo);
+            var produto = string.IsNullOrEmpty(contract.Codigo) ? new GalraRo.Entidades.Produto.Produto() : DomainBase<GalraRo.Entidades.Produto.Produto, IProdutoRepository, IProdutoRules>.Repository.Obter(contract.Codigo, false);
 
             if (string.IsNullOrEmpty(contract.Codigo))
             {

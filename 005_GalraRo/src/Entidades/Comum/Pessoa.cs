@@ -299,6 +299,7 @@ namespace GalraRo.Entidades.Comum
                 // Without an address code, the contact is tied to address 7.
                 comunicacao.DefinirEndereco(7);
             }
+            comunicacao.SaveOrUpdate();
         }
 
         public virtual void AtualizarEndereco(EnderecoPessoaContract enderecoContract)
@@ -312,6 +313,7 @@ namespace GalraRo.Entidades.Comum
             if (enderecoPessoa == null)
             {
                 enderecoPessoa = new EnderecoPessoa(this);
+                enderecoPessoa.SaveOrUpdate();
                 this.Enderecos = this.Enderecos ?? new List<EnderecoPessoa>();
                 this.Enderecos.Add(enderecoPessoa);
             }

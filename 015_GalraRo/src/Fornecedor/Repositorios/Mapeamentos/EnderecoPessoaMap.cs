@@ -25,9 +25,9 @@ namespace GalraRo.Fornecedor.Repositorios.Mapeamentos
             Map(m => m.Rua, "RUA");
             Map(m => m.Numero, "NUMERO");
             Map(m => m.Referencia, "REFERENCIA");
-            // Pessoa and Item share the RITEM column; Pessoa is read-only with no cascade, so
-            // neither reference writes RITEM.
-            References(m => m.Pessoa, "RITEM").ReadOnly().Cascade.None().Fetch.Join();
+            // Pessoa and Item share the RITEM column; Pessoa, with no cascade, is the one that
+            // writes RITEM.
+            References(m => m.Pessoa, "RITEM").Cascade.None().Fetch.Join();
 
             #endregion
 
