@@ -95,10 +95,7 @@ namespace fenix
                 banco.Executar("update cliente_r set nome = @p1, razaosocial = @p2, identificador = @p3 where oid = @p0", nOid, cNome, cRazaoSocial, documento);
                 banco.Executar("delete from pessoa where oid = @p0", nOid);
                 banco.Executar("insert into pessoa (oid, identificador, razaosocial) values (@p0, @p1, @p2)", nOid, documento, cRazaoSocial);
-                banco.Executar("delete from comunicacao where ritem = @p0 and rtipo in ('32979', '1071', '1075')", nOid);
-                foreach (var comunicacao in new Dictionary<string, string> { ["32979"] = cEmailNfe, ["1071"] = cTelefone, ["1075"] = cCelular })
-                    if (!string.IsNullOrEmpty(comunicacao.Value))
-                        banco.Executar("insert into comunicacao (oid, ritem, rtipo, valor) values (@p0, @p1, @p2, @p3)", banco.NovoOid(), nOid, comunicacao.Key, comunicacao.Value);
+                banco.GravarComunicacoes(nOid, new Dictionary<string, string> { ["32979"] = cEmailNfe, ["1071"] = cTelefone, ["1075"] = cCelular });
                 banco.Executar("delete from aditivo where ritem = @p0 and rdefinicao in (16353, 23735)", nOid);
                 if (dDataNascimento.HasValue)
                     banco.Executar("insert into aditivo (oid, ritem, rdefinicao, dtvalor, codigopessoa) values (@p0, @p1, 16353, @p2, '')", banco.NovoOid(), nOid, dDataNascimento.Value);
@@ -156,6 +153,9 @@ namespace fenix
     public class ClassificacaoClienteOrcamento : ClasseNegocio
     {
         public int nrCategoria { get; set; }
+
+        /// <summary>The category, as the quotation's address capture names it.</summary>
+        public int TipoClassificacao => nrCategoria;
     }
 
     /// <summary>
@@ -171,17 +171,25 @@ namespace fenix
         {
             _enderecos.Clear();
             _atual = null;
-            foreach (var linha in BancoFenix.Ler(StringConexao, "select oid, rua, numero, complemento, bairro, cep, referencia, rcidade from endereco where ritem = @p0 order by oid", ritem))
+            _enderecos.AddRange(Ler(this, "ritem = @p0", ritem));
+        }
+
+        /// <summary>The addresses (ENDERECO) of that condition, each with its classifications, read for that owner's session.</summary>
+        internal static List<EnderecoClienteOrcamento> Ler(ClasseNegocio dono, string condicao, params object[] valores)
+        {
+            var enderecos = new List<EnderecoClienteOrcamento>();
+            foreach (var linha in BancoFenix.Ler(dono.StringConexao, "select oid, rua, numero, complemento, bairro, cep, referencia, rcidade from endereco where " + condicao + " order by oid", valores))
             {
                 var endereco = new EnderecoClienteOrcamento
                 {
                     Oid = Convert.ToInt32(linha["oid"]), cRua = (string)linha["rua"], cNumero = (string)linha["numero"], cComplemento = (string)linha["complemento"],
                     cBairro = (string)linha["bairro"], cCep = (string)linha["cep"], cReferencia = (string)linha["referencia"], nOidCidade = (int?)linha["rcidade"]
                 };
-                endereco.Classificacoes = this.Ligar(new ClassificacoesClienteOrcamento());
+                endereco.Classificacoes = dono.Ligar(new ClassificacoesClienteOrcamento());
                 endereco.Classificacoes.Abrir(endereco.Oid);
-                _enderecos.Add(endereco);
+                enderecos.Add(endereco);
             }
+            return enderecos;
         }
 
         /// <summary>A new address of the customer, positioned on.</summary>
@@ -229,16 +237,7 @@ namespace fenix
         internal void Gravar(GravacaoOrcamentoVenda.Banco banco, int ritem)
         {
             foreach (var endereco in _enderecos)
-            {
-                if (endereco.Oid == 0)
-                {
-                    endereco.Oid = banco.NovoOid();
-                    banco.Executar("insert into endereco (oid, ritem) values (@p0, @p1)", endereco.Oid, ritem);
-                }
-                banco.Executar("update endereco set rua = @p1, numero = @p2, complemento = @p3, bairro = @p4, cep = @p5, referencia = @p6, rcidade = @p7 where oid = @p0",
-                    endereco.Oid, endereco.cRua, endereco.cNumero, endereco.cComplemento, endereco.cBairro, endereco.cCep, endereco.cReferencia, endereco.nOidCidade);
-                endereco.Classificacoes.Gravar(banco, endereco.Oid);
-            }
+                endereco.Gravar(banco, ritem);
         }
     }
 
@@ -259,5 +258,18 @@ namespace fenix
         public string cRua, cNumero, cComplemento, cBairro, cCep, cReferencia;
         public int? nOidCidade;
         public ClassificacoesClienteOrcamento Classificacoes;
+
+        /// <summary>Stores the address under that owner (a new one takes the next oid), with its classifications.</summary>
+        public void Gravar(GravacaoOrcamentoVenda.Banco banco, int ritem)
+        {
+            if (Oid == 0)
+            {
+                Oid = banco.NovoOid();
+                banco.Executar("insert into endereco (oid, ritem) values (@p0, @p1)", Oid, ritem);
+            }
+            banco.Executar("update endereco set rua = @p1, numero = @p2, complemento = @p3, bairro = @p4, cep = @p5, referencia = @p6, rcidade = @p7 where oid = @p0",
+                Oid, cRua, cNumero, cComplemento, cBairro, cCep, cReferencia, nOidCidade);
+            Classificacoes.Gravar(banco, Oid);
+        }
     }
 }

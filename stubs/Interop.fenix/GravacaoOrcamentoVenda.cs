@@ -228,6 +228,17 @@ namespace fenix
             /// <summary>A new OID from the system's counter (CONTROLAOID), from which the program's ControlaOIDRepository takes them too.</summary>
             public int NovoOid() => GravacaoOrcamentoVenda.NovoOid(_conexao);
 
+            /// <summary>The person's contacts of those kinds (COMUNICACAO.RTIPO) become the values given, an empty one none.</summary>
+            public void GravarComunicacoes(int ritem, Dictionary<string, string> valores)
+            {
+                foreach (var comunicacao in valores)
+                {
+                    Executar("delete from comunicacao where ritem = @p0 and rtipo = @p1", ritem, comunicacao.Key);
+                    if (!string.IsNullOrEmpty(comunicacao.Value))
+                        Executar("insert into comunicacao (oid, ritem, rtipo, valor) values (@p0, @p1, @p2, @p3)", NovoOid(), ritem, comunicacao.Key, comunicacao.Value);
+                }
+            }
+
             public void Confirmar() => _transacao.Commit();
 
             public void Dispose()

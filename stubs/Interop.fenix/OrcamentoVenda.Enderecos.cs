@@ -1,6 +1,4 @@
 // Stand-in for the Fenix COM library's address capture of a sales quotation (OrcamentoVenda.capEndereco and the cursor the quotation moves over it), through which a customer not registered takes its addresses with their classifications, stored in the program's tables (ENDERECO, CLASSIFICACAO).
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -62,38 +60,23 @@ namespace fenix
         public bool FiltrarPorChaveDeNegocios(object endereco)
         {
             var codigo = (int?)JObject.FromObject(endereco)["Codigo"] ?? 0;
-            var linha = BancoFenix.Ler(StringConexao, "select oid, rua, numero, complemento, bairro, cep, referencia, rcidade from endereco where oid = @p0 and ritem = @p1",
-                codigo, _orcamento.oClienteNaoCadastrado.Oid).FirstOrDefault();
-            oEndereco.oClassificacao.Itens.Clear();
             Posicao = 0;
-            if (linha == null)
-            {
-                oEndereco.Oid = 0;
-                return oEndereco.Set(endereco);
-            }
-            oEndereco.Oid = codigo;
-            oEndereco.Rua = (string)linha["rua"];
-            oEndereco.Numero = (string)linha["numero"];
-            oEndereco.Complemento = (string)linha["complemento"];
-            oEndereco.Bairro = (string)linha["bairro"];
-            oEndereco.Cep = (string)linha["cep"];
-            oEndereco.Referencia = (string)linha["referencia"];
-            oEndereco.Cidade = (int?)linha["rcidade"];
-            foreach (var classificacao in BancoFenix.Ler(StringConexao, "select rcategoria from classificacao where ritem = @p0 order by oid", codigo))
-                oEndereco.AdicionaClassificacao(Convert.ToInt32(classificacao["rcategoria"]));
-            return true;
+            oEndereco.Endereco = EnderecosClienteOrcamento.Ler(this, "oid = @p0 and ritem = @p1", codigo, _orcamento.oClienteNaoCadastrado.Oid).FirstOrDefault();
+            if (oEndereco.Endereco != null)
+                return true;
+            oEndereco.Endereco = new EnderecoClienteOrcamento { Classificacoes = this.Ligar(new ClassificacoesClienteOrcamento()) };
+            return oEndereco.Set(endereco);
         }
 
         /// <summary>How many classifications the address has.</summary>
-        public int Ocorrencias() => oEndereco.oClassificacao.Itens.Count;
+        public int Ocorrencias() => oEndereco.oClassificacao.ObterQuantidade();
 
         /// <summary>Takes the classification at the capture's position off the address (true; false when there is none there).</summary>
         public bool Deletar()
         {
             if (Posicao < 1 || Posicao > Ocorrencias())
                 return false;
-            oEndereco.oClassificacao.Itens.RemoveAt(Posicao - 1);
-            return true;
+            return oEndereco.oClassificacao.Remover(Posicao);
         }
 
         /// <summary>
@@ -107,16 +90,7 @@ namespace fenix
             {
                 if (cliente.Oid == 0)
                     cliente.Oid = banco.NovoOid();
-                if (oEndereco.Oid == 0)
-                {
-                    oEndereco.Oid = banco.NovoOid();
-                    banco.Executar("insert into endereco (oid, ritem) values (@p0, @p1)", oEndereco.Oid, cliente.Oid);
-                }
-                banco.Executar("update endereco set rua = @p1, numero = @p2, complemento = @p3, bairro = @p4, cep = @p5, referencia = @p6, rcidade = @p7 where oid = @p0",
-                    oEndereco.Oid, oEndereco.Rua, oEndereco.Numero, oEndereco.Complemento, oEndereco.Bairro, oEndereco.Cep, oEndereco.Referencia, oEndereco.Cidade);
-                banco.Executar("delete from classificacao where ritem = @p0", oEndereco.Oid);
-                foreach (var classificacao in oEndereco.oClassificacao.Itens)
-                    banco.Executar("insert into classificacao (oid, ritem, rcategoria) values (@p0, @p1, @p2)", banco.NovoOid(), oEndereco.Oid, classificacao.TipoClassificacao);
+                oEndereco.Endereco.Gravar(banco, cliente.Oid);
                 banco.Confirmar();
             }
             return true;
@@ -126,49 +100,34 @@ namespace fenix
     /// <summary>The address the capture is on: its values and classifications.</summary>
     public class EnderecoCapturaOrcamentoVenda : ClasseNegocio
     {
-        internal int Oid;
-        internal string Rua, Numero, Complemento, Bairro, Cep, Referencia;
-        internal int? Cidade;
+        internal EnderecoClienteOrcamento Endereco;
 
-        public ClassificacoesEnderecoCapturaOrcamentoVenda oClassificacao { get; } = new ClassificacoesEnderecoCapturaOrcamentoVenda();
+        public ClassificacoesClienteOrcamento oClassificacao => Endereco.Classificacoes;
 
         /// <summary>Takes the values of the program's address (EnderecoContract): street, number, district, postal code, city ... (true).</summary>
         public bool Set(object endereco)
         {
             var contrato = JObject.FromObject(endereco);
-            Rua = (string)contrato["Logradouro"];
-            Numero = (string)contrato["Numero"];
-            Complemento = (string)contrato["Complemento"];
-            Bairro = (string)contrato["Bairro"];
-            Cep = (string)contrato["Cep"];
-            Referencia = (string)contrato["Referencia"];
+            Endereco.cRua = (string)contrato["Logradouro"];
+            Endereco.cNumero = (string)contrato["Numero"];
+            Endereco.cComplemento = (string)contrato["Complemento"];
+            Endereco.cBairro = (string)contrato["Bairro"];
+            Endereco.cCep = (string)contrato["Cep"];
+            Endereco.cReferencia = (string)contrato["Referencia"];
             var cidade = (int?)contrato["CodigoCidade"] ?? 0;
-            Cidade = cidade != 0 ? cidade : (int?)contrato["Cidade"]?["Codigo"];
+            Endereco.nOidCidade = cidade != 0 ? cidade : (int?)contrato["Cidade"]?["Codigo"];
             return true;
         }
 
         /// <summary>Whether the address has the classification of that category.</summary>
-        public bool ObtemIndiceClassificacao(int categoria) => oClassificacao.Itens.Any(c => c.TipoClassificacao == categoria);
+        public bool ObtemIndiceClassificacao(int categoria) => oClassificacao.VerificarClassificacao(categoria);
 
-        public bool AdicionaClassificacao(int categoria)
-        {
-            oClassificacao.Itens.Add(new ClassificacaoEnderecoCapturaOrcamentoVenda { TipoClassificacao = categoria });
-            return true;
-        }
+        public bool AdicionaClassificacao(int categoria) => oClassificacao.Adicionar(categoria);
     }
 
-    /// <summary>The classifications of the capture's address, in the order they came.</summary>
-    public class ClassificacoesEnderecoCapturaOrcamentoVenda : ClasseNegocio
+    public partial class ClassificacoesClienteOrcamento
     {
-        internal List<ClassificacaoEnderecoCapturaOrcamentoVenda> Itens { get; } = new List<ClassificacaoEnderecoCapturaOrcamentoVenda>();
-
-        /// <summary>The classification at that position, counted from 1.</summary>
-        public ClassificacaoEnderecoCapturaOrcamentoVenda Item(int indice) => Itens[indice - 1];
-    }
-
-    public class ClassificacaoEnderecoCapturaOrcamentoVenda : ClasseNegocio
-    {
-        /// <summary>The category's oid (CATEGORIA_R), as the program's TipoClassificacaoEndereco numbers them.</summary>
-        public int TipoClassificacao { get; set; }
+        /// <summary>The classification at that position, counted from 1, as the quotation's address capture asks for it.</summary>
+        public ClassificacaoClienteOrcamento Item(int indice) => Obter(indice);
     }
 }

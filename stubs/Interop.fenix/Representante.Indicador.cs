@@ -65,10 +65,7 @@ namespace fenix
                     if (banco.Valor("select 1 from classificacao where ritem = @p0 and rcategoria = @p1", oid, categoria) == null)
                         banco.Executar("insert into classificacao (oid, ritem, rcategoria) values (@p0, @p1, @p2)", banco.NovoOid(), oid, categoria);
 
-                banco.Executar("delete from comunicacao where ritem = @p0 and rtipo in ('32979', '1075')", oid);
-                foreach (var comunicacao in new Dictionary<string, string> { ["32979"] = cEmail, ["1075"] = cCelular })
-                    if (!string.IsNullOrEmpty(comunicacao.Value))
-                        banco.Executar("insert into comunicacao (oid, ritem, rtipo, valor) values (@p0, @p1, @p2, @p3)", banco.NovoOid(), oid, comunicacao.Key, comunicacao.Value);
+                banco.GravarComunicacoes(oid, new Dictionary<string, string> { ["32979"] = cEmail, ["1075"] = cCelular });
 
                 banco.Executar("delete from aditivo where ritem = @p0 and rdefinicao in (16353, 20202)", oid);
                 if (dDataNascimento.HasValue)
