@@ -128,7 +128,7 @@ namespace GalraRo.Core.Contexts
                 _contexts = new Dictionary<int, Context>();
             }
 
-            // The lock covers Add and RemoveCurrent only; Current reads the dictionary without it.
+            // The lock covers Add, RemoveCurrent and Current.
             lock (_contexts)
             {
                 if (_contexts.ContainsKey(ContextId))
@@ -206,9 +206,15 @@ namespace GalraRo.Core.Contexts
             {
                 Context context = null;
 
-                if (_contexts != null && _contexts.ContainsKey(ContextId))
+                if (_contexts != null)
                 {
-                    context = _contexts[ContextId];
+                    lock (_contexts)
+                    {
+                        if (_contexts.ContainsKey(ContextId))
+                        {
+                            context = _contexts[ContextId];
+                        }
+                    }
                 }
 
                 return context;
