@@ -7,10 +7,9 @@ namespace GalraRo.Core
     {
         public static double _(double valor, int casasDecimais = 2)
         {
-            // The product is cast to int, so values whose scaled form exceeds int range do not
-            // give a correct result.
+            // The product is truncated toward zero as a double, then scaled back.
             return (valor * Math.Pow(10, casasDecimais))
-                .Pipe(x => (int)Math.Truncate(x))
+                .Pipe(x => Math.Truncate(x))
                 .Pipe(x => x / Math.Pow(10, casasDecimais));
         }
     }

@@ -24,6 +24,10 @@ namespace GalraRo.Tests.Core
         public void TruncarCortaSemArredondar(double valor, int casas, double esperado) =>
             Assert.Equal(esperado, Truncar._(valor, casas), 10);
 
+        [Fact]
+        public void TruncarCortaValoresAlemDoLimiteDeInt() =>
+            Assert.Equal(30000000.12, Truncar._(30000000.129), 10);
+
         [Theory]
         [InlineData("1.0.0.0", "1.0.0.0", 0)]
         [InlineData("2", "1.9.9.9", 1)]
