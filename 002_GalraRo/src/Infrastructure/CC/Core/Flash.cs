@@ -29,9 +29,9 @@ namespace GalraRo.Infrastructure.CC.Core
             object valor = null;
             var _existe = dict.TryGetValue(chave, out valor);
 
-            // A default_ value that is given is never returned; a missing key with default_ set
-            // still casts null to T.
+            // A missing key returns default_ when it is given, and default(T) otherwise.
             if (!_existe && default_ == null) valor = default(T);
+            else if (!_existe) valor = default_;
 
             if (_existe) {
                 // The entry is removed on read unless manterEmMemoria is true.
