@@ -19,12 +19,12 @@ namespace GalraRo.Application.Orcamento.CasosDeUso
         {
             HashSet<string> idsDasConexoes = null;
 
-            // If two callers race here, TryAdd keeps only one set, and the other caller's
-            // connection id goes into a set that is not stored.
+            // If two callers race here, GetOrAdd returns the one stored set to both callers,
+            // so every connection id goes into that set.
             if (!conexoesPorSessao.TryGetValue(sessaoAplicativo, out idsDasConexoes))
             {
                 idsDasConexoes = new HashSet<string>();
-                conexoesPorSessao.TryAdd(sessaoAplicativo, idsDasConexoes);
+                idsDasConexoes = conexoesPorSessao.GetOrAdd(sessaoAplicativo, idsDasConexoes);
             }
 
             lock (idsDasConexoes)
