@@ -81,10 +81,9 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.ItemPedido.ObterEstoqueFiliai
 
                     for (var i = produtoFiliais.Estoques.Count - 1; i >= 0; i--)
                     {
-                        // Matching uses string Contains, so a row is kept when its code contains
-                        // any authorised code as a substring, not only on exact equality. Rows
-                        // that match nothing are removed.
-                        if (filiaisExibir.Any(produtoFiliais.Estoques[i].CodigoFilial.Contains))
+                        // Matching uses exact equality, so a row is kept only when its code equals
+                        // an authorised code. Rows that match nothing are removed.
+                        if (filiaisExibir.Any(f => f == produtoFiliais.Estoques[i].CodigoFilial))
                         {
                             // Only the selected branch shows the item's quantity; every other
                             // branch shows 0.
