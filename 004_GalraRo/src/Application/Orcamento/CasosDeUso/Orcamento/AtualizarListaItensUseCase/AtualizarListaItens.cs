@@ -57,7 +57,8 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AtualizarListaItens
                             var corProduto = obterCorProduto(item.CodigoCorTinta);
                             // Builds "external code - name", e.g. "A12 - Branco" from trimmed
                             // parts. A code with no matching colour makes corProduto null here.
-                            item.DescricaoCorTinta = corProduto.CodigoExterno?.Trim() + " - " + corProduto.Nome?.Trim();
+                            if (corProduto != null)
+                                item.DescricaoCorTinta = corProduto.CodigoExterno?.Trim() + " - " + corProduto.Nome?.Trim();
                         }
                     }
                 }
