@@ -39,6 +39,12 @@ namespace Spring.Data.NHibernate
             public SessionHolder Holder;
             public SessionHolder Suspended;
             public bool IsNewTransaction { get; set; }
+            public bool LocalRollbackOnly;
+
+            public void SetRollbackOnly()
+            {
+                LocalRollbackOnly = true;
+            }
         }
 
         public ITransactionStatus GetTransaction(ITransactionDefinition definition)
@@ -86,6 +92,11 @@ namespace Spring.Data.NHibernate
         public void Commit(ITransactionStatus status)
         {
             var s = (Status)status;
+            if (s.LocalRollbackOnly)
+            {
+                Rollback(status);
+                return;
+            }
             if (s.IsNewTransaction && s.Holder.RollbackOnly)
             {
                 Rollback(status);

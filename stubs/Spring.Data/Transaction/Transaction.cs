@@ -27,6 +27,7 @@ namespace Spring.Transaction
     public interface ITransactionStatus
     {
         bool IsNewTransaction { get; }
+        void SetRollbackOnly();
     }
 
     public interface IPlatformTransactionManager

@@ -1,6 +1,7 @@
 // Stand-in for Spring.NET's Spring.Transaction.Interceptor.TransactionInterceptor and its auto-proxying:
 // a Castle DynamicProxy interceptor that runs each [Transaction] method in a transaction of the
-// TransactionManager (commit on return, rollback on any exception), and an object post-processor
+// TransactionManager (commit on return, rollback on any exception or when the method marked its
+// CurrentTransactionStatus rollback-only), and an object post-processor
 // (registered in the objects XML) that wraps every container object having such methods in that proxy.
 using System;
 using System.Linq;
@@ -16,6 +17,12 @@ namespace Spring.Transaction.Interceptor
     {
         public IPlatformTransactionManager TransactionManager { get; set; }
 
+        [ThreadStatic] private static ITransactionStatus current;
+
+        /// <summary>The status of the [Transaction] method running on this thread.</summary>
+        public static ITransactionStatus CurrentTransactionStatus =>
+            current ?? throw new TransactionException("No transaction aspect-managed TransactionStatus in scope");
+
         public void Intercept(IInvocation invocation)
         {
             var attribute = Find(invocation.MethodInvocationTarget) ?? Find(invocation.Method);
@@ -26,6 +33,8 @@ namespace Spring.Transaction.Interceptor
             }
 
             var status = TransactionManager.GetTransaction(attribute);
+            var outer = current;
+            current = status;
             try
             {
                 invocation.Proceed();
@@ -34,6 +43,10 @@ namespace Spring.Transaction.Interceptor
             {
                 TransactionManager.Rollback(status);
                 throw;
+            }
+            finally
+            {
+                current = outer;
             }
             TransactionManager.Commit(status);
         }

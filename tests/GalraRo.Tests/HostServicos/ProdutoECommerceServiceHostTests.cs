@@ -49,5 +49,17 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("ProdutoECommerce não encontrado para o 'IdProdutoErp' [4599] informado.", HostFixture.Chamar<IProdutoECommerceService>(s =>
                 s.AtualizarIntegracaoProdutoECommerce(new ProdutoECommerceAtualizacaoContract { IdProdutoErp = 4599, IdProdutoIntegrador = 4502 }).Error.UserMessage));
         }
+
+        // A refused update writes nothing: the integrator's code set before the SKUs are found missing goes back.
+        [Fact]
+        public void AtualizarIntegracaoRefusedForWantOfSkusLeavesTheProductAsItWas()
+        {
+            _banco.Executar("insert into produto_ecommerce (id, rplataforma, codigo, nome, desativado, integradosite, possuivariacao, rcaracteristicavariacao1, " +
+                            "rcaracteristicavariacao2, rprodutovinculado, codigoalternativo, codigocatalogo, oidstatuscatalogo) values (@p0, 39215, 0, 'Tinta esmalte', 0, false, false, 0, 0, 0, 0, 0, 0)", 4511);
+
+            Assert.StartsWith("Não foi encontrado nenhum ProdutoSkuECommerce", HostFixture.Chamar<IProdutoECommerceService>(s =>
+                s.AtualizarIntegracaoProdutoECommerce(new ProdutoECommerceAtualizacaoContract { IdProdutoErp = 4511, IdProdutoIntegrador = 4512, IntegradoSite = 1 }).Error.UserMessage));
+            Assert.Equal(0, _banco.Executar("select codigo from produto_ecommerce where id = @p0", 4511));
+        }
     }
 }

@@ -172,6 +172,7 @@ namespace GalraRo.Application.Orcamento.Services.Produto
             }
             catch (Exception e)
             {
+                TransactionInterceptor.CurrentTransactionStatus.SetRollbackOnly();
                 return new Result<string>
                 {
                     HasError = true,
