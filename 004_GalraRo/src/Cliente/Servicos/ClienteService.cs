@@ -339,30 +339,37 @@ namespace GalraRo.Cliente.Servicos
         {
             string tempPath = PegarArquivoTemplate(urlTemplate);
 
-            var idsCredito = new List<int>(Array.ConvertAll(creditos.Split(','), int.Parse));
-            IList<CreditoClienteRelatorioContract> creditoCliente = ObterCreditoClienteImpressao(idsCredito);
-
-            foreach (var NotaCredito in creditoCliente)
+            try
             {
-                NotaCredito.CidadeFilial = usuario.Data.CidadeFilial;
-                NotaCredito.UFFilial = usuario.Data.UFFilial;
-                NotaCredito.RazaoSocialFilial = usuario.Data.RazaoSocialFilial;
-                NotaCredito.Empresa = usuario.Data.NomeEmpresa;
-                NotaCredito.RazaoSocialEmpresa = usuario.Data.RazaoSocialEmpresa;
-            }
+                var idsCredito = new List<int>(Array.ConvertAll(creditos.Split(','), int.Parse));
+                IList<CreditoClienteRelatorioContract> creditoCliente = ObterCreditoClienteImpressao(idsCredito);
 
-            var reportData = new ReportData()
-            {
-                Data = creditoCliente,
-                Info = new ReportInfo()
+                foreach (var NotaCredito in creditoCliente)
                 {
-                    User = usuario?.Name,
-                    UsuarioLogado = usuario
+                    NotaCredito.CidadeFilial = usuario.Data.CidadeFilial;
+                    NotaCredito.UFFilial = usuario.Data.UFFilial;
+                    NotaCredito.RazaoSocialFilial = usuario.Data.RazaoSocialFilial;
+                    NotaCredito.Empresa = usuario.Data.NomeEmpresa;
+                    NotaCredito.RazaoSocialEmpresa = usuario.Data.RazaoSocialEmpresa;
                 }
-            };
-            GravarImpressaoNotaCredito(creditoCliente, codigoVendedorLogado);
 
-            return ConverterArquivoParaPdf(reportData, tempPath);
+                var reportData = new ReportData()
+                {
+                    Data = creditoCliente,
+                    Info = new ReportInfo()
+                    {
+                        User = usuario?.Name,
+                        UsuarioLogado = usuario
+                    }
+                };
+                GravarImpressaoNotaCredito(creditoCliente, codigoVendedorLogado);
+
+                return ConverterArquivoParaPdf(reportData, tempPath);
+            }
+            finally
+            {
+                System.IO.File.Delete(tempPath);
+            }
 
         }
 
