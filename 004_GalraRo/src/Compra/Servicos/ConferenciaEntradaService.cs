@@ -165,11 +165,11 @@ namespace GalraRo.Compra.Servicos
                     // item's own quantity. For example, with 5 conferred and the other item
                     // holding 12, the result is 12, so the matching item is conferred for its full
                     // quantity rather than the amount entered.
-                    var quantidadeConferida = conferenciaEntrada.QuantidadeConferida * (double)itemNotaFiscal2.Quantidade / conferenciaEntrada.QuantidadeConferida;
+                    var quantidadeConferida = conferenciaEntrada.QuantidadeConferida == 0 ? 0 : conferenciaEntrada.QuantidadeConferida * (double)itemNotaFiscal2.Quantidade / conferenciaEntrada.QuantidadeConferida;
                     // The same cancellation happens here, so each extra item receives
                     // quantidadeTotalLote unchanged. That value is zero whenever the lot was
                     // cleared above.
-                    var quantidadeTotalLote2 = conferenciaEntrada.QuantidadeConferida * (double)quantidadeTotalLote / conferenciaEntrada.QuantidadeConferida;
+                    var quantidadeTotalLote2 = conferenciaEntrada.QuantidadeConferida == 0 ? (double)quantidadeTotalLote : conferenciaEntrada.QuantidadeConferida * (double)quantidadeTotalLote / conferenciaEntrada.QuantidadeConferida;
                     RegistrarConferencia(itemNotaFiscal2, quantidadeConferida, conferenciaEntrada.LoteInterno, (decimal)quantidadeTotalLote2);
                 }
             }
