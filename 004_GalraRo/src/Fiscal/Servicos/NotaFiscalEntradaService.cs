@@ -61,7 +61,7 @@ namespace GalraRo.Fiscal.Servicos
             // Credits are listed only when the return does not reduce an existing bill and does
             // not leave the finances unchanged; those two choices are reported with their own
             // message.
-            switch (notaFiscal.SituacaoDevolucao)
+            switch (notaFiscal?.SituacaoDevolucao)
             {
                 case SituacaoDevolucao.AbaterDuplicata:
                     throw new DomainLayerException("Forma de crédito escolhida: Abater em duplicata existente.");
