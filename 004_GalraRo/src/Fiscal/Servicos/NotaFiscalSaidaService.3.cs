@@ -405,7 +405,9 @@ namespace GalraRo.Fiscal.Servicos
             var pedido = Entidades.Venda.Orcamento.PedidoECommerce.Repository.Get(dados.NumeroPedidoErp);
             if (pedido == null) throw new DomainLayerException($"Pedido numero {dados.NumeroPedidoErp} não encontrado.");
 
-            if (controleIntegracoesPedido.Select(x => (x.StatusEntrega ?? 0) == 0 || (x.StatusEntregaSite ?? 0) == 0).Count() > 0)
+            // A note counts as delivered once either status has moved to 2; the update goes ahead
+            // while some note of the order is not delivered yet.
+            if (controleIntegracoesPedido.Where(x => (x.StatusEntrega ?? 0) != 2 && (x.StatusEntregaSite ?? 0) != 2).Count() > 0)
             {
                 pedidoECommerce.NumeroPedido = dados.NumeroPedidoErp;
                 pedidoECommerce.NumeroOrdem = dados.NumOrd;
