@@ -112,7 +112,7 @@ namespace GalraRo.Fiscal.Servicos {
                 // the blank deposit as a negative and enters the target deposit as a positive. The
                 // pair nets to zero across deposits, so both entries must stay together and carry
                 // the same lot and quantity.
-                var lotes = saidaLoteEntrada.Where(x => x.CodigoProduto == itemSaida.CodProduto && x.CodigoDeposito.Trim() == "").GroupBy(x => new { x.CodigoProduto, x.LoteInterno }).Select(call => new { call.Key.CodigoProduto, call.Key.LoteInterno, Quantidade = call.Sum(s => s.Quantidade) }).ToList();
+                var lotes = saidaLoteEntrada.Where(x => x.CodigoProduto == itemSaida.CodProduto && x.CodigoDeposito.Trim() == "" && !notaSaida.Itens.Any(i => i.CodProduto == itemSaida.CodProduto)).GroupBy(x => new { x.CodigoProduto, x.LoteInterno }).Select(call => new { call.Key.CodigoProduto, call.Key.LoteInterno, Quantidade = call.Sum(s => s.Quantidade) }).ToList();
                 foreach (var lote in lotes) {
                     itemSaida.Lotes.Add(new SaidaLoteProduto {
                         CodigoProduto = itemSaida.CodigoProduto,
