@@ -126,9 +126,10 @@ namespace GalraRo.Fiscal.Servicos
         }
 
         /// <summary>
-        /// Unlike the other queries, this method has no transaction attribute of its own. The
-        /// control writes get their transaction only from the private method.
+        /// Unlike the other queries, this method runs in a read-write transaction. The control
+        /// writes made by the private method run inside it.
         /// </summary>
+        [Transaction(IsolationLevel.ReadUncommitted)]
         public PageMessage<NotaFiscalSaidaIntegracaoContract> ObterNotasAutorizadasPelaSefaz(FiltrosDocumentoSaidaContract filtros)
         {
             // The filters are serialised in full on every call. The same is done for the whole
@@ -138,15 +139,14 @@ namespace GalraRo.Fiscal.Servicos
             var result = DomainBaseRepository<NotaFiscalSaida, INotaFiscalSaidaRepository>.Repository
                 .ObterNotasAutorizadasPelaSefazParaIntegracao(filtros);
 
-            // The result is checked for null only around logging. The condition below reads
-            // result.HasEntities without that check.
+            // The result is checked for null around logging and in the condition below.
             if (result != null)
                 LogHelper.Performance<NotaFiscalSaidaService>($"Ficha:402563 1 - ObterNotasAutorizadasPelaSefaz ==> filtros {JsonConvert.SerializeObject(result)}", true);
 
             // Controls are recorded only when the caller passes an integration id and the page has
             // at least one invoice. Without an id this method is a pure query.
             if (filtros.OidIntegracao.HasValue
-                && result.HasEntities == true
+                && result?.HasEntities == true
                 && result.Entities.Count() > 0)
             {
                 LogHelper.Performance<NotaFiscalSaidaService>($"Ficha:402563 2 - Antes _GravarControleIntegracaoNotasAutorizadasPelaSefaz", true);
