@@ -129,7 +129,7 @@ namespace GalraRo.Seguranca.Servicos
 			autenticar.Sistema = string.IsNullOrEmpty(autenticar.Sistema) ? "REST" : autenticar.Sistema.ToUpper();
 
 			credential = DomainBase<Entidades.Seguranca.Usuario, IUsuarioRepository, IUsuarioRules>.Rules.Autenticar(autenticar);
-			if (isRest())
+			if (credential != null && isRest())
 			{
 				renovarSessao(credential.SessionId);
 			}
