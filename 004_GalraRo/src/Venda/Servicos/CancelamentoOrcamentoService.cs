@@ -178,6 +178,12 @@ namespace GalraRo.Venda.Servicos
             var pedido = Pedido.Repository.Get(numeroPedido);
             int quantidadeItens = pedido.Itens.Count;
 
+            if (gerarNotaCreditoCancelamentoPedido && (pedido.Situacao == SituacaoVenda.Faturado || pedido.Situacao == SituacaoVenda.FaturadoParcialmente))
+            {
+                var tipoOperacao = Parametro.Obter("TPO_GERACAO_NOTA_CREDITO_CANCELAMENTO_PEDIDO");
+                _necessitaSelecionarCliente = !string.IsNullOrEmpty(tipoOperacao) && int.Parse(tipoOperacao) > 7 && (pedido.Cliente == null || pedido.Cliente?.Codigo <= 7) && pedido.TipoOperacao.HierarquiaNumero[0] == '2';
+            }
+
             if (pedido.Cliente?.Codigo > 7)
                 oidCliente = pedido.Cliente.Codigo;
             else
