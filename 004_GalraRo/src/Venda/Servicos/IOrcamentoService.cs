@@ -1619,6 +1619,8 @@ namespace GalraRo.Venda.Servicos
         /// <param name="identificadorOrcamento">Identificador do orçamento do produto markup</param>
         /// <param name="senhaVendedor">Senha do vendedor</param>
         /// <param name="valorCustoFrete">Valor de custo do frete</param>
+        [OperationContract]
+        [FaultContract(typeof(GenericFaultException))]
         IList<CustoFreteProdutoMarkupContract> CalcularCustoFreteMarkupReal(int identificadorOrcamento, string senhaVendedor, double valorCustoFrete);
 
         /// <summary>
