@@ -266,9 +266,9 @@ namespace GalraRo.Venda.Servicos
             double aux = 1;
             // Leaves without creating any instalment when 1 / QuantidadeParcelasPlano, rounded to
             // 4 places, differs from the carência FatorEmpresa; e.g. 4 instalments give 0.25, so a
-            // factor of 0.2500 passes and 0.2400 returns silently. This dereferences carencia, so
-            // it must not be null here.
-            if (Math.Round(aux / (int)orc.QuantidadeParcelasPlano, 4) != Math.Round((double)(carencia.FatorEmpresa.Value), 4))
+            // factor of 0.2500 passes and 0.2400 returns silently. Without a carência it also
+            // returns without instalments, and the order keeps its code 7 defaults.
+            if (carencia == null || Math.Round(aux / (int)orc.QuantidadeParcelasPlano, 4) != Math.Round((double)(carencia.FatorEmpresa.Value), 4))
                 return;
 
             if (orc.Parcelas.Count > 0)
