@@ -56,17 +56,43 @@ namespace GalraRo.Venda.Servicos
         public byte[] GerarWordOrcamento(int identificadorOrcamento, string urlTemplate, UserCredential usuario)
         {
             string fileName = PegarArquivoTemplate(urlTemplate);
-            var orcamentoImpressaoContract = ObterOrcamentoImpressao(identificadorOrcamento);
-            ReportData reportData = new ReportData { Data = orcamentoImpressaoContract, Info = new ReportInfo { User = usuario?.Name, UsuarioLogado = usuario } };
-            var wordDocument = new WordDocument(reportData, fileName, null);
-            return wordDocument.SaveAsDoc();
+            try
+            {
+                var orcamentoImpressaoContract = ObterOrcamentoImpressao(identificadorOrcamento);
+                ReportData reportData = new ReportData { Data = orcamentoImpressaoContract, Info = new ReportInfo { User = usuario?.Name, UsuarioLogado = usuario } };
+                var wordDocument = new WordDocument(reportData, fileName, null);
+                return wordDocument.SaveAsDoc();
+            }
+            finally
+            {
+                ApagarArquivoTemporario(fileName);
+            }
         }
         public byte[] GerarPdfOrcamento(int identificadorOrcamento, string urlTemplate, UserCredential usuario)
         {
             string fileName = PegarArquivoTemplate(urlTemplate);
-            var orcamentoImpressaoContract = ObterOrcamentoImpressao(identificadorOrcamento);
-            var reportData = new ReportData { Data = orcamentoImpressaoContract, Info = new ReportInfo { User = usuario?.Name, UsuarioLogado = usuario } };
-            return ConverterArquivoParaPdf(reportData, fileName);
+            try
+            {
+                var orcamentoImpressaoContract = ObterOrcamentoImpressao(identificadorOrcamento);
+                var reportData = new ReportData { Data = orcamentoImpressaoContract, Info = new ReportInfo { User = usuario?.Name, UsuarioLogado = usuario } };
+                return ConverterArquivoParaPdf(reportData, fileName);
+            }
+            finally
+            {
+                ApagarArquivoTemporario(fileName);
+            }
+        }
+
+        private void ApagarArquivoTemporario(string fileName)
+        {
+            try
+            {
+                System.IO.File.Delete(fileName);
+                System.IO.File.Delete(fileName.Replace(".tmp", ".pdf"));
+            }
+            catch
+            {
+            }
         }
 
         private byte[] ConverterArquivoParaPdf(ReportData reportData, string fileName)
