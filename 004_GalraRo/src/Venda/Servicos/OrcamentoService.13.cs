@@ -371,6 +371,7 @@ namespace GalraRo.Venda.Servicos
             }
             catch (Exception ex)
             {
+                TransactionInterceptor.CurrentTransactionStatus.SetRollbackOnly();
                 return new Result<bool>
                 {
                     HasError = true,
