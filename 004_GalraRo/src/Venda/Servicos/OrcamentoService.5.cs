@@ -335,15 +335,14 @@ namespace GalraRo.Venda.Servicos
             var tipoPessoa = string.IsNullOrEmpty(numeroCpfCnpj) ? default(TipoPessoa?) : numeroCpfCnpj.ToTipoPessoa();
 
             // Individuals (CPF) lose codes 1068 and 1064 when this parameter is S. The guard
-            // accepts either code, but both First calls run, so both codes must be present or
-            // First throws.
+            // accepts either code, and each code is removed only when it is present.
             if (tipoPessoa != null
                 && tipoPessoa.Value == TipoPessoa.Fisica
                 && Parametro.Igual("ORCAMENTO_ALTERACAO_ENDERECO_CLIENTE", "S", false)
                 && classEnd.Any(c => c.Codigo == 1064 || c.Codigo == 1068))
             {
-                classEnd.Remove(classEnd.First(c => c.Codigo == 1068));
-                classEnd.Remove(classEnd.First(c => c.Codigo == 1064));
+                classEnd.Remove(classEnd.FirstOrDefault(c => c.Codigo == 1068));
+                classEnd.Remove(classEnd.FirstOrDefault(c => c.Codigo == 1064));
             }
 
             return classEnd;
