@@ -207,6 +207,7 @@ namespace GalraRo.Tests.HostServicos
         {
             var numero = OrcamentoNoHost.Salvo(_banco);
             _banco.Parametro(19704, "PERMITE_VENDA_RETIRADA_LOCAL_TRANSFERENCIA", "N");
+            _banco.Parametro(19705, "ATACADO_VAREJO_INTEGRADO", "N");
             _banco.Executar("update pediclicad set sitven = '1', sitconf = 1, sitmanut = '' where numped = @p0", numero);
             _banco.Inserir("tabtranfat", "codtran, nome", "T197", "Transportes 197");
             var itens = _banco.Executar("select string_agg(item::text, ',' order by item) from itemclicad where numped = @p0", numero).ToString().Split(',').Select(int.Parse).ToList();
@@ -245,6 +246,58 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("True,True", OrcamentoNoHost.Chamar<IOrcamentoService>(itens[0] + ":4," + itens[1] + ":2", (v, s) => string.Join(",", v.Split(',').Select(i => s.ConferirItemCarga(
                 new ConferirItemContract { NumeroReferenciaDocumentoSaida = int.Parse(i.Split(':')[0]), QuantidadeSeparadaProduto = double.Parse(i.Split(':')[1]), DesdobrarQuantidadeRestante = false }).ToString()))));
             Assert.DoesNotContain($"{carga}:", Aguardando());
+        }
+
+        [Fact]
+        public void ConferirItemCargaKeepsTheLoadAwaitingUntilItsLastItemAndThenSendsIt()
+        {
+            var numero = OrcamentoNoHost.Salvo(_banco);
+            _banco.Parametro(19704, "PERMITE_VENDA_RETIRADA_LOCAL_TRANSFERENCIA", "N");
+            _banco.Parametro(19705, "ATACADO_VAREJO_INTEGRADO", "N");
+            _banco.Executar("update pediclicad set sitven = '1', sitconf = 1, sitmanut = '' where numped = @p0", numero);
+            _banco.Inserir("tabtranfat", "codtran, nome", "T198", "Transportes 198");
+            var itens = _banco.Executar("select string_agg(item::text, ',' order by item) from itemclicad where numped = @p0", numero).ToString().Split(',').Select(int.Parse).ToList();
+            foreach (var produto in new[] { OrcamentoNoHost.Parafuso, OrcamentoNoHost.Porca })
+                if (Convert.ToInt32(_banco.Executar("select count(*) from itemfilest where codpro = @p0 and filial = 'F16'", produto)) == 0)
+                    _banco.Inserir("itemfilest", "id, codpro, filial, quant", 19745 + Array.IndexOf(new[] { OrcamentoNoHost.Parafuso, OrcamentoNoHost.Porca }, produto), produto, "F16", 10d);
+            foreach (var item in itens)
+            {
+                _banco.Inserir("itemclicomplemento", "ritem, sitconf, simplesremessa", item, "1", 0);
+                _banco.Inserir("itemfaturado", "id, pedido, item, codpro, filial, quant, numerolista, roteirizador, sitmanut, faturado, cancelado",
+                    19750 + itens.IndexOf(item), numero, item, _banco.Executar("select codpro from itemclicad where item = @p0", item), "F16",
+                    _banco.Executar("select quant from itemclicad where item = @p0", item), 0, 1, "", DBNull.Value, DBNull.Value);
+            }
+
+            var carga = int.Parse(OrcamentoNoHost.Chamar<IOrcamentoService>(numero + ";" + string.Join(",", itens), (v, s) => s.AtualizarCarga(new AtualizarCargaContract
+            {
+                CodigoTransportadora = "T198",
+                Placa = "ABC1970",
+                NomeMotorista = "Mario 197",
+                CargaRoteirizador = 19712,
+                Orcamentos = new List<OrcamentoCargaContract>
+                {
+                    new OrcamentoCargaContract
+                    {
+                        Orcamento = int.Parse(v.Split(';')[0]), DestinoRoteirizador = "D197",
+                        Itens = v.Split(';')[1].Split(',').Select(i => new ItemOrcamentoCargaContract { IdItem = int.Parse(i) }).ToList()
+                    }
+                }
+            }).ToString()));
+
+            string Aguardando() => HostFixture.Chamar<IOrcamentoService>(s => string.Join(";",
+                s.ObterCargasAguardandoConferencia(1, 50, null, null, null, null, null).Entities
+                    .Select(c => c.NumeroCarga + ": " + string.Join(",", c.Itens.Select(i => $"{i.CodigoProduto}:{i.Quantidade} {i.DestinoRoteirizador}")))));
+
+            Assert.Contains($"{carga}: P16A:4 D197,P16B:2 D197", Aguardando());
+            string Conferir(int item, double quantidade) => OrcamentoNoHost.Chamar<IOrcamentoService>(item + ":" + quantidade, (v, s) => s.ConferirItemCarga(new ConferirItemContract
+                { NumeroReferenciaDocumentoSaida = int.Parse(v.Split(':')[0]), QuantidadeSeparadaProduto = double.Parse(v.Split(':')[1]), DesdobrarQuantidadeRestante = false }).ToString());
+            string Enviada() => _banco.Executar("select count(*) from historicopedido where historico like @p0", $"Conferência de saídas. Carga: {carga} %").ToString();
+
+            Assert.Equal("True", Conferir(itens[0], 4));
+            Assert.Contains($"{carga}: P16B:2 D197", Aguardando());
+            Assert.Equal("0", Enviada());
+            Assert.Equal("True", Conferir(itens[1], 2));
+            Assert.Equal("1", Enviada());
         }
 
         // ObterCargasAguardandoConferencia up to a final assembly date ("Cg.Reservado < :dataFinalMontagemCarga + 1", a

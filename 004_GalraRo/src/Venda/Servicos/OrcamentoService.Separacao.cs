@@ -120,7 +120,8 @@ namespace GalraRo.Venda.Servicos
             }
 
             // These markers stay set while the conference runs and are cleared at the end. The
-            // load check below counts the invoiced item flagged "1" as conferred.
+            // load check below counts the invoiced item flagged "1", and every invoiced item whose
+            // order item is fully conferred, as conferred.
             itemPedido.Pedido.SituacaoManutencao = "C";
             itemFaturado.SituacaoManutencao = "1";
 
@@ -331,7 +332,7 @@ namespace GalraRo.Venda.Servicos
                         var itemPedidoEmpenhoNovo = new ItemPedidoEmpenho()
                         {
                             Pedido = itemPedidoEmpenhOriginal.Pedido,
-                            ItemPedido = itemPedidoEmpenhOriginal.ItemPedido,
+                            ItemPedido = itemPedidoNovo,
                             TextoTecnico = itemPedidoEmpenhOriginal.TextoTecnico,
                             Ordem = novaOrdemItensEmpenho,
                             UnidadeNotaFiscal = itemPedidoEmpenhOriginal.UnidadeNotaFiscal,
@@ -412,7 +413,7 @@ namespace GalraRo.Venda.Servicos
             var faturas = ItemFaturadoRepository.Repository.ObterPorNumeroLista(numeroCarga);
 
             //se todos os itens do pedido que compõe o carregamento (carga) foram conferidos, enviar pedido para fila de nota fiscal
-            if (faturas.All(f => f.SituacaoManutencao == "1"))
+            if (faturas.All(f => f.SituacaoManutencao == "1" || f.ItemPedido.ItemCompletamenteConferido()))
             {
                 var historico = new HistoricoPedido { Historico = string.Format("Conferência de saídas. Carga: {0}", numeroCarga) };
                 historico.AtribuirDadosPedido(itemPedido.Pedido);
