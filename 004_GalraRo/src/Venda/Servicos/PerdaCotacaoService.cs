@@ -100,7 +100,7 @@ namespace GalraRo.Venda.Servicos
             // A quote without a number has not been saved as an order, so its losses come from the
             // quote itself; otherwise they are read by order number. This replaces the empty list
             // set just above, and may leave it null.
-            registroPerdaTransformado.PerdaCotacao = orcamento.Numero == 0 ? orcamento.PerdasCotacao?.TransformList<PerdaCotacaoContract>() : DomainBaseRepository<Entidades.Venda.Orcamento.PerdaCotacao, IPerdaCotacaoRepository>.Repository.ListarPorPedido(orcamento.Numero.Value)?.TransformList<PerdaCotacaoContract>();
+            registroPerdaTransformado.PerdaCotacao = orcamento.Numero.GetValueOrDefault() == 0 ? orcamento.PerdasCotacao?.TransformList<PerdaCotacaoContract>() : DomainBaseRepository<Entidades.Venda.Orcamento.PerdaCotacao, IPerdaCotacaoRepository>.Repository.ListarPorPedido(orcamento.Numero.Value)?.TransformList<PerdaCotacaoContract>();
 
             return registroPerdaTransformado;
         }
