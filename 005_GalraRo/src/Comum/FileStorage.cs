@@ -53,7 +53,8 @@ namespace GalraRo.Comum
             // Downloads whenever the file is missing or its timestamp differs from the stored
             // value.
             var fileInfo = new FileInfo(GetFileNameWithDirectory(storage, fileId));
-            var remoteLastModifiedDateTime = GetLastModifiedDateTime(storage, fileId);
+            var url = GetUrl(storage, fileId);
+            var remoteLastModifiedDateTime = string.IsNullOrEmpty(url) ? GetLastModifiedDateTime(storage, fileId) : WebHelper.GetLastModifiedDateTimeFromUrl(url);
             if ((remoteLastModifiedDateTime == null) || (remoteLastModifiedDateTime.Value != fileInfo.LastWriteTime))
             {
                 Download(storage, fileId);
