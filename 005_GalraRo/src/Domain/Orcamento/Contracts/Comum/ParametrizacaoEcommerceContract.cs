@@ -35,11 +35,10 @@ namespace GalraRo.Domain.Orcamento.Contracts.Comum
         {
             // Returns the stored value trimmed and upper-cased, so " sim " reads back as "SIM".
             // Callers can compare parameter values without caring about case or surrounding
-            // spaces. Reading it while the field is null throws, because Trim is called without a
-            // null check.
+            // spaces. Reading it while the field is null returns null.
             get
             {
-                return this._valor.Trim().ToUpper();
+                return this._valor?.Trim().ToUpper();
             }
 
             // Stores the raw value unchanged, so trimming and upper-casing are applied again on
