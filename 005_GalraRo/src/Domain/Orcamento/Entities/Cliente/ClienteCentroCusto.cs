@@ -40,7 +40,7 @@ namespace GalraRo.Domain.Orcamento.Entities.Cliente
         public override int GetHashCode()
         {
             int hash = GetType().GetHashCode();
-            hash = (hash * 397) ^ NomeCentroCusto.GetHashCode();
+            hash = (hash * 397) ^ (NomeCentroCusto != null ? NomeCentroCusto.GetHashCode() : 0);
             hash = (hash * 397) ^ OidCliente.GetHashCode();
 
             return hash;
