@@ -119,9 +119,9 @@ namespace GalraRo.Domain.Orcamento.Entities.Integracao
             if (Historicos == null)
                 Historicos = new List<ControleIntegracaoHistorico>();
             
-            // Observacao must not be null here, or Length throws. Text is cut to 254 characters so
+            // Observacao may be null or empty. Text is cut to 254 characters so
             // the copy matches the saved value.
-            if (Observacao.Length > 254)
+            if (!String.IsNullOrEmpty(Observacao) && Observacao.Length > 254)
                 Observacao = Observacao.Substring(0, 254);
 
             Historicos.Add(new ControleIntegracaoHistorico() 
