@@ -63,8 +63,10 @@ namespace GalraRo.Domain.Orcamento.TransactionContext
 
         public void Rollback()
         {
-            // Rollback happens once and the depth stack is left unchanged; later inner begins then
-            // throw until depth reaches zero.
+            // Each rollback pops one level, like commit; the session transaction is rolled back
+            // once, and later inner begins then throw until depth reaches zero.
+            _stack = _stack.Pop();
+
             if( _rolledback == false )
             {
                 _transaction.Rollback();
