@@ -629,9 +629,9 @@ namespace GalraRo.Entidades.Cliente
             }
             else
             {
-                // This line is reached with a null value when Codigo is 7 or less, and .Value then
-                // throws InvalidOperationException.
-                Contribuinte = contribuinte.Value;
+                // This line is reached with a null value when Codigo is 7 or less, and a missing
+                // value then counts as not a contributor.
+                Contribuinte = contribuinte.GetValueOrDefault();
             }
 
             return this;
