@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Security;
 using GalraRo.Repositorios.Comum;
 using GalraRo.Spring.Data;
 
@@ -30,18 +31,18 @@ namespace GalraRo.Entidades.Comum{
 		#region Metodo
 
 		/// <summary>
-		/// Rebuilds Xml from scratch on each call. Values are concatenated without escaping, so a
-		/// quote in Tipo, Mensagem, Origem or detalhamento ends up in the attribute as it is.
+		/// Rebuilds Xml from scratch on each call. Values are escaped for XML before they are
+		/// concatenated, so a quote in Tipo, Mensagem, Origem or detalhamento stays inside the attribute.
 		/// </summary>
 		public virtual void MontarXmlElmahErrorEndPoint(string detalhamento) {
 
 			Xml = string.Concat("<error\n");
-			Xml += string.Concat("    type=\"", Tipo, "\"");
-			Xml += string.Concat("    message=\"", Mensagem, "\"");
-			Xml += string.Concat("\n    source=\"", Origem, "\"\n");
+			Xml += string.Concat("    type=\"", SecurityElement.Escape(Tipo), "\"");
+			Xml += string.Concat("    message=\"", SecurityElement.Escape(Mensagem), "\"");
+			Xml += string.Concat("\n    source=\"", SecurityElement.Escape(Origem), "\"\n");
 			// ValorDataHora goes first in the detail text, and then the given detail after
 			// "[ERROR]".
-			Xml += string.Concat(string.Format("    detail=\"{0} - [ERROR] - {1}\"\n", ValorDataHora, detalhamento));
+			Xml += string.Concat(string.Format("    detail=\"{0} - [ERROR] - {1}\"\n", SecurityElement.Escape(Convert.ToString(ValorDataHora)), SecurityElement.Escape(detalhamento)));
 			// The time attribute is always the current UTC time, not ValorDataHora.
 			Xml += string.Concat(string.Format("    time=\"{0}\" />", DateTime.UtcNow));
 
