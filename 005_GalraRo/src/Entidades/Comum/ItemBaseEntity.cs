@@ -219,8 +219,9 @@ namespace GalraRo.Entidades.Comum
 
         private void DefinirUsuarioAtualizacao()
         {
-            // Unlike the creation step, this reads UsuarioLogado.Current without a null check.
-            AtualizadoPor = UsuarioLogado.Current.UserCredential.GetData<int>("OidUsuario") > 0 ? UsuarioLogado.Current.UserCredential.GetData<int>("OidUsuario") : 1;
+            // Like the creation step, with no logged-in user AtualizadoPor stays as it was.
+            if (UsuarioLogado.Current != null)
+                AtualizadoPor = UsuarioLogado.Current.UserCredential.GetData<int>("OidUsuario") > 0 ? UsuarioLogado.Current.UserCredential.GetData<int>("OidUsuario") : 1;
         }
 
         #endregion Metodos
