@@ -119,14 +119,14 @@ namespace GalraRo.Entidades.Comum
             // Returns 0 when either list is empty, even if the other has values.
             if (this.ContasReceber.HasItems() && this.PedidosVenda.HasItems())
             {
-                // If no order matches the number, FirstOrDefault below yields null and the
-                // grouping throws; every instalment must also have a due date, since
+                // If no order matches the number, no current-order instalments are added;
+                // every instalment must also have a due date, since
                 // Vencimento.Value is read directly.
                 var parcelasPedidoAtual = this.PedidosVenda.Where(x => x.Numero == numeroPedidoAtual).Select(x => x.Parcelas).ToList();
                 var agrupamentoMesAno = this.ContasReceber.Where(x => x.CodigoSituacao == 2347)
                                     .GroupBy(x => x.DataVencimento.Month)
                                     .Select(x => new { Mes = x.Key, Valor = (double)Math.Round(x.Sum(z => z.Valor), 2) })
-                                    .Concat(parcelasPedidoAtual.FirstOrDefault().GroupBy(x => x.Vencimento.Value.Month)
+                                    .Concat(parcelasPedidoAtual.Take(1).SelectMany(x => x).GroupBy(x => x.Vencimento.Value.Month)
                                                               .Select(x => new { Mes = x.Key, Valor = Math.Round(x.Sum(z => z.Valor), 2) }))
                                     .GroupBy(x => x.Mes).Select(x => new { Mes = x.Key, Valor = Math.Round(x.Sum(z => z.Valor), 2) }).ToList();
 
@@ -368,9 +368,13 @@ namespace GalraRo.Entidades.Comum
 
         public virtual void DefinirInscricaoEstadual(string inscricaoEstadual)
         {
-            // Always writes under the legal-entity code, while the getter reads the individual
-            // code when CID is 45.
-            AtualizarAditivo((int)CodigosDadoAdicional.InscricaoEstadualPessoaJuridica, inscricaoEstadual);
+            // Writes under the same code the getter reads: the individual code when CID is 45,
+            // otherwise the legal-entity code.
+            var tipoDado = this.CID == 45
+                ? CodigosDadoAdicional.InscricaoEstadualPessoaFisica.ToInt32()
+                : CodigosDadoAdicional.InscricaoEstadualPessoaJuridica.ToInt32();
+            AtualizarAditivo(tipoDado, inscricaoEstadual);
+            _inscricaoEstadual = inscricaoEstadual;
         }
 
         public virtual Comunicacao ObterComunicacaoPorTipoValorEndereco(TipoComunicacao tipo, string valor, int? codigoEndereco = null)
@@ -394,7 +398,11 @@ namespace GalraRo.Entidades.Comum
             // classification can reference it.
             base.SaveOrUpdate();
             this.Flush();
-            if (Novo) CriarCategoria();
+            if (Novo)
+            {
+                CriarCategoria();
+                Novo = false;
+            }
         }
     }
 }
