@@ -64,17 +64,20 @@ namespace GalraRo.Entidades.Comum.Relatorio
             {
                 var acao = this.Acoes?.FirstOrDefault(ac => ac.Acao.Codigo == templateAcaoEntity.CodigoAcao);
 
-                if (acao != null && templateAcaoEntity.Excluido)
+                if (templateAcaoEntity.Excluido)
                 {
-                    this.Acoes.Remove(acao);
+                    if (acao != null)
+                        this.Acoes.Remove(acao);
                     continue;
                 }
 
                 if (acao == null)
                 {
-                    // AdicionarAcao returns null for an unknown action code, and the lines below
-                    // use the returned value.
+                    // AdicionarAcao returns null for an unknown action code, and such an entry
+                    // is skipped.
                     acao = this.AdicionarAcao(templateAcaoEntity.CodigoAcao);
+                    if (acao == null)
+                        continue;
                 }
 
                 // A branch is linked only when OidFilial is present and greater than 7; otherwise
