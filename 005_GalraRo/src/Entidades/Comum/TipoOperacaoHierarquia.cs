@@ -22,18 +22,20 @@ namespace GalraRo.Entidades.Comum
         #region Métodos
 
         /// <summary>
-        /// Equality is decided by hash alone, so both sides must have both ends set.
+        /// Equality is decided by the Oids of both ends, so both sides must have both ends set.
         /// </summary>
         public override bool Equals(object obj)
         {
-            return this.GetHashCode().Equals(obj.GetHashCode());
+            var outro = obj as TipoOperacaoHierarquia;
+            if (outro == null) return false;
+            return Object.Equals(TipoOperacaoAscendente.Oid, outro.TipoOperacaoAscendente.Oid)
+                && Object.Equals(TipoOperacaoDescendente.Oid, outro.TipoOperacaoDescendente.Oid);
         }
 
         public override int GetHashCode()
         {
-            // The hash joins the two Oids as digits before parsing them. For example, Oids 1 and
-            // 23 give "123", and so do Oids 12 and 3.
-            return String.Format("{0}{1}", TipoOperacaoAscendente.Oid, TipoOperacaoDescendente.Oid).ToInt32();
+            // The hash combines the hashes of the two Oids.
+            return unchecked((TipoOperacaoAscendente.Oid.GetHashCode() * 397) ^ TipoOperacaoDescendente.Oid.GetHashCode());
         }
 
         #endregion
