@@ -64,21 +64,26 @@ namespace GalraRo.Entidades.Empresa.Franquia
 
         #region [ Metodos ]
         /// <summary>
-        /// Equality compares hash codes, so it depends on both Carga and Produto being set on each
+        /// Equality compares the load and product codes, so it depends on both Carga and Produto being set on each
         /// side.
         /// </summary>
         public override bool Equals(object obj)
         {
-            return base.GetHashCode().Equals(obj.GetHashCode());
+            var outro = obj as ProdutoCarga;
+            if (outro == null)
+                return false;
+            return Equals(Carga.Codigo, outro.Carga.Codigo) && Equals(Produto.Codigo, outro.Produto.Codigo);
         }
 
         /// <summary>
-        /// Concatenates the load code and the product code and converts the result to an integer;
-        /// for example load 12 and product 345 give 12345.
+        /// Combines the hash codes of the load code and the product code.
         /// </summary>
         public override int GetHashCode()
         {
-            return String.Format("{0}{1}", Carga.Codigo, Produto.Codigo).ToInt32();
+            unchecked
+            {
+                return (Carga.Codigo.GetHashCode() * 397) ^ Produto.Codigo.GetHashCode();
+            }
         }
         #endregion
     }
