@@ -62,6 +62,14 @@ namespace GalraRo.Entidades.Financeiro
             if (NFEletronica == null)
                 NFEletronica = string.Empty;
 
+            //Se a classificação for menor ou igual a 7
+            //Valida SE a CID exceto venda representante
+            if (_oidClassificacao <= 7 && Oid == 0 && (CID == 142 || CID <= 7))
+            {
+                // This throw comes before the document is saved, so nothing is written.
+                throw new Exception("Documento de origem não foi classificado");
+            }
+
             // The flush must come before the classification, which refers to this document's Oid.
             base.SaveOrUpdate();
             Flush();
@@ -76,16 +84,6 @@ namespace GalraRo.Entidades.Financeiro
                 // The document is already flushed when this runs, so an exception from here does
                 // not undo the document by itself.
                 classificacao.SaveOrUpdate();
-            }
-
-
-            //Se a classificação for menor ou igual a 7
-            //Valida SE a CID exceto venda representante
-            if (_oidClassificacao <= 7 && CID == 142)
-            {
-                // This throw comes after the document was saved and flushed, so the rollback
-                // depends on the surrounding transaction.
-                throw new Exception("Documento de origem não foi classificado");
             }
         }
 
