@@ -173,9 +173,9 @@ namespace GalraRo.Entidades.Fiscal.NotaFiscal.Entrada
                     i.NumeroOrdemNota = Codigo;
                     i.NumeroNota = Numero;
                     i.Serie = Serie;
-                    // DataChegada.Value throws InvalidOperationException when the note has no
-                    // arrival date and there is at least one new item.
-                    i.DataChegada = DataChegada.Value;
+                    // The arrival date is copied as is, so a note without it leaves the item's
+                    // date empty.
+                    i.DataChegada = DataChegada;
                     i.CodigoFilial = CodigoFilial;
                 }
             }
