@@ -101,19 +101,25 @@ namespace GalraRo.Entidades.Produto.Estoque
 
         public override bool Equals(object obj)
         {
-            return GetHashCode() == obj.GetHashCode();
+            var outro = obj as Inventario;
+            if (outro == null)
+                return false;
+            return this.Leitura == outro.Leitura
+                && Equals(this.Filial.Codigo, outro.Filial.Codigo)
+                && Equals(this.Produto.Codigo, outro.Produto.Codigo)
+                && Equals(this.Lote != null ? this.Lote.LoteInterno : null, outro.Lote != null ? outro.Lote.LoteInterno : null);
         }
 
         /// <summary>
-        /// Parses Leitura, branch code, product code and lot into one number. For example, reading
-        /// 3, branch "01" and product "123" give "301123". Filial and Produto must be set.
+        /// Hashes Leitura, branch code, product code and lot joined as one separated string.
+        /// Filial and Produto must be set.
         /// </summary>
         public override int GetHashCode()
         {
             if (Lote != null)
-                return string.Format("{0}{1}{2}{3}", this.Leitura, this.Filial.Codigo, this.Produto.Codigo, this.Lote.LoteInterno).ToInt32();
+                return string.Format("{0}|{1}|{2}|{3}", this.Leitura, this.Filial.Codigo, this.Produto.Codigo, this.Lote.LoteInterno).GetHashCode();
             else
-                return string.Format("{0}{1}{2}", this.Leitura, this.Filial.Codigo, this.Produto.Codigo).ToInt32();
+                return string.Format("{0}|{1}|{2}", this.Leitura, this.Filial.Codigo, this.Produto.Codigo).GetHashCode();
         }
 
         /// <summary>
