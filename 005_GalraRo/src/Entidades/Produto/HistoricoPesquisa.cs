@@ -185,9 +185,9 @@ namespace GalraRo.Entidades.Produto
 
                         // Links already pointing to the web keep their own host; only a collapsed
                         // "HTTP:/" or "HTTPS:/" is repaired.
-                        if (_caminho.Contains("http") || _caminho.Contains("https")) // se ele é pra procurar em outro lugar da internet
+                        if (_caminho.ToUpper().Contains("HTTP")) // se ele é pra procurar em outro lugar da internet
                         {
-                            _caminhoVerPath = _caminho.Replace("HTTP:/", "HTTP://").Replace("HTTPS:/", "HTTPS://").TrimEnd();
+                            _caminhoVerPath = _caminho.Replace("HTTP://", "HTTP:/").Replace("HTTPS://", "HTTPS:/").Replace("HTTP:/", "HTTP://").Replace("HTTPS:/", "HTTPS://").TrimEnd();
                         }
                         else
                         {
@@ -241,16 +241,18 @@ namespace GalraRo.Entidades.Produto
 
         public override bool Equals(object obj)
         {
-            // Equality is decided by hash code alone, so two references with the same Referencia
-            // and product code are equal.
-            return base.GetHashCode().Equals(obj.GetHashCode());
+            // Two references with the same Referencia and product code are equal.
+            var outro = obj as OutrasReferencias;
+            if (outro == null)
+                return false;
+            return Equals(this.Referencia, outro.Referencia) && Equals(this.Produto.Codigo, outro.Produto.Codigo);
         }
 
         public override int GetHashCode()
         {
-            // Requires Produto to be set; the reference text and product code are concatenated and
-            // converted to an integer.
-            return (this.Referencia + this.Produto.Codigo).ToInt32();
+            // Requires Produto to be set; hashes the reference text and product code joined as one
+            // separated string.
+            return string.Format("{0}|{1}", this.Referencia, this.Produto.Codigo).GetHashCode();
         }
     }
 }
