@@ -28,13 +28,12 @@ namespace GalraRo.Entidades.Produto.Preco
 
         #endregion Propriedades
 
-        public override Boolean Equals(Object obj) => GetHashCode() == obj.GetHashCode();
+        public override Boolean Equals(Object obj) => obj is ProdutoAreaVenda outro && Equals(Produto.Codigo, outro.Produto.Codigo) && Codigo == outro.Codigo;
 
         /// <summary>
-        /// Joins the product code and this code as text before converting, so product 12 with code
-        /// 3 gives "123".
+        /// Combines the product code and this code into a hash value.
         /// </summary>
-        public override Int32 GetHashCode() => string.Format("{0}{1}", Produto.Codigo, Codigo).ToInt32();
+        public override Int32 GetHashCode() => unchecked((Produto.Codigo.GetHashCode() * 397) ^ Codigo);
 
         public override void SaveOrUpdate()
         {
