@@ -58,6 +58,21 @@ namespace GalraRo.Tests.HostServicos
                 : null));
         }
 
+        // Under selective offers (OFERTA_SELETIVA) a product on offer is priced at its list price less the maker's
+        // discount once, the same as without the offer.
+        [Fact]
+        public void ObterProdutoUnderSelectiveOffersTakesTheMakersDiscountOnce()
+        {
+            _banco.ParametrosProduto(4760, ("PRECO_LISTA_OFERTA", "S"), ("OFERTA_SELETIVA", "S"));
+            _banco.Executar("insert into produtocad (codpro, descr, precoven, qtultcomp, icmultcomp) values ('4761', 'Tinta 4761', 50, 0, 0)");
+            _banco.Executar("insert into complementoproduto (codpro, descfabricante) values ('4761', 10)");
+            _banco.Executar("insert into ofertasest (id, item, codpro, dtvalidini, dtvalidfin, precounit, quantofer, quantvendidaoferta) values (@p0, @p0, 4761, @p1, @p2, 40, 10, 0)",
+                4762, DateTime.Today.AddDays(-1), DateTime.Today.AddDays(1));
+
+            Assert.Equal("45 45", HostFixture.Chamar<IProdutoService>(s =>
+                s.ObterProduto("4761") is var p ? FormattableString.Invariant($"{p.Preco} {p.PrecoSemOferta}") : null));
+        }
+
         // With a logged user (the credential's OidUsuario) the product's taxes are asked of the Fenix component for the
         // user's branch: the fiscal class with its IPI rate and tax substitution, the ICMS rate, the message.
         [Fact]

@@ -557,8 +557,8 @@ namespace GalraRo.Entidades.Produto
                     var listaOfertaPorFilial = Parametro.Igual("LISTA_OFERTAS_POR_FILIAL", "S");
                     var listaOfertaPorFormaPagamento = Parametro.Igual("LISTA_OFERTA_POR_CONDICAO_PAGAMENTO", "S");
 
-                    // This is the baseline answer. Each enabled check below overwrites it in turn,
-                    // so a later flag takes precedence over an earlier one. It is not combined
+                    // This is the baseline answer. Only the first enabled check below overwrites
+                    // it, in the same order as CalcularPrecoOferta. It is not combined
                     // with them.
                     produtoEmOferta = DomainBaseRepository<Oferta, IOfertaRepository>.Repository.ProdutoEmOfertaSemEstoque(codigoProduto);
 
@@ -568,16 +568,14 @@ namespace GalraRo.Entidades.Produto
                             DomainBaseRepository<Oferta, IOfertaRepository>.Repository.ProdutoEmOfertaComEstoqueFilial(codigoProduto, UsuarioLogado.Current.UserCredential.GetData<string>("CodigoFilial")) ||
                             DomainBaseRepository<Oferta, IOfertaRepository>.Repository.ProdutoEmOfertaComEstoque(codigoProduto);
                     }
-                    // When stock checking is on, the result from the filial and payment-form
-                    // checks is then replaced by the plain stock check at 548, provided
-                    // CONFERE_ESTOQUE_OFERTA is set.
-                    if (conferirEstoqueOferta && listaOfertaPorFormaPagamento)
+                    // The plain stock check applies only when neither the filial nor the
+                    // payment-form check applied.
+                    else if (conferirEstoqueOferta && listaOfertaPorFormaPagamento)
                         produtoEmOferta = DomainBaseRepository<Oferta, IOfertaRepository>.Repository.ProdutoEmOfertaComEstoquePorFormaPagamento(codigoProduto);
-                    if (conferirEstoqueOferta)
+                    else if (conferirEstoqueOferta)
                         produtoEmOferta = DomainBaseRepository<Oferta, IOfertaRepository>.Repository.ProdutoEmOfertaComEstoque(codigoProduto);
-                    // UsuarioLogado.Current and its credential are dereferenced without the null
-                    // guard used at 539, so this branch needs a logged-in user.
-                    if (listaOfertaPorFilial)
+                    // Without a logged-in user and credential, the filial check is skipped.
+                    else if (listaOfertaPorFilial && UsuarioLogado.Current?.UserCredential != null)
                     {
                         produtoEmOferta =
                             DomainBaseRepository<Oferta, IOfertaRepository>.Repository.ProdutoEmOfertaSemEstoqueComFilial(codigoProduto, UsuarioLogado.Current.UserCredential.GetData<string>("CodigoFilial")) ||
@@ -595,12 +593,12 @@ namespace GalraRo.Entidades.Produto
 
         protected virtual double CalcularPrecoOferta()
         {
-            // Under OFERTA_SELETIVA, the offer price equals the non-offer price, so CalcularPreco
+            // Under OFERTA_SELETIVA, the offer price equals the list price, so CalcularPreco
             // gives the same value with or without the offer.
             var habilitaOferta = Parametro.Igual("OFERTA_SELETIVA", "S");
             if (habilitaOferta)
             {
-                return this.PrecoSemOferta;
+                return this.Preco;
             }
 
 
@@ -627,7 +625,7 @@ namespace GalraRo.Entidades.Produto
                     return DomainBaseRepository<Oferta, IOfertaRepository>.Repository.ObterPrecoEmOfertaComEstoquePorFormaPagamento(this.Codigo);
                 else if (conferirEstoqueOferta)
                     return DomainBaseRepository<Oferta, IOfertaRepository>.Repository.ObterPrecoEmOfertaComEstoque(this.Codigo);
-                else if (listaOfertaPorFilial)
+                else if (listaOfertaPorFilial && UsuarioLogado.Current?.UserCredential != null)
                 {
                     var ofertaComFilialSemEstoque = DomainBaseRepository<Oferta, IOfertaRepository>.Repository.ObterPrecoEmOfertaSemEstoqueComFilial(this.Codigo, UsuarioLogado.Current.UserCredential.Data?.CodigoFilial);
                     return ofertaComFilialSemEstoque > 0
@@ -638,9 +636,9 @@ namespace GalraRo.Entidades.Produto
                     return DomainBaseRepository<Oferta, IOfertaRepository>.Repository.ObterPrecoEmOfertaSemEstoqueSemFilial(this.Codigo);
             }
 
-            // With no offer list enabled, the offer price is the regular price after the
-            // manufacturer discount.
-            return this.PrecoSemOferta;
+            // With no offer list enabled, the offer price is the regular list price; the
+            // manufacturer discount is applied by CalcularPreco.
+            return this.Preco;
         }
 
         protected double AplicarDescontoFabricante(double? preco)
