@@ -74,7 +74,7 @@ namespace GalraRo.Entidades.Seguranca
 
         public virtual bool Validar(string ip)
         {
-            ip = ip == "::1" ? "127.0.0.1" : ip;
+            ip = ip == "::1" || ip == "127.0.0.1" ? ObterIpServidorLocal() : ip;
             // A null Expiracao means the token never expires. The expiry instant itself still
             // validates.
             return (Ip == ip) && (!Expiracao.HasValue || Expiracao.Value >= DateTime.Now);
