@@ -445,6 +445,10 @@ namespace GalraRo.Entidades.Seguranca
 			if ((!permitido) || (permitido && (hasWithoutAccess || Codigo <= 1)))
 				return permitido;
 
+			// With validarAncestral off, no record gives null, as in VerificarPermissaoAcao.
+			if (!validarAncestral)
+				return null;
+
 			return OidGrupoPrincipal == null ||
 			       OidGrupoPrincipal.Value == 7 ||
 			       OidGrupoPrincipal.Value == Codigo ||
