@@ -118,7 +118,7 @@ namespace GalraRo.Entidades.Venda
         {
             // Truncates rather than rounds to cents, so any fraction below one cent is dropped.
             // For example, Preco 3.333 × Quantidade 3 = 9.999 becomes 9.99, not 10.00.
-            get { return Math.Truncate(Preco * Quantidade * 100.0) / 100.0; }
+            get { return (double) (Math.Truncate((decimal) Preco * (decimal) Quantidade * 100m) / 100m); }
         }
 
         public virtual TiposFaturamentoItemOrcamento? TipoFaturamento { get; set; }
