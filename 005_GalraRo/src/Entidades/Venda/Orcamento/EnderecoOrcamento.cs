@@ -23,7 +23,7 @@ namespace GalraRo.Entidades.Venda.Orcamento
                 return _cobranca;
             }
 
-            // Setting the flag adds the Cobranca classification only once. Setting it to false
+            // Setting the flag to true adds the Cobranca classification only once. Setting it to false
             // does not remove the classification.
             set
             {
@@ -31,7 +31,7 @@ namespace GalraRo.Entidades.Venda.Orcamento
 
                 Classificacoes = Classificacoes ?? new List<TipoClassificacaoEndereco>();
 
-                if (Classificacoes.All(c => c != TipoClassificacaoEndereco.Cobranca))
+                if (value && Classificacoes.All(c => c != TipoClassificacaoEndereco.Cobranca))
                     Classificacoes.Add(TipoClassificacaoEndereco.Cobranca);
             }
         }
@@ -41,9 +41,8 @@ namespace GalraRo.Entidades.Venda.Orcamento
         {
             set
             {
-                // Creates the city from the code only if none exists yet; otherwise the value is
-                // ignored.
-                Cidade = Cidade ?? new Cidade(value);
+                // Creates the city from the code, keeping any name already set.
+                Cidade = new Cidade(value) { Nome = Cidade?.Nome };
             }
         }
 
@@ -52,7 +51,7 @@ namespace GalraRo.Entidades.Venda.Orcamento
         {
             set
             {
-                // As with the city, an existing Estado is kept and the code is discarded.
+                // An existing Estado is kept and the code is discarded.
                 Estado = Estado ?? new Estado(value);
             }
         }
@@ -76,7 +75,7 @@ namespace GalraRo.Entidades.Venda.Orcamento
 
                 Classificacoes = Classificacoes ?? new List<TipoClassificacaoEndereco>();
 
-                if (Classificacoes.All(c => c != TipoClassificacaoEndereco.Entrega))
+                if (value && Classificacoes.All(c => c != TipoClassificacaoEndereco.Entrega))
                     Classificacoes.Add(TipoClassificacaoEndereco.Entrega);
             }
         }
@@ -96,7 +95,7 @@ namespace GalraRo.Entidades.Venda.Orcamento
 
                 Classificacoes = Classificacoes ?? new List<TipoClassificacaoEndereco>();
 
-                if (Classificacoes.All(c => c != TipoClassificacaoEndereco.Faturamento))
+                if (value && Classificacoes.All(c => c != TipoClassificacaoEndereco.Faturamento))
                     Classificacoes.Add(TipoClassificacaoEndereco.Faturamento);
             }
         }
@@ -106,8 +105,7 @@ namespace GalraRo.Entidades.Venda.Orcamento
         {
             set
             {
-                // Sets the name on the existing city, so the order of the city fields in the JSON
-                // decides which object gets the name.
+                // Sets the name on the existing city, or on a new one if there is none.
                 Cidade = Cidade ?? new Cidade();
                 Cidade.Nome = value;
             }
