@@ -311,6 +311,19 @@ namespace GalraRo.Tests.UseCases
         }
 
         [Fact]
+        public void CalcularTotaisSolicitadosTotaisPendentes_PrecoEmCentavosNaoPerdeUmCentavo()
+        {
+            // 0.29 x 1 requested is 0.29, though 0.29 * 100 as a double lies just below 29.
+            _orcamento._itensOrcamento = new List<ItemOrcamento> { new ItemOrcamento(_orcamento) { PrecoProduto = 0.29, Quantidade = 1, QuantidadeSolicitada = 1 } };
+            var entrada = new CalcularTotaisSolicitadosTotaisPendentesInput { Orcamento = _orcamento, Totais = new TotaisOrcamentoContract() };
+            _parametros["EXIBIR_QUANTIDADE_PENDENTE_ORCAMENTO"] = "S";
+
+            new CalcularTotaisSolicitadosTotaisPendentes().Executar(entrada, Parametros, _sessao);
+
+            Assert.Equal(0.29, _orcamento.ValorTotalSolicitado, 6);
+        }
+
+        [Fact]
         public void ObterListaItensAtualizada_PreencheOEstoqueDeCadaItemPelaFilialDoOrcamentoForaDoEstoque()
         {
             var itens = new List<ItemOrcamento> { new ItemOrcamento(_orcamento), new ItemOrcamento(_orcamento) };

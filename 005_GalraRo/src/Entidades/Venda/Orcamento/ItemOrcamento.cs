@@ -181,8 +181,8 @@ namespace GalraRo.Entidades.Venda.Orcamento
         /// Truncated to cents, while the pending total below truncates to three places. Price 3.333
         /// for quantity 3 gives 9.99.
         /// </summary>
-        public double PrecoSolTotal { get => Math.Truncate(PrecoProduto * QuantidadeSolicitada * 100) / 100; }
-        public double PrecoPendenciaTotal { get => Math.Truncate(PrecoProduto * QuantidadePendente * 1000) / 1000; }
+        public double PrecoSolTotal { get => (double)(Math.Truncate((decimal)PrecoProduto * (decimal)QuantidadeSolicitada * 100) / 100); }
+        public double PrecoPendenciaTotal { get => (double)(Math.Truncate((decimal)PrecoProduto * (decimal)QuantidadePendente * 1000) / 1000); }
         public double PrecoUnitarioTabela { get; set; }
         public double PrecoUnitarioPrimario { get; set; }
         public virtual Produto.Produto Produto
@@ -579,7 +579,7 @@ namespace GalraRo.Entidades.Venda.Orcamento
             // Total discount against the table price, with the quote-wide discount applied on top
             // of the line price. Example: table 100, line price 90, general discount 10% gives
             // (100 - 90 + 9) / 100 * 100 = 19%. Zero table price divides by zero.
-            resultado.PercentualDescontoTotal = ((PrecoUnitarioTabela - resultado.Preco + (resultado.Preco * (percentualDescontoGeralOrcamento / 100)))
+            resultado.PercentualDescontoTotal = ((PrecoUnitarioTabela - resultado.Preco + (resultado.Preco * ((percentualDescontoGeralOrcamento ?? 0) / 100)))
                                                  .Value / PrecoUnitarioTabela * 100).Truncar(Parametro.Obter<int>("CASAS_DECIMAIS_PRECO_VENDA"));
 
             // Only evaluated for a positive discount, so an increase over table price never flags
@@ -650,6 +650,7 @@ namespace GalraRo.Entidades.Venda.Orcamento
             var produto = DomainBase<Produto.Produto, Repositorios.Produto.IProdutoRepository, IProdutoRules>.Repository.Obter(this.Produto.Codigo, true);
             ProdutoFiliaisContract produtosFiliaisContract = (produto != null) ? produto.Transform<GalraRo.Produto.Contratos.ProdutoFiliaisContract>() : null;
             string filialRetirada = ((FilialRetirada != null) ? FilialRetirada.Codigo : FilialOrcamento);
+            if (produtosFiliaisContract == null) return null;
 
             // Zero rows are added first so every allowed branch appears even without stock
             // records.
