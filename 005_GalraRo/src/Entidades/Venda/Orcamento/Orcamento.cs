@@ -2651,8 +2651,8 @@ namespace GalraRo.Entidades.Venda.Orcamento
                     // against the released term minus the released average. A pending item is
                     // raised only when the first is larger. For example, 60 - 30 = 30 against 45 -
                     // 20 = 25 raises it; 40 - 30 = 10 against 25 does not.
-                    // FormaDePagarPrazoMedioLiberado must parse as an integer here.
-                    if (int.Parse(prazoMedioPadrao) - vendaPrazoMedio.PrazoMedio > int.Parse(FormaDePagarPrazoMedioLiberado) - PrazoMedioLiberado)
+                    // An empty FormaDePagarPrazoMedioLiberado counts as zero; otherwise it must parse as an integer here.
+                    if (int.Parse(prazoMedioPadrao) - vendaPrazoMedio.PrazoMedio > (string.IsNullOrEmpty(FormaDePagarPrazoMedioLiberado) ? 0 : int.Parse(FormaDePagarPrazoMedioLiberado)) - PrazoMedioLiberado)
                     {
                         return Rules.AdicionarPendencia(this, tipoPermissao, mensagemPermissao, modulo, mensagem, cor, motivoObrigatorio);
                     }
