@@ -119,11 +119,11 @@ namespace GalraRo.Entidades.Venda.Orcamento
             // Theoretically unsafe due to potential overflow, but in
             // practice this is not problematic
             int hashCode = base.GetType().GetHashCode();
-            // Must use exactly the fields compared in Equals. Filial and TipoTransportadora must
-            // be non-null here, or GetHashCode throws NullReferenceException.
-            hashCode = hashCode * 31 ^ Filial.GetHashCode();
+            // Must use exactly the fields compared in Equals. Filial and TipoTransportadora may
+            // be null here; a null value contributes 0.
+            hashCode = hashCode * 31 ^ (Filial == null ? 0 : Filial.GetHashCode());
             hashCode = hashCode * 31 ^ AreaVenda.GetHashCode();
-            hashCode = hashCode * 31 ^ TipoTransportadora.GetHashCode();
+            hashCode = hashCode * 31 ^ (TipoTransportadora == null ? 0 : TipoTransportadora.GetHashCode());
             // Doubles are compared exactly in Equals, so a limit of 100.0 and one of 100.0000001
             // form different keys.
             hashCode = hashCode * 31 ^ ValorVendaInicial.GetHashCode();
