@@ -188,7 +188,7 @@ namespace GalraRo.Entidades.Venda
         {
             get
             {
-                return Itens.Sum(i => i.Quantidade * (i.ValorDesconto + i.DescontoRateado ?? 0));
+                return Itens.Sum(i => i.Quantidade * (i.ValorDesconto + (i.DescontoRateado ?? 0)));
             }
         }
 
@@ -906,9 +906,9 @@ namespace GalraRo.Entidades.Venda
             // must have DescontoRateado and PrecoUnitarioOriginal set.
             if (Parametro.Obter("DESCONTO_ACUMULADO") == "S")
             {
-                orc.DescontoAcumulado = Math.Truncate(pedido.Itens.Sum(i => (double) i.DescontoRateado.Value * i.Quantidade) * 100) /100;
+                orc.DescontoAcumulado = (double)(Math.Truncate((decimal)pedido.Itens.Sum(i => (double) i.DescontoRateado.Value * i.Quantidade) * 100) /100);
                 if(orc.DescontoAcumulado > 0)
-                    orc.PercentualDescontoAcumulado = Math.Truncate(orc.DescontoAcumulado / pedido.Itens.Sum(i => (double)i.PrecoUnitarioOriginal.Value * i.Quantidade) * 100 * 100) /100;
+                    orc.PercentualDescontoAcumulado = (double)(Math.Truncate((decimal)(orc.DescontoAcumulado / pedido.Itens.Sum(i => (double)i.PrecoUnitarioOriginal.Value * i.Quantidade)) * 100 * 100) /100);
             }
 
             return orc;
@@ -1009,7 +1009,7 @@ namespace GalraRo.Entidades.Venda
                 orc.ItensOrcamento[i].UnidadeProduto = orc.ItensOrcamento[i].UnidadeProduto?.Trim();
                 orc.ItensOrcamento[i].UnidadeProduto2 = orc.ItensOrcamento[i].UnidadeProduto2?.Trim();
                 // Truncated, not rounded, to cents: 10.239 prints as 10.23.
-                orc.ItensOrcamento[i].ValorTotal = Math.Truncate(pedido.Itens[i].PrecoTotal * 100) / 100;
+                orc.ItensOrcamento[i].ValorTotal = (double)(Math.Truncate((decimal)pedido.Itens[i].PrecoTotal * 100) / 100);
                 // A null available quantity compares as false, so the item shows as without stock.
                 orc.ItensOrcamento[i].EstoqueProdutoDisponivel = pedido.Itens[i].QuantidadeDisponivel > 0;
                 orc.ItensOrcamento[i].CodigoNcm = orc.ItensOrcamento[i].CodigoNcm?.Trim();
