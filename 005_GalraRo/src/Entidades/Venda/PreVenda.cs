@@ -32,19 +32,20 @@ namespace GalraRo.Entidades.Venda
 
         public override bool Equals(Object obj)
         {
-            return obj != null && GetHashCode() == obj.GetHashCode();
+            return ReferenceEquals(this, obj) || (obj is PreVenda other && Id != 0 && Id == other.Id);
         }
 
 
         public override int GetHashCode()
         {
-            return this.GetType().GetHashCode();
+            return Id.GetHashCode();
         }
 
         public override void SaveOrUpdate()
         {
-            // Restamped on every save, updates included, using local time.
-            DataCriacao = DateTime.Now;
+            // Stamped on the first save only, using local time.
+            if (DataCriacao == null)
+                DataCriacao = DateTime.Now;
             base.SaveOrUpdate();
             Flush();
         }
