@@ -86,6 +86,8 @@ namespace GalraRo.EmissorGNRE.Library.Services
 
             int ReEnvios = 0;
 
+            int passagens = 0;
+
             string recibo = string.Empty;
 
             try
@@ -98,7 +100,7 @@ namespace GalraRo.EmissorGNRE.Library.Services
                 {
                     // ReEnvios is raised only for the business-day rejection; a reply lacking a
                     // processing status resends with the same date offset, still bounded by the
-                    // limit of five passes.
+                    // limit of five resends.
                     if (retornoConsultaRecibo.Contains("A data de pagamento informada nao e dia util"))
                         ReEnvios++;
 
@@ -118,7 +120,7 @@ namespace GalraRo.EmissorGNRE.Library.Services
 
                     retornoConsultaRecibo = _spdGNReX.ConsultaReciboGuia(recibo, UF, CNPJDest);
                 }
-                while (ReEnviar(retornoConsultaRecibo) == true && ReEnvios < 5);
+                while (ReEnviar(retornoConsultaRecibo) == true && ReEnvios < 5 && passagens++ < 5);
             }
             catch (Exception ex)
             {
@@ -223,7 +225,7 @@ namespace GalraRo.EmissorGNRE.Library.Services
             {
                 vencimentoEnviar = DateTime.Now.Date.AddDays(diasDataVencimentoAEnviar).ToString("yyyy-MM-dd");
             }
-            else
+            else if (String.IsNullOrEmpty(vencimentoEnviar))
             {
                 vencimentoEnviar = DateTime.Now.Date.ToString("yyyy-MM-dd");
             }
