@@ -51,12 +51,10 @@ namespace GalraRo.OpenXml.Commands
                         group.Append(value);
                 }
                 
-                // Looks for an existing group with the same key string; keys are compared as text.
+                // Looks for an existing group with the same property values; each value is compared as text.
                 var pair = output.Cast<ExpandoObject>()
-                    .SelectMany(g => g, (obj, field) => new {obj, field})
-                    .Where(g => g.field.Key == "GroupKey" && g.field.Value.ToString() == group.ToString())
-                    .Select(g => g.obj)
-                    .FirstOrDefault();
+                    .FirstOrDefault(g => arrParams.All(p =>
+                        Convert.ToString(((IDictionary<string, object>)g)[p]) == Convert.ToString(values[p])));
 
                 ICollection<KeyValuePair<string, object>> pairOutput = null;
 
