@@ -27,8 +27,9 @@ namespace GalraRo.OpenXml
       if (collection == null || !collection.HasItems())
         return;
 
-      // The template is detached once, and each processed clone is added back only when the parent
-      // ends with section properties.
+      // The template is detached once, and each processed clone is added back at the template's position.
+      var parent = Parent;
+      var nextSibling = Element.NextSibling();
       Element.Remove();
 
       foreach (var item in collection)
@@ -44,8 +45,10 @@ namespace GalraRo.OpenXml
 
         elementPart.Process();
 
-        if (Parent.LastChild is SectionProperties)
-          Parent.InsertBefore(clonedElement, Parent.LastChild);
+        if (nextSibling != null)
+          parent.InsertBefore(clonedElement, nextSibling);
+        else
+          parent.AppendChild(clonedElement);
       }
     }
   }
