@@ -27,8 +27,8 @@ namespace GalraRo.OpenXml
       if (collection == null || !collection.HasItems())
         return;
 
-      // The template is detached once, and each processed clone is added back only when the parent
-      // ends with section properties.
+      // The template is detached once, and each processed clone is added back where the template stood.
+      var anchor = Element.PreviousSibling();
       Element.Remove();
 
       foreach (var item in collection)
@@ -44,8 +44,11 @@ namespace GalraRo.OpenXml
 
         elementPart.Process();
 
-        if (Parent.LastChild is SectionProperties)
-          Parent.InsertBefore(clonedElement, Parent.LastChild);
+        if (anchor == null)
+          Parent.PrependChild(clonedElement);
+        else
+          Parent.InsertAfter(clonedElement, anchor);
+        anchor = clonedElement;
       }
     }
   }

@@ -102,6 +102,14 @@ namespace GalraRo.Tests.OpenXml
         }
 
         [Fact]
+        public void RepeatBlock_ListsTheItemsWhereTheBlockStood()
+        {
+            var body = Body(Block("repeat#Data.Itens", P(Label("- "), Field("Nome"))) + P(Field("Data.Cliente")));
+
+            Assert.Equal(new[] { "- Cimento", "- Areia", "- Torneira", "Maria" }, Lines(body));
+        }
+
+        [Fact]
         public void GroupBlock_RepeatsPerGroupKey_WithItsItems()
         {
             var body = Body(Block("group(Categoria)#Data.Itens", P(Field("Categoria"), Label(": "), Field("sum(Valor:N2)#Items"))));
