@@ -28,7 +28,7 @@ namespace GalraRo.OpenXml
 
             // "label" and "sum" controls keep their template text here; a sum command sets its own
             // total.
-            if (arrCommands.Length != 0 && _ignoredCommands.Any(i => arrCommands[0].Contains(i))) return;
+            if (arrCommands.Length > 1 && _ignoredCommands.Any(i => arrCommands[0].Contains(i))) return;
 
             OpenXmlHelper.RemoveRemainingRuns(Element.Descendants<OpenXmlCompositeElement>());
 
