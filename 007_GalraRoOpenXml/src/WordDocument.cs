@@ -142,13 +142,16 @@ namespace GalraRo.OpenXml
 
         public byte[] SaveAsPdf()
         {
+            string emptyTmpPath = null;
+            string tmpPath = null;
             try
             {
                 // Merges first if needed, because the conversion reads the saved file at
                 // PathToSave and not the open package.
                 if (!Merged) Merge();
 
-                string tmpPath = Path.GetTempFileName();
+                tmpPath = Path.GetTempFileName();
+                emptyTmpPath = tmpPath;
                 var license = new Aspose.Words.License();
                 license.SetLicense("GalraRo.Infrastructure.CC.OpenXml");
 
@@ -162,14 +165,19 @@ namespace GalraRo.OpenXml
             }
             finally
             {
+                if (emptyTmpPath != null) File.Delete(emptyTmpPath);
+                if (tmpPath != null) File.Delete(tmpPath);
             }
         }
         public byte[] SaveAsDoc()
         {
+            string emptyTmpPath = null;
+            string tmpPath = null;
             try
             {
                 if (!Merged) Merge();
-                string tmpPath = Path.GetTempFileName();
+                tmpPath = Path.GetTempFileName();
+                emptyTmpPath = tmpPath;
                 var license = new Aspose.Words.License();
                 license.SetLicense("GalraRo.Infrastructure.CC.OpenXml");
 
@@ -182,6 +190,8 @@ namespace GalraRo.OpenXml
             }
             finally
             {
+                if (emptyTmpPath != null) File.Delete(emptyTmpPath);
+                if (tmpPath != null) File.Delete(tmpPath);
             }
         }
 
