@@ -33,9 +33,8 @@ namespace GalraRo.Spring.Caching
             {
                 lock (_itemStore.SyncRoot)
                 {
-                    // Returns the live key collection; enumerating it after the lock is released
-                    // is not synchronized.
-                    return _itemStore.Keys;
+                    // Returns a copy of the key collection taken while the lock is held.
+                    return new ArrayList(_itemStore.Keys);
                 }
             }
         }
