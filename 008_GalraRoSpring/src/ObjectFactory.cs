@@ -19,18 +19,28 @@ namespace GalraRo.Spring
     {
         internal static DependencyContainerEngine _dependencyContainerEngine;
 
+        private static readonly object _engineLock = new object();
+        private static volatile bool _engineInitialized;
+
         #region Propriedades
 
         internal static DependencyContainerEngine DependencyContainerEngine
         {
             get
             {
-                // Lazy initialization without a lock: concurrent first calls can each build an
-                // engine and load the context.
-                if (_dependencyContainerEngine == null)
+                // Lazy initialization under a lock: only one engine is built and the context is
+                // loaded once; other threads wait until the configuration is initialized.
+                if (!_engineInitialized)
                 {
-                    _dependencyContainerEngine = new DependencyContainerEngine();
-                    new ConfigFactory().Initialize();
+                    lock (_engineLock)
+                    {
+                        if (_dependencyContainerEngine == null)
+                        {
+                            _dependencyContainerEngine = new DependencyContainerEngine();
+                            new ConfigFactory().Initialize();
+                            _engineInitialized = true;
+                        }
+                    }
                 }
                 return _dependencyContainerEngine;
             }
