@@ -36,6 +36,8 @@ namespace GalraRo.Spring.Services
 
         private ICommunicationObject ReferenciaServicoNoWcf { get; set; }
 
+        private ICommunicationObject FabricaCanal { get; set; }
+
         private OperationContextScope Scope { get; set; }
 
         public T Service { get; set; }
@@ -54,6 +56,8 @@ namespace GalraRo.Spring.Services
         public void Dispose()
         {
             CloseChannel();
+            // The factory is released once its channel has been closed or aborted.
+            FabricaCanal?.Abort();
         }
 
         private void CloseChannel()
@@ -101,6 +105,7 @@ namespace GalraRo.Spring.Services
                         // With no session id, -1 is passed as the session key.
                         var serviceAddress = HostManager.GetOrCreateHostForMultipleClients(UserCredential?.SessionId ?? -1, HostManager.GetServiceNameFromFullNameRuntimeType(GetType().FullName));
                         var channel = new ChannelFactory<T>(HostManager.NetTcpBinding, new EndpointAddress(serviceAddress));
+                        FabricaCanal = channel;
                         // Allows faults of up to 1024000 bytes, so large fault details still
                         // arrive.
                         channel.Endpoint.EndpointBehaviors.Add(new MaxFaultSizeBehavior(1024000));
