@@ -96,12 +96,12 @@ namespace GalraRo.Spring.Data
         }
 
         /// <summary>
-        /// For example, "id" becomes "__id", although the metadata below declares "@" as the
-        /// parameter prefix.
+        /// For example, "id" becomes "@id", matching the parameter prefix declared in the
+        /// metadata below.
         /// </summary>
         public string CreateParameterName(string name)
         {
-            return String.Format("__{0}", name);
+            return String.Format("@{0}", name);
         }
 
         public string CreateParameterNameForCollection(string name)
