@@ -30,7 +30,7 @@ namespace GalraRo.Spring.Data.NHibernate
 
             // Trims the last page: 45 rows, page 3 of size 20 takes 5 rows instead of 20.
             if (pageMessage.RowsCount > 0)
-                pageSize = (pageMessage.RowsCount - startIndex) < pageSize ? (pageMessage.RowsCount - startIndex) : pageSize;
+                pageSize = Math.Max(0, (pageMessage.RowsCount - startIndex) < pageSize ? (pageMessage.RowsCount - startIndex) : pageSize);
 
             // Take and Skip are applied to the original query, so the caller's query keeps this
             // paging afterwards.
@@ -60,7 +60,7 @@ namespace GalraRo.Spring.Data.NHibernate
             int pageSize = pageMessage.PageSize;
 
             if (pageMessage.RowsCount > 0)
-                pageSize = (pageMessage.RowsCount - startIndex) < pageSize ? (pageMessage.RowsCount - startIndex) : pageSize;
+                pageSize = Math.Max(0, (pageMessage.RowsCount - startIndex) < pageSize ? (pageMessage.RowsCount - startIndex) : pageSize);
 
             query.Take(pageSize).Skip(startIndex);
 

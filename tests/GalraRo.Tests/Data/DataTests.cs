@@ -70,5 +70,20 @@ namespace GalraRo.Tests.Data
                 return $"criteria {pagina.RowsCount}: {string.Join(",", pagina.Entities.Select(e => e.Nome.Substring(prefixo.Length)))}; " +
                        $"query-over {paginaQuery.RowsCount}: {paginaQuery.Entities.Count}";
             }));
+
+        [Fact]
+        public void PagingPastTheLastPageGivesAnEmptyPage() =>
+            Assert.Equal("criteria 5: 0; query-over 5: 0", Run(() =>
+            {
+                var prefixo = Unico("alem");
+                for (var i = 0; i < 5; i++)
+                    Repository.SaveOrUpdate(new DataTestEntity { Nome = prefixo + i });
+
+                var criteria = DetachedCriteria.For<DataTestEntity>().Add(Restrictions.Like("Nome", prefixo + "%"));
+                var pagina = Repository.Page(criteria, new PageMessage { ActualPage = 4, PageSize = 3 }, "Id", Order.Asc("Nome"));
+                var query = (NHibernate.IQueryOver<DataTestEntity, DataTestEntity>)Repository.SelectQuery<DataTestEntity>(e => e.Nome.IsLike(prefixo + "%"));
+                var paginaQuery = query.Page(new PageMessage { ActualPage = 4, PageSize = 3 });
+                return $"criteria {pagina.RowsCount}: {pagina.Entities.Count}; query-over {paginaQuery.RowsCount}: {paginaQuery.Entities.Count}";
+            }));
     }
 }
