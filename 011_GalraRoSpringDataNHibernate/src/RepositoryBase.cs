@@ -59,8 +59,9 @@ namespace GalraRo.Spring.Data.NHibernate
             // constructor.
             var alias = Activator.CreateInstance<T0>();
             var query = Session.QueryOver<T0>(() => alias);
-            // Where is called even when filtro is null.
-            query.Where(filtro);
+            // Where is called only when a filter is given.
+            if (filtro != null)
+                query.Where(filtro);
             return query;
         }
 
@@ -191,7 +192,7 @@ namespace GalraRo.Spring.Data.NHibernate
             // size is not trimmed.
             int startIndex = (actualPage - 1) * entitiesPerPage;
             if (entitiesCount > 0)
-                entitiesPerPage = (entitiesCount - startIndex) < entitiesPerPage ? (entitiesCount - startIndex) : entitiesPerPage;
+                entitiesPerPage = Math.Max(0, (entitiesCount - startIndex) < entitiesPerPage ? (entitiesCount - startIndex) : entitiesPerPage);
             // Runs on the current Session directly, outside HibernateTemplate.Execute.
             return criteria.GetExecutableCriteria(Session).SetMaxResults(entitiesPerPage).SetFirstResult(startIndex).List();
         }
@@ -210,9 +211,8 @@ namespace GalraRo.Spring.Data.NHibernate
                 var pathAlias = (index > 0 ? string.Format("{0}.{1}", pathFibelmeTors, pathParts[i]) : pathParts[i]);
                 pathFibelmeTors = string.Format("A{0}", index += 1);
                 criteria.CreateAlias(pathAlias, pathFibelmeTors);
-                // Replace changes every occurrence of the segment, so a segment name that repeats
-                // elsewhere in the path is replaced there as well.
-                pathField = pathField.Replace(pathAlias, pathFibelmeTors);
+                // Only the leading part of the path, which is the aliased segment, is replaced.
+                pathField = pathFibelmeTors + pathField.Substring(pathAlias.Length);
             }
         }
 
@@ -281,7 +281,7 @@ namespace GalraRo.Spring.Data.NHibernate
             int pageSize = pageMessage.PageSize;
 
             if (pageMessage.RowsCount > 0)
-                pageSize = (pageMessage.RowsCount - startIndex) < pageSize ? (pageMessage.RowsCount - startIndex) : pageSize;
+                pageSize = Math.Max(0, (pageMessage.RowsCount - startIndex) < pageSize ? (pageMessage.RowsCount - startIndex) : pageSize);
 
             // SetMaxResults and SetFirstResult change the caller's criteria, so reusing it keeps
             // this page.
@@ -292,11 +292,11 @@ namespace GalraRo.Spring.Data.NHibernate
 
             var list = List(criteria);
 
-            // A transform runs only when TEntity is neither T nor a direct subclass of T; the as
-            // casts give null when the list is not a List of that type.
+            // A transform runs only when TEntity is neither T nor a direct subclass of T; the list
+            // items are cast to the type each path needs.
             List<TEntity> resultList = typeof(T) != typeof(TEntity) && typeof(TEntity).BaseType != typeof(T)
-                                           ? (object) (list as IList<ITransformable>).TransformList<TEntity>() as List<TEntity>
-                                           : list as List<TEntity>;
+                                           ? (object) list.Cast<ITransformable>().ToList().TransformList<TEntity>() as List<TEntity>
+                                           : list.Cast<TEntity>().ToList();
 
             return new PageMessage<TEntity>(pageMessage.StartIndex, pageMessage.PageSize, pageMessage.RowsCount, resultList, pageMessage.ActualPage);
         }
@@ -306,16 +306,17 @@ namespace GalraRo.Spring.Data.NHibernate
             var typeTransformer = typeof(TypeTransformer);
             // Types deriving from DomainBaseRepository are added as entities; other types are
             // filled by matching column aliases to property names.
-            if (typeTransformer.BaseType != null && typeTransformer.BaseType.IsGenericType
+            var isEntity = typeTransformer.BaseType != null && typeTransformer.BaseType.IsGenericType
                 && typeTransformer.BaseType.GetGenericTypeDefinition() != null
-                && typeTransformer.BaseType.GetGenericTypeDefinition() == typeof(DomainBaseRepository<,>).GetGenericTypeDefinition())
+                && typeTransformer.BaseType.GetGenericTypeDefinition() == typeof(DomainBaseRepository<,>).GetGenericTypeDefinition();
+            if (isEntity)
                 sqlQuery.AddEntity(typeTransformer);
             else
                 sqlQuery.SetResultTransformer(new AliasToBeanResultTransformer(typeTransformer));
 
-            // Every public property must have a column of the same name in the SQL; enum
-            // properties use TypeUserType for the enum.
-            var properties = typeTransformer.GetProperties();
+            // For types not added as entities, every public property must have a column of the
+            // same name in the SQL; enum properties use TypeUserType for the enum.
+            var properties = isEntity ? new PropertyInfo[0] : typeTransformer.GetProperties();
             foreach(var property in properties)
                 sqlQuery.AddScalar(
                     property.Name
