@@ -30,6 +30,8 @@ namespace GalraRo.Spring.Data.NHibernate
         public virtual IList List(DetachedCriteria criteria, int actualPage, int entitiesPerPage, int entitiesCount)
         {
             int startIndex = (actualPage - 1) * entitiesPerPage;
+            if (entitiesCount > 0 && entitiesCount <= startIndex)
+                return new ArrayList();
             if (entitiesCount > 0)
                 entitiesPerPage = (entitiesCount - startIndex) < entitiesPerPage ? (entitiesCount - startIndex) : entitiesPerPage;
             // The distinct transformer removes duplicate roots in memory after paging, so a page
