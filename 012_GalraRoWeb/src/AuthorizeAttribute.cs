@@ -202,7 +202,7 @@ namespace GalraRo.Web
             UserCredential UsuarioLogado = sessao.UserData;
 
             // Administrators bypass all feature checks.
-            if (UsuarioLogado.Data?.Administrador)
+            if (UsuarioLogado.Data?.Administrador == true)
             {
                 return true;
             }
