@@ -78,9 +78,9 @@ namespace GalraRo.Web
 
                     var browserSupportedVersion = new Version(browserInfo[1]);
 
-                    // The comparison is reversed compared with BrowserCheckFilter: it accepts when
-                    // the configured version is at or above the reported one.
-                    if (browserSupportedVersion >= Version)
+                    // The comparison matches BrowserCheckFilter: it accepts when
+                    // the reported version is at or above the configured one.
+                    if (Version >= browserSupportedVersion)
                     {
                         return true;
                     }
