@@ -101,7 +101,7 @@ namespace GalraRo.Web {
         }
 
         /// <summary>
-        ///     Tenta enviar com a configuração de SSL atual. Caso falhe, inverte a configuração e tenta novamente.
+        ///     Tenta enviar com a configuração de SSL atual. Caso falhe sem SSL, ativa o SSL e tenta novamente.
         /// </summary>
         public void Send() {
             Validate();
@@ -109,6 +109,8 @@ namespace GalraRo.Web {
                 _smtpClient.Send(_mailMessage);
             }
             catch {
+                if (_smtpClient.EnableSsl)
+                    throw;
                 _smtpClient.EnableSsl = !_smtpClient.EnableSsl;
                 _smtpClient.Send(_mailMessage);
             }

@@ -55,21 +55,26 @@ namespace GalraRo.Tests.Web
         }
 
         [Fact]
-        public void EmailGateway_sends_through_smtp_retrying_without_ssl()
+        public void EmailGateway_sends_through_plain_smtp_only_with_ssl_turned_off()
         {
             var smtp = new TcpListener(IPAddress.Loopback, 0);
             smtp.Start();
             var received = new List<string>();
             var server = new Thread(() => ServeSmtp(smtp, received)) { IsBackground = true };
             server.Start();
+            var port = ((IPEndPoint)smtp.LocalEndpoint).Port;
 
-            EmailGateway.New("localhost", ((IPEndPoint)smtp.LocalEndpoint).Port)
+            Assert.Throws<System.Net.Mail.SmtpException>(() => EmailGateway.New("localhost", port)
+                .From("vendas@example.com").To("cliente@example.com").Subject("Orcamento 1000").Body("Segue o orcamento.")
+                .Send());
+            EmailGateway.New("localhost", port).Ssl(false)
                 .From("vendas@example.com").To("cliente@example.com").Subject("Orcamento 1001").Body("Segue o orcamento.")
                 .Send();
 
             server.Join(10000);
             smtp.Stop();
             Assert.Contains("RCPT TO:<cliente@example.com>", received);
+            Assert.DoesNotContain(received, l => l.Contains("Subject: Orcamento 1000"));
             Assert.Contains(received, l => l.Contains("Subject: Orcamento 1001"));
         }
 
