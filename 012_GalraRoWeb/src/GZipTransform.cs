@@ -22,7 +22,7 @@ namespace GalraRo.Web {
             gzipStream.Finish();
 
             byte[] compressedData = ms.ToArray();
-            response.Content = Convert.ToBase64String(compressedData);
+            context.HttpContext.Response.Filter = new GZipOutputStream(context.HttpContext.Response.Filter);
 
             context.HttpContext.Response.Headers["Content-Encoding"] = "gzip";
             response.ContentType = _contentType;

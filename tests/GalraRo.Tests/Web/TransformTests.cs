@@ -18,11 +18,15 @@ namespace GalraRo.Tests.Web
         public void GZipTransform_compresses_the_bundle_and_marks_it_gzip()
         {
             var http = new BundleHttpContext(Path.GetTempPath());
+            var body = new MemoryStream();
+            http.Response.Filter = body;
             var response = new BundleResponse("body { color: red; }", null);
 
             new GZipTransform("text/css").Process(new BundleContext(http), response);
 
-            using (var gzip = new GZipInputStream(new MemoryStream(Convert.FromBase64String(response.Content))))
+            using (var filter = http.Response.Filter)
+                new StreamWriter(filter, new UTF8Encoding(false)) { AutoFlush = true }.Write(response.Content);
+            using (var gzip = new GZipInputStream(new MemoryStream(body.ToArray())))
                 Assert.Equal("body { color: red; }", new StreamReader(gzip, Encoding.UTF8).ReadToEnd());
             Assert.Equal("gzip", http.Response.Headers["Content-Encoding"]);
             Assert.Equal("text/css", response.ContentType);
@@ -73,6 +77,7 @@ namespace GalraRo.Tests.Web
             private readonly HttpCachePolicyWrapper _cache = new HttpCachePolicyWrapper(new HttpResponse(TextWriter.Null).Cache);
             public override NameValueCollection Headers => _headers;
             public override HttpCachePolicyBase Cache => _cache;
+            public override Stream Filter { get; set; }
         }
 
         private sealed class BundleServer : HttpServerUtilityBase
