@@ -38,11 +38,21 @@ namespace GalraRo.Web.Gateways
             });
 
             //Aws
-            IAmazonS3 s3 = new AmazonS3Client(StorageConfig.S3Key, StorageConfig.S3Secret, RegionEndpoint.GetBySystemName(StorageConfig.S3Region));
-            var trUtil = new TransferUtility(s3);
-            // The object key is folder and key joined with "/", the same form GetUrl builds, so
-            // the returned address points at the uploaded object.
-            trUtil.Upload(getTempAddress(), StorageConfig.S3BucketName, folder + "/" + key);
+            var tempPath = getTempAddress();
+            try
+            {
+                using (IAmazonS3 s3 = new AmazonS3Client(StorageConfig.S3Key, StorageConfig.S3Secret, RegionEndpoint.GetBySystemName(StorageConfig.S3Region)))
+                using (var trUtil = new TransferUtility(s3))
+                {
+                    // The object key is folder and key joined with "/", the same form GetUrl builds, so
+                    // the returned address points at the uploaded object.
+                    trUtil.Upload(tempPath, StorageConfig.S3BucketName, folder + "/" + key);
+                }
+            }
+            finally
+            {
+                File.Delete(tempPath);
+            }
 
             return null;
         }
