@@ -84,6 +84,9 @@ namespace GalraRo.Web {
                 fileReader = new FileReader(new ImportedFilePathResolver(currentFilePath));
                 importer.FileReader = fileReader;
             }
+            else {
+                ((ImportedFilePathResolver)fileReader.PathResolver).CurrentFilePath = currentFilePath;
+            }
         }
     }
 
