@@ -14,22 +14,23 @@ namespace GalraRo.Web {
 
         public override void ExecuteResult(ControllerContext context) {
             WebRequest webRequest = WebRequest.Create(Url);
-            WebResponse webResponse = webRequest.GetResponse();
-            Stream stream = webResponse.GetResponseStream();
-            if (stream == null) {
-                throw new Exception("Url returns no data");
-            }
-            HttpResponseBase response = context.HttpContext.Response;
-            response.ContentType = MimeMapping.GetMimeMapping(Path.GetFileName(Url));
-            var buffer = new byte[4096];
-            while (true) {
-                int read = stream.Read(buffer, 0, buffer.Length);
-                if (read == 0) {
-                    break;
+            using (WebResponse webResponse = webRequest.GetResponse())
+            using (Stream stream = webResponse.GetResponseStream()) {
+                if (stream == null) {
+                    throw new Exception("Url returns no data");
                 }
-                response.OutputStream.Write(buffer, 0, read);
+                HttpResponseBase response = context.HttpContext.Response;
+                response.ContentType = MimeMapping.GetMimeMapping(Path.GetFileName(Url));
+                var buffer = new byte[4096];
+                while (true) {
+                    int read = stream.Read(buffer, 0, buffer.Length);
+                    if (read == 0) {
+                        break;
+                    }
+                    response.OutputStream.Write(buffer, 0, read);
+                }
+                response.End();
             }
-            response.End();
         }
     }
 }
