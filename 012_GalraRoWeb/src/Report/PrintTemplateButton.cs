@@ -24,7 +24,11 @@ namespace GalraRo.Web.Report
         {
             var action = (string)htmlHelper.ViewContext.RouteData.Values["action"];
 
-            var customAttributes = htmlHelper.ViewContext.Controller.GetType().GetMethod(action).GetCustomAttributes(typeof(AuthorizeAttribute), true);
+            var customAttributes = htmlHelper.ViewContext.Controller.GetType().GetMethods()
+                .Where(m => string.Equals(m.Name, action, StringComparison.OrdinalIgnoreCase)
+                    || m.GetCustomAttributes(typeof(ActionNameAttribute), true).Cast<ActionNameAttribute>().Any(a => string.Equals(a.Name, action, StringComparison.OrdinalIgnoreCase)))
+                .SelectMany(m => m.GetCustomAttributes(typeof(AuthorizeAttribute), true))
+                .ToArray();
 
             if (customAttributes.Length == 0)
                 return null;
