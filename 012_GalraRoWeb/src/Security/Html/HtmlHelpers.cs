@@ -47,6 +47,9 @@ namespace GalraRo.Web.Security.Html
         {
             var htmlAttributesDictionary = HtmlHelper.AnonymousObjectToHtmlAttributes(htmlAttributes);
 
+            if (!htmlHelper.UsuarioPermitidoAcao(acoesPermitidas))
+                return MvcHtmlString.Empty;
+
             return htmlHelper.TextBox(name, value, htmlAttributesDictionary);
         }
 
@@ -54,7 +57,7 @@ namespace GalraRo.Web.Security.Html
         {
             var action = (string)htmlHelper.ViewContext.RouteData.Values["action"];
 
-            var customAttributes = htmlHelper.ViewContext.Controller.GetType().GetMethod(action).GetCustomAttributes(typeof(AuthorizeAttribute), true);
+            var customAttributes = htmlHelper.ViewContext.Controller.GetType().GetMethods().Where(m => m.Name == action).SelectMany(m => m.GetCustomAttributes(typeof(AuthorizeAttribute), true)).ToArray();
 
             if (customAttributes.Length == 0)
                 throw new Exception($"{action} - Não é possível validar ação '{acoes[0]}' porque não foi encontrado a funcionalidade");
@@ -67,7 +70,7 @@ namespace GalraRo.Web.Security.Html
             if (authSession == null || authSession.UserData == null)
                 return false;
 
-            if (authSession.UserData.Data?.Administrador)
+            if (authSession.UserData.Data?.Administrador == true)
                 return true;
 
             var permitido = false;
@@ -87,7 +90,7 @@ namespace GalraRo.Web.Security.Html
             if (authSession == null || authSession.UserData == null)
                 return false;
 
-            if (authSession.UserData.Data?.Administrador)
+            if (authSession.UserData.Data?.Administrador == true)
                 return true;
 
             if (authSession.UserData.Permissoes == null || !authSession.UserData.Permissoes.Any())
@@ -107,7 +110,7 @@ namespace GalraRo.Web.Security.Html
             if (authSession == null || authSession.UserData == null)
                 return false;
 
-            if (authSession.UserData.Data?.Administrador)
+            if (authSession.UserData.Data?.Administrador == true)
                 return true;
 
             if (string.IsNullOrEmpty(siglaFuncionalidade))
