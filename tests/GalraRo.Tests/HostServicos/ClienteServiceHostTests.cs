@@ -78,6 +78,28 @@ namespace GalraRo.Tests.HostServicos
                 Contato(s.Salvar(Contrato(int.Parse(n), "liareis@exemplo.com", "8133331111", "81988880000", "Lili", new DateTime(1990, 4, 3), 9254)))));
         }
 
+        // An address sent without a classification list is valid (its classifications are left as they are): the save
+        // goes through and ObterCliente reads the address back.
+        [Fact]
+        public void SalvarTakesAnAddressWithoutClassifications()
+        {
+            foreach (var (oid, nome, valor) in new[] { (9261, "VERSAO_SISTEMA_UTILIZADA", "38476"), (9262, "PADRAO_INCLUSAO_DE_TELEFONE_DE_CLIENTE", "0"),
+                         (9263, "ENDERECO_TELEFONE_SEGMENTO_OBRIGATORIOS_CADASTRO_DE_CLIENTE", "N"), (9264, "PADRAO_INCLUSAO_DE_EMAIL_DE_CLIENTE", "0"),
+                         (9265, "BLOQ_END_COB_ORCAMENTO", "N"), (9266, "INTEGRACAO_IMPORTAR_MESMO_SE_NAO_ENCONTRAR_CIDADE", "N") })
+                _banco.Parametro(oid, nome, valor);
+            _banco.Executar("insert into cidade_r (oid, nome) values (@p0, 'Recife')", 9267);
+
+            Assert.Equal("Rua Q9268/,Rua Q9260/Comercial", HostFixture.Chamar<IClienteService>(s =>
+                s.Salvar(new ClienteContract
+                {
+                    Nome = "Rui Q9260", CpfCnpj = "926.026.260-30", Contribuinte = false, Email = "rui@exemplo.com", Endereco = "Rua Q9260", NumeroEndereco = "6",
+                    CodigoCidade = 9267, Enderecos = new System.Collections.Generic.List<GalraRo.Comum.Contratos.EnderecoContract>
+                    {
+                        new GalraRo.Comum.Contratos.EnderecoContract { Logradouro = "Rua Q9268", Numero = "8", Bairro = "Boa Vista", Cep = "50000-000", CodigoCidade = 9267 }
+                    }
+                }) is var c ? string.Join(",", s.ObterCliente(c.Codigo).Enderecos.Select(e => e.Logradouro + "/" + string.Join("+", e.Classificacoes))) : null));
+        }
+
         private static ClienteContract Contrato(int codigo, string email, string telefone, string celular, string apelido, DateTime nascimento, params int[] classificacoes) =>
             new ClienteContract
             {

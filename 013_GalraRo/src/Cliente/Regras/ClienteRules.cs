@@ -32,7 +32,7 @@ namespace GalraRo.Cliente.Regras
             // the extra flags are cleared later in AtualizarAdicionarEnderecoComercial.
             if (FenixConfig.Sistema != "REST")
             {
-                if (cliente?.Enderecos?.Count(e => e.Classificacoes.Any(c => c == TipoClassificacaoEndereco.Comercial)) > 1)
+                if (cliente?.Enderecos?.Count(e => e.Classificacoes != null && e.Classificacoes.Any(c => c == TipoClassificacaoEndereco.Comercial)) > 1)
                     throw new DomainLayerException("Somente é permitido 1(um) endereço do tipo Comercial.");
             }
 
@@ -114,7 +114,7 @@ namespace GalraRo.Cliente.Regras
                 atualizarClienteMais_RET = true;
         }
 
-        [InvalidateCache("ObterClienteCache", Keys = "'codigoCliente=' + #cliente.Codigo")]
+        [InvalidateCache("ObterClienteCache", Keys = "'codigoCliente=' + #indicador.Codigo")]
         public void SalvarIndicador(Entidades.Cliente.Cliente indicador)
         {
             var context = new InvokeContext(FenixSession.GetCurrent(), RepresentanteClasse);
@@ -247,7 +247,7 @@ namespace GalraRo.Cliente.Regras
             // not switched on. Otherwise a missing city is left unset for the integration to
             // resolve.
             if ((endereco.Cidade.Codigo > 7) ||
-                ((Entidades.Comum.Parametro.Obter("VERSAO_SISTEMA_UTILIZADA").ToInt32() != 38477) &&
+                ((Entidades.Comum.Parametro.Obter("VERSAO_SISTEMA_UTILIZADA").ToInt32() != 38477) ||
                 (!Entidades.Comum.Parametro.Igual("INTEGRACAO_IMPORTAR_MESMO_SE_NAO_ENCONTRAR_CIDADE", "S"))))
             {
                 context.Call(i => i.DefinirCidadePeloOid(endereco.Cidade.Codigo), i => i.oEndereco);
