@@ -43,7 +43,7 @@ namespace GalraRo.Cliente.Regras
                 // mode AtualizarAdicionarEnderecoComercial moves the Comercial flag to one address
                 // instead.
                 if (!FenixConfig.Sistema.Equals("REST"))
-                    if ((cliente?.Enderecos?.Count(e => e.Classificacoes.Any(c => c == TipoClassificacaoEndereco.Comercial)) ?? 0) > 1)
+                    if ((cliente?.Enderecos?.Count(e => e.Classificacoes != null && e.Classificacoes.Any(c => c == TipoClassificacaoEndereco.Comercial)) ?? 0) > 1)
                         throw new DomainLayerException("Somente é permitido 1(um) endereço do tipo Comercial."); 
 
                 // The instance must exist before any property or method call on ClienteClasse.
@@ -117,7 +117,7 @@ namespace GalraRo.Cliente.Regras
                 ivk.CallInstanceMethod(ClienteClasse, "GravarAvulso", null, null, true, true, true, true).ThrowIfError();
 
                 // Read after the save, so a new record gets the code assigned on saving.
-                cliente.Codigo = ivk.GetProperty<int>(ClienteClasse, "ObterOID").ThrowIfError();
+                cliente.Codigo = ivk.CallInstanceMethod<int>(ClienteClasse, "ObterOID", null, null, true, true, true, true).ThrowIfError();
                 // True only when the saved loyalty value differs from the value loaded before it
                 // was overwritten.
                 atualizarClienteMais_RET = false;
@@ -128,7 +128,7 @@ namespace GalraRo.Cliente.Regras
                 }
             }
         }
-        [InvalidateCache("ObterClienteCache", Keys = "'codigoCliente=' + #cliente.Codigo")]
+        [InvalidateCache("ObterClienteCache", Keys = "'codigoCliente=' + #indicador.Codigo")]
         public void SalvarIndicador(Entidades.Cliente.Cliente indicador)
         {
             using (InvokeContext2 ivk = InvokeContext2.GetForCurrentUser())
@@ -278,9 +278,9 @@ namespace GalraRo.Cliente.Regras
                     ivk.CallInstanceMethod(classe, "Adicionar", new object[] { valor }, "oEndereco.oClassificacao", true, true, true, true).ThrowIfError();
                 }
 
-                // && binds tighter than ||, so the city is set when its code is above 7, or when
-                // both parameter tests fail together.
-                if (endereco.Cidade.Codigo > 7 || Entidades.Comum.Parametro.Obter("VERSAO_SISTEMA_UTILIZADA").ToInt32() != 38477 && !Entidades.Comum.Parametro.Igual("INTEGRACAO_IMPORTAR_MESMO_SE_NAO_ENCONTRAR_CIDADE", "S"))
+                // The city is set when its code is above 7, or whenever integration import is not
+                // switched on.
+                if (endereco.Cidade.Codigo > 7 || Entidades.Comum.Parametro.Obter("VERSAO_SISTEMA_UTILIZADA").ToInt32() != 38477 || !Entidades.Comum.Parametro.Igual("INTEGRACAO_IMPORTAR_MESMO_SE_NAO_ENCONTRAR_CIDADE", "S"))
                 {
                     ivk.CallInstanceMethod(classe, "DefinirCidadePeloOid", new object[] { endereco.Cidade.Codigo }, "oEndereco", true, true, true, true).ThrowIfError();
                 }
