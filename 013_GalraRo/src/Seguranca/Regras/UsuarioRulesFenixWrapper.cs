@@ -209,6 +209,9 @@ namespace GalraRo.Seguranca.Regras
             {
                 Usuario usuario = GalraRo.Spring.Data.DomainBase<Usuario, IUsuarioRepository, IUsuarioRules>.Repository.Obter(login.ToUpper().TrimEnd());
 
+                if (usuario == null)
+                    return false;
+
                 return usuario.SenhaCriptografada == MuCriptografia.Criptografar(login.ToUpper().TrimEnd() + senha.TrimEnd(), 11);
             }
             catch (Exception)
