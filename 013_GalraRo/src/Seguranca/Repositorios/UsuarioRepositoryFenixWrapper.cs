@@ -142,7 +142,7 @@ namespace GalraRo.Seguranca.Repositorios
             {
                 Guid sessionId = ctx.CreateSessionInstance(UsuarioClasse)._();
 
-                return ObterUsuario(UsuarioClasse);
+                return ObterUsuario(sessionId);
             }
         }
 
