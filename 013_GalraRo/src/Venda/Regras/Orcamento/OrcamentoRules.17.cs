@@ -112,10 +112,10 @@ namespace GalraRo.Venda.Regras.Orcamento
                     {
                         totalPendente += item.PrecoPendenciaTotal;
                         // The pending share truncates to three decimals, unlike the two used for
-                        // the requested share, and divides by QuantidadePendente rather than
-                        // Quantidade.
-                        totalPendente += Math.Truncate(Math.Truncate(item.ValorIPI * 1000) / item.QuantidadePendente / 1000 * item.QuantidadeSolicitada * 1000) / 1000;
-                        totalPendente += Math.Truncate(Math.Truncate(item.ValorSubstituicao * 1000) / item.QuantidadePendente / 1000 * item.QuantidadeSolicitada * 1000) / 1000;
+                        // the requested share, and spreads the tax over QuantidadePendente rather
+                        // than QuantidadeSolicitada.
+                        totalPendente += Math.Truncate(Math.Truncate(item.ValorIPI * 1000) / item.Quantidade / 1000 * item.QuantidadePendente * 1000) / 1000;
+                        totalPendente += Math.Truncate(Math.Truncate(item.ValorSubstituicao * 1000) / item.Quantidade / 1000 * item.QuantidadePendente * 1000) / 1000;
                         aceitarComPendencia = true;
                     }
                 }
