@@ -32,7 +32,7 @@ namespace GalraRo.Venda.Regras.Orcamento
 
                 itemOrcamento.DataMarcadaEntrega = fenix.Read(i => i.dEntregaMarcada, i => item);
                 itemOrcamento.DataPrevisaoEntrega = fenix.Read(i => i.dPrevisaoEntrega, i => item);
-                itemOrcamento.VendaSobEncomenda = fenix.Read(i => i.ObterEncomenda() == 1, i => item);
+                itemOrcamento.VendaSobEncomenda = fenix.Read(i => i.ObterEncomenda() > 0, i => item);
 
                 AtualizarTotaisOrcamento(orcamento);
 
