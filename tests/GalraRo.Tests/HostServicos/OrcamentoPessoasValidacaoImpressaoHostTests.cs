@@ -199,7 +199,7 @@ namespace GalraRo.Tests.HostServicos
 
             Assert.Equal("DomainLayerException: Senha de liberação inválida.", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
                 s.LiberarPendencias(id, "19449", "").PossuiPendencias.ToString()).TrimEnd());
-            Assert.Equal("False: PENDENCIA Preço abaixo do mínimo True Liberado por Gerente 194", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
+            Assert.Equal("False: PENDENCIA Preço abaixo do mínimo True Liberado por Gerente 194: conferido", OrcamentoNoHost.Chamar<IOrcamentoService>(identificador, (id, s) =>
                 s.LiberarPendencias(id, "19440", "conferido") is var l
                     ? $"{l.PossuiPendencias}:" + string.Concat(l.Inconsistencias.Where(t => t.Tipo == "PENDENCIA").SelectMany(t => t.Inconsistencias)
                         .Select(i => $" {i.Tipo} {i.MensagemUsuario} {i.Autorizado} {i.MensagemLiberacao}"))

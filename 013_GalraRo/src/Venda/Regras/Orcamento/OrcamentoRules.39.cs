@@ -93,9 +93,9 @@ namespace GalraRo.Venda.Regras.Orcamento
 			using (InvokeContext context = new InvokeContext(FenixSession.GetCurrent(), orcamento.DynamicInstance))
 			{
 				// Releases pending issues on the back-office instance with the given password,
-				// passing an empty string as the second argument. The result is dynamic and is
+				// passing the release reason as the second argument. The result is dynamic and is
 				// used directly as a boolean below.
-				dynamic liberado = context.Call(i => i.LiberarPendencias(senhaLiberacaoPendencia, ""), true, true, false);
+				dynamic liberado = context.Call(i => i.LiberarPendencias(senhaLiberacaoPendencia, motivoLiberacaoPendencia), true, true, false);
 
 				if (liberado && orcamento.Inconsistencias != null)
                 {
