@@ -82,11 +82,12 @@ namespace GalraRo.Venda.Regras.Orcamento
             {
                 // Validation runs before any back-office call, so a contract with two or more
                 // commercial addresses changes nothing on the quote.
-                if (clienteContract.Enderecos.Count(e => e.Classificacoes.Any(c => c == TipoClassificacaoEndereco.Comercial)) > 1)
+                if (clienteContract.Enderecos.Count(e => e.Classificacoes != null && e.Classificacoes.Any(c => c == TipoClassificacaoEndereco.Comercial)) > 1)
                     throw new DomainLayerException("Somente é permitido 1(um) endereço do tipo Comercial.");
 
                 ivk.CallInstanceMethod(orcamento.DynamicInstanceClass, "DefinirClienteNaoCadastrado",
-                    new object[] { clienteContract.CpfCnpj, clienteContract.Nome, clienteContract.InscricaoEstadual, clienteContract.Contribuinte, clienteContract.InscricaoSuframa, clienteContract.Apelido, clienteContract.Contato });
+                    new object[] { clienteContract.CpfCnpj, clienteContract.Nome, clienteContract.InscricaoEstadual, clienteContract.Contribuinte, clienteContract.InscricaoSuframa, clienteContract.Apelido, clienteContract.Contato })
+                    .ManageUserMessages();
 
                 // The current delivery, billing and invoicing address codes are read before the
                 // address list is cleared below; the clearing steps must stay after these reads.
