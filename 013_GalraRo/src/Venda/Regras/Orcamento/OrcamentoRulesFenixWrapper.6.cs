@@ -74,10 +74,9 @@ namespace GalraRo.Venda.Regras.Orcamento
         }
 
         /// <summary>
-        /// Sends the release password to the back-office instance, which gets an empty string as
-        /// its second argument; motivoLiberacaoPendencia is not passed. Any failure of that call
-        /// counts as false. Validation runs either way, while the average-term and freight releases
-        /// are applied only on success.
+        /// Sends the release password and the release reason to the back-office instance. Any
+        /// failure of that call counts as false. Validation runs either way, while the average-term
+        /// and freight releases are applied only on success.
         /// </summary>
         public bool LiberarPendencias(Entidades.Venda.Orcamento.Orcamento orcamento, string senhaLiberacaoPendencia, string motivoLiberacaoPendencia, string filtroIconsistencias = "")
         {
@@ -86,7 +85,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                 var response = context
                                .CallInstanceMethod<bool>(orcamento.DynamicInstanceClass,
                                    "LiberarPendencias",
-                                   new object[] { senhaLiberacaoPendencia, "" })
+                                   new object[] { senhaLiberacaoPendencia, motivoLiberacaoPendencia })
                                .Match(x => x, ex => false);
 
                 if (response && (orcamento.Inconsistencias != null))
@@ -532,8 +531,8 @@ namespace GalraRo.Venda.Regras.Orcamento
                                                  "oProfissionalLista")
                                              .Match();
 
-                    // lExterno is set only when IsNull reports true for the looked-up handle.
-                    if (context.IsNull(profissionalObtido).Match())
+                    // lExterno is set only when IsNull reports false for the looked-up handle.
+                    if (!context.IsNull(profissionalObtido).Match())
                     {
                         context
                             .SetProperty(profissionalObtido, 
