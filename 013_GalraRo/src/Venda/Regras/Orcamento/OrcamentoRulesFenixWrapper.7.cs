@@ -345,7 +345,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                 // and the totals are recalculated.
                 if (bonificao != null)
                 {
-                    ivk.SetProperty(itemOrcamentoFenix, "nBonificaco", bonificao.Value).OkayOrThrowDomain(false);
+                    ivk.SetProperty(itemOrcamentoFenix, "nBonificacao", bonificao.Value).OkayOrThrowDomain(false);
                 }
                 // The item's percentage is refreshed from the legacy object, so it holds the value
                 // the object kept rather than the one passed in.
