@@ -39,10 +39,10 @@ namespace GalraRo.Venda.Regras.Orcamento
               DomainBase<Parametro, IParametroRepository, IParametroRules>.Repository.ObterParametro("ACEITAR_PRODUTO_SEM_ESTOQUE") == "S")
           {
             totalPendente += item.PrecoPendenciaTotal;
-            // Uses three decimals and divides by QuantidadePendente, not Quantidade, before
-            // scaling by QuantidadeSolicitada.
-            totalPendente += Math.Truncate(Math.Truncate(item.ValorIPI * 1000) / item.QuantidadePendente / 1000 * item.QuantidadeSolicitada * 1000) / 1000;
-            totalPendente += Math.Truncate(Math.Truncate(item.ValorSubstituicao * 1000) / item.QuantidadePendente / 1000 * item.QuantidadeSolicitada * 1000) / 1000;
+            // Uses three decimals and divides by Quantidade before scaling by
+            // QuantidadePendente.
+            totalPendente += Math.Truncate(Math.Truncate(item.ValorIPI * 1000) / item.Quantidade / 1000 * item.QuantidadePendente * 1000) / 1000;
+            totalPendente += Math.Truncate(Math.Truncate(item.ValorSubstituicao * 1000) / item.Quantidade / 1000 * item.QuantidadePendente * 1000) / 1000;
 
             processarPendente = true;
           }
