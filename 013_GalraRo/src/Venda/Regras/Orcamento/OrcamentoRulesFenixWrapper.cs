@@ -354,7 +354,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                 itemOrcamentoNovo.ValorTotal = ctx.CallInstanceMethod<double>(itemOrcamentoGuid, "ObterValorTotal")._();
                 itemOrcamentoNovo.SetTipoEntrega(ctx.GetProperty<string>(itemOrcamentoGuid, "cTipoEntrega")._());
 
-                return null;
+                return itemOrcamentoNovo;
             }
         }
 
