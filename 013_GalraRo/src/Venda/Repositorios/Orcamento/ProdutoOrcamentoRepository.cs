@@ -87,9 +87,9 @@ namespace GalraRo.Venda.Repositorios.Orcamento
                     if (orcamento != null)
                         item.Orcamento = orcamento;
 
-                    // DescricaoLonga must not be null here, because Trim would throw. Blank values
+                    // DescricaoLonga may be null here. Null or blank values
                     // take the short description.
-                    if (string.IsNullOrEmpty(item.DescricaoLonga.Trim()))
+                    if (string.IsNullOrWhiteSpace(item.DescricaoLonga))
                     {
                         item.DescricaoLonga = item.Descricao;
                     }
