@@ -89,9 +89,8 @@ namespace GalraRo.Venda.Repositorios.Orcamento
                     if (orcamento != null)
                         item.Orcamento = orcamento;
 
-                    // DescricaoLonga must not be null here, because Trim would throw. Blank or
-                    // whitespace-only values fall back to the short description.
-                    if (string.IsNullOrEmpty(item.DescricaoLonga.Trim()))
+                    // Null, blank or whitespace-only values fall back to the short description.
+                    if (string.IsNullOrWhiteSpace(item.DescricaoLonga))
                     {
                         item.DescricaoLonga = item.Descricao ;
                     }
