@@ -21,7 +21,7 @@ namespace GalraRo.Vendedor.Regras
                 {
                     fenixContext.Call(o => o.LimparPropriedades());
                     var resultadoLogin = fenixContext.Call(o => o.EfetuarLogin(vendedor.SenhaVendedor));
-                    if (resultadoLogin != null)
+                    if (resultadoLogin != null && !Equals(resultadoLogin, false))
                     {
                         var vend = fenixContext.Execute<Entidades.Vendedor.Vendedor>((o, c) => o.ObterVendedor());
                         vend.SenhaVendedor = vendedor.SenhaVendedor;
