@@ -29,9 +29,6 @@ END $$;
 
 -- ItemMap's filter "OID > 7 AND EXCLUIDO = 0"; VendaRepository sets it to 1.
 ALTER TABLE item ADD COLUMN IF NOT EXISTS excluido int NOT NULL DEFAULT 0;
--- VendedorMap's many-to-many ClientesRelacionados over ADITIVO adds its key column CODIGOPESSOA there as NOT NULL,
--- which AditivoMap's inserts (a person's CPF/CNPJ, additional data) never fill: nullable, as for the program's own rows.
-ALTER TABLE aditivo ALTER COLUMN codigopessoa DROP NOT NULL;
 -- AutorizacaoNotaDeCompraRepository: payables already authorised.
 ALTER TABLE contaapagar ADD COLUMN IF NOT EXISTS autorizado int;
 -- AutorizacaoNotaDeCompraRepository: the cost centre's name.

@@ -98,9 +98,9 @@ namespace fenix
                 banco.GravarComunicacoes(nOid, new Dictionary<string, string> { ["32979"] = cEmailNfe, ["1071"] = cTelefone, ["1075"] = cCelular });
                 banco.Executar("delete from aditivo where ritem = @p0 and rdefinicao in (16353, 23735)", nOid);
                 if (dDataNascimento.HasValue)
-                    banco.Executar("insert into aditivo (oid, ritem, rdefinicao, dtvalor, codigopessoa) values (@p0, @p1, 16353, @p2, '')", banco.NovoOid(), nOid, dDataNascimento.Value);
+                    banco.Executar("insert into aditivo (oid, ritem, rdefinicao, dtvalor) values (@p0, @p1, 16353, @p2)", banco.NovoOid(), nOid, dDataNascimento.Value);
                 if (!string.IsNullOrEmpty(cApelido))
-                    banco.Executar("insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p0, @p1, 23735, @p2, '')", banco.NovoOid(), nOid, cApelido);
+                    banco.Executar("insert into aditivo (oid, ritem, rdefinicao, svalor) values (@p0, @p1, 23735, @p2)", banco.NovoOid(), nOid, cApelido);
                 oClassificacao.Gravar(banco, nOid);
                 oEndereco.Gravar(banco, nOid);
                 banco.Confirmar();

@@ -69,9 +69,9 @@ namespace fenix
 
                 banco.Executar("delete from aditivo where ritem = @p0 and rdefinicao in (16353, 20202)", oid);
                 if (dDataNascimento.HasValue)
-                    banco.Executar("insert into aditivo (oid, ritem, rdefinicao, dtvalor, codigopessoa) values (@p0, @p1, 16353, @p2, '')", banco.NovoOid(), oid, dDataNascimento.Value);
+                    banco.Executar("insert into aditivo (oid, ritem, rdefinicao, dtvalor) values (@p0, @p1, 16353, @p2)", banco.NovoOid(), oid, dDataNascimento.Value);
                 if (!string.IsNullOrEmpty(cVendedorRelacionado))
-                    banco.Executar("insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p0, @p1, 20202, @p2, '')", banco.NovoOid(), oid, cVendedorRelacionado);
+                    banco.Executar("insert into aditivo (oid, ritem, rdefinicao, svalor) values (@p0, @p1, 20202, @p2)", banco.NovoOid(), oid, cVendedorRelacionado);
 
                 oEndereco.Gravar(banco, oid);
                 banco.Confirmar();

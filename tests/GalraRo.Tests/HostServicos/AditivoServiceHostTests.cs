@@ -14,7 +14,7 @@ namespace GalraRo.Tests.HostServicos
         [Fact]
         public void ObterAditivosPorDadoAdicionalReturnsTheItemsValuesAndRefusesADataCodeOfZero()
         {
-            _banco.Executar("insert into aditivo (oid, svalor, nvalor, ritem, rdefinicao, codigopessoa) values (@p0, @p1, 0, @p2, @p3, ''), (@p4, @p5, 0, @p6, @p3, '')",
+            _banco.Executar("insert into aditivo (oid, svalor, nvalor, ritem, rdefinicao) values (@p0, @p1, 0, @p2, @p3), (@p4, @p5, 0, @p6, @p3)",
                 3200, "VIP3200", 3201, 3202, 3203, "OUTRO3200", 3204);
 
             Assert.Equal("Parâmentro oidDadoAdicional deve ser maior que 0", HostFixture.Chamar<IAditivoService>(s => s.ObterAditivosPorDadoAdicional(0, 3201).Error.UserMessage));

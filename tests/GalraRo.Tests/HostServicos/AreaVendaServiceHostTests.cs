@@ -19,7 +19,7 @@ namespace GalraRo.Tests.HostServicos
         {
             _banco.Executar("insert into filialcad (oid, filial, nome, oidempresa) values (@p0, @p1, 'Filial 831', @p2)", 83101, "F831", 83100);
             _banco.Parametro(83110, "OBTER_AREAVEN_UTILIZADOPOR", "U,C,F", 83100, TipoParametro.Empresa);
-            _banco.Executar("insert into aditivo (oid, ritem, rdefinicao, nvalor, codigopessoa) values (@p0, @p1, 17832, 15, ''), (@p2, @p3, 17832, 12, '')",
+            _banco.Executar("insert into aditivo (oid, ritem, rdefinicao, nvalor) values (@p0, @p1, 17832, 15), (@p2, @p3, 17832, 12)",
                 83111, 83103, 83112, 83101);
 
             Assert.Equal("15", HostFixture.Chamar<IAreaVendaService>(s => s.ObterAreaVenda(new FiltroAreaVendaContract

@@ -75,13 +75,13 @@ namespace GalraRo.Tests.HostServicos
             _banco.Executar("insert into anexo_r (oid, ritem, ranexo) values (@p0, @p1, @p0); insert into itemexterno_r (oid, codigo, dadotexto) values (@p0, 'nota3212.pdf', @p2)",
                 32120, 32121, Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("%PDF-3212")));
             foreach (var (definicao, valor) in new[] { (37541, "smtp.q3212"), (37544, "587"), (37547, "alerta"), (37550, "s3212"), (37553, "Notas 3212"), (37556, "adm@q3212") })
-                _banco.Executar("delete from aditivo where rdefinicao = @p0; insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p1, 1, @p0, @p2, '')", definicao, definicao - 5000, valor);
+                _banco.Executar("delete from aditivo where rdefinicao = @p0; insert into aditivo (oid, ritem, rdefinicao, svalor) values (@p1, 1, @p0, @p2)", definicao, definicao - 5000, valor);
             _banco.Executar("insert into pessoa (oid) values (@p1); insert into item (oid, nome) values (@p1, 'Fornecedor 3212'); insert into docdeorigem (oid, remitente, valornamoeda1) values (@p0, @p1, 90); " +
                             "insert into item (oid, codigo) values (@p0 + 2, 'NF3212/1'); insert into docdeorigem (oid, valornamoeda1) values (@p0 + 2, 90); " +
                             "insert into contaapagar (oid, rdocdeorigem, vencimento, situacaoprevisao, rgrupodebordero, creditoacumulado) values (@p0 + 2, @p0, @p2, 0, 0, 0); " +
                             "insert into movimentogerencial_r (oid, rorigem) values (@p0 + 3, @p0); insert into fatogerencial (oid, rmovimentogerencial) values (@p0 + 4, @p0 + 3); " +
                             "insert into filtroderateio (rfatogerencial, rcontacontabil) values (@p0 + 4, @p0 + 5); " +
-                            "insert into aditivo (oid, ritem, rdefinicao, nvalor, codigopessoa) values (@p0 + 6, @p0 + 5, 37537, @p0 + 7, ''); " +
+                            "insert into aditivo (oid, ritem, rdefinicao, nvalor) values (@p0 + 6, @p0 + 5, 37537, @p0 + 7); " +
                             "insert into comunicacao (oid, ritem, rtipo, valor) values (@p0 + 8, @p0 + 7, 1073, 'resp@q3212')", 32121, 32122, DateTime.Today.AddDays(-1));
 
             Assert.Equal("1: alerta 3212", HostFixture.Chamar<IAutorizacaoContasPagarService>(s =>
@@ -108,7 +108,7 @@ namespace GalraRo.Tests.HostServicos
         {
             foreach (var (oid, definicao, valor) in new[] { (40461, 37541, "localhost"), (40462, 37544, "25025"), (40463, 37547, "alerta40"), (40464, 37550, "senha40"),
                          (40465, 37553, "Notas 4040"), (40466, 37556, "adm40@galraro.example") })
-                _banco.Executar("delete from aditivo where rdefinicao = @p0; insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p1, 1, @p0, @p2, '')", definicao, oid, valor);
+                _banco.Executar("delete from aditivo where rdefinicao = @p0; insert into aditivo (oid, ritem, rdefinicao, svalor) values (@p1, 1, @p0, @p2)", definicao, oid, valor);
             foreach (var (oid, nome) in new[] { (40467, "ORCAMENTO_OID_ACOMPANHAMENTO_APROVACAO_MOBILE"), (40468, "ORCAMENTO_OID_ACOMPANHAMENTO_ORCAMENTO_MOBILE"),
                          (40469, "ORCAMENTO_OID_ACOMPANHAMENTO_PAGAMENTO"), (40470, "ORCAMENTO_OID_ACOMPANHAMENTO_FATURADO") })
                 _banco.Parametro(oid, nome, (oid + 10).ToString());
@@ -118,9 +118,9 @@ namespace GalraRo.Tests.HostServicos
             foreach (var (conta, funcionario, email) in new[] { (40412, 40413, "resp40a@galraro.example"), (40422, 40423, "resp40b@galraro.example") })
             {
                 _banco.Inserir("contacontabil_r", "oid", conta);
-                _banco.Executar("insert into aditivo (oid, ritem, rdefinicao, nvalor, codigopessoa) values (@p0, @p0, 37537, @p1, ''); " +
+                _banco.Executar("insert into aditivo (oid, ritem, rdefinicao, nvalor) values (@p0, @p0, 37537, @p1); " +
                                 "insert into comunicacao (oid, ritem, rtipo, valor, rendereco) values (@p1, @p1, 1073, @p2, @p1 + 1); " +
-                                "insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p1 + 1, @p1 + 1, 37538, '1000,00', '')", conta, funcionario, email);
+                                "insert into aditivo (oid, ritem, rdefinicao, svalor) values (@p1 + 1, @p1 + 1, 37538, '1000,00')", conta, funcionario, email);
             }
             foreach (var (nota, conta) in new[] { (40431, 40412), (40441, 40412), (40451, 40422) })
                 _banco.Executar("insert into item (oid, codigo) values (@p0, @p3); insert into docdeorigem (oid, rtpo, remitente, valornamoeda1) values (@p0, 40403, 40402, 150); " +

@@ -18,7 +18,7 @@ namespace GalraRo.Tests.HostServicos
         public void ListsThePartnerCodesOfAnIntegrationsCodeDefinition()
         {
             _banco.Executar("insert into dadoadicional (oid, valor, ritem, rtipo, restricao, maximo) values (@p0, 'Código roteirizador', 39733, 38588, 1, 1)", 106161);
-            _banco.Executar("insert into aditivo (oid, svalor, ritem, rdefinicao, codigopessoa) values (@p0, 'RT-6161', @p1, @p2, '')", 6161, 6162, 106161);
+            _banco.Executar("insert into aditivo (oid, svalor, ritem, rdefinicao) values (@p0, 'RT-6161', @p1, @p2)", 6161, 6162, 106161);
 
             Assert.Equal("6161:6162:RT-6161", HostFixture.Chamar<ICodigoIntegracaoService>(s => string.Join(",", s.Listar(new FiltroCodigoIntegracaoContract
             {

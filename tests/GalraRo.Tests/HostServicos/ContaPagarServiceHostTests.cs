@@ -24,7 +24,7 @@ namespace GalraRo.Tests.HostServicos
             _banco.Executar("insert into categoria_r (oid, nome) values (2347, 'Em aberto') on conflict do nothing; insert into item (oid, nome) values (2472, 'Cobrança') on conflict do nothing");
             _banco.Executar("insert into pessoa (oid, identificador, razaosocial) values (@p0, '11.222.333/0001-81', 'Empresa 5310'), (@p0 + 2, '44.555.666/0001-99', 'Fornecedor 5312'); " +
                             "insert into classificacao (oid, ritem, rcategoria) values (@p0, @p0, 2122); insert into empresa_r (oid, identificador) values (@p0, '11.222.333/0001-81'); " +
-                            "insert into filial_r (oid, rescopo) values (@p0 + 1, @p0); insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p0 + 2, @p0 + 2, 39982, 'S', '')", 5310);
+                            "insert into filial_r (oid, rescopo) values (@p0 + 1, @p0); insert into aditivo (oid, ritem, rdefinicao, svalor) values (@p0 + 2, @p0 + 2, 39982, 'S')", 5310);
             _banco.Executar("insert into item (oid, codigo, cid, criadoem, atualizadoem) values (@p0 + 3, 'NF 5313', 142, @p1, @p1), (@p0 + 4, '5314/1', 0, @p1, @p2); " +
                             "insert into item_r (oid, codigo, criadoem, atualizadoem) values (@p0 + 4, '5314/1', @p1, @p2); " +
                             "insert into docdeorigem (oid, rsituacao, rtipo, remitente, rdestinatario, valornamoeda1) values (@p0 + 3, null, null, @p0 + 2, @p0 + 1, 300), (@p0 + 4, 2347, 2472, @p0 + 2, @p0 + 1, 300); " +

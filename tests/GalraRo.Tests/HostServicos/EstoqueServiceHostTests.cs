@@ -58,7 +58,7 @@ namespace GalraRo.Tests.HostServicos
             _banco.Executar("insert into pessoa (oid, razaosocial) values (@p0, 'Filial 48')", 4801);
             _banco.Executar("insert into categoria_r (oid, nome) values (@p0, 'Grupo de estoque') on conflict do nothing", 39489);
             _banco.Executar("insert into dadoadicional (oid, rtipo) values (@p0, 39489)", 4802);
-            _banco.Executar("insert into aditivo (oid, ritem, rdefinicao, codigopessoa) values (@p0, @p1, @p2, 0)", 4803, 4801, 4802);
+            _banco.Executar("insert into aditivo (oid, ritem, rdefinicao) values (@p0, @p1, @p2)", 4803, 4801, 4802);
             foreach (var (codigo, descricao, confere) in new[] { ("P4801", "Tinta acrílica 18L", true), ("P4802", "Massa corrida", false) })
             {
                 _banco.Executar("insert into produtocad (codpro, descr, status, pesounit, faconv, faconv3, confcodigo, qtultcomp, icmultcomp) values (@p0, @p1, 'A', 18.5, 1, 1, @p2, 0, 0)", codigo, descricao, confere);

@@ -33,7 +33,7 @@ namespace GalraRo.Tests.HostServicos
             _banco.Executar("insert into tipodedocumento (oid, rfontedovalor, rtratamento) values (@p0, 0, 0), (@p1, 0, 0), (@p2, 0, 0)", 9511, 9512, 9513);
             _banco.Inserir("planodepagamento", "oid, rformadepagar, rtipodedocumento", 9514, 9510, 9511);
             _banco.Inserir("planodepagamento", "oid, rformadepagar, rtipodedocumento", 9515, 9510, 9512);
-            _banco.Executar("insert into aditivo (oid, ritem, rdefinicao, nvalor, codigopessoa) values (@p0, @p1, 39490, 3, '')", 9516, 9512);
+            _banco.Executar("insert into aditivo (oid, ritem, rdefinicao, nvalor) values (@p0, @p1, 39490, 3)", 9516, 9512);
 
             Assert.Equal("9511 Boleto 9511 9517, 9512 Cartão 9512 9517, 9513 Cheque 9513 9517", HostFixture.Chamar<IFormaPagamentoService>(s =>
                 string.Join(", ", s.ListarTiposDocumento(9510).Where(t => t.Codigo / 100 == 95).Select(t => $"{t.Codigo} {t.Descricao} {t.Tipo}"))));

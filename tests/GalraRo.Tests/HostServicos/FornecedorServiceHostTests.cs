@@ -128,7 +128,7 @@ namespace GalraRo.Tests.HostServicos
             foreach (var (fornecedor, situacao) in new[] { (39101, 2347), (39102, 2348) })
             {
                 _banco.Inserir("fornecedor_r", "oid, nome, identificador, razaosocial", fornecedor, "Fornecedor " + fornecedor, $"39.101.{fornecedor % 10}00/0001-00", "Fornecedor Ltda " + fornecedor);
-                _banco.Executar("insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) values (@p0 + 10, @p0, 39982, 'S', ''); " +
+                _banco.Executar("insert into aditivo (oid, ritem, rdefinicao, svalor) values (@p0 + 10, @p0, 39982, 'S'); " +
                                 "insert into item_r (oid, codigo) values (@p0 + 20, 'CP ' || @p0); insert into docdeorigem (oid, rsituacao, rfornecedor) values (@p0 + 20, @p1, @p0)", fornecedor, situacao);
                 _banco.Inserir("contaapagar", "oid, rdocdeorigem, situacaoprevisao, rgrupodebordero", fornecedor + 20, fornecedor + 20, 3, 0);
             }

@@ -66,8 +66,8 @@ namespace GalraRo.Tests.HostServicos
 
         /// <summary>The value of one of the parameters for one item (a customer, a branch ...).</summary>
         public static void Parametro(HostFixture banco, string nome, int item, string valor) =>
-            banco.Executar("insert into aditivo (oid, rdefinicao, ritem, svalor, codigopessoa) " +
-                           "select 16500 + @p1, oid, @p1, @p2, '0' from categoria_r where nomeinterno = @p0", nome, item, valor);
+            banco.Executar("insert into aditivo (oid, rdefinicao, ritem, svalor) " +
+                           "select 16500 + @p1, oid, @p1, @p2 from categoria_r where nomeinterno = @p0", nome, item, valor);
 
         /// <summary>A call on the quotation of that identifier (a closure cannot cross to the client's domain, this can).</summary>
         public static string Chamar<T>(string identificador, Func<string, T, string> chamada) =>

@@ -130,7 +130,7 @@ namespace GalraRo.Tests.HostServicos
         {
             _banco.Inserir("cliente_r", "oid, nome, identificador", 39201, "Irene 392", "39201392010");
             _banco.Inserir("classificacao", "oid, ritem, rcategoria", 39202, 39201, 2123);
-            _banco.Inserir("aditivo", "oid, ritem, rdefinicao, svalor, codigopessoa", 39203, 39201, 20202, OrcamentoNoHost.Vendedor, "");
+            _banco.Inserir("aditivo", "oid, ritem, rdefinicao, svalor", 39203, 39201, 20202, OrcamentoNoHost.Vendedor);
             _banco.Inserir("cliente_r", "oid, nome, identificador", 39204, "Iris 392", "39204392040");
             _banco.Inserir("classificacao", "oid, ritem, rcategoria", 39205, 39204, 2123);
             _banco.Inserir("cliente_r", "oid, nome, identificador", 39206, "Irene 392 Silva", "39206392060");

@@ -16,7 +16,7 @@ namespace GalraRo.Tests.HostServicos
                 oid, nomeInterno, (int)tipo);
             banco.Executar("insert into dadoadicional (oid, rtipo) select oid, oid from categoria_r c where nomeinterno = @p0 and not exists (select 1 from dadoadicional where rtipo = c.oid)", nomeInterno);
             banco.Executar("delete from aditivo where ritem = @p0 and rdefinicao = (select oid from categoria_r where nomeinterno = @p1)", item, nomeInterno);
-            banco.Executar("insert into aditivo (oid, ritem, rdefinicao, svalor, codigopessoa) select @p0, @p1, oid, @p2, '' from categoria_r where nomeinterno = @p3", oid, item, valor, nomeInterno);
+            banco.Executar("insert into aditivo (oid, ritem, rdefinicao, svalor) select @p0, @p1, oid, @p2 from categoria_r where nomeinterno = @p3", oid, item, valor, nomeInterno);
         }
 
         // The parameters that a product's load reads (Produto: its description, offer price, price in cash, stock of other

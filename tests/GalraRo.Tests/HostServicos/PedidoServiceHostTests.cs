@@ -53,7 +53,7 @@ namespace GalraRo.Tests.HostServicos
             _banco.Inserir("pediclicomplemento", "numped", 1103);
             _banco.Inserir("prevclicad", "item, numped, tipodoc, oidcliente", 1104, 1103, 16200, 1105);
             _banco.Inserir("item", "oid, nome", 1105, "Cielo LIO 11");
-            _banco.Inserir("aditivo", "oid, ritem, rdefinicao, nvalor, codigopessoa", 1106, 1105, 39490, 39479, "");
+            _banco.Inserir("aditivo", "oid, ritem, rdefinicao, nvalor", 1106, 1105, 39490, 39479);
 
             Assert.Equal("1103 1", HostFixture.Chamar<IOrcamentoService>(s =>
                 string.Join(";", s.BuscarPedidosAptosParaCheckout("V11", 0, false).Select(p => $"{p.Numero} {p.SituacaoVenda}"))));

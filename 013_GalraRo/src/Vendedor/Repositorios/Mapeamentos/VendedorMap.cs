@@ -38,7 +38,7 @@ namespace GalraRo.Vendedor.Repositorios.Mapeamentos
             HasManyToMany(m => m.ClientesRelacionados)
                 .Table("ADITIVO")
                 .ParentKeyColumn("NVALOR")
-                .ParentKeyColumn("CodigoPessoa")
+                .PropertyRef("CodigoPessoa")
                 .ChildKeyColumn("RITEM")
                 .Where(string.Format("RDEFINICAO  = {0} AND NVALOR > 7", 20202))
                 .LazyLoad()
