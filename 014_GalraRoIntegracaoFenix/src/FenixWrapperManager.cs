@@ -284,6 +284,15 @@ namespace GalraRo.Integracao.Fenix
                 catch (IOException)
                 {
                     ret = false;
+
+                    if (currentLoop == loops)
+                    {
+                        wanderingExceptionsHadOccoured = true;
+                    }
+                    else
+                    {
+                        currentLoop = currentLoop + 1;
+                    }
                 }
                 finally
                 {
