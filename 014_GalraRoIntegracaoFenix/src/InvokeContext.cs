@@ -383,7 +383,7 @@ namespace GalraRo.Integracao.Fenix
         }
 
         public PageMessage<T> List<T>(Func<dynamic, FenixContext, string> action, Func<dynamic, dynamic> funcDynamic, bool jogarExcecaoRegistroNaoEncontrado) where T : ObjectBase =>
-            List<T>(action, null, funcDynamic, 0, 0, jogarExcecaoRegistroNaoEncontrado);
+            List<T>(action, DynamicInstance, funcDynamic, 0, 0, jogarExcecaoRegistroNaoEncontrado);
 
         public PageMessage<T> List<T>(Func<dynamic, FenixContext, string> action, bool jogarExcecaoRegistroNaoEncontrado)
             where T : ObjectBase => List<T>(action, 0, 0, jogarExcecaoRegistroNaoEncontrado);
@@ -436,7 +436,7 @@ namespace GalraRo.Integracao.Fenix
                 {
                     try
                     {
-                        objetoAlvo = obterObjetoAlvo == null ? DynamicInstance : obterObjetoAlvo(DynamicInstance);
+                        objetoAlvo = obterObjetoAlvo == null ? instance : obterObjetoAlvo(instance);
                         objetoAlvo.DefinirTipoRetornoDados(FenixConfig.TipoRetornoDados);
                         objetoAlvo.nTamanhoDaPagina = tamanhoPagina;
                         // The page number is sent only when paging is on. For example,
@@ -661,9 +661,9 @@ namespace GalraRo.Integracao.Fenix
                 string errorMessage = null;
                 _fazerChamadaDllFenix(() =>
                 {
-                    userMessage = instance.LogUsuario;
-                    warnMessage = instance.LogAviso;
-                    errorMessage = instance.Log;
+                    userMessage = instance?.LogUsuario;
+                    warnMessage = instance?.LogAviso;
+                    errorMessage = instance?.Log;
                 });
                 HandleErrors2(userMessage, warnMessage, errorMessage);
             }
