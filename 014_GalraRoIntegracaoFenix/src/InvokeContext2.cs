@@ -354,8 +354,8 @@ namespace GalraRo.Integracao.Fenix
             stwWithoutConnectionTime.Start();
             try
             {
-                requestPipe = new NamedPipeClientStream($"fenixPipeRequest-{this.SessaoAplicativo}");
-                responsePipe = new NamedPipeServerStream($"fenixPipeResponse-{this.SessaoAplicativo}");
+                requestPipe = new NamedPipeClientStream($"fenixPipeRequest-{this.FenixWrapperId}");
+                responsePipe = new NamedPipeServerStream($"fenixPipeResponse-{this.FenixWrapperId}");
                 BinaryFormatter binaryFormatter = new BinaryFormatter();
                 requestPipe.Connect(Timeout);
                 binaryFormatter.Serialize(requestPipe, request);
