@@ -86,19 +86,21 @@ namespace GalraRo.Cliente.Repositorios
 			// A code of 0 short-circuits and returns null without opening an integration context.
 			if (codigoCliente == 0) return null;
 
-			var context = new InvokeContext(FenixSession.GetCurrent(), ClienteClasse);
-			// The code must be set on the remote object before ObterCliente is executed. The
-			// back-reference from each address to its customer is filled in afterwards.
-			context.Call(o => o.DefinirValor(codigoCliente), true, false, null, true);
-			var cliente = context.Execute<GalraRo.Entidades.Cliente.Cliente>((o, c) => o.ObterCliente(), true, true);
-			if (cliente.Enderecos != null && cliente.Enderecos.Any())
+			using (var context = new InvokeContext(FenixSession.GetCurrent(), ClienteClasse))
 			{
-				// Each address gets a back-reference to its owning customer, since the integration
-				// result does not set it.
-				foreach (var endereco in cliente.Enderecos) endereco.Cliente = cliente;
-			}
+				// The code must be set on the remote object before ObterCliente is executed. The
+				// back-reference from each address to its customer is filled in afterwards.
+				context.Call(o => o.DefinirValor(codigoCliente), true, false, null, true);
+				var cliente = context.Execute<GalraRo.Entidades.Cliente.Cliente>((o, c) => o.ObterCliente(), true, true);
+				if (cliente.Enderecos != null && cliente.Enderecos.Any())
+				{
+					// Each address gets a back-reference to its owning customer, since the integration
+					// result does not set it.
+					foreach (var endereco in cliente.Enderecos) endereco.Cliente = cliente;
+				}
 
-			return cliente;
+				return cliente;
+			}
 		}
 
 		public decimal ObterValorTotalDocumentosQuitados(int oidCliente)
@@ -264,14 +266,16 @@ namespace GalraRo.Cliente.Repositorios
 
 			// This follows the same steps as ObterCliente but goes through the RepresentanteClasse
 			// class.
-			var context = new InvokeContext(FenixSession.GetCurrent(), RepresentanteClasse);
-			context.Call(o => o.DefinirValor(codigoIndicador), true, false, null, true);
-			var cliente = context.Execute<GalraRo.Entidades.Cliente.Cliente>((o, c) => o.ObterCliente(), true, true);
-			if (cliente.Enderecos == null || !cliente.Enderecos.Any()) return cliente;
+			using (var context = new InvokeContext(FenixSession.GetCurrent(), RepresentanteClasse))
+			{
+				context.Call(o => o.DefinirValor(codigoIndicador), true, false, null, true);
+				var cliente = context.Execute<GalraRo.Entidades.Cliente.Cliente>((o, c) => o.ObterCliente(), true, true);
+				if (cliente.Enderecos == null || !cliente.Enderecos.Any()) return cliente;
 
-			foreach (var endereco in cliente.Enderecos) endereco.Cliente = cliente;
+				foreach (var endereco in cliente.Enderecos) endereco.Cliente = cliente;
 
-			return cliente;
+				return cliente;
+			}
 		}
 
 		#endregion Métodos Públicos
