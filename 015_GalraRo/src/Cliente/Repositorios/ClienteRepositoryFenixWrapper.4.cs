@@ -179,7 +179,7 @@ namespace GalraRo.Cliente.Repositorios
             {
                 var conexao = invokeContext.CreateSessionInstance(RepresentanteClasse)._();
                 // The code has to be set on the instance before ObterCliente is called.
-                invokeContext.CallInstanceMethod(conexao, "DefinirValor", new object[] { codigoIndicador });
+                invokeContext.CallInstanceMethod(conexao, "DefinirValor", new object[] { codigoIndicador })._(useDefaultFor: false);
                 var retornoIndicador = invokeContext.CallInstanceMethod<string>(conexao, "ObterCliente")._();
 
                 // The back office returns the referrer as JSON. A null reply gives a null
@@ -291,8 +291,8 @@ namespace GalraRo.Cliente.Repositorios
             {
                 var classeFenix = invokeContext.CreateSessionInstance(ConsultarDocumentosClasse)._();
 
-                invokeContext.SetProperty(classeFenix, "nIDCliente", pesquisa.CodigoCliente);
-                invokeContext.SetProperty(classeFenix, "cTipoConsulta", pesquisa.TipoConsulta);
+                invokeContext.SetProperty(classeFenix, "nIDCliente", pesquisa.CodigoCliente)._(useDefaultFor: false);
+                invokeContext.SetProperty(classeFenix, "cTipoConsulta", pesquisa.TipoConsulta)._(useDefaultFor: false);
 
                 var retorno = invokeContext.CallInstanceMethodGetPageMessage<Entidades.Cliente.Documento>(classeFenix,
                     "ConsultarContaReceberEmAberto", null, null, pesquisa.TamanhoPagina, pesquisa.NumeroPagina)._();
