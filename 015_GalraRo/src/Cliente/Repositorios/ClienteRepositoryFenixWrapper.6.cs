@@ -50,9 +50,9 @@ namespace GalraRo.Cliente.Repositorios
 				
 				oEndereco.Referencia = ivk.GetProperty(clienteDynamic, "cReferencia", "oEndereco")._();
 				
-				oEnderecoFenix = ivk.GetProperty(clienteDynamic, "oClassificacao", "oEndereco")._();
+				oEnderecoFenix = ivk.CallInstanceMethod(clienteDynamic, "Primeiro", null, "oEndereco.oClassificacao")._();
 				// oEnderecoFenix is dynamic, so this loop condition is resolved at run time; it
-				// holds the oClassificacao property first, then each result of Proximo, and the
+				// holds the result of Primeiro first, then each result of Proximo, and the
 				// loop runs until that value converts to false.
 				while (oEnderecoFenix)
 				{
