@@ -44,7 +44,7 @@ namespace GalraRo.Cliente.Repositorios.Mapeamentos
                 .Where(string.Format("RDEFINICAO  = {0} AND NVALOR > 7", 20202))
                 .LazyLoad()
                 .Fetch.Select()
-                .Cascade.AllDeleteOrphan();
+                .Cascade.SaveUpdate();
 
             HasMany(m => m.Enderecos)
                 .KeyColumn("RITEM")
