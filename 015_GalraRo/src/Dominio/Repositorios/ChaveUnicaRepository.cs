@@ -93,10 +93,15 @@ namespace GalraRo.Dominio.Repositorios
         [Transaction(TransactionPropagation.RequiresNew)]
         private void GravarNovaChave(string descricao, int oidNovaChaveUnica)
         {
-            var x = Session.CreateSQLQuery("INSERT INTO dbo.ChaveUnica (OID,Descricao) VALUES (:Oid,:Descricao)")
-                .SetInt32("Oid", oidNovaChaveUnica)
-                .SetAnsiString("Descricao", descricao)
-                .ExecuteUpdate();
+            using (var sessaoPropria = Session.SessionFactory.OpenSession())
+            using (var transacaoPropria = sessaoPropria.BeginTransaction())
+            {
+                var x = sessaoPropria.CreateSQLQuery("INSERT INTO dbo.ChaveUnica (OID,Descricao) VALUES (:Oid,:Descricao)")
+                    .SetInt32("Oid", oidNovaChaveUnica)
+                    .SetAnsiString("Descricao", descricao)
+                    .ExecuteUpdate();
+                transacaoPropria.Commit();
+            }
         }
 
         /// <summary>
