@@ -88,10 +88,10 @@ namespace GalraRo.Dominio.Repositorios
                         }
                         catch
                         {
-
+                            throw;
                         }
-                        // If listing fails, the list stays empty and every class falls back to the
-                        // counter table.
+                        // If the query returned no list, an empty one is used and every class falls
+                        // back to the counter table.
                         if (listaTabelasUsamSequence == null)
                             listaTabelasUsamSequence = new List<String>();
                     }
