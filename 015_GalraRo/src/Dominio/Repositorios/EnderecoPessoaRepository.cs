@@ -23,7 +23,7 @@ namespace GalraRo.Dominio.Repositorios
             // has a category in the given list. Duplicates in the list are harmless.
             QueryOver<Classificacao, Classificacao> subqueryEndereco = QueryOver.Of<Classificacao>()
                 .Where(c => c.Item.Codigo == enderecoAlias.Codigo)
-                .WhereRestrictionOn(c => c.Categoria.Codigo).IsInG(classificacoes)
+                .WhereRestrictionOn(c => c.Categoria.Codigo).IsInG(classificacoes ?? Enumerable.Empty<int>())
                 .Select(c => 1);
 
             var query = Session.QueryOver(() => enderecoAlias)
