@@ -49,7 +49,7 @@ namespace GalraRo.Dominio.Repositorios
                 .Where(x => x.Codigo > 0 &&
                     x.Codigo != 7 &&
                     x.Codigo == oidItem)
-                .Select(x => x.Codigo)
+                .Select(x => x.CodigoItem)
                 .ReadOnly()
                 .Cacheable()
                 .SingleOrDefault<string>();
