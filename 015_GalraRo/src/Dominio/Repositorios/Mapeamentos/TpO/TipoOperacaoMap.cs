@@ -26,12 +26,12 @@ namespace GalraRo.Dominio.Repositorios.Mapeamentos.TpO
             // from the database.
             this.Map(m => m.AtualizadoEm, "ATUALIZADOEM").ReadOnly();
 
-            // AllDeleteOrphan removes the UTILIZACAO link rows when a branch leaves the collection
-            // or the operation type is deleted.
+            // The UTILIZACAO link rows are removed when a branch leaves the collection or the
+            // operation type is deleted; the shared branches themselves are kept.
             this.HasManyToMany(m => m.Filiais)
                 .Table("UTILIZACAO").ParentKeyColumn("RITEM").ChildKeyColumn("RUTILIZADO")
                 .Fetch.Select().LazyLoad()
-                .Cascade.AllDeleteOrphan();
+                .Cascade.SaveUpdate();
 
             // Keyed by RSUPER: these are the rows whose RSUPER points at this operation type.
             this.HasMany(m => m.TiposOperacaoAscendentes)
