@@ -32,6 +32,21 @@ namespace GalraRo.Tests.HostServicos
                 }));
         }
 
+        // Filtered by platform only (no market code): each market of the platform, here one without payment plans.
+        [Fact]
+        public void ObterMapeamentoPlanoPagamentoECommerceGivesTheMarketsOfThePlatform()
+        {
+            _banco.Executar("insert into plataforma_ecommerce (oid, integraprodutos, desativado) values (@p0, true, false)", 39338);
+            _banco.Executar("insert into mercado_ecommerce (id, codigo, nome, rplataforma) values (@p0, 'M520', 'Mercado 520', @p1)", 5203, 39338);
+
+            Assert.Equal("39338 M520 Mercado 520: 0", HostFixture.Chamar<IPlanoPagamentoService>(s =>
+            {
+                var resultado = s.ObterMapeamentoPlanoPagamentoECommerce(new FiltroPlanoDePagamentoECommerceContract { OidPlataforma = 39338 });
+                return resultado.HasError ? resultado.Error.UserMessage : string.Join(",", resultado.Data.Select(m =>
+                    $"{m.OidPlataforma} {m.CodigoMercadoIntegrador} {m.NomeMercadoIntegrador}: {m.PlanosDePagamentoMercado.Count}"));
+            }));
+        }
+
         // The plans, their options and grace periods through the Fenix classes; the financing simulation of an option of
         // 3 installments at 2 % a month (after 60 days of grace, one month's interest more) both ways.
         [Fact]

@@ -90,9 +90,10 @@ namespace GalraRo.Dominio.Repositorios
                     .Where(() => plataformaECommerceAlias.Oid == filtro.OidPlataforma);
             }
 
-            // This condition is always added. A null CodigoMercadoIntegrador therefore filters on
-            // that column being empty, even when a platform is given.
-            query.Where(() => mercadoECommerceAlias.CodigoMercadoIntegrador == filtro.CodigoMercadoIntegrador);
+            // This condition is added only when CodigoMercadoIntegrador is given; a null value
+            // leaves the column unfiltered.
+            if (filtro.CodigoMercadoIntegrador != null)
+                query.Where(() => mercadoECommerceAlias.CodigoMercadoIntegrador == filtro.CodigoMercadoIntegrador);
 
             return query.List();
         }
