@@ -199,8 +199,8 @@ namespace GalraRo.Dominio.Repositorios
         }
 
         /// <summary>
-        /// Keyed as "&lt;tpo-integracao&gt;", for example "&lt;12-40&gt;". The Dictionary is read
-        /// without a lock, and only Add and Clear are locked.
+        /// Keyed as "&lt;tpo-integracao&gt;", for example "&lt;12-40&gt;". Reads, Add and Clear
+        /// are all locked on the Dictionary.
         /// </summary>
         private Dictionary<string, bool> CacheTestarIntegracao = new Dictionary<string, bool>();
         /// <summary>
@@ -223,7 +223,12 @@ namespace GalraRo.Dominio.Repositorios
             bool retorno;
 
             string chave = $"<{oidTpo}-{oidIntegracao}>";
-            if (!CacheTestarIntegracao.TryGetValue(chave, out retorno))
+            bool encontrado;
+            lock (CacheTestarIntegracao)
+            {
+                encontrado = CacheTestarIntegracao.TryGetValue(chave, out retorno);
+            }
+            if (!encontrado)
             {
                 var interference = this.ObterIntegracao(oidTpo, oidIntegracao);
                 // Only "S" in any case counts as enabled; "N", empty or any other value means
@@ -255,7 +260,7 @@ namespace GalraRo.Dominio.Repositorios
                     .Add(Restrictions.On<TipoOperacao>(tpo => tpo.HierarquiaMascara).IsLike("%" + atributo + "%"))
                     .Add(Restrictions.On<TipoOperacao>(tpo => tpo.HierarquiaNumero).IsLike("%" + atributo + "%"))
                     .Add(Restrictions.On<TipoOperacao>(tpo => tpo.Codigo).IsLike("%" + atributo + "%"))
-                    .Add(Restrictions.On<TipoOperacao>(tpo => tpo.Nome).IsLike("%" + atributo.ToUpper() + "%")))
+                    .Add(Restrictions.On<TipoOperacao>(tpo => tpo.Nome).IsLike("%" + (atributo ?? string.Empty).ToUpper() + "%")))
                 .List();
 
             return retorno;
