@@ -16,7 +16,7 @@ namespace GalraRo.Empresa.Repositorios
             {
                 Entidades.Empresa.Empresa empresa = null;
 
-                var sql = @"SELECT 
+                var sql = @"SELECT DISTINCT 
 	                        E.Oid, E.Nome, E.Codigo, E.RazSoc as RazaoSocial
                         FROM 
 	                        EmpresaCad E  (NOLOCK)
