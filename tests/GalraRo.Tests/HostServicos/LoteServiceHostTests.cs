@@ -39,6 +39,27 @@ namespace GalraRo.Tests.HostServicos
             }));
         }
 
+        // A user who works in two branches of its company (UTILIZACAO, unit 10449) and may also use a branch of another
+        // company: the lots of its company's two branches, not those of the other company's branch.
+        [Fact]
+        public void ListarLotesProdutoListsTheLotsOfTheBranchesOfTheUsersCompanyOnly()
+        {
+            _banco.UsuarioNaFilial(83841, 83842, "F884", 83840);
+            _banco.Executar("insert into empresacad (oid, codigo, nome) values (@p0, '884', 'Empresa 884')", 83840);
+            _banco.Executar("insert into filialcad (oid, filial, nome, oidempresa) values (@p0, 'G884', 'Filial G884', @p1), (@p2, 'H884', 'Filial H884', @p3)", 83843, 83840, 83845, 83849);
+            _banco.Executar("insert into utilizacao (oid, runidade, rutilizado, ritem) values (@p0, 10449, @p1, @p2), (@p3, 0, @p4, @p2)", 83844, 83843, 83841, 83846, 83845);
+            _banco.Parametro(83850, "CONTROLE_VALIDADE_PRODUTOS", "S");
+            _banco.Executar("insert into itemfilest (codpro, filial, id, controlevalidade, qtultrec, qtmincompr) values ('83855', 'F884', 83856, 1, 0, 0)");
+            const string lote = "insert into lote (filial, codpro, loteinterno, id, lote, validade, situacao) values (@p0, '83855', @p1, @p2, @p3, @p4, '0')";
+            _banco.Executar(lote, "F884", "0001", 83851, "L1", DateTime.Today.AddDays(30));
+            _banco.Executar(lote, "G884", "0002", 83852, "L2", DateTime.Today.AddDays(20));
+            _banco.Executar(lote, "H884", "0003", 83853, "L3", DateTime.Today.AddDays(10));
+
+            Assert.Equal("F884 L1, G884 L2", ClienteUsuario.Chamar<ILoteService>(83841, s =>
+                string.Join(", ", s.ListarLotesProduto(new FiltrosListarLotesProdutoConsultaContract { CodigoProduto = "83855", NumeroPagina = 1, TamanhoPagina = 10 })
+                    .Lotes.Entities.Select(l => $"{l.CodigoFilial} {l.Lote}").OrderBy(l => l))));
+        }
+
         // The reservations (RESERVALOTE) of the not yet invoiced order items of lots that have left the user's branches,
         // with the order, its seller and the boxes (what left over the branch's minimum sale quantity).
         [Fact]

@@ -64,6 +64,8 @@ namespace GalraRo.Empresa.Repositorios
                     .Where(u => u.OidItem == oidUsuario)
                     .Select(u => u.Oid));
 
+            filiaisAutorizadas.Where(() => filialAlias.OidEmpresa == oidEmpresa);
+
             var result = filiaisAutorizadas.OrderByAlias(() => filialAlias.Codigo).Asc
                 .ThenBy(() => filialAlias.Nome).Asc
                 .Cacheable().ReadOnly().List<FilialOrcamento>();
