@@ -95,7 +95,7 @@ namespace GalraRo.Empresa.Repositorios
 				.ReadOnly()
 				.Cacheable()
 				.SingleOrDefault<int>();
-			return oidFilial == oidResultado  ;
+			return oidResultado != 0 && oidFilial == oidResultado  ;
 		}
 
 		/// <summary>
