@@ -464,8 +464,8 @@ namespace GalraRo.Financeiro.Repositorios
                 if (retorno.Count > 0)
                 {
                     // Only the first matching purchase-order row is used.
-                    var OidOrdemDeCompra = (int)((object[])retorno[0])[1];
-                    var OidSituacaoOrdemDeCompra = (int)((object[])retorno[0])[2];
+                    var OidOrdemDeCompra = ((object[])retorno[0])[1] as int? ?? 0;
+                    var OidSituacaoOrdemDeCompra = ((object[])retorno[0])[2] as int? ?? 0;
 
                     item.OrdemDeCompra = ((object[])retorno[0])[0].ToString();
                     item.AprovadorOC = string.Empty;
