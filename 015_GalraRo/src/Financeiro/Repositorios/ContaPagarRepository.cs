@@ -202,18 +202,19 @@ ORDER BY RowNumber ";
 
             if (usaIntegracaoAntecipa.Trim().ToUpper() == "S")
             {
-                filtroAditivo = @" LEFT " + filtroAditivo + @" AND ISNULL(A.SVALOR, '') <> 'N' ";
-                // This filter goes only into placeholder {1}, so the consolidated branch ({3})
-                // relies on the join condition in {0} to drop suppliers marked 'N'.
+                filtroAditivo = @" LEFT " + filtroAditivo;
+                // This filter goes into placeholders {1} and {3}, so both branches drop
+                // suppliers marked 'N'.
                 filtroFornecedor += @" AND  ISNULL(A.SVALOR, '') <> 'N' ";
+                filtroFornecedorContaPagar += @" AND  ISNULL(A.SVALOR, '') <> 'N' ";
             }
             else
                 filtroAditivo += @" AND A.RDEFINICAO = 39982 AND A.SVALOR = 'S' ";
 
             string dataFiltroContaPagar = "";
 
-            // When a date is default(DateTime) its condition is left out of the SQL, but the
-            // parameter is still bound below. Both parameters are set whatever the filters are.
+            // When a date is default(DateTime) its condition is left out of the SQL and its
+            // parameter is not bound below.
             if (dataInicialAlteracao != default(DateTime))
             {
                 dataInicialAlteracao = dataInicialAlteracao.Date;
@@ -248,10 +249,10 @@ ORDER BY RowNumber ";
             if (idDocumentoOrigemPagar > Numero.NOVE)
             {
                 // In the EXISTS the id may match either the origin document or the payable itself.
-                // The {4} fragment narrows to the payable id, and {4} is used in every branch as
+                // The {4} fragment applies the same match, and {4} is used in every branch as
                 // well.
                 filtroDocumento += @"  AND ( CP.RDOCDEORIGEM = :idDocumentoOrigemPagar OR CP.OID = :idDocumentoOrigemPagar )  ";
-                dataFiltroContaPagar += @" AND CP.OID = :idDocumentoOrigemPagar ";
+                dataFiltroContaPagar += @" AND ( CP.RDOCDEORIGEM = :idDocumentoOrigemPagar OR CP.OID = :idDocumentoOrigemPagar ) ";
             }
 
             // Placeholder order matters: {0} supplier attribute join, {1} supplier filter on the
@@ -268,9 +269,11 @@ ORDER BY RowNumber ";
 
 
             result.SetInt32("idComprador", idComprador);
-            result.SetDateTime("dataInicialAlteracao", dataInicialAlteracao);
+            if (dataFiltroContaPagar.Contains(":dataInicialAlteracao"))
+                result.SetDateTime("dataInicialAlteracao", dataInicialAlteracao);
 
-            result.SetDateTime("dataFinalAlteracao", dataFinalAlteracao);
+            if (dataFiltroContaPagar.Contains(":dataFinalAlteracao"))
+                result.SetDateTime("dataFinalAlteracao", dataFinalAlteracao);
 
             if (idFornecedor > Numero.SETE)
                 result.SetInt32("idFornecedor", idFornecedor);
@@ -708,12 +711,15 @@ ORDER BY RowNumber ";
                         if (doc.OrigemConsolidacao == null)
                             doc.OrigemConsolidacao = new List<int>();
 
+                        if (!documentosConsolidacao.Contains(doc))
+                            continue;
+
                         if (oidDocumentoOrigem > Numero.SETE)
                         {
                             // Origin 9 marks a payable that was consolidated itself, so its
-                            // origins are looked up recursively from the row's own Oid.
+                            // origins are looked up recursively from that payable's Oid.
                             if (oidDocumentoOrigem == Numero.NOVE)
-                                _CarregarOrigemConsolidacao(doc.Oid, doc.OrigemConsolidacao);
+                                _CarregarOrigemConsolidacao(oidContaConsolidacao, doc.OrigemConsolidacao);
                             else
                                 doc.OrigemConsolidacao.Add(oidDocumentoOrigem);
 
@@ -763,7 +769,7 @@ ORDER BY RowNumber ";
                 "FROM CONTAAPAGAR_R CP (NOLOCK) " +
                     "JOIN ACAOFINANCEIRA ACAO (NOLOCK) ON ACAO.RCONTA = CP.OID " +
                     "JOIN ATOFINANCEIRO_R ATO (NOLOCK) ON ATO.OID = ACAO.RATOFINANCEIRO " +
-                "WHERE CP.OID = :oidContaPagar " +
+                "WHERE ATO.OID IN (SELECT ACAO1.RATOFINANCEIRO FROM ACAOFINANCEIRA ACAO1 (NOLOCK) WHERE ACAO1.RCONTA = :oidContaPagar AND ACAO1.RATOFINANCEIRO < :oidContaPagar) " +
                     "AND CP.SITUACAOPREVISAO = 2 " +
                     "AND CP.OID < ATO.OID " +
                     "AND CP.VALORNAMOEDA1 > 0 " +
