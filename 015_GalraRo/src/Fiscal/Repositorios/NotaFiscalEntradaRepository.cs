@@ -405,13 +405,14 @@ namespace GalraRo.Fiscal.Repositorios
             NotaFiscalSaida notaFiscalSaidaAlias = null;
 
             // The subquery matches any item of the entry note that points to this outgoing
-            // invoice. Take(1) only limits the subquery.
+            // invoice. Take(1) limits both the subquery and the outer result to one row.
             NotaFiscalSaida notaFiscalSaida = base.Session.QueryOver(() => notaFiscalSaidaAlias)
                 .WithSubquery.WhereExists(QueryOver.Of<ItemNotaFiscalEntrada>(() => itemNotaFiscalEntradaAlias)
                                             .Where(() => itemNotaFiscalEntradaAlias.NotaDevolvida.Codigo == notaFiscalSaidaAlias.Codigo)
                                             .Where(() => itemNotaFiscalEntradaAlias.NotaFiscal.Codigo == codigoNotaFiscalEntrada)
                                             .Select(Projections.Property(() => itemNotaFiscalEntradaAlias.Codigo))
                                             .Take(1))
+              .Take(1)
               .SingleOrDefault();
 
             return notaFiscalSaida;
@@ -569,6 +570,8 @@ namespace GalraRo.Fiscal.Repositorios
                     // step, by note number and item code.
                     NotaFiscalEntradaIntegracaoContract nota = notas.Where(x => x.Codigo == item.NumeroOrdemNota).FirstOrDefault();
                     ItemNotaFiscalEntradaIntegracaoContract itemNota = nota.Itens.Where(x => x.Codigo == item.ItemNota).FirstOrDefault();
+                    if (itemNota == null)
+                        continue;
                    
                     foreach( object pedido in listPedidoVenda)
                     {
