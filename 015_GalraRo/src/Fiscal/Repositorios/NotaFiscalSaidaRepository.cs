@@ -129,7 +129,7 @@ namespace GalraRo.Fiscal.Repositorios
             else if (filtros.OidIntegracao != null)
             {
                 // Busca notas vinculadas a um registro de integração
-                consulta.Left.JoinAlias(() => notaFiscalSaidaAlias.IntegracaoOperacaoRetornoNotaVenda, () => controleIntegracaoAlias,
+                consulta.Inner.JoinAlias(() => notaFiscalSaidaAlias.IntegracaoOperacaoRetornoNotaVenda, () => controleIntegracaoAlias,
                     x => x.OidIntegracao == filtros.OidIntegracao.Value && x.OidStatus == 38618); // StatusIntegracaoSistema.Processado
             }
 
@@ -452,8 +452,8 @@ namespace GalraRo.Fiscal.Repositorios
             if (filtros.DataEmissaoInicial.HasValue)
                 filtrosQuery += " AND N.DtEmis >= :dataEmissaoInicial ";
 
-            // The final date is bound as a date with no time and compared with "<", so notes
-            // issued on that day itself are excluded.
+            // The final date is bound as the next day with no time and compared with "<", so
+            // notes issued on the final day itself are included.
             if (filtros.DataEmissaoFinal.HasValue)
                 filtrosQuery += " AND N.DtEmis < :dataEmissaoFinal ";
 
@@ -501,7 +501,7 @@ namespace GalraRo.Fiscal.Repositorios
                 query.SetDateTime("dataEmissaoInicial", Convert.ToDateTime(filtros.DataEmissaoInicial).Date);
 
             if (filtros.DataEmissaoFinal.HasValue)
-                query.SetDateTime("dataEmissaoFinal", Convert.ToDateTime(filtros.DataEmissaoFinal).Date);
+                query.SetDateTime("dataEmissaoFinal", Convert.ToDateTime(filtros.DataEmissaoFinal).Date.AddDays(1));
 
             query.SetResultTransformer(NHibernate.Transform.Transformers.AliasToBean(typeof(NotaFiscalSaidaIntegracaoRoteirizacaoContract)));
 
