@@ -36,5 +36,26 @@ namespace GalraRo.Tests.HostServicos
                 "f.criadopor || '/' || f.funcionario_hist || ' ' || string_agg(p.codpro || ' ' || p.itempedido || ' ' || p.quantidade, ', ' order by p.codpro) " +
                 "from mu_ficha f join mu_ficha_produtocad p on p.numficha = f.numficha where f.cliente = @p0 group by f.numficha", 86501));
         }
+
+        // A product sent without its order item, on two lines of the invoice: the check finds it on the invoice (one code,
+        // not one row a line) and the ticket is written.
+        [Fact]
+        public void WritesTheTicketOfAProductOnTwoInvoiceLinesSentWithoutItsOrderItem()
+        {
+            _banco.Executar("insert into filialcad (oid, filial, nome) values (@p0, 'Q9', 'Filial 866')", 86658);
+            _banco.Executar("insert into nfsaidacad (numord, oiddocdeorigem, filial, numnota, serie, codclie) values (@p0, @p0, 'Q9', '000866', '1', @p1)", 86652, 86651);
+            _banco.Executar("insert into itnfsaicad (numord, item, itempedido, codpro, quant) values (@p0, '001', 1, 'P866', 4), (@p0, '002', 2, 'P866', 6)", 86652);
+            _banco.Executar("insert into usuario (oid) values (@p0), (@p1)", 86653, 86654);
+            _banco.Executar("insert into categoria_r (oid, nome, rsuper) values (@p0, 'Avaria', 35816), (@p1, 'Entrega', 35810), (@p2, 'Cliente', 35813)", 86655, 86656, 86657);
+
+            Assert.Equal("True", HostFixture.Chamar<ISAMService>(s => s.Gravar(new FichaSamContract
+            {
+                OidCliente = 86651, CodigoFilial = "Q9", NumeroNota = "000866", SerieNota = "1", OidUsuarioCriadoPor = 86653, OidUsuarioResponsavel = 86654,
+                OidMotivo = 86655, OidTipoOcorrencia = 86656, OidGeracaoOcorrencia = 86657, Descricao = "Lata furada", DataOcorrencia = new DateTime(2026, 4, 7),
+                ProdutosSam = new List<ProdutoSamContract> { new ProdutoSamContract { CodigoProduto = "P866", Quantidade = 3 } }
+            }).ToString()));
+            Assert.Equal("P866 3.00000", _banco.Executar(
+                "select p.codpro || ' ' || p.quantidade from mu_ficha f join mu_ficha_produtocad p on p.numficha = f.numficha where f.cliente = @p0", 86651));
+        }
     }
 }

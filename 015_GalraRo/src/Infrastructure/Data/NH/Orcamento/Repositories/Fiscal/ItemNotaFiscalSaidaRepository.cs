@@ -82,7 +82,7 @@ namespace GalraRo.Infrastructure.Data.NH.Orcamento.Repositories.Fiscal
         /// </summary>
         public string ObterPorCodigoProdutoItemPedido(int numord, string codigoProduto, int? itemPedido)
         {
-            var query = string.Format(@" SELECT CodPro
+            var query = string.Format(@" SELECT DISTINCT CodPro
                        FROM ITNFSaiCad  (NOLOCK) 
                        WHERE NumOrd = {0} 
                        AND CodPro = :codigoProduto 
@@ -98,7 +98,7 @@ namespace GalraRo.Infrastructure.Data.NH.Orcamento.Repositories.Fiscal
 
         public decimal ObterQuantidadeItemNaNota(int numOrd, string codPro, int itemPedido)
         {
-            // SUM returns NULL when no line matches, and UniqueResult<decimal> cannot hold null.
+            // SUM returns NULL when no line matches, which UniqueResult<decimal> gives back as 0.
             var query = string.Format(@"SELECT SUM(Quant)
                        FROM ITNFSaiCad  (NOLOCK) 
                        WHERE NumOrd = {0} 
