@@ -41,5 +41,23 @@ namespace GalraRo.Tests.HostServicos
                     $"{p.CodigoProdutoErp} {p.IdProdutoErp} {p.IdCodigoProdutoIntegrador} {p.Nome} {p.CodigoProdutoIntegrador} {p.NomeStatusCatalogo}"));
             }));
         }
+
+        // The catalogue asked for without a product code (null, the filter left out): the platform's products of the
+        // status, unfiltered.
+        [Fact]
+        public void ListsTheCatalogueWithoutAProductCode()
+        {
+            _banco.Executar("insert into item (oid, nome) values (@p0, 'Publicado 866')", 86664);
+            _banco.Executar("insert into produto_ecommerce (id, rplataforma, codigo, nome, referencia, desativado, rskuecommerce, oidstatuscatalogo, codigocatalogo) " +
+                            "values (@p0, @p1, 86665, 'Tinta 866', 'REF866', 0, @p2, @p3, 866)", 86661, 38730, 86662, 86664);
+            _banco.Executar("insert into sku_produto_ecommerce (id, codpro, rplataforma, codigo, nome, referencia, rprodutoecommerce, pesokg, produtosemvariacao, oidstatuscatalogo, codigocatalogo) " +
+                            "values (@p0, 'P866S', @p1, 86663, 'Tinta 866 18L', 'SKU866', @p2, 18.5, true, @p3, 866)", 86662, 38730, 86661, 86664);
+
+            Assert.Equal("1: P866S Tinta 866", HostFixture.Chamar<IProdutoSkuECommerceService>(s =>
+            {
+                var r = s.ListarProdutosIntegracaoCatalogo(38730, 86664, null, 0, 10, 1);
+                return r.HasError ? r.Error.UserMessage : r.Data.RowsCount + ": " + string.Join(",", r.Data.Entities.Select(p => $"{p.CodigoProdutoErp} {p.Nome}"));
+            }));
+        }
     }
 }

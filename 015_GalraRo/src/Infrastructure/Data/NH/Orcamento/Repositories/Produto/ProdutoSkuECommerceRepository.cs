@@ -83,8 +83,8 @@ namespace GalraRo.Infrastructure.Data.NH.Orcamento.Repositories.Produto
             else
                 sqlAdd += "AND P.OIDSTATUSCATALOGO > 7 ";
 
-            // Throws on a null codigoProdutoErp because Trim is called without a null check.
-            if (codigoProdutoErp.Trim().Length > 0)
+            // A null or blank codigoProdutoErp adds no product code filter.
+            if (!string.IsNullOrWhiteSpace(codigoProdutoErp))
                 sqlAdd += "AND S.CODPRO = :codigoProdutoErp ";
 
             if (codigoProdutoCatalogo > 0)
@@ -119,7 +119,7 @@ namespace GalraRo.Infrastructure.Data.NH.Orcamento.Repositories.Produto
             if (oidStatusCatalogo > 7)
                 query.SetInt64("oidStatusCatalogo", oidStatusCatalogo);
 
-            if (codigoProdutoErp.Trim().Length > 0)
+            if (!string.IsNullOrWhiteSpace(codigoProdutoErp))
                 query.SetString("codigoProdutoErp", codigoProdutoErp);
 
             if (codigoProdutoCatalogo > 0)
