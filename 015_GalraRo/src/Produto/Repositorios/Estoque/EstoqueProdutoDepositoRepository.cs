@@ -29,14 +29,18 @@ namespace GalraRo.Produto.Repositorios.Estoque
         /// Adds quantidadeSomar to both Quantidade and EstoqueEstrategico. A negative value
         /// subtracts. When no row exists for the product, warehouse and branch, one is created.
         /// </summary>
-        [Transaction(IsolationLevel.ReadUncommitted)]
+        [Transaction(IsolationLevel.Serializable)]
 		public void AtualizarQuantidade(string codigoProduto, string codigoDeposito, string codigoFilial, double quantidadeSomar)
         {
             LogHelper.Performance<EstoqueProdutoDepositoRepository>($"Ficha 404951 - AtualizarQuantidade INICIO  codigoProduto= {codigoProduto} - codigoDeposito={codigoDeposito} - codigoFilial={codigoFilial} - quantidadeSomar={quantidadeSomar}", true);
-            // The read and the later write are separate steps with no lock between them. Two
-            // concurrent calls can both read the same quantity, for example 10, and each add 5,
-            // leaving 15 instead of 20.
-            var estoque = Obter(codigoProduto, codigoDeposito, codigoFilial);
+            // The read takes an update lock in a serializable transaction, so concurrent calls
+            // for the same product, warehouse and branch wait for each other until commit.
+            var estoque = Session.QueryOver<EstoqueProdutoDeposito>()
+                .Where(q => q.Produto.Codigo == codigoProduto &&
+                    q.CodigoFilial == codigoFilial &&
+                    q.CodigoDeposito == codigoDeposito)
+                .Lock().Upgrade
+                .SingleOrDefault();
             LogHelper.Performance<EstoqueProdutoDepositoRepository>($"Ficha 404951 - AtualizarQuantidade achoi estoque={estoque != null}", true);
             if (estoque == null)
             {
