@@ -119,17 +119,23 @@ namespace GalraRo.Produto.Repositorios
         }
 
         /// <summary>
-        /// Matches on user, type and filter only; client and seller are ignored, and more than one
+        /// Matches on the user's own entries by type, client, seller and filter; more than one
         /// match makes SingleOrDefault throw.
         /// </summary>
         public HistoricoPesquisa Obter(int oidUsuario, int tipoPesquisa, int? oidClient, string codVendedor, string filtro)
         {
             HistoricoPesquisa historicoAlias = null;
 
-            var consulta = Session
+            var query = Session
                 .QueryOver(() => historicoAlias)
-                .Where(() => (historicoAlias.Usuario == 0 || historicoAlias.Usuario == oidUsuario) && historicoAlias.TipoPesquisa == tipoPesquisa && historicoAlias.Filtro == filtro)
-                .SingleOrDefault();
+                .Where(() => historicoAlias.Usuario == oidUsuario && historicoAlias.TipoPesquisa == tipoPesquisa && historicoAlias.Filtro == filtro);
+
+            if (oidClient != null) query.Where(() => historicoAlias.OidCliente == oidClient);
+            else query.Where(() => historicoAlias.OidCliente == null);
+            if (codVendedor != null) query.Where(() => historicoAlias.CodVendedor == codVendedor);
+            else query.Where(() => historicoAlias.CodVendedor == null);
+
+            var consulta = query.SingleOrDefault();
 
             return consulta;
         }
