@@ -14,13 +14,13 @@ namespace GalraRo.Produto.Repositorios.Mapeamentos.Preco
             // Branch offers are matched by product code, not by offer id, so every branch offer
             // for the same product belongs to every offer of that product.
             HasMany<OfertaFilial>(m => m.OfertasFiliais).KeyColumn("CODPRO").PropertyRef("CodigoProduto")
-                .LazyLoad().Fetch.Select().NotFound.Ignore().Cascade.AllDeleteOrphan();
+                .LazyLoad().Fetch.Select().NotFound.Ignore().Inverse().Cascade.SaveUpdate();
 
             // Only link rows with RPAPEL 27790 count; NotFound.Ignore yields null instead of an
             // error when the target row is missing.
             HasManyToMany<FormaPagamento>(m => m.FormasPagamento)
                 .LazyLoad().NotFound.Ignore().Table("AGRUPAMENTO").ParentKeyColumn("RGRUPO").PropertyRef("CodigoItem").ChildKeyColumn("RITEM").Where($"RPAPEL = {27790}")
-                .Fetch.Select().NotFound.Ignore().Cascade.AllDeleteOrphan();
+                .Fetch.Select().NotFound.Ignore().Cascade.SaveUpdate();
 
             Map(m => m.Descricao, "DESCR");
             Map(m => m.Unidade, "UNIDADE");
