@@ -21,7 +21,7 @@ namespace GalraRo.Produto.Repositorios.Mapeamentos.Preco
             Map(m => m.QuantidadeDisponivel).Formula("QTDEOFERTADA - isnull(QTDEVENDIDA, 0) - isnull(QTDERESERVADA, 0)");
 
             References(m => m.Promocao, "RPROMOCAO").LazyLoad().Fetch.Select();
-            References(m => m.Produto, "CODIGOEXTERNO1").LazyLoad().ReadOnly().Fetch.Select();
+            References(m => m.Produto, "CODIGOEXTERNO1").LazyLoad().Fetch.Select();
             
             // Read-only because AREAVEND and CODIGOEXTERNO1 are written elsewhere or not at all by
             // this entity.
