@@ -26,7 +26,7 @@ namespace GalraRo.Produto.Repositorios.Mapeamentos.Preco
             HasMany(m => m.ItensAutorizados).KeyColumn("RITEM").Not.KeyNullable().Inverse().LazyLoad().Fetch.Select().Cascade.AllDeleteOrphan();
             // The branch list is read-only here; changes must go through ItensAutorizados, which
             // share the same link table.
-            HasManyToMany(m => m.Filiais).Table("ITEMAUTORIZADO").ParentKeyColumn("RITEM").ChildKeyColumn("RPESSOA").ReadOnly().LazyLoad().Fetch.Select().Cascade.AllDeleteOrphan();                                         // Filiais que estão associadas a promoção
+            HasManyToMany(m => m.Filiais).Table("ITEMAUTORIZADO").ParentKeyColumn("RITEM").ChildKeyColumn("RPESSOA").ReadOnly().LazyLoad().Fetch.Select().Cascade.None();                                         // Filiais que estão associadas a promoção
         }
     }
 }
