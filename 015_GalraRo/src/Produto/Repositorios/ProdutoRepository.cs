@@ -377,7 +377,7 @@ namespace GalraRo.Produto.Repositorios
             if (!string.IsNullOrEmpty(query))
             {
                 retorno = Session.CreateSQLQuery(query)
-                        .SetString("produto", usarReferencia ? referenciaProduto : codigoProduto)
+                        .SetString("produto", usarReferencia && !string.IsNullOrEmpty(referenciaProduto) ? referenciaProduto : codigoProduto)
                         .UniqueResult<int>() == 1;
             }
             return retorno;
