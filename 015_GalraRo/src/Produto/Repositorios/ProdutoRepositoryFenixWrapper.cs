@@ -366,10 +366,10 @@ namespace GalraRo.Produto.Repositorios
 
             if (!string.IsNullOrEmpty(Query))
             {
-                // The bound value follows usarReferencia alone. If usarReferencia is true but the
-                // reference is empty, the code query runs bound to the empty reference.
+                // The bound value follows the query chosen above: the reference for the
+                // internal-code lookup, otherwise the product code.
                 existe = Session.CreateSQLQuery(Query)
-                .SetString("produto", usarReferencia ? referenciaProduto : codigoProduto)
+                .SetString("produto", usarReferencia && !string.IsNullOrEmpty(referenciaProduto) ? referenciaProduto : codigoProduto)
                 .UniqueResult<int>() == 1;
             }
 
