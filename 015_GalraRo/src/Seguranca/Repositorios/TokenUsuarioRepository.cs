@@ -39,6 +39,9 @@ namespace GalraRo.Seguranca.Repositorios
                 .Where(u => u.Codigo == codigoUsuario)
                 .Cacheable().SingleOrDefault();
 
+            if (usuario == null)
+                return null;
+
             Utilizacao utilizadoAlias = null;
 
             // Takes the first OidUtilizado for this user in unit 10449, or 0 when there is none.
