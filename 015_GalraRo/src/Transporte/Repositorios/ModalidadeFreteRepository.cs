@@ -16,9 +16,9 @@ namespace GalraRo.Transporte.Repositorios
 
             foreach (var modalidadeFrete in modalidadesFrete)
             {
-                // Mutates the loaded entities' description to "CodigoSefaz-Descricao"; if the
-                // session flushes, that text is written back, and repeated calls in one session
-                // prefix it again.
+                // Detaches each loaded entity from the session, then sets its description to
+                // "CodigoSefaz-Descricao"; the changed text is not written back on flush.
+                Session.Evict(modalidadeFrete);
                 modalidadeFrete.Descricao = modalidadeFrete.CodigoSefaz.ToString() + "-"+ modalidadeFrete.Descricao;
             }
             return modalidadesFrete;
