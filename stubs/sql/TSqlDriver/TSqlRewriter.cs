@@ -9,7 +9,8 @@ using System.Text.RegularExpressions;
 namespace TSqlDriver
 {
     /// <summary>
-    /// Rewrites the T-SQL forms of one command into PostgreSQL: table hints <c>(NOLOCK)</c> and <c>WITH (NOLOCK)</c>,
+    /// Rewrites the T-SQL forms of one command into PostgreSQL: table hints <c>(NOLOCK)</c> and <c>WITH (NOLOCK)</c>
+    /// (and the lock hints UPDLOCK, HOLDLOCK, ROWLOCK),
     /// <c>SELECT TOP n</c> (also as NHibernate writes it in a map's formula, <c>this_.top n</c>),
     /// <c>CONVERT(type, x[, style])</c>, SQL Server type names in <c>CAST</c>, <c>DATEADD(part, n, date)</c>, quoted
     /// column aliases (<c>AS 'RowNumber'</c>), <c>NEXT VALUE FOR</c>, <c>OPTION (...)</c> query hints,
@@ -328,11 +329,14 @@ namespace TSqlDriver
                     tokens.RemoveRange(i, 2);
         }
 
-        // (NOLOCK) after a table, alone or in WITH (NOLOCK): PostgreSQL readers never block, so the hint goes.
+        // (NOLOCK) after a table, alone or in WITH (NOLOCK): PostgreSQL readers never block, so the hint goes; so do
+        // WITH (UPDLOCK, HOLDLOCK) and ROWLOCK, which PostgreSQL's aggregates cannot take (FOR UPDATE).
+        private static readonly string[] LockHints = { "NOLOCK", "UPDLOCK", "HOLDLOCK", "ROWLOCK" };
+
         private static bool IsNolock(Token group)
         {
             var items = group.Items.Where(t => t.Significant).ToList();
-            return items.Count == 1 && items[0].Is("NOLOCK");
+            return items.Count % 2 == 1 && items.Select((t, n) => n % 2 == 0 ? LockHints.Any(t.Is) : t.IsSymbol(",")).All(ok => ok);
         }
 
         private static int RemoveNolock(List<Token> tokens, int i)

@@ -349,15 +349,11 @@ namespace GalraRo.Venda.Repositorios
 
             LogHelper.Performance<ItemPedidoRepository>("Ficha 404597 - ClonarEGravar -  itemClonado.ItensFaturados = null");
             // The new key is the current highest item code plus one, read after the original is
-            // evicted; on an empty table SingleOrDefault<int> gives 0, so the first clone gets
-            // code 1. Two callers running at once can read the same maximum and produce the same
-            // code.
-            var codigoItemClonado = Session.QueryOver<ItemPedido>()
-                                               .OrderBy(x => x.Codigo)
-                                               .Desc
-                                               .Select(x => x.Codigo)
-                                               .Take(1)
-                                               .SingleOrDefault<int>() + 1;
+            // evicted; on an empty table ISNULL gives 0, so the first clone gets code 1. The
+            // maximum is read with update and range locks held until the transaction ends, so
+            // other callers and inserts above it wait until this clone is committed.
+            var sqlMaiorItem = this.Session.CreateSQLQuery("SELECT ISNULL(MAX(ITEM), 0) ITEM FROM ITEMCLICAD WITH (UPDLOCK, HOLDLOCK)");
+            var codigoItemClonado = sqlMaiorItem.UniqueResult<int>() + 1;
             LogHelper.Performance<ItemPedidoRepository>($"Ficha 404597 - ClonarEGravar -   = {codigoItemClonado}");
             //Seta a primary key
             itemClonado.Codigo = codigoItemClonado;
