@@ -16,9 +16,9 @@ namespace GalraRo.Venda.Repositorios.Mapeamentos
             Map(m => m.Quantidade, "Quantidade");
             Map(m => m.TipoEntrega, "TipoEntrega");
 
-            // Cascade.All here saves or deletes the parent PreVenda along with the item. A missing
+            // Cascade.SaveUpdate here saves the parent PreVenda along with the item. A missing
             // parent row loads as null instead of throwing.
-            References(m => m.PreVenda, "IdPrevenda").LazyLoad().NotFound.Ignore().Cascade.All();
+            References(m => m.PreVenda, "IdPrevenda").LazyLoad().NotFound.Ignore().Cascade.SaveUpdate();
         }
     }
 }
