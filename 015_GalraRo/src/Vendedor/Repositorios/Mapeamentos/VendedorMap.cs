@@ -110,12 +110,12 @@ namespace GalraRo.Vendedor.Repositorios.Mapeamentos
                     .LazyLoad()
                     .Fetch.Select().Cascade.AllDeleteOrphan();
              
-                // The second ParentKeyColumn call takes effect over the first, and the filter
+                // The NVALOR parent key joins against CodigoPessoa, and the filter
                 // keeps only vendor-client additive rows with NVALOR above 7.
                 HasManyToMany(m => m.ClientesRelacionados)
                     .Table("ADITIVO")
                     .ParentKeyColumn("NVALOR")
-                    .ParentKeyColumn("CodigoPessoa")
+                    .PropertyRef("CodigoPessoa")
                     .ChildKeyColumn("RITEM")
                     .Where(string.Format("RDEFINICAO  = {0} AND NVALOR > 7", GalraRo.Comum.Constantes.VendedorRelacionado))
                     .LazyLoad()
