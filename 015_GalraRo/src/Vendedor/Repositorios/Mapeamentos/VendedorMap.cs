@@ -119,7 +119,7 @@ namespace GalraRo.Vendedor.Repositorios.Mapeamentos
                     .ChildKeyColumn("RITEM")
                     .Where(string.Format("RDEFINICAO  = {0} AND NVALOR > 7", GalraRo.Comum.Constantes.VendedorRelacionado))
                     .LazyLoad()
-                    .Fetch.Select().Cascade.AllDeleteOrphan();
+                    .Fetch.Select().Cascade.SaveUpdate();
             #endregion
         }
     }
