@@ -76,7 +76,7 @@ namespace GalraRo.Utils
                     break;
             }
 
-            return Math.Truncate(returnValue * valor) / returnValue;
+            return (double)(Math.Truncate(returnValue * (decimal)valor) / returnValue);
         }
 
     }
