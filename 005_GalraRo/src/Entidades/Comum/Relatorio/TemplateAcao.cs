@@ -51,15 +51,17 @@ namespace GalraRo.Entidades.Comum.Relatorio
 
 		public override bool Equals(object obj)
 		{
-			return this.GetHashCode() == obj.GetHashCode();
+			var outro = obj as TemplateAcao;
+			if (outro == null)
+				return false;
+			return this.Template.Codigo == outro.Template.Codigo && this.Acao.Codigo == outro.Acao.Codigo;
 		}
 
 		public override int GetHashCode()
 		{
-			// The hash is the template and action codes joined as digits. For example, 1 and 23
-			// give 123, the same as 12 and 3. Equals relies on it, so Template and Acao must both
-			// be set.
-			return  String.Format("{0}{1}", this.Template.Codigo, this.Acao.Codigo).ToInt32();
+			// The hash combines the template and action codes, the fields Equals compares, so
+			// Template and Acao must both be set.
+			return unchecked((this.Template.Codigo * 397) ^ this.Acao.Codigo);
 		}
 	}
 }
