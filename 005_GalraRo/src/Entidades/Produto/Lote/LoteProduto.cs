@@ -136,7 +136,7 @@ namespace GalraRo.Entidades.Produto.Lote
         public virtual int OidUsuario { get; set; }
         public override bool Equals(object obj)
         {
-            return base.GetHashCode() == obj.GetHashCode();
+            return obj is LoteProduto outro && this.Codigo == outro.Codigo;
         }
 
         public override int GetHashCode()
