@@ -19,7 +19,7 @@ namespace GalraRo.Entidades.Produto.Lote
         public virtual double QuantidadeVendida { get; set; }
         public override bool Equals(object obj)
         {
-            return base.GetHashCode() == obj.GetHashCode();
+            return obj is LotePromocao outro && this.Codigo == outro.Codigo;
         }
 
         public override int GetHashCode()
