@@ -37,7 +37,7 @@ namespace GalraRo.Cliente.Repositorios
                 Guid classId = indIfInvokeContext2.CreateSessionInstance(ConsultarAcompanhar, true, true, true);
                 // The customer code is sent under the remote class's own property name, which
                 // differs from one remote class to another.
-                indIfInvokeContext2.SetProperty(classId, "nIdConsultar", (object) pesquisa.CodigoCliente, (string) null, true, true, true);
+                indIfInvokeContext2.SetProperty(classId, "nIdConsultar", (object) pesquisa.CodigoCliente, (string) null, true, true, true).ObterValor();
                 return indIfInvokeContext2.CallInstanceMethodGetPageMessage<Acompanhamento>(classId, "Consultar", (object[]) null, (string) null, pesquisa.TamanhoPagina, pesquisa.NumeroPagina, true, true, false, true, true);
             }    
         }
@@ -51,7 +51,7 @@ namespace GalraRo.Cliente.Repositorios
             {
                 Guid classId = indIfInvokeContext2.CreateSessionInstance(ConsultarCreditosClasse, true, true, true);
                 // The credits class takes the customer under nOidCliente, not nIdConsultar.
-                indIfInvokeContext2.SetProperty(classId, "nOidCliente", (object)pesquisa.CodigoCliente, (string)null, true, true, true);
+                indIfInvokeContext2.SetProperty(classId, "nOidCliente", (object)pesquisa.CodigoCliente, (string)null, true, true, true).ObterValor();
                 return indIfInvokeContext2.CallInstanceMethodGetPageMessage<Credito>(classId, "Consultar", (object[])null, (string)null, pesquisa.TamanhoPagina, pesquisa.NumeroPagina, true, true, false, true, true);
             }
         }
@@ -66,8 +66,8 @@ namespace GalraRo.Cliente.Repositorios
                 Guid classId = indIfInvokeContext2.CreateSessionInstance(ConsultarFichaCreditoClasse, true, true, true);
                 // The person type must be set together with the customer code before Consultar
                 // runs.
-                indIfInvokeContext2.SetProperty(classId, "cTipoPessoa", (object)pesquisa.TipoPessoa, (string)null, true, true, true);
-                indIfInvokeContext2.SetProperty(classId, "nOidCliente", (object)pesquisa.CodigoCliente, (string)null, true, true, true);
+                indIfInvokeContext2.SetProperty(classId, "cTipoPessoa", (object)pesquisa.TipoPessoa, (string)null, true, true, true).ObterValor();
+                indIfInvokeContext2.SetProperty(classId, "nOidCliente", (object)pesquisa.CodigoCliente, (string)null, true, true, true).ObterValor();
                 return indIfInvokeContext2.CallInstanceMethodGetPageMessage<FichaCrediario>(classId, "Consultar", (object[])null, (string)null, pesquisa.TamanhoPagina, pesquisa.NumeroPagina, true, true, false, true, true);
             }
         }
@@ -82,7 +82,7 @@ namespace GalraRo.Cliente.Repositorios
             using (var indIfInvokeContext2 = InvokeContext2.GetForCurrentUser())
             {
                 Guid classId = indIfInvokeContext2.CreateSessionInstance("ctrClassConsultarFichaFinanceira", true, true, true);
-                indIfInvokeContext2.SetProperty(classId, "nIDCliente", (object)pesquisa.CodigoCliente, (string)null, true, true, true);
+                indIfInvokeContext2.SetProperty(classId, "nIDCliente", (object)pesquisa.CodigoCliente, (string)null, true, true, true).ObterValor();
                 var pageMessage = indIfInvokeContext2.CallInstanceMethodGetPageMessage<FichaFinanceira>(classId, "ConsultarFichaResumida", (object[])null, (string)null, pesquisa.TamanhoPagina, pesquisa.NumeroPagina, true, true, false, true, true);
                 // Only the first entity of the page is returned. A null page, null entity list or
                 // empty list gives null.
@@ -98,10 +98,10 @@ namespace GalraRo.Cliente.Repositorios
             using (var indIfInvokeContext2 = InvokeContext2.GetForCurrentUser())
             {
                 Guid classId = indIfInvokeContext2.CreateSessionInstance("ctrClassConsultarFichaFinanceira", true, true, true);
-                indIfInvokeContext2.SetProperty(classId, "nIDCliente", (object)pesquisa.CodigoCliente, (string)null, true, true, true);
+                indIfInvokeContext2.SetProperty(classId, "nIDCliente", (object)pesquisa.CodigoCliente, (string)null, true, true, true).ObterValor();
                 // The limit is computed for the request's reference date, which is set on the same
                 // remote class the financial summary uses.
-                indIfInvokeContext2.SetProperty(classId, "dDataReferencia", (object)pesquisa.DataReferencia, (string)null, true, true, true);
+                indIfInvokeContext2.SetProperty(classId, "dDataReferencia", (object)pesquisa.DataReferencia, (string)null, true, true, true).ObterValor();
                 // The page size is fixed at 1 and the page number at 0, because only the first
                 // entity is used. The request's paging fields are ignored here.
                 var pageMessage = indIfInvokeContext2.CallInstanceMethodGetPageMessage<LimiteCredito>(classId, "ObterLimiteCredito", (object[])null, (string)null, 1,0, true, true, false, true, true);
@@ -238,7 +238,7 @@ namespace GalraRo.Cliente.Repositorios
                 Guid gd = context.CreateSessionInstance(ClienteClasse, true, true, true);
                 // The customer code must be set on the session instance before ObterCliente, which
                 // reads it from there rather than from arguments.
-                context.CallInstanceMethod(gd, "DefinirValor", new[] { (object)codigoCliente }, (string)null, true, true, true, true);
+                context.CallInstanceMethod(gd, "DefinirValor", new[] { (object)codigoCliente }, (string)null, true, true, true, true).ObterValor();
                 // The remote call returns the customer as a JSON string, which is deserialized
                 // here. The following lines dereference the result without a null check.
                 var resultado = context.CallInstanceMethod<string>(gd, "ObterCliente", (object[])null, (string)null, true, true, true, true)
