@@ -24,7 +24,7 @@ namespace GalraRo.Venda.Regras.Orcamento
             {
             // Checked before any engine call, so a rejected contract leaves the engine's customer
             // untouched.
-            if (clienteContract.Enderecos != null && clienteContract.Enderecos.Count(e => e.Classificacoes.Any(c => c == TipoClassificacaoEndereco.Comercial)) > 1)
+            if (clienteContract.Enderecos != null && clienteContract.Enderecos.Count(e => e.Classificacoes != null && e.Classificacoes.Any(c => c == TipoClassificacaoEndereco.Comercial)) > 1)
                 throw new DomainLayerException("Somente é permitido 1(um) endereço do tipo Comercial.");
 
             fenix.Call(i => i.DefinirClienteNaoCadastrado(clienteContract.CpfCnpj, clienteContract.Nome, clienteContract.InscricaoEstadual, clienteContract.Contribuinte, clienteContract.InscricaoSuframa, clienteContract.Apelido, clienteContract.Contato), true);
