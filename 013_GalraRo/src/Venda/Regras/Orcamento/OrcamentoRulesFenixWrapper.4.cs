@@ -436,8 +436,8 @@ namespace GalraRo.Venda.Regras.Orcamento
                 context.SetProperty(itemDeOrcamentoPorIdentificador, "nQuantidade", quantidade)
                     ._(true, false);
                 
-                // The item counts as made to order when ObterEncomenda is above zero. The
-                // delivery-type method tests for exactly 1 instead.
+                // The item counts as made to order when ObterEncomenda is above zero, as in the
+                // delivery-type method.
                 itemOrcamento.VendaSobEncomenda = context.CallInstanceMethod<int>(itemDeOrcamentoPorIdentificador,
                         "ObterEncomenda")
                     ._(true, false) > 0;
@@ -506,7 +506,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                 
                 itemOrcamento.VendaSobEncomenda = context.CallInstanceMethod<int>(itemDeOrcamentoPorIdentificador,
                         "ObterEncomenda")
-                    ._(true, true) == 1;
+                    ._(true, true) > 0;
                 
                 AtualizarTotaisOrcamento(orcamento);
                 // The delivery type is read after totals are refreshed and returned, so the caller
