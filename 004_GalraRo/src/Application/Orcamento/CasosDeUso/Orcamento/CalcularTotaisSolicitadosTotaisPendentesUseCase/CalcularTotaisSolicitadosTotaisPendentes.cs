@@ -47,11 +47,10 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.CalcularTotaisSolic
                         if (item.QuantidadePendente > 0 && obterParametro.Obter("ACEITAR_PRODUTO_SEM_ESTOQUE", session).ResultadoSeguro(true, true).Valor == "S")
                         {
                             valorTotalPendente += item.PrecoPendenciaTotal;
-                            // Pending taxes truncate to three decimals and divide by the pending
-                            // quantity, not the total quantity, so they differ from the requested
-                            // figures above.
-                            valorTotalPendente += Math.Truncate(Math.Truncate(item.ValorIPI * 1000) / item.QuantidadePendente / 1000 * item.QuantidadeSolicitada * 1000) / 1000;
-                            valorTotalPendente += Math.Truncate(Math.Truncate(item.ValorSubstituicao * 1000) / item.QuantidadePendente / 1000 * item.QuantidadeSolicitada * 1000) / 1000;
+                            // Pending taxes truncate to three decimals and spread the tax over the
+                            // pending quantity rather than the requested one.
+                            valorTotalPendente += Math.Truncate(Math.Truncate(item.ValorIPI * 1000) / item.Quantidade / 1000 * item.QuantidadePendente * 1000) / 1000;
+                            valorTotalPendente += Math.Truncate(Math.Truncate(item.ValorSubstituicao * 1000) / item.Quantidade / 1000 * item.QuantidadePendente * 1000) / 1000;
                             aceitarSemEstoque = true;
                         }
                     }
