@@ -1,7 +1,5 @@
 using System;
 using System.Web.Optimization;
-using System.Text;
-using System.IO;
 using ICSharpCode.SharpZipLib.GZip;
 
 namespace GalraRo.Web {
@@ -13,15 +11,6 @@ namespace GalraRo.Web {
         }
 
         public void Process(BundleContext context, BundleResponse response) {
-            var enc = new UTF8Encoding();
-            byte[] data = enc.GetBytes(response.Content);
-
-            var ms = new MemoryStream();
-            var gzipStream = new GZipOutputStream(ms);
-            gzipStream.Write(data, 0, data.Length);
-            gzipStream.Finish();
-
-            byte[] compressedData = ms.ToArray();
             context.HttpContext.Response.Filter = new GZipOutputStream(context.HttpContext.Response.Filter);
 
             context.HttpContext.Response.Headers["Content-Encoding"] = "gzip";
