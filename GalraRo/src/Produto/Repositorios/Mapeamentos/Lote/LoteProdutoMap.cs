@@ -48,7 +48,8 @@ namespace GalraRo.Produto.Repositorios.Mapeamentos.Lote
             // than null. Example: movements of 5 and 3, one not flagged, give 5.
             Map(m => m.QuantidadeSaidaLote)
                 .Formula("(select isnull(SUM(Isnull(sl.Quant,0)),0) from SaidaLote sl where sl.LoteInterno = LoteInterno and sl.Filial = FILIAL and sl.CODPRO = CODPRO AND SL.Atualizado = 1)");
-            // Counts only reservations with SITUACAO = 0. Available stock would be Quantidade
+            // Counts the reservations only while the lot itself has SITUACAO 0 (ReservaLote has no such
+            // column, so the bare name is the lot's). Available stock would be Quantidade
             // minus this and the outgoing total, e.g. 100 - 8 - 12 = 80.
             Map(m => m.QuantidadeReservaLote)
                 .Formula("(select  isnull(SUM(Isnull(rl.Quant,0)),0) from ReservaLote rl where SITUACAO = 0 AND rl.LoteInterno = LoteInterno and rl.Filial = FILIAL and rl.CODPRO = CODPRO)");
