@@ -82,9 +82,9 @@ namespace GalraRo.Compra.Servicos
             if (conferenciaEntrada.QuantidadeConferida < 0)
                 throw new ServiceLayerException(String.Concat("Quantidade conferida [", conferenciaEntrada.QuantidadeConferida.ToString(), "] não informada ou inválida"));
 
-            var gt = stopWatch.Elapsed.TotalSeconds;
+            var inicioObterDadosConferenciaEntrada = stopWatch.Elapsed.TotalSeconds;
             var itemNotaFiscal = DomainBaseRepository<ItemNotaFiscalEntrada, IItemNotaFiscalEntradaRepository>.Repository.ObterDadosConferenciaEntrada(conferenciaEntrada.IdItemNota);
-            LogHelper.Performance<ConferenciaEntradaService>(string.Format("MANUT-559 ==>FIM ObterDadosConferenciaEntrada - {0} - Acumulado={1}", stopWatch.Elapsed.TotalSeconds - gt, stopWatch.Elapsed.TotalSeconds), true);
+            LogHelper.Performance<ConferenciaEntradaService>(string.Format("MANUT-559 ==>FIM ObterDadosConferenciaEntrada - {0} - Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioObterDadosConferenciaEntrada, stopWatch.Elapsed.TotalSeconds), true);
 
             if (itemNotaFiscal == null)
                 throw new ServiceLayerException(String.Concat("Item de Nota Fiscal de Entrada [ Id: ", conferenciaEntrada.IdItemNota.ToString(), "] não foi encontrado"));
@@ -96,9 +96,9 @@ namespace GalraRo.Compra.Servicos
                 throw new ServiceLayerException(String.Concat("Nota Fiscal de Entrada não está aguardando conferência - Situação da Nota=[", itemNotaFiscal.SituacaoNota, "]"));
 
             bool usarReferencia;
-            var ht = stopWatch.Elapsed.TotalSeconds;
+            var inicioValidarProdutoDaConferencia = stopWatch.Elapsed.TotalSeconds;
             var codigoProduto = ValidarProdutoDaConferencia(conferenciaEntrada.CodigoProduto, conferenciaEntrada.ReferenciaProduto, out usarReferencia);
-            LogHelper.Performance<ConferenciaEntradaService>(string.Format("MANUT-559 ==>FIM ObterProdutoDaConferencia - {0} - Acumulado={1}", stopWatch.Elapsed.TotalSeconds - ht, stopWatch.Elapsed.TotalSeconds), true);
+            LogHelper.Performance<ConferenciaEntradaService>(string.Format("MANUT-559 ==>FIM ObterProdutoDaConferencia - {0} - Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioValidarProdutoDaConferencia, stopWatch.Elapsed.TotalSeconds), true);
 
             // When the reference is used, the value returned is the reference itself, so it is not
             // compared with the item's product code.
@@ -129,7 +129,7 @@ namespace GalraRo.Compra.Servicos
             decimal quantidadeTotalLote = 0;
             if (!string.IsNullOrEmpty(conferenciaEntrada.LoteInterno))
             {
-                var gtgt = stopWatch.Elapsed.TotalSeconds;
+                var inicioConferenciaLote = stopWatch.Elapsed.TotalSeconds;
                 var lote = itemNotaFiscal.Lotes
                     .Where(x => x.LoteInterno == conferenciaEntrada.LoteInterno)
                     .FirstOrDefault();
@@ -148,10 +148,10 @@ namespace GalraRo.Compra.Servicos
                 // The lot's full quantity is passed so that RegistrarConferencia can detect a lot
                 // that has been completely conferred.
                 quantidadeTotalLote = lote.Quantidade;
-                LogHelper.Performance<ConferenciaEntradaService>(string.Format("MANUT-559 ==>FIM Conferencia Lote- {0} - Acumulado={1}", stopWatch.Elapsed.TotalSeconds - gtgt, stopWatch.Elapsed.TotalSeconds), true);
+                LogHelper.Performance<ConferenciaEntradaService>(string.Format("MANUT-559 ==>FIM Conferencia Lote- {0} - Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioConferenciaLote, stopWatch.Elapsed.TotalSeconds), true);
             }
 
-            var it = stopWatch.Elapsed.TotalSeconds;
+            var inicioRegistrarConferencia = stopWatch.Elapsed.TotalSeconds;
             var idConferePedidoLista = RegistrarConferencia(itemNotaFiscal, conferenciaEntrada.QuantidadeConferida, conferenciaEntrada.LoteInterno, quantidadeTotalLote);
 
             if (listaNotaPossuiLoteComigual != null)
@@ -173,7 +173,7 @@ namespace GalraRo.Compra.Servicos
                     RegistrarConferencia(itemNotaFiscal2, quantidadeConferida, conferenciaEntrada.LoteInterno, (decimal)quantidadeTotalLote2);
                 }
             }
-            LogHelper.Performance<ConferenciaEntradaService>(string.Format("MANUT-559 ==>FIM RegistrarConferencia - {0} - Acumulado={1}", stopWatch.Elapsed.TotalSeconds - it, stopWatch.Elapsed.TotalSeconds), true);
+            LogHelper.Performance<ConferenciaEntradaService>(string.Format("MANUT-559 ==>FIM RegistrarConferencia - {0} - Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioRegistrarConferencia, stopWatch.Elapsed.TotalSeconds), true);
 
             LogHelper.Performance<ConferenciaEntradaService>(string.Format("MANUT-559 ==>FIM TratarNotaTotalmenteConferida - QuantidadeConferencia={0} - QuantidadeItensConferencia={1}"
                 , itemNotaFiscal.QuantidadeConferencia, itemNotaFiscal.QuantidadeItensConferencia), true);
@@ -183,9 +183,9 @@ namespace GalraRo.Compra.Servicos
             // are not read again after RegistrarConferencia has run.
             if (itemNotaFiscal.QuantidadeConferencia == itemNotaFiscal.QuantidadeItensConferencia)
             {
-                var jj = stopWatch.Elapsed.TotalSeconds;
+                var inicioTratarNotaTotalmenteConferida = stopWatch.Elapsed.TotalSeconds;
                 TratarNotaTotalmenteConferida(itemNotaFiscal.NumeroOrdemNota);
-                LogHelper.Performance<ConferenciaEntradaService>(string.Format("MANUT-559 ==>FIM TratarNotaTotalmenteConferida - {0} - Acumulado={1}", stopWatch.Elapsed.TotalSeconds - jj, stopWatch.Elapsed.TotalSeconds), true);
+                LogHelper.Performance<ConferenciaEntradaService>(string.Format("MANUT-559 ==>FIM TratarNotaTotalmenteConferida - {0} - Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioTratarNotaTotalmenteConferida, stopWatch.Elapsed.TotalSeconds), true);
                 stopWatch.Stop();
                 LogHelper.Performance<ConferenciaEntradaService>(string.Format("MANUT-559 ==>FIM ConferenciaEntrada -  NumOrd - {0} - id - {1} - {2}", itemNotaFiscal.NumeroOrdemNota, conferenciaEntrada.IdItemNota, stopWatch.Elapsed.TotalSeconds), true);
             }
@@ -477,12 +477,12 @@ namespace GalraRo.Compra.Servicos
                 {
                     LogHelper.Performance<ConferenciaEntradaService>("MANUT-559 ==> TratarNotaTotalmenteConferida - log=" + JsonConvert.SerializeObject(ultimoLogOperacaoEntradaSaida), true);
 
-                    var t = stopWatch.Elapsed.TotalSeconds;
-                    LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==>INICIO TratarNotaTotalmenteConferida - VerificarNotaTotalmenteConferida - {0}", stopWatch.Elapsed.TotalSeconds - t), true);
+                    var inicioVerificarNotaTotalmenteConferida = stopWatch.Elapsed.TotalSeconds;
+                    LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==>INICIO TratarNotaTotalmenteConferida - VerificarNotaTotalmenteConferida - {0}", stopWatch.Elapsed.TotalSeconds - inicioVerificarNotaTotalmenteConferida), true);
 
-                    var u = stopWatch.Elapsed.TotalSeconds;
+                    var inicioConfirmarAposConferencia = stopWatch.Elapsed.TotalSeconds;
                     ConfirmarAposConferencia(numeroOrdemNota);
-                    LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==>INICIO TratarNotaTotalmenteConferida - VerificarNotaTotalmenteConferida - {0}", stopWatch.Elapsed.TotalSeconds - u), true);
+                    LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==>INICIO TratarNotaTotalmenteConferida - VerificarNotaTotalmenteConferida - {0}", stopWatch.Elapsed.TotalSeconds - inicioConfirmarAposConferencia), true);
 
                     finalizouConferencia = true;
                 }
@@ -536,7 +536,7 @@ namespace GalraRo.Compra.Servicos
 
             if (pedidoConferencia == null)
             {
-                var gyhg = stopWatch.Elapsed.TotalSeconds;
+                var inicioGravarNovoConferePedido = stopWatch.Elapsed.TotalSeconds;
                 pedidoConferenciaNovo = true;
                 pedidoConferencia = new ConferePedido();
                 pedidoConferencia.EmUso = 1;
@@ -548,30 +548,30 @@ namespace GalraRo.Compra.Servicos
                 // to the note and to the child rows below.
                 pedidoConferencia.SaveOrUpdate();
                 pedidoConferencia.Flush();
-                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo RegistrarConferencia - Gravou novo conferePedido - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - gyhg, stopWatch.Elapsed.TotalSeconds), true);
+                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo RegistrarConferencia - Gravou novo conferePedido - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioGravarNovoConferePedido, stopWatch.Elapsed.TotalSeconds), true);
             }
             pedidoConferencia.EmUso = 1;
 
-            var gghg = stopWatch.Elapsed.TotalSeconds;
+            var inicioAtualizarNumeroListaConferencia = stopWatch.Elapsed.TotalSeconds;
 
             // The note is pointed at this list on every call, so later calls find it through
             // NumeroListaConferencia.
             DomainBaseRepository<NotaFiscalEntrada, INotaFiscalEntradaRepository>.Repository.AtualizarNumeroListaConferencia(itemNF.NumeroOrdemNota, pedidoConferencia.NumeroLista);
-            LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo RegistrarConferencia -fim AtualizarNumeroListaConferencia - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - gghg, stopWatch.Elapsed.TotalSeconds), true);
-            var j = stopWatch.Elapsed.TotalSeconds;
+            LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo RegistrarConferencia -fim AtualizarNumeroListaConferencia - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioAtualizarNumeroListaConferencia, stopWatch.Elapsed.TotalSeconds), true);
+            var inicioObterConferePedidoLista = stopWatch.Elapsed.TotalSeconds;
             if (!pedidoConferenciaNovo)
             {
                 pedidoConferencia.EmUso = 1;
                 // Only an existing list can already have rows for this note, product and purchase
                 // order. A new list skips the lookup.
                 listaConferecia = DomainBaseRepository<ConferePedidoLista, IConferePedidoListaRepository>.Repository.Obter(pedidoConferencia.NumeroLista, itemNF.NumeroOrdemNota, itemNF.CodProduto, itemNF.NumeroPedidoCompra);
-                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo RegistrarConferencia - buscou lista  - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - j, stopWatch.Elapsed.TotalSeconds), true);
+                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo RegistrarConferencia - buscou lista  - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioObterConferePedidoLista, stopWatch.Elapsed.TotalSeconds), true);
             }
 
             if (listaConferecia == null)
             {   //CRIA A LISTA DE CONFERENCIA 
                 LogHelper.Performance<ConferenciaEntradaService>("MANUT-559 ==> Metodo RegistrarConferencia - Não encontrou a lista, criando outra", true);
-                var a = stopWatch.Elapsed.TotalSeconds;
+                var inicioGravarNovoConferePedidoLista = stopWatch.Elapsed.TotalSeconds;
                 listaConferenciaNovo = true;
                 listaConferecia = new ConferePedidoLista();
                 listaConferecia.NumeroLista = pedidoConferencia.NumeroLista;
@@ -583,14 +583,14 @@ namespace GalraRo.Compra.Servicos
                 listaConferecia.Lotes = null;
                 listaConferecia.SaveOrUpdate();
                 listaConferecia.Flush();
-                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo RegistrarConferencia - buscou lista  - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - a, stopWatch.Elapsed.TotalSeconds), true);
+                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo RegistrarConferencia - buscou lista  - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioGravarNovoConferePedidoLista, stopWatch.Elapsed.TotalSeconds), true);
             }
 
             if (!listaConferenciaNovo)
             {   //Verifica se o item atual já foi conferido
-                var v = stopWatch.Elapsed.TotalSeconds;
+                var inicioObterConferePedidoItem = stopWatch.Elapsed.TotalSeconds;
                 itemDoPedidoConferecia = DomainBaseRepository<ConferePedidoItem, IConferePedidoItemRepository>.Repository.Obter(pedidoConferencia.NumeroLista, itemNF.Codigo, itemNF.NumeroOrdemNota, itemNF.CodProduto, itemNF.NumeroPedidoCompra);
-                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo RegistrarConferencia -fim Obter Item - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - v, stopWatch.Elapsed.TotalSeconds), true);
+                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo RegistrarConferencia -fim Obter Item - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioObterConferePedidoItem, stopWatch.Elapsed.TotalSeconds), true);
 
                 // An item without a lot is rejected once its recorded quantity equals the note
                 // quantity. Items with a lot may be conferred again for each lot.
@@ -599,7 +599,7 @@ namespace GalraRo.Compra.Servicos
                     throw new ServiceLayerException("Item da nota de entrada pedido [id:" + itemNF.Id + "] já foi totalmente conferido");
             }
 
-            var frf = stopWatch.Elapsed.TotalSeconds;
+            var inicioGravarConferePedidoItem = stopWatch.Elapsed.TotalSeconds;
             //Se o item atual não foi encontrado, então cria um novo
             if (itemDoPedidoConferecia == null)
             { //não possui itens desse produto conferidos
@@ -621,11 +621,11 @@ namespace GalraRo.Compra.Servicos
             LogHelper.Performance<ConferenciaEntradaService>("MANUT-559 ==> metodo RegistrarConferencia -  gravar [ConferePedidoItem]", true);
             itemDoPedidoConferecia.SaveOrUpdate();
             itemDoPedidoConferecia.Flush();
-            LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo RegistrarConferencia -fim gravarItem - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - frf, stopWatch.Elapsed.TotalSeconds), true);
+            LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo RegistrarConferencia -fim gravarItem - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioGravarConferePedidoItem, stopWatch.Elapsed.TotalSeconds), true);
 
             if (!string.IsNullOrEmpty(codigoLote))
             {   //Tratar lote
-                var asd = stopWatch.Elapsed.TotalSeconds;
+                var inicioTratarLote = stopWatch.Elapsed.TotalSeconds;
                 var itemDoLoteCorrente = DomainBaseRepository<ConferePedidoItemLote, IConferePedidoItemLoteRepository>.Repository.Obter(pedidoConferencia.NumeroLista, itemNF.NumeroOrdemNota, itemNF.CodProduto, itemNF.NumeroPedidoCompra, codigoLote);
 
                 // A lot whose recorded quantity equals quantidadeTotalLote is rejected. When the
@@ -642,7 +642,7 @@ namespace GalraRo.Compra.Servicos
                 else
                     DomainBaseRepository<ConferePedidoItemLote, IConferePedidoItemLoteRepository>.Repository.AtualizarQuantidade(pedidoConferencia.NumeroLista, itemNF.NumeroOrdemNota, itemNF.CodProduto, codigoLote, quantidadeConferida);
 
-                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo RegistrarConferencia -fim tratrLote - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - asd, stopWatch.Elapsed.TotalSeconds), true);
+                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo RegistrarConferencia -fim tratrLote - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioTratarLote, stopWatch.Elapsed.TotalSeconds), true);
             }
 
             LogHelper.Performance<ConferenciaEntradaService>("MANUT-559 ==> metodo RegistrarConferencia -  Antes gravação final do [conferePedido]", true);
@@ -702,7 +702,7 @@ namespace GalraRo.Compra.Servicos
                 || (notaFiscalEntrada.TipoOperacao.GrupoTransferencia()
                     && Parametro.Obter("UTILIZA_COLETOR_CONFERENCIA_ENTRADA", notaFiscalEntrada.Filial.Oid) == "S"))
             {
-                var c = stopWatch.Elapsed.TotalSeconds;
+                var inicioAtualizarEstoqueItens = stopWatch.Elapsed.TotalSeconds;
                 bool enviouParaDeposito = true;
                 int oidTipoOperacao = notaFiscalEntrada?.TipoOperacao?.Oid ?? 0;
                 // The integration tests run only for an operation oid above 7. Otherwise
@@ -724,7 +724,7 @@ namespace GalraRo.Compra.Servicos
                 EstoqueProdutoFilial estoqueProdutoFilial = new EstoqueProdutoFilial();
                 foreach (ItemNotaFiscalEntrada itemNotaFiscal in notaFiscalEntrada.Itens)
                 {
-                    var dte = Stopwatch.StartNew();
+                    var stopWatchItem = Stopwatch.StartNew();
                     // The flag is set both on the entity and through the repository, so the row is
                     // updated even if the entity is never saved.
                     if (!itemNotaFiscal.AtualizaEstoque)
@@ -750,36 +750,36 @@ namespace GalraRo.Compra.Servicos
                         var quantidade = ObterQuantidadeReservadaPedidoTransferenciaWms(numeroOrdemNota, itemNotaFiscal.Produto.Codigo, itemNotaFiscal.Filial.Codigo);
                         estoqueProdutoFilial.AtualizarEstoque(null, itemNotaFiscal.Filial.Codigo, itemNotaFiscal.Filial.Oid, itemNotaFiscal.Produto.Codigo, quantidadePrimeiraUnidade, quantidade);
                     }
-                    LogHelper.Performance<ConferenciaEntradaService>(String.Format("   MANUT-559 ==> Metodo ConfirmarAposConferencia - AtualizandoEstoque item={0} - {1}", itemNotaFiscal.Codigo, dte.Elapsed.TotalSeconds - c), true);
+                    LogHelper.Performance<ConferenciaEntradaService>(String.Format("   MANUT-559 ==> Metodo ConfirmarAposConferencia - AtualizandoEstoque item={0} - {1}", itemNotaFiscal.Codigo, stopWatchItem.Elapsed.TotalSeconds - inicioAtualizarEstoqueItens), true);
                 }
-                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo ConfirmarAposConferencia - fim ObterContaPagarAssociadoNotaFiscalEntrada Quant Itens={0} - {1} -  Acumulado={2}", notaFiscalEntrada.Itens.Count, stopWatch.Elapsed.TotalSeconds - c, stopWatch.Elapsed.TotalSeconds), true);
+                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo ConfirmarAposConferencia - fim ObterContaPagarAssociadoNotaFiscalEntrada Quant Itens={0} - {1} -  Acumulado={2}", notaFiscalEntrada.Itens.Count, stopWatch.Elapsed.TotalSeconds - inicioAtualizarEstoqueItens, stopWatch.Elapsed.TotalSeconds), true);
 
                 // Confirmation is written only once. Transfer notes are confirmed only when the
                 // in-transit parameter is "S".
                 if (!notaFiscalEntrada.Confirmada && (!notaFiscalEntrada.TipoOperacao.GrupoTransferencia() || utilizaProdutosEmTransito))
                 {
-                    var w = stopWatch.Elapsed.TotalSeconds;
+                    var inicioGravarComoConfirmada = stopWatch.Elapsed.TotalSeconds;
                     DomainBaseRepository<NotaFiscalEntrada, INotaFiscalEntradaRepository>.Repository.GravarComoConfirmada(numeroOrdemNota);
                     notaFiscalEntrada.Confirmada = true;                    
-                    LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==>  Metodo ConfirmarAposConferencia - fim  GravarComoConfirmada- {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - w, stopWatch.Elapsed.TotalSeconds), true);
+                    LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==>  Metodo ConfirmarAposConferencia - fim  GravarComoConfirmada- {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioGravarComoConfirmada, stopWatch.Elapsed.TotalSeconds), true);
                 }
 
                 // The deposit shipment note is requested for every note that enters this block.
                 NotaFiscalSaidaService service = new NotaFiscalSaidaService();
-                var y = stopWatch.Elapsed.TotalSeconds;
+                var inicioGerarNFEnvioMercadoriaDeposito = stopWatch.Elapsed.TotalSeconds;
                 service.GerarNFEnvioMercadoriaDeposito(numeroOrdemNota, true);
-                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==>  Metodo ConfirmarAposConferencia - fim GerarNFEnvioMercadoriaDeposito- {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - y, stopWatch.Elapsed.TotalSeconds), true);
+                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==>  Metodo ConfirmarAposConferencia - fim GerarNFEnvioMercadoriaDeposito- {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioGerarNFEnvioMercadoriaDeposito, stopWatch.Elapsed.TotalSeconds), true);
 
             }
 
 
             ///FICHA:470207 DE PRODUÇÃO.
-            var jsj = stopWatch.Elapsed.TotalSeconds;
+            var inicioObterContaPagarAssociadoNotaFiscalEntrada = stopWatch.Elapsed.TotalSeconds;
             // Payables are released whether or not the stock block above ran.
             var contasAPagar = DomainBaseRepository<ContaPagar, IContaPagarRepository>.Repository.ObterContaPagarAssociadoNotaFiscalEntrada(numeroOrdemNota);
-            LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo ConfirmarAposConferencia - fim ObterContaPagarAssociadoNotaFiscalEntrada - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - jsj, stopWatch.Elapsed.TotalSeconds), true);
+            LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo ConfirmarAposConferencia - fim ObterContaPagarAssociadoNotaFiscalEntrada - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioObterContaPagarAssociadoNotaFiscalEntrada, stopWatch.Elapsed.TotalSeconds), true);
 
-            var sdf = stopWatch.Elapsed.TotalSeconds;
+            var inicioGravarContasAPagar = stopWatch.Elapsed.TotalSeconds;
             foreach (var contaPagar in contasAPagar)
             {
                 // Math.Abs turns a negative forecast status into its positive counterpart, for
@@ -798,7 +798,7 @@ namespace GalraRo.Compra.Servicos
                     fatoFinanceiro.Flush();
                 }
             }
-            LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo ConfirmarAposConferencia - fim GravandoCP quant={0} - {1} -  Acumulado={2}", contasAPagar.Count, stopWatch.Elapsed.TotalSeconds - sdf, stopWatch.Elapsed.TotalSeconds), true);
+            LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo ConfirmarAposConferencia - fim GravandoCP quant={0} - {1} -  Acumulado={2}", contasAPagar.Count, stopWatch.Elapsed.TotalSeconds - inicioGravarContasAPagar, stopWatch.Elapsed.TotalSeconds), true);
 
             // This log is what TratarNotaTotalmenteConferida checks, so it must be written only
             // after stock and payables have been handled. Otherwise a failed confirmation could
@@ -822,17 +822,17 @@ namespace GalraRo.Compra.Servicos
             {
                 // Stand-alone notes do not settle purchase orders or update purchase accumulators.
                 // BaixarPedidoDeCompra checks the same flag again on its own.
-                var op = stopWatch.Elapsed.TotalSeconds;
+                var inicioBaixarPedidoDeCompra = stopWatch.Elapsed.TotalSeconds;
                 BaixarPedidoDeCompra(notaFiscalEntrada);
-                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo ConfirmarAposConferencia - fim BaixarPedidoDeCompra - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - op, stopWatch.Elapsed.TotalSeconds), true);
+                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo ConfirmarAposConferencia - fim BaixarPedidoDeCompra - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioBaixarPedidoDeCompra, stopWatch.Elapsed.TotalSeconds), true);
 
-                var ff = stopWatch.Elapsed.TotalSeconds;
+                var inicioAtualizarAcumuladoreEstoqueParaCompras = stopWatch.Elapsed.TotalSeconds;
                 AtualizarAcumuladoreEstoqueParaCompras(notaFiscalEntrada);
-                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo ConfirmarAposConferencia -fim AtualizarAcumuladoreEstoqueParaCompras - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - ff, stopWatch.Elapsed.TotalSeconds), true);
+                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo ConfirmarAposConferencia -fim AtualizarAcumuladoreEstoqueParaCompras - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioAtualizarAcumuladoreEstoqueParaCompras, stopWatch.Elapsed.TotalSeconds), true);
 
-                var fg = stopWatch.Elapsed.TotalSeconds;
+                var inicioEfetuarReservaAutomaticaParaPedidoVendaRelacionadoCompra = stopWatch.Elapsed.TotalSeconds;
                 EfetuarReservaAutomaticaParaPedidoVendaRelacionadoCompra(notaFiscalEntrada);
-                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo ConfirmarAposConferencia -fim EfetuarReservaAutomaticaParaPedidoVendaRelacionadoCompra - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - fg, stopWatch.Elapsed.TotalSeconds), true);
+                LogHelper.Performance<ConferenciaEntradaService>(String.Format("MANUT-559 ==> Metodo ConfirmarAposConferencia -fim EfetuarReservaAutomaticaParaPedidoVendaRelacionadoCompra - {0} -  Acumulado={1}", stopWatch.Elapsed.TotalSeconds - inicioEfetuarReservaAutomaticaParaPedidoVendaRelacionadoCompra, stopWatch.Elapsed.TotalSeconds), true);
             }
 
             stopWatch.Stop();
