@@ -236,8 +236,8 @@ namespace TSqlDriver
             {
                 var token = tokens[i];
                 var next = Next(tokens, i);
-                if (token.Kind == Kind.Group && IsNolock(token))
-                    i = RemoveNolock(tokens, i) - 1;
+                if (token.Kind == Kind.Group && IsLockHint(token))
+                    i = RemoveLockHint(tokens, i) - 1;
                 else if (token.Kind == Kind.Number && At(tokens, i + 1)?.Kind == Kind.Word)
                     // A number written against the next word ("A.RPLATAFORMA = 38729AND"): T-SQL reads them apart,
                     // PostgreSQL 15 refuses the number's "trailing junk".
@@ -333,13 +333,13 @@ namespace TSqlDriver
         // WITH (UPDLOCK, HOLDLOCK) and ROWLOCK, which PostgreSQL's aggregates cannot take (FOR UPDATE).
         private static readonly string[] LockHints = { "NOLOCK", "UPDLOCK", "HOLDLOCK", "ROWLOCK" };
 
-        private static bool IsNolock(Token group)
+        private static bool IsLockHint(Token group)
         {
             var items = group.Items.Where(t => t.Significant).ToList();
             return items.Count % 2 == 1 && items.Select((t, n) => n % 2 == 0 ? LockHints.Any(t.Is) : t.IsSymbol(",")).All(ok => ok);
         }
 
-        private static int RemoveNolock(List<Token> tokens, int i)
+        private static int RemoveLockHint(List<Token> tokens, int i)
         {
             tokens.RemoveAt(i);
             var with = Previous(tokens, i);
