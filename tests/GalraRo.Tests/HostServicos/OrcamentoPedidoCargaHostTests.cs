@@ -202,14 +202,15 @@ namespace GalraRo.Tests.HostServicos
             Assert.DoesNotContain($"{numero} VT-19702", Abertos());
         }
 
-        [Fact]
-        public void AtualizarCargaPutsTheItemsOnALoadThatAwaitsCheckingUntilConferirItemCargaChecksThem()
+        // A saved quotation whose items are invoiced at F16 and put by AtualizarCarga on a load of the carrier given
+        // (destination D197), which awaits checking.
+        private (List<int> itens, int carga) CargaAguardandoConferencia(string transportadora, int idItemFaturado, int cargaRoteirizador)
         {
             var numero = OrcamentoNoHost.Salvo(_banco);
             _banco.Parametro(19704, "PERMITE_VENDA_RETIRADA_LOCAL_TRANSFERENCIA", "N");
             _banco.Parametro(19705, "ATACADO_VAREJO_INTEGRADO", "N");
             _banco.Executar("update pediclicad set sitven = '1', sitconf = 1, sitmanut = '' where numped = @p0", numero);
-            _banco.Inserir("tabtranfat", "codtran, nome", "T197", "Transportes 197");
+            _banco.Inserir("tabtranfat", "codtran, nome", transportadora, "Transportes 197");
             var itens = _banco.Executar("select string_agg(item::text, ',' order by item) from itemclicad where numped = @p0", numero).ToString().Split(',').Select(int.Parse).ToList();
             foreach (var produto in new[] { OrcamentoNoHost.Parafuso, OrcamentoNoHost.Porca })
                 if (Convert.ToInt32(_banco.Executar("select count(*) from itemfilest where codpro = @p0 and filial = 'F16'", produto)) == 0)
@@ -218,16 +219,16 @@ namespace GalraRo.Tests.HostServicos
             {
                 _banco.Inserir("itemclicomplemento", "ritem, sitconf, simplesremessa", item, "1", 0);
                 _banco.Inserir("itemfaturado", "id, pedido, item, codpro, filial, quant, numerolista, roteirizador, sitmanut, faturado, cancelado",
-                    19740 + itens.IndexOf(item), numero, item, _banco.Executar("select codpro from itemclicad where item = @p0", item), "F16",
+                    idItemFaturado + itens.IndexOf(item), numero, item, _banco.Executar("select codpro from itemclicad where item = @p0", item), "F16",
                     _banco.Executar("select quant from itemclicad where item = @p0", item), 0, 1, "", DBNull.Value, DBNull.Value);
             }
 
-            var carga = int.Parse(OrcamentoNoHost.Chamar<IOrcamentoService>(numero + ";" + string.Join(",", itens), (v, s) => s.AtualizarCarga(new AtualizarCargaContract
+            var carga = int.Parse(OrcamentoNoHost.Chamar<IOrcamentoService>($"{numero};{string.Join(",", itens)};{transportadora};{cargaRoteirizador}", (v, s) => s.AtualizarCarga(new AtualizarCargaContract
             {
-                CodigoTransportadora = "T197",
+                CodigoTransportadora = v.Split(';')[2],
                 Placa = "ABC1970",
                 NomeMotorista = "Mario 197",
-                CargaRoteirizador = 19711,
+                CargaRoteirizador = int.Parse(v.Split(';')[3]),
                 Orcamentos = new List<OrcamentoCargaContract>
                 {
                     new OrcamentoCargaContract
@@ -237,10 +238,17 @@ namespace GalraRo.Tests.HostServicos
                     }
                 }
             }).ToString()));
+            return (itens, carga);
+        }
 
-            string Aguardando() => HostFixture.Chamar<IOrcamentoService>(s => string.Join(";",
-                s.ObterCargasAguardandoConferencia(1, 50, null, null, null, null, null).Entities
-                    .Select(c => c.NumeroCarga + ": " + string.Join(",", c.Itens.Select(i => $"{i.CodigoProduto}:{i.Quantidade} {i.DestinoRoteirizador}")))));
+        private static string Aguardando() => HostFixture.Chamar<IOrcamentoService>(s => string.Join(";",
+            s.ObterCargasAguardandoConferencia(1, 50, null, null, null, null, null).Entities
+                .Select(c => c.NumeroCarga + ": " + string.Join(",", c.Itens.Select(i => $"{i.CodigoProduto}:{i.Quantidade} {i.DestinoRoteirizador}")))));
+
+        [Fact]
+        public void AtualizarCargaPutsTheItemsOnALoadThatAwaitsCheckingUntilConferirItemCargaChecksThem()
+        {
+            var (itens, carga) = CargaAguardandoConferencia("T197", 19740, 19711);
 
             Assert.Contains($"{carga}: P16A:4 D197,P16B:2 D197", Aguardando());
             Assert.Equal("True,True", OrcamentoNoHost.Chamar<IOrcamentoService>(itens[0] + ":4," + itens[1] + ":2", (v, s) => string.Join(",", v.Split(',').Select(i => s.ConferirItemCarga(
@@ -251,42 +259,7 @@ namespace GalraRo.Tests.HostServicos
         [Fact]
         public void ConferirItemCargaKeepsTheLoadAwaitingUntilItsLastItemAndThenSendsIt()
         {
-            var numero = OrcamentoNoHost.Salvo(_banco);
-            _banco.Parametro(19704, "PERMITE_VENDA_RETIRADA_LOCAL_TRANSFERENCIA", "N");
-            _banco.Parametro(19705, "ATACADO_VAREJO_INTEGRADO", "N");
-            _banco.Executar("update pediclicad set sitven = '1', sitconf = 1, sitmanut = '' where numped = @p0", numero);
-            _banco.Inserir("tabtranfat", "codtran, nome", "T198", "Transportes 198");
-            var itens = _banco.Executar("select string_agg(item::text, ',' order by item) from itemclicad where numped = @p0", numero).ToString().Split(',').Select(int.Parse).ToList();
-            foreach (var produto in new[] { OrcamentoNoHost.Parafuso, OrcamentoNoHost.Porca })
-                if (Convert.ToInt32(_banco.Executar("select count(*) from itemfilest where codpro = @p0 and filial = 'F16'", produto)) == 0)
-                    _banco.Inserir("itemfilest", "id, codpro, filial, quant", 19745 + Array.IndexOf(new[] { OrcamentoNoHost.Parafuso, OrcamentoNoHost.Porca }, produto), produto, "F16", 10d);
-            foreach (var item in itens)
-            {
-                _banco.Inserir("itemclicomplemento", "ritem, sitconf, simplesremessa", item, "1", 0);
-                _banco.Inserir("itemfaturado", "id, pedido, item, codpro, filial, quant, numerolista, roteirizador, sitmanut, faturado, cancelado",
-                    19750 + itens.IndexOf(item), numero, item, _banco.Executar("select codpro from itemclicad where item = @p0", item), "F16",
-                    _banco.Executar("select quant from itemclicad where item = @p0", item), 0, 1, "", DBNull.Value, DBNull.Value);
-            }
-
-            var carga = int.Parse(OrcamentoNoHost.Chamar<IOrcamentoService>(numero + ";" + string.Join(",", itens), (v, s) => s.AtualizarCarga(new AtualizarCargaContract
-            {
-                CodigoTransportadora = "T198",
-                Placa = "ABC1970",
-                NomeMotorista = "Mario 197",
-                CargaRoteirizador = 19712,
-                Orcamentos = new List<OrcamentoCargaContract>
-                {
-                    new OrcamentoCargaContract
-                    {
-                        Orcamento = int.Parse(v.Split(';')[0]), DestinoRoteirizador = "D197",
-                        Itens = v.Split(';')[1].Split(',').Select(i => new ItemOrcamentoCargaContract { IdItem = int.Parse(i) }).ToList()
-                    }
-                }
-            }).ToString()));
-
-            string Aguardando() => HostFixture.Chamar<IOrcamentoService>(s => string.Join(";",
-                s.ObterCargasAguardandoConferencia(1, 50, null, null, null, null, null).Entities
-                    .Select(c => c.NumeroCarga + ": " + string.Join(",", c.Itens.Select(i => $"{i.CodigoProduto}:{i.Quantidade} {i.DestinoRoteirizador}")))));
+            var (itens, carga) = CargaAguardandoConferencia("T198", 19750, 19712);
 
             Assert.Contains($"{carga}: P16A:4 D197,P16B:2 D197", Aguardando());
             string Conferir(int item, double quantidade) => OrcamentoNoHost.Chamar<IOrcamentoService>(item + ":" + quantidade, (v, s) => s.ConferirItemCarga(new ConferirItemContract
