@@ -15,7 +15,8 @@ namespace GalraRo.Vendedor.Regras
         public Entidades.Vendedor.Vendedor Autenticar(VendedorContract vendedor, UserCredential usuarioLogado)
         {
             var logMU = new LogMU("VendedorRules.Autenticar");
-            if (_vendedor == null || _vendedor.SenhaVendedor != vendedor.SenhaVendedor)
+            // The cached seller serves only a login with no function to validate; a function is checked afresh.
+            if (_vendedor == null || _vendedor.SenhaVendedor != vendedor.SenhaVendedor || !string.IsNullOrEmpty(vendedor.SiglaFuncionalidadeAValidar) || !_vendedor.PossuiPermissaoFuncionalidade)
             {
                 using (var fenixContext = new InvokeContext(FenixSession.GetCurrent(true), VendedorClasse))
                 {
@@ -29,7 +30,7 @@ namespace GalraRo.Vendedor.Regras
 
                         if (!string.IsNullOrEmpty(vendedor.SiglaFuncionalidadeAValidar) && vend.OidUsuarioAssociado != null)
                         {
-                            vend.PossuiPermissaoFuncionalidade = true;
+                            vend.PossuiPermissaoFuncionalidade = Entidades.Seguranca.Usuario.Obter(vend.OidUsuarioAssociado.Value).VerificarPermissaoFuncionalidade(vendedor.SiglaFuncionalidadeAValidar) == true;
                         }
 
                         _vendedor = vend;

@@ -30,7 +30,8 @@ namespace GalraRo.Vendedor.Regras
                 var vend = invokeContext.CallInstanceMethod<string>(VendedorClasse, "ObterVendedor")._().Pipe(DeserializeJson._<Entidades.Vendedor.Vendedor>);
 
                 vend.SenhaVendedor = vendedor.SenhaVendedor;
-                vend.PossuiPermissaoFuncionalidade = true;
+                vend.PossuiPermissaoFuncionalidade = string.IsNullOrEmpty(vendedor.SiglaFuncionalidadeAValidar) || vend.OidUsuarioAssociado == null
+                    || Entidades.Seguranca.Usuario.Obter(vend.OidUsuarioAssociado.Value).VerificarPermissaoFuncionalidade(vendedor.SiglaFuncionalidadeAValidar) == true;
                 return vend;
             }
         }
