@@ -103,6 +103,18 @@ namespace GalraRo.Venda.Regras.Orcamento
                     .ManageUserMessages();
                 ivk.CallInstanceMethod(orcamento.DynamicInstanceClass, "LimparPropriedades", null, "oCliente.oEndereco")
                     .ManageUserMessages();
+
+                foreach (var endereco in clienteContract.Enderecos)
+                    AdicionarOuAtualizarEndereco(ivk, endereco, orcamento);
+
+                ivk.CallInstanceMethod(orcamento.DynamicInstanceClass, "DefinirEnderecoEntrega", new object[] { codigoEnderecoEntrega }, "oEndereco")
+                    .ManageUserMessages();
+                ivk.CallInstanceMethod(orcamento.DynamicInstanceClass, "DefinirEnderecoCobranca", new object[] { codigoEnderecoCobranca }, "oEndereco")
+                    .ManageUserMessages();
+                ivk.CallInstanceMethod(orcamento.DynamicInstanceClass, "DefinirEnderecoFaturamento", new object[] { codigoEnderecoFaturamento }, "oEndereco")
+                    .ManageUserMessages();
+
+                orcamento.Atualizar();
             }
         }
 
