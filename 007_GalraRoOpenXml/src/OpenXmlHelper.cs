@@ -34,23 +34,19 @@ namespace GalraRo.OpenXml
             var content = element.CloneNode(true);
 
             // Corrige os documentparts
-            var documentParts = element.Descendants<SdtPlaceholder>();
+            var documentParts = content.Descendants<SdtPlaceholder>();
             // DocPartReference is read on every placeholder in the loop below once any one has it,
             // so a placeholder without a reference would throw here.
             if (documentParts != null && documentParts.Any(p => p.DocPartReference != null))
             {
-                // These placeholders and bookmarks come from the source element, not the clone, so
-                // the source loses its doc part references and bookmarks while the returned copy
-                // keeps them.
+                // Only the clone loses its doc part references and bookmarks; the source keeps them.
                 foreach (var documentPart in documentParts)
                     documentPart.DocPartReference.Val = null;   // Escolhe um aleatório
             }
 
             // Remove os Bookmarks
-            element.RemoveElements<BookmarkStart>();
-            // The Descendants sequence is lazy and each Remove detaches the current node, so
-            // iteration over a removed sibling can stop early and leave some bookmarks behind.
-            element.RemoveElements<BookmarkEnd>();
+            content.RemoveElements<BookmarkStart>();
+            content.RemoveElements<BookmarkEnd>();
 
             // Retorna o elemento
             return content;
@@ -248,7 +244,7 @@ namespace GalraRo.OpenXml
         public static void RemoveElements<T>(this OpenXmlElement element) where T : OpenXmlElement
         {
             // Resgata os elementos a serem removidos
-            var elements = element.Descendants<T>();
+            var elements = element.Descendants<T>().ToList();
 
             // Valida os elementos encontrados
             if (elements != null && elements.Any())

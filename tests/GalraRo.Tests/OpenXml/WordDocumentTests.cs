@@ -110,6 +110,17 @@ namespace GalraRo.Tests.OpenXml
         }
 
         [Fact]
+        public void RepeatBlock_CopiesCarryNoBookmarksNorDocParts()
+        {
+            var marks = "<w:bookmarkStart w:id=\"1\" w:name=\"a\"/><w:bookmarkEnd w:id=\"1\"/><w:bookmarkStart w:id=\"2\" w:name=\"b\"/><w:bookmarkEnd w:id=\"2\"/>";
+            var body = Body(Block("repeat#Data.Itens", P(marks, Label("- "), Field("Nome"))));
+
+            Assert.Empty(body.Descendants<BookmarkStart>());
+            Assert.Empty(body.Descendants<BookmarkEnd>());
+            Assert.Equal(3, body.Descendants<DocPartReference>().Count(d => d.Val == null));
+        }
+
+        [Fact]
         public void GroupBlock_RepeatsPerGroupKey_WithItsItems()
         {
             var body = Body(Block("group(Categoria)#Data.Itens", P(Field("Categoria"), Label(": "), Field("sum(Valor:N2)#Items"))));
