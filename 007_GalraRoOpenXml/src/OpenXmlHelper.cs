@@ -278,7 +278,7 @@ namespace GalraRo.OpenXml
         public static void RemoveRemainingRuns(this OpenXmlElement content)
         {
             // Resgata os runs
-            var runs = content?.Descendants<Run>();
+            var runs = content?.Descendants<Run>().ToList();
 
             // Se não tem runs
             if (runs == null || !runs.Any()) return;

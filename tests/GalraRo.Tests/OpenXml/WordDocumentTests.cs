@@ -93,6 +93,15 @@ namespace GalraRo.Tests.OpenXml
         }
 
         [Fact]
+        public void TextField_PlaceholderInSeveralRuns_KeepsOnlyTheValue()
+        {
+            var field = "<w:sdt><w:sdtPr><w:alias w:val=\"Data.Cliente\"/><w:placeholder><w:docPart w:val=\"P\"/></w:placeholder><w:showingPlcHdr/></w:sdtPr>" +
+                        "<w:sdtContent>" + Label("Nome ") + Label("do ") + Label("cliente") + "</w:sdtContent></w:sdt>";
+
+            Assert.Equal("Maria", Lines(Body(P(field)))[0]);
+        }
+
+        [Fact]
         public void RepeatBlock_ListsEachItem_AndTheDocumentGoesOnAfterIt()
         {
             var body = Body(Block("repeat#Data.Itens", P(Label("- "), Field("Nome"))) + P(Field("Data.Cliente")));
