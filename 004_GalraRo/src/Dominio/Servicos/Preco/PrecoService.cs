@@ -200,14 +200,13 @@ namespace GalraRo.Dominio.Servicos.Preco
                         if (precoAtualizado)
                         {
                             // The product's newest survey is taken as the one with the highest
-                            // Oid. Max throws if the product has no survey, and that exception is
-                            // not a DomainLayerException, so it is not turned into an error
-                            // response.
-                            int oidPesquisa = DomainBaseRepository<Pesquisa, IPesquisaRepository>.Repository.SelectQuery<Pesquisa>(p => p.CodigoExterno == Item.CodPro).List().Max(x => x.Oid);
+                            // Oid. A product with no survey gets Oid 0, which finds no survey, so
+                            // its history is written without a cost.
+                            int oidPesquisa = DomainBaseRepository<Pesquisa, IPesquisaRepository>.Repository.SelectQuery<Pesquisa>(p => p.CodigoExterno == Item.CodPro).List().Select(x => x.Oid).DefaultIfEmpty().Max();
 
                             var pesquisa = DomainBaseRepository<Pesquisa, IPesquisaRepository>.Repository.SelectQuery<Pesquisa>(p => p.Oid == oidPesquisa).List().FirstOrDefault();
 
-                            InserirHistoricoProduto(Item.CodPro, pesquisa.ValorCusto);
+                            InserirHistoricoProduto(Item.CodPro, pesquisa?.ValorCusto);
 
                             quantidadeRegistros++;
 
