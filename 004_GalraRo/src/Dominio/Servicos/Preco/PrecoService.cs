@@ -368,8 +368,8 @@ namespace GalraRo.Dominio.Servicos.Preco
             ProdutoAreaVenda produtoAreaVenda = DomainBaseRepository<ProdutoAreaVenda, IProdutoAreaVendaRepository>.Repository.SelectQuery<ProdutoAreaVenda>(p => p.Produto.Codigo == itemPrecoFuturo.CodPro && p.AreaVenda.Codigo == itemPrecoFuturo.AreaVenda).List().FirstOrDefault();
 
             // This check repeats the caller's area test on the stored row. FirstOrDefault returns
-            // null when the product has no row for this area, so the member access throws here.
-            if (produtoAreaVenda.AreaVenda.Codigo > AreaNacional)
+            // null when the product has no row for this area, and then the price is not applied.
+            if (produtoAreaVenda?.AreaVenda.Codigo > AreaNacional)
             {
                 double valorAnterior = produtoAreaVenda.PrecoVenda;
 
