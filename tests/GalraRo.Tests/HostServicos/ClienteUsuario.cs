@@ -7,11 +7,12 @@ using GalraRo.Tests.Spring;
 namespace GalraRo.Tests.HostServicos
 {
     // A client as HostFixture.Chamar's, whose credential carries, as a signed-in user's does, the user's oid
-    // (OidUsuario): the host loads the logged user by it (UsuarioRepository.ObterUsuarioLogado).
+    // (OidUsuario): the host loads the logged user by it (UsuarioRepository.ObterUsuarioLogado); and, when given, the
+    // user's branch (OidFilial), as the sign-in adds it.
     public static class ClienteUsuario
     {
-        public static string Chamar<T>(int oidUsuario, Func<T, string> chamada) =>
-            SpringDomain.Run(new Cliente<T> { OidUsuario = oidUsuario, Chamada = chamada }.Executar,
+        public static string Chamar<T>(int oidUsuario, Func<T, string> chamada, int oidFilial = 0) =>
+            SpringDomain.Run(new Cliente<T> { OidUsuario = oidUsuario, OidFilial = oidFilial, Chamada = chamada }.Executar,
                 Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "host-test.config"));
 
         /// <summary>
@@ -29,6 +30,7 @@ namespace GalraRo.Tests.HostServicos
         private class Cliente<T>
         {
             public int OidUsuario;
+            public int OidFilial;
             public Func<T, string> Chamada;
 
             public string Executar()
@@ -37,6 +39,7 @@ namespace GalraRo.Tests.HostServicos
                 {
                     var credencial = new UserCredential { Id = 1, Login = "teste", Name = "teste", SessionId = 1 };
                     credencial.AddData("OidUsuario", OidUsuario);
+                    if (OidFilial != 0) credencial.AddData("OidFilial", OidFilial);
                     using (var contexto = new ServiceContext<T>(credencial))
                         return Chamada(contexto.Service);
                 }

@@ -389,7 +389,7 @@ namespace GalraRo.Dominio.Servicos.Preco
         {
             var processado = false;
 
-            GalraRo.Entidades.Produto.Produto produto = DomainBase<GalraRo.Entidades.Produto.Produto, GalraRo.Repositorios.Produto.IProdutoRepository, IProdutoRules>.Repository.Obter(itemPrecoFuturo.CodPro, true);
+            GalraRo.Entidades.Produto.Produto produto = DomainBase<GalraRo.Entidades.Produto.Produto, GalraRo.Repositorios.Produto.IProdutoRepository, IProdutoRules>.Repository.Obter(itemPrecoFuturo.CodPro, false);
 
             // The price is saved only when the product lookup returns a non-empty code. A null
             // product or a null code throws here.
