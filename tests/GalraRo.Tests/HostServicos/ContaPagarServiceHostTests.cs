@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using GalraRo.Domain.Orcamento.Contracts.Integracao;
 using GalraRo.Financeiro.Servicos;
 using Xunit;
 
@@ -47,6 +49,21 @@ namespace GalraRo.Tests.HostServicos
                 s.ListarInvoicesAntecipa(5302, new DateTime(2026, 1, 1), new DateTime(2026, 1, 31)).Count.ToString()));
             Assert.Equal("DomainLayerException: Não existe Fornecedor com ID 5303.", HostFixture.Chamar<IContaPagarService>(s =>
                 s.ListarInvoicesAntecipa(5301, new DateTime(2026, 1, 1), new DateTime(2026, 1, 31), "", 5303).Count.ToString()));
+        }
+
+        // The reversal of an advance payment is an operation of the contract: an entry whose payable id is no number comes
+        // back unreversed, with the message that says so.
+        [Fact]
+        public void EstornarAntecipacaoPagamentoIntegracaoAntecipaAnswersAnEntryWhosePayableIdIsNoNumber()
+        {
+            Assert.Equal("False O ID do Documento Pagar [X53] não é um número válido.", HostFixture.Chamar<IContaPagarService>(s =>
+                string.Join(";", s.EstornarAntecipacaoPagamentoIntegracaoAntecipa(new RevertAntecipationPaymentOrderCapaContract
+                {
+                    Pagamentos = new List<RevertAntecipationPaymentOrderListaContract>
+                    {
+                        new RevertAntecipationPaymentOrderListaContract { OidContaPagar = "X53", OidEmpresa = "5310", OidFornecedor = "5312" }
+                    }
+                }).Pagamentos.Select(p => p.Sucesso + " " + string.Join(",", p.Mensagem.Select(m => m.Descricao))))));
         }
     }
 }

@@ -43,12 +43,11 @@ namespace GalraRo.Financeiro.Servicos
         /// <summary>
         /// Reverses an advance payment order made through the same integration as
         /// GerarAntecipacaoOrdemPagamento. It takes the reversal request contract and returns that
-        /// integration's reply contract. Unlike the other members of this interface, it carries
-        /// neither OperationContract nor FaultContract. WCF therefore does not publish it as an
-        /// operation of ContaPagarService, and a failure here has no declared GenericFaultException
-        /// fault. Keep the request and reply contract types in step with the advance payment pair
-        /// used by GerarAntecipacaoOrdemPagamento.
+        /// integration's reply contract. Keep the request and reply contract types in step with the
+        /// advance payment pair used by GerarAntecipacaoOrdemPagamento.
         /// </summary>
+        [OperationContract]
+        [FaultContract(typeof(GalraRo.Core.Services.Exceptions.GenericFaultException))]
         RetornoRevertAntecipationPaymentOrderCapaContract EstornarAntecipacaoPagamentoIntegracaoAntecipa(RevertAntecipationPaymentOrderCapaContract estornoAntecipacao);
     }
 }
