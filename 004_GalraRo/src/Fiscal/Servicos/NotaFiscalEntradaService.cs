@@ -250,8 +250,8 @@ namespace GalraRo.Fiscal.Servicos
                 foreach (var produto in produtosGroup)
                 {
                     // Items are sorted by Codigo, so the lowest-coded item keeps the merged
-                    // values. Example: quantities 2 and 3 become one item of 5, with the prices
-                    // added as well.
+                    // values. Example: 2 at 10 and 3 at 15 become one item of 5 at 13, the
+                    // quantity-weighted average of the unit prices.
                     var itensProduto = notaAgrupada.Itens.Where(x => x.Produto.Codigo == produto.Key.Codigo
                                                                      && x.UnidadeMedida == produto.Key.UnidadeMedida)
                                                          .OrderBy(x => x.Codigo)
@@ -262,7 +262,7 @@ namespace GalraRo.Fiscal.Servicos
                         if (item.Id != itensProduto[0].Id)
                         {
                             itensProduto[0].Quantidade += item.Quantidade;
-                            itensProduto[0].Preco += item.Preco;
+                            itensProduto[0].Preco += (item.Preco - itensProduto[0].Preco) * (double)(item.Quantidade / itensProduto[0].Quantidade);
 
                             foreach (var lote in item.Lotes)
                             {
