@@ -41,9 +41,9 @@ namespace GalraRo.Integracao.Fenix
             if (Core.FenixConfig.UsarFenixWrapper)
             {
                 // In wrapper mode the COM objects live in the out-of-process wrapper keyed by
-                // session and suffix, so fenixWrapperId must not be null here or this line throws
-                // NullReferenceException.
-                using (var invokeContext = new InvokeContext2(idSessao, fenixWrapperIdSuffix:fenixWrapperId.Suffix, createIfNotExists:true))
+                // session and suffix; without a fenixWrapperId the wrapper of the session alone
+                // (no suffix) is used.
+                using (var invokeContext = new InvokeContext2(idSessao, fenixWrapperIdSuffix:fenixWrapperId?.Suffix, createIfNotExists:true))
                 {
                     // Each Resultado() call blocks for the result, so the configuration exists and
                     // has its return type set before SistemaFenix is created and connected.

@@ -50,6 +50,23 @@ namespace GalraRo.Tests.Fenix
             Assert.False(FenixWrapperManager._NamedPipeIsAlive(id, 500));
         }
 
+        // A context made with its session id alone (no wrapper id) sets up the Fenix objects in the wrapper of that session.
+        [Fact]
+        public void ContextWithOnlyItsSessionIdSetsUpTheWrapperOfTheSession()
+        {
+            var id = new FenixWrapperId(9103);
+            try
+            {
+                new FenixContext(id.SessaoAplicativo);
+                using (var contexto = new InvokeContext2(id.SessaoAplicativo))
+                    Assert.Equal(typeof(fenix.SistemaFenix).Assembly.GetName().Version.ToString(), contexto.CallInstanceMethod<string>("SistemaFenix", "ObterVersaoDLL").Resultado());
+            }
+            finally
+            {
+                FenixWrapperManager.StopFenixWrapperProcess(id);
+            }
+        }
+
         [Fact]
         public void CallThroughFenixContextAspectGetsItsSessionContextClearedAfterwards()
         {
