@@ -8,8 +8,8 @@ namespace GalraRo.Produto.Repositorios.Estoque
 	public class InventarioRepository : RepositoryBase<Inventario>, IInventarioRepository
 	{
 		/// <summary>
-		/// Matches on product, branch, batch and reading only. descricaoLocalFisico is not part of
-		/// the filter, so two locations with the same reading would make SingleOrDefault throw.
+		/// Matches on product, branch, batch, physical location and reading, the whole key of the
+		/// record.
 		/// </summary>
 		public Inventario Obter(string codigoProduto, string codigoFilial, string loteInterno, string descricaoLocalFisico, decimal leitura)
 		{
@@ -19,6 +19,7 @@ namespace GalraRo.Produto.Repositorios.Estoque
 				.Where(() => inventarioAlias.Produto.Codigo == codigoProduto)
 				.And(() => inventarioAlias.CodigoFilial == codigoFilial)
 				.And(() => inventarioAlias.LoteInterno == loteInterno)
+				.And(() => inventarioAlias.DescricaoLocalFisico == descricaoLocalFisico)
 				.And(() => inventarioAlias.Leitura == leitura)
 				.SingleOrDefault();
 
