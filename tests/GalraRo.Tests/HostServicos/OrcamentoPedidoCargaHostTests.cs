@@ -292,6 +292,27 @@ namespace GalraRo.Tests.HostServicos
                 1, 50, null, null, null, new DateTime(2036, 3, 6), new DateTime(2036, 3, 6)).Entities.Select(c => c.NumeroCarga))));
         }
 
+        // ObterCargasAguardandoConferencia of an integration (loads of the branches with a WMS code, additional data of type
+        // 38588, joined to those ControleIntegracao records): a load of two items is listed once.
+        [Fact]
+        public void ObterCargasAguardandoConferenciaOfAnIntegrationListsALoadOfTwoItemsOnce()
+        {
+            _banco.Parametro(19704, "PERMITE_VENDA_RETIRADA_LOCAL_TRANSFERENCIA", "N");
+            _banco.Inserir("filialcad", "oid, filial, nome", 36120, "F3612", "Filial 3612");
+            _banco.Inserir("dadoadicional", "oid, rtipo", 36121, 38588);
+            _banco.Inserir("aditivo", "oid, ritem, rdefinicao, svalor", 36122, 36120, 36121, "W3612");
+            _banco.Inserir("pediclicad", "numped, sitven, sitconf, sitmanut", 36123, "1", 1, "");
+            foreach (var item in new[] { 36124, 36125 })
+            {
+                _banco.Inserir("itemclicad", "item, numped, quant, filial, filialretirada", item, 36123, 1d, "F3612", "");
+                _banco.Inserir("itemclicomplemento", "ritem, sitconf, simplesremessa", item, "1", 0);
+                _banco.Inserir("itemfaturado", "id, pedido, item, numerolista, sitmanut, faturado, cancelado", item, 36123, item, 36126, "", DBNull.Value, DBNull.Value);
+            }
+
+            Assert.Equal("36126", HostFixture.Chamar<IOrcamentoService>(s => string.Join(";", s.ObterCargasAguardandoConferencia(
+                1, 50, (int)TipoIntegracaoSistema.WMS, null, null, null, null).Entities.Select(c => c.NumeroCarga).Where(c => c == 36126))));
+        }
+
         // ObterCargasAguardandoRoteirizacao up to a final date ("IFAT.Reservado < :dataFinal + 1"): the routed load reserved
         // in the final day's afternoon is listed with its order, branch, invoicing and product; the one reserved at the next
         // day's midnight is not.

@@ -458,10 +458,10 @@ namespace GalraRo.Venda.Repositorios
             }
             // The second branch adds loads already recorded in ControleIntegracao with the status
             // shown. These are marked VeioDaControleIntegracao = 1, so their items are later read
-            // with the second SQL variant.
+            // with the second SQL variant. The first branch is grouped by load before the union.
             if (oidIntegracao.HasValue)
             {
-                sql += "\r\n\r\n                UNION ALL\r\n\r\n                SELECT Cg.Numerolista, 1 as VeioDaControleIntegracao\r\n                FROM ItemFaturado Cg (NOLOCK)\r\n\t                JOIN ItemCliCad I (NOLOCK)\t        ON I.NumPed\t\t= Cg.Pedido AND I.Item = Cg.Item ";
+                sql += "\r\n                GROUP BY Cg.NumeroLista \r\n\r\n                UNION ALL\r\n\r\n                SELECT Cg.Numerolista, 1 as VeioDaControleIntegracao\r\n                FROM ItemFaturado Cg (NOLOCK)\r\n\t                JOIN ItemCliCad I (NOLOCK)\t        ON I.NumPed\t\t= Cg.Pedido AND I.Item = Cg.Item ";
                 if (oidIntegracao.HasValue)
                 {
                     sql += "\r\n                    JOIN (select id, ChavePrimaria, ChavePrimariaRelacionada from ControleIntegracao x (NOLOCK) where x.OIDOPERACAO = 38652 AND x.OIDStatus = 38618 ) C on  C.ChavePrimaria = CAST(Cg.NumeroLista AS VARCHAR(30)) ";
@@ -474,8 +474,8 @@ namespace GalraRo.Venda.Repositorios
                 // In the second branch, loads with any item in maintenance are still left out.
                 sql = sql + "\n " + $"\r\n                    {this.ObterJoinFilialRetiradaIntegracao()}\r\n                WHERE NOT EXISTS (SELECT 1 FROM ItemFaturado IFat (NOLOCK) WHERE Cg.NumeroLista = IFat.NumeroLista AND ISNULL(IFat.SitManut,'') <> '')";
             }
-            // The single GROUP BY applies to the last SELECT of the union. RowsCount is the full
-            // count of loads, repeated on every returned row.
+            // This GROUP BY applies to the last SELECT (the first one of a union is grouped above).
+            // RowsCount is the full count of loads, repeated on every returned row.
             sql = sql + "\r\n                GROUP BY Cg.NumeroLista " + ") tmp )\r\n\r\n            SELECT(SELECT COUNT(1) FROM Paginacao) RowsCount,* FROM Paginacao\r\n            WHERE RowNumber BETWEEN ((:tamanhoPagina * :numeroPagina)-:tamanhoPagina+1) AND (:tamanhoPagina * :numeroPagina)\r\n            ORDER BY RowNumber";
             ISQLQuery sqlQuery = this.Session.CreateSQLQuery(sql);
             // Dates are bound as the date part only, so times of day passed in are ignored.
