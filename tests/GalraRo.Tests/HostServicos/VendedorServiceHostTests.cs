@@ -108,5 +108,29 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("V3103:Lia 31003,V3101:Rita 31001", HostFixture.Chamar<IVendedorService>(s =>
                 string.Join(",", s.ListarVendedoresRelacionados().Where(v => v.Codigo.StartsWith("V310")).Select(v => v.Codigo + ":" + v.Nome))));
         }
+
+        // The seller repository's wrapper form (FenixConfig.UsarFenixWrapper), here through the Fenix wrapper process of a
+        // session: Listar with a seller's code gives that seller.
+        [Fact]
+        public void ListarOfTheWrapperRepositoryGivesTheSellerOfTheCode()
+        {
+            Vendedor("V9141", "Ivo 9141", "91", null);
+            Vendedor("V9142", "Joel 9142", "91", null);
+            var configuracao = (GalraRo.Core.FenixConfig.FenixWrapperExePath, GalraRo.Core.FenixConfig.ConnectionString);
+            GalraRo.Core.FenixConfig.FenixWrapperExePath = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "FenixWrapper.exe");
+            GalraRo.Core.FenixConfig.ConnectionString = "Host=localhost;Database=galraro;Username=galraro;Password=galraro";
+            GalraRo.Core.Contexts.ThreadContext.AddUserCredential(new GalraRo.Core.Security.Credentials.UserCredential { SessionId = 9141 });
+            try
+            {
+                Assert.Equal("V9142", string.Join(",", new GalraRo.Vendedor.Repositorios.VendedorRepositoryFenixWrapper().Listar(
+                    new GalraRo.Comum.Contratos.FiltrosListarVendedoresContract { Codigo = "V9142", NumeroPagina = 1, TamanhoPagina = 10 }).Entities.Select(v => v.Codigo)));
+            }
+            finally
+            {
+                GalraRo.Integracao.Fenix.FenixWrapperManager.StopFenixWrapperProcess(new GalraRo.Integracao.Fenix.FenixWrapperId(9141));
+                GalraRo.Core.Contexts.ThreadContext.RemoveCurrent();
+                (GalraRo.Core.FenixConfig.FenixWrapperExePath, GalraRo.Core.FenixConfig.ConnectionString) = configuracao;
+            }
+        }
     }
 }

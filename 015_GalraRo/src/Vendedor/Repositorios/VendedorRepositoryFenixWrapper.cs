@@ -86,7 +86,7 @@ namespace GalraRo.Vendedor.Repositorios
                 ic.CallInstanceMethod(key, "LimparFiltro", null).ObterValor();
                 // Field identifiers are read from the integration object and passed back to
                 // AdicionarFiltro; they are not hard-coded here.
-                var campoCodigo = ic.CallInstanceMethod<string>(key, "Enum_CodigoFilial", null, "oEnum").ObterValor();
+                var campoCodigo = ic.CallInstanceMethod<string>(key, "Enum_CodigoVendedor", null, "oEnum").ObterValor();
                 var campoDescricao = ic.CallInstanceMethod<string>(key, "Enum_NomeVendedor", null, "oEnum").ObterValor();
 
                 // An empty code or name adds no filter, so with both empty the whole list is
