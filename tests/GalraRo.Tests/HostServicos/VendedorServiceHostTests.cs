@@ -110,20 +110,23 @@ namespace GalraRo.Tests.HostServicos
         }
 
         // The seller repository's wrapper form (FenixConfig.UsarFenixWrapper), here through the Fenix wrapper process of a
-        // session: Listar with a seller's code gives that seller.
+        // session: Listar with a seller's code gives that seller, ListarVendedoresRelacionados the sellers marked as related.
         [Fact]
-        public void ListarOfTheWrapperRepositoryGivesTheSellerOfTheCode()
+        public void TheWrapperRepositoryListsTheSellerOfTheCodeAndTheRelatedSellers()
         {
-            Vendedor("V9141", "Ivo 9141", "91", null);
-            Vendedor("V9142", "Joel 9142", "91", null);
+            Vendedor("V9141", "Ivo 9141", "914", null);
+            Vendedor("V9142", "Joel 9142", "914", null);
+            _banco.Executar("update vendedocad set relaciona = 'S' where codvend = 'V9141'");
             var configuracao = (GalraRo.Core.FenixConfig.FenixWrapperExePath, GalraRo.Core.FenixConfig.ConnectionString);
             GalraRo.Core.FenixConfig.FenixWrapperExePath = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "FenixWrapper.exe");
             GalraRo.Core.FenixConfig.ConnectionString = "Host=localhost;Database=galraro;Username=galraro;Password=galraro";
             GalraRo.Core.Contexts.ThreadContext.AddUserCredential(new GalraRo.Core.Security.Credentials.UserCredential { SessionId = 9141 });
             try
             {
-                Assert.Equal("V9142", string.Join(",", new GalraRo.Vendedor.Repositorios.VendedorRepositoryFenixWrapper().Listar(
+                var repositorio = new GalraRo.Vendedor.Repositorios.VendedorRepositoryFenixWrapper();
+                Assert.Equal("V9142", string.Join(",", repositorio.Listar(
                     new GalraRo.Comum.Contratos.FiltrosListarVendedoresContract { Codigo = "V9142", NumeroPagina = 1, TamanhoPagina = 10 }).Entities.Select(v => v.Codigo)));
+                Assert.Equal("V9141", string.Join(",", repositorio.ListarVendedoresRelacionados().Select(v => v.Codigo).Where(c => c.StartsWith("V914"))));
             }
             finally
             {

@@ -200,13 +200,13 @@ namespace GalraRo.Vendedor.Repositorios
         public IList<Entidades.Vendedor.Vendedor> ListarVendedoresRelacionados()
         {
             // The list is built once and served from the application cache afterwards, so new or
-            // changed salespeople do not show until the cache entry is dropped. No filter is
-            // applied despite the name.
+            // changed salespeople do not show until the cache entry is dropped. The related-seller
+            // class lists only the salespeople marked as related.
             return ApplicationCache.Cachear(() =>
             {
                 using (var ic = InvokeContext2.GetForCurrentUser())
                 {
-                    var key = ic.CreateSessionInstance(VendedorClasse).ObterValor();
+                    var key = ic.CreateSessionInstance(VendedorRelacionadoClasse).ObterValor();
                     return ic.CallInstanceMethodGetPageMessage<Entidades.Vendedor.Vendedor>(
                     key,
                     "BuscarLista").ObterValor()?.Entities?.ToList();
