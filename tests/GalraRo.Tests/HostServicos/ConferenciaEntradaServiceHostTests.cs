@@ -32,6 +32,24 @@ namespace GalraRo.Tests.HostServicos
                 "from conferepedidoitem i join conferepedido p on p.numerolista = i.numerolista join complementonfentra c on c.numord = i.numord where i.numord = @p0 and i.item = '001'", 5711));
         }
 
+        // An item with a lot (SAIDALOTE) that shares no tint with another item of its note is checked with its lot: the
+        // lot's count goes on the check list (CONFEREPEDIDOITEMLOTE); the note's other item is not checked yet.
+        [Fact]
+        public void ConferenciaEntradaRecordsTheLotOfAnItemThatSharesNoTint()
+        {
+            _banco.Inserir("ITNFENTCAD", ("NUMORD", 5721), ("ITEM", "001"), ("ID", 5721), ("CODPRO", "P5721"), ("QUANT", 10m), ("FILIAL", "57"), ("NUMPED", 0), ("FACONV", 1.0));
+            _banco.Inserir("ITNFENTCAD", ("NUMORD", 5721), ("ITEM", "002"), ("ID", 5722), ("CODPRO", "P5722"), ("QUANT", 5m), ("FILIAL", "57"), ("NUMPED", 0), ("FACONV", 1.0));
+            _banco.Inserir("COMPLEMENTONFENTRA", ("NUMORD", 5721));
+            _banco.Inserir("LOGOPERACAOENTRADASAIDA", ("NUMOPERACAO", 5721), ("DATAHORA", new DateTime(2026, 2, 3, 8, 0, 0)), ("NUMORD", 5721), ("SITNOTA", "1"), ("TIPONF", "E"));
+            _banco.Inserir("PRODUTOCAD", ("CODPRO", "P5721"), ("DESCR", "Tinta 5721"));
+            _banco.Inserir("SAIDALOTE", ("NUMORD", 5721), ("RITEM", "001"), ("LOTEINTERNO", "L5721"), ("CODPRO", "P5721"), ("FILIAL", "57"), ("QUANT", 10m));
+
+            var lista = ClienteUsuario.Chamar<IConferenciaEntradaService>(5799, s =>
+                s.ConferenciaEntrada(new ConferenciaEntradaContract { OidTipoIntegracao = 38604, IdItemNota = 5721, CodigoProduto = "P5721", LoteInterno = "L5721", QuantidadeConferida = 4 }).ToString());
+            Assert.Equal(lista + " L5721 4", _banco.Executar(
+                "select numerolista || ' ' || lote || ' ' || quantconferida::float from conferepedidoitemlote where numord = @p0", 5721));
+        }
+
         // A note whose latest entry log is "C" (OperacaoConfirmada) is not confirmed again.
         [Fact]
         public void LeavesAnAlreadyConfirmedNoteAsItIsAndRequiresALoggedUserToCheckAnItem()

@@ -120,10 +120,10 @@ namespace GalraRo.Compra.Servicos
             ///Envio de mercadoria para depósito: Ao realizar a conferência da NF de entrada de envio, para um código de barras referente a outra NF que possui o mesmo produto e lote, o sistema deveria conferir ambas as NF, no entanto, somente a NF correspondente ao código de barras bipado é conferida. Esse problema acontece pois somente a NF designada pelo código de barras é atualizada no arquivo INTEFILANF, ou seja, como a outra NF não possui nenhum registro no arquivo INTEFILANF, ela não consegue ser conferida.
             var listaNotaPossuiLoteComigual = DomainBaseRepository<ItemNotaFiscalEntrada, IItemNotaFiscalEntradaRepository>.Repository.ObterIdItemCoranteNotaEntrada(itemNotaFiscal.Id, itemNotaFiscal.NumeroOrdemNota);
 
-            // When the repository returns a list, the lot is cleared for this request. The lot
+            // When the repository finds other items, the lot is cleared for this request. The lot
             // checks below are then skipped, and every item, including the extra ones registered
             // in the loop further down, is recorded with no lot and a lot total of zero.
-            if (listaNotaPossuiLoteComigual != null)
+            if (listaNotaPossuiLoteComigual != null && listaNotaPossuiLoteComigual.Count > 0)
                 conferenciaEntrada.LoteInterno = "";
 
             decimal quantidadeTotalLote = 0;
