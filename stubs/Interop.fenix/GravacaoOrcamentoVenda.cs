@@ -15,8 +15,8 @@ namespace fenix
         /// percentage; the delivery's dates, shift, later delivery and express expedition, the notes, the customer's order,
         /// the purpose and the document type go in the columns the program's mappings (PedidoMap, OrcamentoImpressaoMap)
         /// read them from, each item's delivery type, forecast and load in ITEMCLICAD's (nothing of it delivered: QUANTENT 0), the installments in PREVCLICAD (each keyed by a new
-        /// OID, its kind as TipoParcela's code, none given being "0": cash; OIDCLIENTE the document type, as the program's
-        /// CriarPedidoVenda writes it). The carriers, the freight's kind and value (the loads' sum), the route, the deposit and
+        /// OID, its kind as TipoParcela's code, none given being "0": cash; OIDCLIENTE the document type).
+        /// The carriers, the freight's kind and value (the loads' sum), the route, the deposit and
         /// destination branch go in PEDICLICAD's, the kind and an other outflow's data in PEDICLICOMPLEMENTO's; each save adds
         /// a line to the quotation's history (HISTORICOPEDIDO) and marks the pre-sales it took (PREVENDA.NUMPED).
         /// </summary>

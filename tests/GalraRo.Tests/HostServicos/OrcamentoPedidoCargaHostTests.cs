@@ -54,7 +54,7 @@ namespace GalraRo.Tests.HostServicos
             _banco.Inserir("vendedocad", "codvend, nome, filial, areavend, rpessoa", Vendedor, "Vito 197", "F16", 1602, Cliente + 5);
             _banco.Inserir("produtocad", "codpro, descr, unid1, precoven, pesounit, dv", Arruela, "Arruela 197", "UN", 1.2d, 0.05d, "7");
             _banco.Inserir("item", "oid, nome", PlanoPagamento, "Plano 197");
-            _banco.Inserir("planodepagamento", "oid, rformadepagar, rtipodedocumento", PlanoPagamento, OrcamentoNoHost.FormaPagamento, 19751);
+            _banco.Inserir("planodepagamento", "oid, rformadepagar, rtipodedocumento, rfinanceira", PlanoPagamento, OrcamentoNoHost.FormaPagamento, 19751, 19756);
             _banco.Inserir("parcelaplano", "oid, rplanodepagamento, nome", PlanoPagamento + 2, PlanoPagamento, "1");
             _banco.Inserir("carenciaparcela", "oid, rparcelaplano, dias, fator1, fator2", 19753, PlanoPagamento + 2, 0, 1d, 1d);
             _banco.Parametro(19701, "RATEAR_VALOR_FRETE_PARCELAS_PEDIDO", "N", OrcamentoNoHost.Filial);
@@ -130,6 +130,8 @@ namespace GalraRo.Tests.HostServicos
                 "select p.sitven || ' ' || p.codclie || ' ' || p.razaocli || ' ' || p.cidadcli || ' ' || p.estcli || ' ' || p.codvend || ' ' || p.tpo || ' ' || p.valped || ' ' || p.referencia || ', ' || " +
                 "string_agg(i.codpro || ':' || i.quant || 'x' || i.preco || ' ' || i.tipoentr, ',') || '; ' || (select sum(valprev) from prevclicad where numped = p.numped) " +
                 "from pediclicad p join itemclicad i on i.numped = p.numped where p.numped = @p0 group by p.numped", numero));
+            // The installment is of the plan's document type, owed by the plan's financial company (RFINANCEIRA).
+            Assert.Equal("19751 19756", _banco.Executar("select string_agg(tipodoc || ' ' || oidcliente, ',') from prevclicad where numped = @p0", numero));
             Assert.Contains(numero + " Vito 197 9.6", HostFixture.Chamar<IOrcamentoService>(s => string.Join(";",
                 s.ListarPedidosEmAberto(new ListarPedidosEmAbertoContract { CodigoCliente = Cliente, NumeroPagina = 1, TamanhoPagina = 50 })
                     .Entities.Select(p => $"{p.Numero} {p.NomeVendedor} {p.Valor}"))));

@@ -366,7 +366,7 @@ namespace GalraRo.Venda.Servicos
                 ParcelaPedidoVenda parcelaPedido = new ParcelaPedidoVenda();
                 pedido.Parcelas.Add(parcelaPedido);
 
-                parcelaPedido.OidCliente = (int?)plano?.OidTipoDeDocumento ?? 7;
+                parcelaPedido.OidCliente = (int?)plano?.OidFinanceira ?? 7;
                 parcelaPedido.OidCarenciaParcela = (int?)pedido.OidCarenciaParcela;
                 parcelaPedido.OidTipoDeDocumento = (int?)plano?.OidTipoDeDocumento ?? 7;
                 // This throws if carencia or its factor is null, so the function only works when a
