@@ -9,6 +9,7 @@ using GalraRo.Application.Orcamento.CasosDeUso.ItemPedido.ObterEstoqueFiliaisAut
 using GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AdicionarItemUseCase;
 using GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AdicionarItensUseCase;
 using GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AdicionarTotaisOrcamentoUseCase;
+using GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AtualizarAlertasEntregaPendenteUseCase;
 using GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AtualizarListaEstoqueProdutoUseCase;
 using GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AtualizarListaItensUseCase;
 using GalraRo.Application.Orcamento.CasosDeUso.Orcamento.CalcularTotaisSolicitadosTotaisPendentesUseCase;
@@ -60,6 +61,10 @@ namespace GalraRo.Tests.UseCases
         public List<string> Lotes { get; } = new List<string>();
         public object ObterPorId(int identificador) => Item;
         public object AdicionarVarios(string produtos, string ambiente) { Lotes.Add(produtos + " @" + ambiente); return null; }
+        public string Lista { get; set; }
+        public string ObterListaItens(bool completo) => Lista;
+        public int nTamanhoDaPagina { get; set; }
+        public int nNumeroDaPagina { get; set; }
     }
 
     public class ItemMotorFalso : ObjetoFenixFalso
@@ -198,6 +203,27 @@ namespace GalraRo.Tests.UseCases
             Assert.All(recebidos, e => Assert.True(e.Orcamento == _orcamento && e.DefinirPrecos && !e.AtualizarTotais));
             Assert.Empty(_motor.oItens.Lotes);
             Assert.Single(totais);
+        }
+
+        [Fact]
+        public void AtualizarListaItens_PassaOOrcamentoEOSistemaAosAlertasDeEntregaPendente()
+        {
+            _motor.oItens.Lista = "[{\"Identificador\":1,\"Codigo\":\"P1\"}]";
+            var alertas = new List<AtualizarAlertasEntregaPendenteInput>();
+            // With nothing to flag, the alerts answer no quote.
+            var atualizarAlertas = Falso<IAtualizarAlertasEntregaPendente>(i =>
+            {
+                alertas.Add((AtualizarAlertasEntregaPendenteInput)i.Arguments[0]);
+                return Ok(new AtualizarAlertasEntregaPendenteOutput());
+            });
+            var entrada = new AtualizarListaItensInput { Orcamento = _orcamento, Sistema = SistemaMU.MicroWeb };
+
+            var resultado = new AtualizarListaItens().Executar(entrada, _sessao, atualizarAlertas, Parametros, null);
+
+            Assert.False(resultado.Falhou, resultado.Erro?.MensagemTecnica);
+            Assert.Equal(new[] { "P1" }, resultado.Valor.Itens.Select(i => i.Codigo));
+            Assert.Equal(new[] { (_orcamento, SistemaMU.MicroWeb) }, alertas.Select(a => (a.Orcamento, a.Sistema)));
+            Assert.Same(_orcamento, entrada.Orcamento);
         }
 
         [Fact]

@@ -114,7 +114,7 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AdicionarItemUseCas
 
                 // The item list is reloaded after the engine call so the count used for Index
                 // below includes the new or changed line.
-                orcamento._itensOrcamento = atualizarListaItens.Executar(new AtualizarListaItensInput { Orcamento = orcamento }, session, atualizarAlertasEntregaPendente, 
+                orcamento._itensOrcamento = atualizarListaItens.Executar(new AtualizarListaItensInput { Orcamento = orcamento, Sistema = input.Sistema }, session, atualizarAlertasEntregaPendente, 
                     obterParametro, listarPendentesEntregaPorClienteProdutos).ResultadoSeguro(isDeserializar: true, usarOperacaoAtual: true).Itens;
 
                 // Index is the 1-based position of the item as the last line: with 3 lines after

@@ -209,7 +209,8 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AdicionarItensUseCa
                     // added lines that this object does not have yet.
                     orcamento._itensOrcamento = atualizarListaItens.Executar(new AtualizarListaItensUseCase.AtualizarListaItensInput()
                     {
-                        Orcamento = orcamento
+                        Orcamento = orcamento,
+                        Sistema = input.Sistema
                     },
                             session,
                             atualizarAlertasEntregaPendente,

@@ -113,10 +113,10 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AtualizarListaItens
                     {
                         input.Orcamento.AtualizarIndicesItens();
 
-                        input.Orcamento = atualizarAlertasEntregaPendente.Executar(new AtualizarAlertasEntregaPendenteInput(),
+                        input.Orcamento = atualizarAlertasEntregaPendente.Executar(new AtualizarAlertasEntregaPendenteInput() { Orcamento = input.Orcamento, Sistema = input.Sistema },
                         obterParametro,
                         listarPendentesEntregaPorClienteProdutos,
-                        session).ResultadoSeguro().Orcamento;
+                        session).ResultadoSeguro().Orcamento ?? input.Orcamento;
                     }
                 }
                 return ResultadoOperacao<AtualizarListaItensOutput>.Sucesso(new AtualizarListaItensOutput()

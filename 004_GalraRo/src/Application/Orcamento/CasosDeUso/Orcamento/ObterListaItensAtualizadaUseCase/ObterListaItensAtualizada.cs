@@ -33,7 +33,7 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.ObterListaItensAtua
                 // this refreshed list and not on the original items.
                 var itens = atualizarListaItens
                     .Executar(
-                    new AtualizarListaItensInput { Orcamento = input.Orcamento }
+                    new AtualizarListaItensInput { Orcamento = input.Orcamento, Sistema = input.Sistema }
                     , session
                     , atualizarAlertasEntregaPendente
                     , obterParametro
