@@ -27,6 +27,7 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AdicionarItensWrapp
 
             try
             {
+                using (var session = new DB.GetSession()._())
                 // The session quote is changed in place through the use case; the result is turned
                 // into the item and totals contract for the caller.
                 return new AdicionarItensUseCase.AdicionarItens().Executar(
@@ -44,7 +45,7 @@ namespace GalraRo.Application.Orcamento.CasosDeUso.Orcamento.AdicionarItensWrapp
                     new AtualizarAlertasEntregaPendenteUseCase.AtualizarAlertasEntregaPendente(),
                     new Parametro.ObterParametroUseCase.ObterParametro(),
                     new ItemPedido.ListarPendentesEntregaPorClienteProdutosUseCase.ListarPendentesEntregaPorClienteProdutos(),
-                    new DB.GetSession()._(),
+                    session,
                     new AtualizarListaEstoqueProdutoUseCase.AtualizarListaEstoqueProduto(),
                     new ItemPedido.ObterEstoqueFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamentoUseCase.ObterEstoqueFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamento(),
                     new Pedido.ObterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamentoUseCase.ObterFiliaisAutorizadasExibirQuantidadeEstoqueGridOrcamento(),
