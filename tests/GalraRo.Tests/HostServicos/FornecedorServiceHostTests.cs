@@ -119,8 +119,8 @@ namespace GalraRo.Tests.HostServicos
         }
 
         // The suppliers for Antecipa (ADITIVO 39982 "S", as UTILIZA_INTEGRACAO_ANTECIPA is not "S", with a CNPJ and an open
-        // confirmed payable in no bordereau) with their addresses and phone/e-mail contacts, read in the service's
-        // transaction; supplier 39102, whose payable is not open, is left out.
+        // confirmed payable in no bordereau) with their name, corporate name, addresses and phone/e-mail contacts, read in
+        // the service's transaction; supplier 39102, whose payable is not open, is left out.
         [Fact]
         public void ObterFornecedoresParaIntegracaoAntecipaGivesTheSupplierWithAnOpenPayableWithItsAddressAndContacts()
         {
@@ -140,9 +140,9 @@ namespace GalraRo.Tests.HostServicos
             _banco.Inserir("comunicacao", "oid, ritem, rtipo, valor", 39108, 39101, 1071, "3910-1000");
             _banco.Inserir("comunicacao", "oid, ritem, rtipo, valor", 39109, 39101, 1073, "compras@f391");
 
-            Assert.Equal("39101 39101100000100 Fornecedor Ltda 39101: Rua 391 10 Cidade 391 PR Brasil 391; Telefone 3910-1000, EmailComunicacao compras@f391",
+            Assert.Equal("39101 39101100000100 Fornecedor 39101 / Fornecedor Ltda 39101: Rua 391 10 Cidade 391 PR Brasil 391; Telefone 3910-1000, EmailComunicacao compras@f391",
                 HostFixture.Chamar<IFornecedorService>(s => string.Join(",", s.ObterFornecedoresParaIntegracaoAntecipa(39110, "", null, null, 0, 1, 100).Where(f => f.Oid / 100 == 391)
-                    .Select(f => $"{f.Id} {f.Document} {f.Name}: {string.Join(",", f.Addresses.Select(a => $"{a.Street} {a.Number} {a.City} {a.State} {a.Country}"))}; " +
+                    .Select(f => $"{f.Id} {f.Document} {f.Name} / {f.CorporateName}: {string.Join(",", f.Addresses.Select(a => $"{a.Street} {a.Number} {a.City} {a.State} {a.Country}"))}; " +
                                  string.Join(", ", f.Contacts.Select(c => $"{c.Type} {c.Value}"))))));
         }
     }

@@ -11,9 +11,9 @@ namespace GalraRo.Domain.Orcamento.Contracts.Integracao
     {
         [Map("Codigo")]
         public string Id { get; set; }
-        [Map("RazaoSocial")]
-        public string Name { get; set; }
         [Map("Nome")]
+        public string Name { get; set; }
+        [Map("RazaoSocial")]
         public string CorporateName { get; set; }
         [JsonIgnore]
         [Map("CnpjCpf")]
