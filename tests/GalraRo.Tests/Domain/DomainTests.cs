@@ -86,5 +86,14 @@ namespace GalraRo.Tests.Domain
             Assert.Equal("Validade do aplicativo está vencida.", Assert.Throws<DomainLayerException>(() => vencido.ValidarLicencaUso("REST", "EST01")).Message);
             Assert.Equal("Instalação danificada, verifique o licenciamento.", Assert.Throws<DomainLayerException>(() => chaveErrada.ValidarLicencaUso("REST", "EST01")).Message);
         }
+
+        [Fact]
+        public void Endereco_CidadesSemCodigoSaoComparadasPeloNome()
+        {
+            Endereco Em(string cidade) => new Endereco { Logradouro = "Rua A", Numero = "1", Cep = "80000-000", Cidade = new Cidade { Nome = cidade } };
+
+            Assert.True(Em("Curitiba").ValidarEnderecosIguais(Em("CURITIBA")));
+            Assert.False(Em("Curitiba").ValidarEnderecosIguais(Em("Londrina")));
+        }
     }
 }

@@ -230,12 +230,12 @@ namespace GalraRo.Entidades.Comum
 				&& complemento.Equals(complementoSeg) && bairro.Equals(bairroSeg);
 
 
-			// When the names differ but both cities are set, they still count as equal when both
-			// codes are 7 or less, or when the codes are the same.
+			// When the names differ but both cities are set, they still count as equal only when
+			// the codes are set (above 7) and the same.
 			if (!cidadeEhIgual)
 			{
 				if (cidadeEnd != null && cidadeSegEnd != null)
-					cidadeEhIgual = !(cidadeEnd.Codigo > 7 || cidadeSegEnd.Codigo > 7) || cidadeEnd.Codigo == cidadeSegEnd.Codigo;
+					cidadeEhIgual = (cidadeEnd.Codigo > 7 || cidadeSegEnd.Codigo > 7) && cidadeEnd.Codigo == cidadeSegEnd.Codigo;
 			}
 
 			enderecosIguais = enderecoEhIgual && cidadeEhIgual;
