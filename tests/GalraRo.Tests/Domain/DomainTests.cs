@@ -6,6 +6,7 @@ using GalraRo.Core.Exceptions;
 using GalraRo.Core.Security;
 using GalraRo.Entidades.Cliente;
 using GalraRo.Entidades.Comum;
+using GalraRo.Entidades.Contabilidade;
 using GalraRo.Entidades.Seguranca;
 using GalraRo.Venda.Excecoes.Orcamento;
 using Newtonsoft.Json;
@@ -94,6 +95,14 @@ namespace GalraRo.Tests.Domain
 
             Assert.True(Em("Curitiba").ValidarEnderecosIguais(Em("CURITIBA")));
             Assert.False(Em("Curitiba").ValidarEnderecosIguais(Em("Londrina")));
+        }
+
+        [Fact]
+        public void Movimento_SemPlanoDeContasNaoEGravado()
+        {
+            var movimento = new Movimento { OidAtoFinanceiro = 1000 };
+
+            Assert.Equal("Não é permitido gravar Movimento Contábil sem Plano de Contas.", Assert.Throws<DomainLayerException>(() => movimento.SaveOrUpdate()).Message);
         }
     }
 }

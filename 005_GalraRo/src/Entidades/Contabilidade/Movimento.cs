@@ -77,13 +77,13 @@ namespace GalraRo.Entidades.Contabilidade
         /// </summary>
         public override void SaveOrUpdate()
         {
-            // These two checks run in order: an act below 7 sets the chart to 7, which triggers
-            // the exception further down.
+            // An unset act or chart (below 7) is set to 7; a chart of 7 triggers the exception
+            // further down.
             if (this.OidAtoFinanceiro < 7)
-                this.OidPlanoDeContas = 7;
+                this.OidAtoFinanceiro = 7;
 
             if (this.OidPlanoDeContas < 7)
-                this.OidAtoFinanceiro = 7;
+                this.OidPlanoDeContas = 7;
 
             // MinValue is stored as null.
             if (this.Data == DateTime.MinValue)
@@ -101,7 +101,7 @@ namespace GalraRo.Entidades.Contabilidade
             if (!this.Contabilizado.HasValue)
                 this.Contabilizado = 0F;
 
-            // Reached when the chart was missing or was set to 7 by the first check.
+            // Reached when the chart was missing (set to 7 above) or was 7.
             if (this.OidPlanoDeContas == 7)
                 throw new Core.Exceptions.DomainLayerException("Não é permitido gravar Movimento Contábil sem Plano de Contas.");
 
