@@ -621,8 +621,9 @@ namespace GalraRo.Entidades.Venda
             {
                 Codigo = Repository.ObterNumeroProximoItem();
 
-                // Produto is dereferenced here without a check. A new line given only
-                // CodigoProduto, with no Produto, throws at this point.
+                // A new line given only CodigoProduto gets its Produto loaded for the defaults below.
+                if (Produto == null)
+                    Produto = Entidades.Produto.Produto.Repository.Obter(CodigoProduto, true);
                 if (string.IsNullOrEmpty(Dv))
                     Dv = Produto.DigitoVerificador;
                 if (FatorConversaoUnidade <= 0)
