@@ -406,8 +406,10 @@ namespace GalraRo.Venda.Repositorios
             Session.Flush();
             
             // MAX plus one gives the next item number for the whole table. An empty table returns
-            // NULL, and its conversion to int is left to UniqueResult.
-            var sqlProximoItem = this.Session.CreateSQLQuery("SELECT MAX(item) ITEM FROM ITEMCLICAD");
+            // NULL, and its conversion to int is left to UniqueResult. As in ClonarEGravar, the
+            // maximum is read with update and range locks held until the transaction ends, so
+            // another caller waits for this number's item instead of reading the same maximum.
+            var sqlProximoItem = this.Session.CreateSQLQuery("SELECT MAX(item) ITEM FROM ITEMCLICAD WITH (UPDLOCK, HOLDLOCK)");
 
             var proximoItem = sqlProximoItem.UniqueResult<int>();
 
