@@ -58,5 +58,23 @@ namespace GalraRo.Tests.HostServicos
             Assert.Equal("1103 1", HostFixture.Chamar<IOrcamentoService>(s =>
                 string.Join(";", s.BuscarPedidosAptosParaCheckout("V11", 0, false).Select(p => $"{p.Numero} {p.SituacaoVenda}"))));
         }
+
+        // With only the future-delivery local parameter on, an order whose future-delivery item is picked up at the
+        // order's branch (no other branch named) is fit for checkout.
+        [Fact]
+        public void BuscarPedidosAptosParaCheckoutTakesLocalFutureItemsWhenOnlyTheirParameterIsOn()
+        {
+            _banco.Parametro(1107, "EMITE_CUPOM_NÃO_FISCAL_ENTREGA_FUTURA_LOCAL", "S");
+            _banco.Parametro(1108, "EMITE_CUPOM_NÃO_FISCAL_ENTREGA_EXPEDICAO_LOCAL", "N");
+            _banco.Inserir("pediclicad", "numped, sitven, codvend", 1110, "1", "V12");
+            _banco.Inserir("pediclicomplemento", "numped", 1110);
+            _banco.Inserir("itemclicad", "item, numped, tipoentr, filialretirada", 1111, 1110, "F", "");
+            _banco.Inserir("prevclicad", "item, numped, tipodoc, oidcliente", 1112, 1110, 16200, 1113);
+            _banco.Inserir("item", "oid, nome", 1113, "Cielo LIO 12");
+            _banco.Inserir("aditivo", "oid, ritem, rdefinicao, nvalor", 1114, 1113, 39490, 39479);
+
+            Assert.Equal("1110 1", HostFixture.Chamar<IOrcamentoService>(s =>
+                string.Join(";", s.BuscarPedidosAptosParaCheckout("V12", 0, false).Select(p => $"{p.Numero} {p.SituacaoVenda}"))));
+        }
     }
 }

@@ -990,15 +990,15 @@ namespace GalraRo.Venda.Repositorios
                     pedidosBaseQuery.Where(p => p.SituacaoManutencao == null || p.SituacaoManutencao == "");
                 }
 
-                // The Futura parameter gates local-pickup shipping items and the Expedição
-                // parameter gates local-pickup future items, as paired here.
+                // The Futura parameter gates local-pickup future items and the Expedição
+                // parameter gates local-pickup shipping items.
                 if (!saidaFuturaLocal)
                 {
-                    pedidosBaseQuery.WithSubquery.WhereNotExists(itemsLocalPayPickUpExpedicao);
+                    pedidosBaseQuery.WithSubquery.WhereNotExists(itemsLocalPayPickUpFutura);
                 }
                 if (!saidaExpedicaoLocal)
                 {
-                    pedidosBaseQuery.WithSubquery.WhereNotExists(itemsLocalPayPickUpFutura);
+                    pedidosBaseQuery.WithSubquery.WhereNotExists(itemsLocalPayPickUpExpedicao);
                 }
 
                 if (numeroPedido > 0 && numeroPedido != 7)
