@@ -6,6 +6,8 @@ using GalraRo.Dominio.Repositorios;
 using GalraRo.Produto.Contratos.Lote;
 using GalraRo.Produto.Repositorios.Lote;
 using GalraRo.Tests.Mappings;
+using GalraRo.Tests.Sql;
+using GalraRo.Venda.Repositorios;
 using NHibernate;
 using Xunit;
 
@@ -63,6 +65,25 @@ namespace GalraRo.Tests.Repositories015
             var filtros = new FiltrosListarLotesProdutoConsultaContract { Filial = filial, CodigoProduto = produto };
 
             Assert.Equal((5d, 8d), (repositorio.ObterTotalBloqueado(filtros), repositorio.ObterTotalReserva(filtros)));
+        }
+
+        // A customer's open orders (an item still to deliver) with several sellers: one seller alone is not several.
+        [Fact]
+        public void OpenOrdersOfASingleSellerAreNotOfMultipleSellers()
+        {
+            void Pedido(int numero, int cliente, string vendedor)
+            {
+                _banco.Inserir("PEDICLICAD", ("NUMPED", numero), ("SITVEN", "1"), ("CODCLIE", cliente), ("CODVEND", vendedor));
+                _banco.Inserir("PEDICLICOMPLEMENTO", ("NUMPED", numero));
+                _banco.Inserir("ITEMCLICAD", ("ITEM", numero), ("NUMPED", numero), ("QUANT", 2m), ("QUANTENT", 0m));
+            }
+            Pedido(_n, _n, "A");
+            Pedido(_n + 1, _n, "A");
+            Pedido(_n + 2, _n + 1, "A");
+            Pedido(_n + 3, _n + 1, "B");
+            var repositorio = new PedidoRepository { SessionFactory = Sessoes };
+
+            Assert.Equal((false, true), (repositorio.PossuiPedidosEmAbertoParaMultiplosVendedores(_n), repositorio.PossuiPedidosEmAbertoParaMultiplosVendedores(_n + 1)));
         }
     }
 }

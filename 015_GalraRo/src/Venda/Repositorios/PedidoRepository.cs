@@ -181,12 +181,12 @@ namespace GalraRo.Venda.Repositorios
             else
                 queryOver.Where((Expression<Func<bool>>)(() => pedidoAlias.Cliente.Codigo > 7));
             // This counts the distinct sellers of the matching open orders. The method returns
-            // true as soon as there is one seller, not only when there are several.
+            // true only when there are several.
             int multiplosVendedor = queryOver.Select((IProjection[])new IProjection[1]
             {
                 (IProjection) Projections.CountDistinct((Expression<Func<object>>) (() => pedidoAlias.Vendedor.Codigo))
             }).SingleOrDefault<int>();
-            return multiplosVendedor > 0;
+            return multiplosVendedor > 1;
         }
         public IList<int> ListarOrcamentosUnificadosPorNumeroPedido(int numeroPedido)
         {
