@@ -76,7 +76,9 @@ namespace GalraRo.Web
                         return true;
                     }
 
-                    var browserSupportedVersion = new Version(browserInfo[1]);
+                    // The configured minimum is usually a bare major number ("Chrome|50"), which
+                    // System.Version cannot parse alone, so it is read as major.0.
+                    var browserSupportedVersion = new Version(browserInfo[1].Contains(".") ? browserInfo[1] : browserInfo[1] + ".0");
 
                     // The comparison matches BrowserCheckFilter: it accepts when
                     // the reported version is at or above the configured one.

@@ -129,6 +129,15 @@ namespace GalraRo.Tests.Web
             Assert.True(filter.BrowserSuportado(new Navegador("Unknown", 0)));
         }
 
+        [Fact]
+        public void BrowserData_reads_a_bare_major_number_as_the_minimum_version() => WebDomain.Run(BrowserDataCheck);
+
+        private static void BrowserDataCheck()
+        {
+            Assert.True(new BrowserData { browser = "Chrome", version = "51.0.2704" }.IsBrowserSupported());
+            Assert.False(new BrowserData { browser = "Chrome", version = "49.0" }.IsBrowserSupported());
+        }
+
         private sealed class Navegador : HttpBrowserCapabilitiesBase
         {
             private readonly string _browser;
