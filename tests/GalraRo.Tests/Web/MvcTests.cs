@@ -138,6 +138,29 @@ namespace GalraRo.Tests.Web
             Assert.False(new BrowserData { browser = "Chrome", version = "49.0" }.IsBrowserSupported());
         }
 
+        [Fact]
+        public void UsuarioPermitidoAcao_finds_the_action_as_mvc_routes_it_whatever_its_case() => WebDomain.Run(PermitidoAcao);
+
+        private static void PermitidoAcao()
+        {
+            var http = new HttpContextWrapper(WebDomain.NewHttpContext("orcamentowebteste/incluir"));
+            var usuario = new UserCredential { Permissoes = new List<PermissaoCredential> { new PermissaoCredential { SiglaFuncionalidade = "VEN", SiglaAcao = "INC", Permitido = true } } };
+            usuario.AddData("Administrador", false);
+            http.Session["AuthSession"] = new AuthSession { UserData = usuario };
+            var route = new RouteData();
+            route.Values["action"] = "incluir";
+            var vista = new Vista();
+            var html = new HtmlHelper(new ViewContext(new ControllerContext(http, route, new OrcamentoWebTesteController()), vista, vista.ViewData, new TempDataDictionary(), new StringWriter()), vista);
+
+            Assert.True(GalraRo.Web.Security.Html.HtmlHelpers.UsuarioPermitidoAcao(html, "INC"));
+        }
+
+        private sealed class Vista : IView, IViewDataContainer
+        {
+            public ViewDataDictionary ViewData { get; set; } = new ViewDataDictionary();
+            public void Render(ViewContext viewContext, TextWriter writer) { }
+        }
+
         private sealed class Navegador : HttpBrowserCapabilitiesBase
         {
             private readonly string _browser;

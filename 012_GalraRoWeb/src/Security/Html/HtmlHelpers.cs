@@ -57,7 +57,7 @@ namespace GalraRo.Web.Security.Html
         {
             var action = (string)htmlHelper.ViewContext.RouteData.Values["action"];
 
-            var customAttributes = htmlHelper.ViewContext.Controller.GetType().GetMethods().Where(m => m.Name == action).SelectMany(m => m.GetCustomAttributes(typeof(AuthorizeAttribute), true)).ToArray();
+            var customAttributes = htmlHelper.ViewContext.Controller.GetType().GetMethods().Where(m => string.Equals(m.Name, action, StringComparison.OrdinalIgnoreCase) || m.GetCustomAttributes(typeof(ActionNameAttribute), true).Cast<ActionNameAttribute>().Any(a => string.Equals(a.Name, action, StringComparison.OrdinalIgnoreCase))).SelectMany(m => m.GetCustomAttributes(typeof(AuthorizeAttribute), true)).ToArray();
 
             if (customAttributes.Length == 0)
                 throw new Exception($"{action} - Não é possível validar ação '{acoes[0]}' porque não foi encontrado a funcionalidade");
