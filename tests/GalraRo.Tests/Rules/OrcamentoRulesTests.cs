@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Serialization;
 using Castle.DynamicProxy;
 using GalraRo.Comum;
@@ -7,9 +8,16 @@ using GalraRo.Comum.Contratos;
 using GalraRo.Core;
 using GalraRo.Core.Contexts;
 using GalraRo.Core.Security.Credentials;
+using GalraRo.Domain.Orcamento.Contracts.Venda.Orcamento.CapacidadeCarga;
+using GalraRo.Domain.Orcamento.Entities.Venda.Orcamento;
+using GalraRo.Domain.Orcamento.Interfaces.Repositories.Venda.Orcamento;
+using GalraRo.Entidades.Comum;
+using GalraRo.Entidades.Venda;
 using GalraRo.Entidades.Venda.Orcamento;
 using GalraRo.Integracao.Fenix;
+using GalraRo.Regras.Comum;
 using GalraRo.Regras.Venda.Orcamento;
+using GalraRo.Repositorios.Comum;
 using GalraRo.Repositorios.Venda.Orcamento;
 using GalraRo.Spring.Data;
 using GalraRo.Venda.Contratos.Orcamento;
@@ -41,6 +49,15 @@ namespace GalraRo.Tests.Rules
         public object DefinirEnderecoCobranca(int codigo) { Chamadas.Add("Cobranca " + codigo); return null; }
         public object DefinirEnderecoFaturamento(int codigo) { Chamadas.Add("Faturamento " + codigo); return null; }
         public object ResponderPerguntaValidacacao(string codigo, bool resposta) { Chamadas.Add(codigo + "=" + resposta); return true; }
+
+        public double nPrazoMedio { get; set; }
+        public string cSituacaoOrcamento { get; set; } = "1";
+        public bool Gravar(int sequencialAlteracao) => true;
+        public object ObterDescricaoSituacao() => null;
+        public int ObterNumeroPedido() => 4711;
+        public double ObterSequencialAlteracao() => 1;
+        public bool VerificarSeUtilizaDav() => false;
+        public bool LimparPropriedades() => true;
     }
 
     public class ItensFenixFalsos
@@ -96,6 +113,10 @@ namespace GalraRo.Tests.Rules
         public void Dispose()
         {
             DomainBase<Orcamento, IOrcamentoRepository, IOrcamentoRules>.Repository = null;
+            DomainBase<Parametro, IParametroRepository, IParametroRules>.Repository = null;
+            DomainBaseRepository<VendaPrazoMedio, IVendaPrazoMedioRepository>.Repository = null;
+            DomainBaseRepository<Pedido, IPedidoRepository>.Repository = null;
+            DomainBaseRepository<ControleLiberacao, IControleLiberacaoRepository>.Repository = null;
             ThreadContext.RemoveCurrent();
             (FenixConfig.UsarFenixWrapper, FenixConfig.UsarSTA) = _configuracao;
         }
@@ -106,6 +127,44 @@ namespace GalraRo.Tests.Rules
             public IList<EnderecoOrcamento> Enderecos { get; } = new List<EnderecoOrcamento>();
             public void Intercept(IInvocation invocation) =>
                 invocation.ReturnValue = invocation.Method.Name == nameof(IOrcamentoRepository.ListarEnderecosOrcamento) ? Enderecos : null;
+        }
+
+        /// <summary>A repository faked through its interface: each call answers what resposta gives, or the type's default.</summary>
+        private class RespostaFalsa : IInterceptor
+        {
+            private readonly Func<IInvocation, object> _resposta;
+            public RespostaFalsa(Func<IInvocation, object> resposta) => _resposta = resposta;
+            public void Intercept(IInvocation invocation) => invocation.ReturnValue = _resposta(invocation) ??
+                (invocation.Method.ReturnType.IsValueType && invocation.Method.ReturnType != typeof(void) ? Activator.CreateInstance(invocation.Method.ReturnType) : null);
+        }
+
+        private static T Falso<T>(Func<IInvocation, object> resposta = null) where T : class =>
+            new ProxyGenerator().CreateInterfaceProxyWithoutTarget<T>(new RespostaFalsa(resposta ?? (i => null)));
+
+        [Fact]
+        public void SalvarOrcamento_GravaALiberacaoComASenhaDaDataEncaixadaDoItem()
+        {
+            var item = new ItemOrcamento(_orcamento) { Identificador = 7, DataPrevisaoEntrega = new DateTime(2026, 12, 15) };
+            var gravados = new List<ControleLiberacao>();
+            DomainBase<Orcamento, IOrcamentoRepository, IOrcamentoRules>.Repository = Falso<IOrcamentoRepository>(i =>
+                i.Method.Name == nameof(IOrcamentoRepository.ListarItensAlteradosDll) ? new List<ItemOrcamento> { item } : null);
+            DomainBase<Parametro, IParametroRepository, IParametroRules>.Repository = Falso<IParametroRepository>();
+            DomainBaseRepository<VendaPrazoMedio, IVendaPrazoMedioRepository>.Repository = Falso<IVendaPrazoMedioRepository>();
+            DomainBaseRepository<Pedido, IPedidoRepository>.Repository = Falso<IPedidoRepository>();
+            DomainBaseRepository<ControleLiberacao, IControleLiberacaoRepository>.Repository = Falso<IControleLiberacaoRepository>(i =>
+            {
+                if (i.Method.Name == nameof(IControleLiberacaoRepository.SaveOrUpdate)) gravados.Add((ControleLiberacao)i.Arguments[0]);
+                return null;
+            });
+            _orcamento.DataEncaixeCapacidadeCarga = new List<DataEncaixeCapacidadeCarga>
+            {
+                new DataEncaixeCapacidadeCarga { Data = new DateTime(2026, 12, 14).ToShortDateString(), CodSen = "S14", Liberado = true },
+                new DataEncaixeCapacidadeCarga { Data = new DateTime(2026, 12, 15).ToShortDateString(), CodSen = "S15", Liberado = true }
+            };
+
+            _rules.SalvarOrcamento(_orcamento);
+
+            Assert.Equal("4711 S15", string.Join(";", gravados.Select(c => c.rNumPed + " " + c.codsen)));
         }
 
         [Fact]

@@ -59,8 +59,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                     {
                         // At most one release entry is written per save, because the loop breaks
                         // at the first item whose delivery date, as a short date string, matches a
-                        // slot. The entry always takes CodSen from the first slot, whichever slot
-                        // matched.
+                        // slot. The entry takes CodSen from the slot that matched.
                         if ((orcamento.DataEncaixeCapacidadeCarga != null) && orcamento.DataEncaixeCapacidadeCarga.Any())
                         {
                             foreach (var item in orcamento.ItensOrcamento_(false))
@@ -71,7 +70,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                                     controleLiberacao.rNumPed = (int)orcamento.Numero.Value;
                                     controleLiberacao.rItem = 7;
                                     controleLiberacao.rTipoLiberacao = 39421;
-                                    controleLiberacao.codsen = orcamento.DataEncaixeCapacidadeCarga.First().CodSen;
+                                    controleLiberacao.codsen = orcamento.DataEncaixeCapacidadeCarga.First(x => x.Data == item.DataPrevisaoEntrega?.ToShortDateString()).CodSen;
                                     controleLiberacao.atualizadoem = DateTime.Now;
                                     DomainBaseRepository<ControleLiberacao, IControleLiberacaoRepository>.Repository.SaveOrUpdate(controleLiberacao);
                                     break;

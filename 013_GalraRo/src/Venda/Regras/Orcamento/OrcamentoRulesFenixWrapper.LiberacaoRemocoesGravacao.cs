@@ -455,8 +455,8 @@ namespace GalraRo.Venda.Regras.Orcamento
                         {
                             // At most one ControleLiberacao is written per save. The loop stops at
                             // the first item whose delivery date, as a short date string, matches
-                            // a fit date, and it takes the release code from the first fit entry,
-                            // not from the matching one.
+                            // a fit date, and it takes the release code from the matching fit
+                            // entry.
                             foreach (var item in orcamento.ItensOrcamento_())
                             {
                                 // The comparison is between strings, so both sides depend on the
@@ -469,7 +469,7 @@ namespace GalraRo.Venda.Regras.Orcamento
                                         rNumPed = orcamento.Numero.Value,
                                         rItem = 7,
                                         rTipoLiberacao = 39421,
-                                        codsen = orcamento.DataEncaixeCapacidadeCarga.First().CodSen,
+                                        codsen = orcamento.DataEncaixeCapacidadeCarga.First(x => x.Data == item.DataPrevisaoEntrega?.ToShortDateString()).CodSen,
                                         atualizadoem = DateTime.Now
                                     };
 
