@@ -254,7 +254,7 @@ namespace GalraRo.Dominio.Servicos.Preco
                 CodPro = itemProduto.Codigo,
                 Custo = custo,
                 ValorVenda = itemProduto.Preco,
-                Markup = (itemProduto.MargemLuc / (100 - itemProduto.MargemLuc) * 100).Value
+                Markup = (itemProduto.MargemLuc / (100 - itemProduto.MargemLuc) * 100) ?? 0
             };
 
             historicoProduto.SaveOrUpdate(); historicoProduto.Flush();
