@@ -42,9 +42,8 @@ namespace GalraRo.Entidades.Comum
 
                 Codigo = Item.Codigo;
                 Observacao = string.Empty;
-                // After the item is created, Escopo is forced to EnderecoEntrega whatever the
-                // constructor set.
-                Escopo = (int)EnumEscopoItem.EnderecoEntrega;
+                // After the item is created, Escopo takes the item's scope, so both agree.
+                Escopo = Item.Escopo;
             }
         }
 
@@ -61,7 +60,7 @@ namespace GalraRo.Entidades.Comum
             // The Item must exist first because Codigo is copied from it.
             CriarItem();
 
-            if (Escopo < (int)EnumEscopoItem.EnderecoEntrega  && Escopo != (int)EnumEscopoItem.EnderecoEntrega)
+            if (Escopo < (int)EnumEscopoItem.EnderecoEntrega  && Escopo != (int)EnumEscopoItem.Parametrizacao)
             {
                 Escopo = (int)EnumEscopoItem.EnderecoEntrega;
             }
