@@ -626,15 +626,11 @@ namespace GalraRo.OpenXml
                         .Elements<ParagraphMarkRunProperties>()
                         .FirstOrDefault()
                     ??
-                    paragraphProperties
-                        .InsertAt(
-                            new ParagraphMarkRunProperties(),
-                            0
-                        );
+                    (paragraphProperties.ParagraphMarkRunProperties = new ParagraphMarkRunProperties());
 
                 // Se não tem uma propriedade de ocultar ele insere
                 if (!paragraphRunProperties.Elements<Vanish>().Any())
-                    paragraphRunProperties.AppendChild(new Vanish());
+                    paragraphRunProperties.AddChild(new Vanish());
             }
 
 

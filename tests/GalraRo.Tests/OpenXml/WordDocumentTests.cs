@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Validation;
 using DocumentFormat.OpenXml.Wordprocessing;
 using GalraRo.OpenXml;
 using Xunit;
@@ -156,6 +157,17 @@ namespace GalraRo.Tests.OpenXml
             Assert.Equal("?", Text(blocks[0]));
             Assert.Empty(blocks[1].Descendants<Vanish>());
             Assert.Equal("Maria", Text(blocks[1]));
+        }
+
+        [Fact]
+        public void HiddenParagraph_KeepsItsPropertiesInSchemaOrder()
+        {
+            var body = Block("visible(Data.Desconto > 0)#Data.Desconto",
+                "<w:p><w:pPr><w:jc w:val=\"center\"/></w:pPr>" + Field("Data.Cliente") + "</w:p>" +
+                "<w:p><w:pPr><w:rPr><w:sz w:val=\"20\"/></w:rPr></w:pPr>" + Field("Data.Cliente") + "</w:p>");
+
+            using (var doc = Fill(body))
+                Assert.Empty(new OpenXmlValidator().Validate(doc).Select(e => e.Path.XPath + " " + e.Description));
         }
 
         [Fact]
