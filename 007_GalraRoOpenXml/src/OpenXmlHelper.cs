@@ -646,11 +646,7 @@ namespace GalraRo.OpenXml
                         .Elements<TableRowProperties>()
                         .FirstOrDefault()
                     ??
-                    tableRow
-                        .InsertAt(
-                            new TableRowProperties(),
-                            0
-                        );
+                    (tableRow.TableRowProperties = new TableRowProperties());
 
                 // Se não tem uma propriedade de ocultar ele insere
                 if (!rowProperties.Elements<Hidden>().Any())

@@ -160,11 +160,12 @@ namespace GalraRo.Tests.OpenXml
         }
 
         [Fact]
-        public void HiddenParagraph_KeepsItsPropertiesInSchemaOrder()
+        public void HiddenBlock_KeepsItsPropertiesInSchemaOrder()
         {
             var body = Block("visible(Data.Desconto > 0)#Data.Desconto",
                 "<w:p><w:pPr><w:jc w:val=\"center\"/></w:pPr>" + Field("Data.Cliente") + "</w:p>" +
-                "<w:p><w:pPr><w:rPr><w:sz w:val=\"20\"/></w:rPr></w:pPr>" + Field("Data.Cliente") + "</w:p>");
+                "<w:p><w:pPr><w:rPr><w:sz w:val=\"20\"/></w:rPr></w:pPr>" + Field("Data.Cliente") + "</w:p>" +
+                "<w:tbl><w:tblPr/><w:tblGrid/><w:tr><w:tblPrEx><w:tblLayout w:type=\"fixed\"/></w:tblPrEx><w:tc>" + P(Field("Data.Cliente")) + "</w:tc></w:tr></w:tbl>");
 
             using (var doc = Fill(body))
                 Assert.Empty(new OpenXmlValidator().Validate(doc).Select(e => e.Path.XPath + " " + e.Description));
