@@ -1,3 +1,4 @@
+using System.Linq;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Wordprocessing;
 
@@ -19,7 +20,8 @@ namespace GalraRo.OpenXml
       if (OpenXmlHelper.IsHidden(Element))
         return;
 
-      foreach (var element in Element.Elements())
+      // The children are listed first, as a repeat or group child removes itself and would end the walk.
+      foreach (var element in Element.Elements().ToList())
       {
         var elementPart = ElementPart.Create(WordDocument, element, Instance);
 

@@ -160,6 +160,15 @@ namespace GalraRo.Tests.OpenXml
         }
 
         [Fact]
+        public void VisibleBlock_FillsWhatFollowsARepeatBlockInIt()
+        {
+            var body = Body(Block("visible(Data.Itens.Count > 2)#Data.Itens",
+                P(Field("Data.Cliente")) + Block("repeat#Data.Itens", P(Label("- "), Field("Nome"))) + P(Field("Data.Cliente"))));
+
+            Assert.Equal(new[] { "Maria", "- Cimento", "- Areia", "- Torneira", "Maria" }, Lines(body));
+        }
+
+        [Fact]
         public void HiddenBlock_KeepsItsPropertiesInSchemaOrder()
         {
             var body = Block("visible(Data.Desconto > 0)#Data.Desconto",
