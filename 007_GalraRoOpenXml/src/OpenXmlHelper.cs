@@ -92,11 +92,15 @@ namespace GalraRo.OpenXml
                 value = eval.Execute();
 
                 // Resgata o formado identificado
+                // With "Name:Format#Expr" the format follows the ":" in values[0], after any
+                // command's brackets, so a ":" inside a command's expression is no format.
+                var subprops = values[0].Substring(values[0].LastIndexOf(')') + 1).Split(':');
+                if (subprops.Length > 1) format = subprops[1];
+
+                // A third "#" segment containing ":" also supplies a format.
                 if (values.Length == 3 && !string.IsNullOrEmpty(values[2]))
                 {
-                    // With "Name:Format#Expr" the format sits in values[0], not values[2], so only
-                    // a third "#" segment containing ":" supplies a format here.
-                    var subprops = values[2].Split(':');
+                    subprops = values[2].Split(':');
 
                     // Resgata o formado
                     if (subprops.Length > 1) format = subprops[1];

@@ -181,6 +181,14 @@ namespace GalraRo.Tests.OpenXml
         }
 
         [Fact]
+        public void EvaluatedField_IsFilled_WithTheFormatBeforeItsExpression()
+        {
+            var body = Body(P(Field("Itens:N2#Data.Itens.Count")));
+
+            Assert.Equal(N2(3m), Lines(body)[0]);
+        }
+
+        [Fact]
         public void TransformField_ReplacesTheFilledValue()
         {
             var body = Body(P(Field("transform(Data.Cliente.ToUpper())#Data.Cliente")));
