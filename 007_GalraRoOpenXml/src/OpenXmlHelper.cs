@@ -231,10 +231,11 @@ namespace GalraRo.OpenXml
         public static void RemoveElement(this OpenXmlElement element)
         {
             // A cell must keep at least one paragraph to stay valid, so an empty paragraph is
-            // appended to the direct parent before the element leaves; this happens on every
-            // removal inside a cell, even when other paragraphs remain.
-            if (element.HasParent<SdtCell>() || element.HasParent<TableCell>())
-                element.Parent.Append(new Paragraph());
+            // appended to the TableCell around the element (also inside an SdtCell) before the
+            // element leaves, only when no other paragraph of the cell remains.
+            var cell = element.GetFirstParent<TableCell>();
+            if (cell != null && !cell.Elements<Paragraph>().Any(p => p != element))
+                cell.Append(new Paragraph());
             // Remove only detaches the element, so references held elsewhere still point to the
             // detached node.
             element.Remove();
